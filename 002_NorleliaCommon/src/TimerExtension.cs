@@ -1,0 +1,11 @@
+namespace Norlelia.Common {
+
+	using Common.Logging;
+
+	internal static class TimerExtension {
+
+		internal static ITimer WithLogging(this ITimer source, ILog logger) {
+			return new LoggingTimer(source, logger);
+		}
+	}
+}

@@ -1,0 +1,81 @@
+namespace Norlelia.Core.BusinessRules.Meta.Concrete.Conditions
+{
+	using System.Collections.Generic;
+	using Norlelia.Common;
+	using Norlelia.Core.BusinessRules.Meta.Abstract.Conditions;
+
+	/// <summary>
+	/// Group of conditions joined by one logical operation, And unless set otherwise.
+	/// </summary>
+	internal class BusinessRuleConditionGroup : BaseBusinessRuleCondition,
+		IBusinessRuleConditionGroup<List<BaseBusinessRuleCondition>>
+	{
+		#region Constants: Private
+
+		private const string LogicalOperationPropertyName = "LogicalOperation";
+		private const string ItemsPropertyName = "Items";
+
+		#endregion
+
+		#region Constructors: Protected
+
+		protected BusinessRuleConditionGroup(BusinessRuleConditionGroup source) : base(source)
+		{
+			// Only LogicalOperation is copied; Items is left null on the clone.
+			LogicalOperation = source.LogicalOperation;
+		}
+
+		#endregion
+
+		#region Constructors: Public
+
+		public BusinessRuleConditionGroup()
+		{
+			LogicalOperation = BusinessRuleLogicalOperation.And;
+		}
+
+		#endregion
+
+		#region Properties: Public
+
+		public BusinessRuleLogicalOperation LogicalOperation { get; set; }
+
+		/// <summary>
+		/// Items is neither read nor written by this class's own metadata methods.
+		/// </summary>
+		public List<BaseBusinessRuleCondition> Items { get; set; }
+
+		#endregion
+
+		#region Methods: Protected
+
+		protected override void ApplyMetaDataValue(DataReader reader)
+		{
+			base.ApplyMetaDataValue(reader);
+			if (reader.CurrentName == LogicalOperationPropertyName) {
+				LogicalOperation = reader.GetEnumValue<BusinessRuleLogicalOperation>();
+			} 
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		public override object Clone()
+		{
+			return new BusinessRuleConditionGroup(this);
+		}
+
+		public override void WriteMetaData(DataWriter writer)
+		{
+			base.WriteMetaData(writer);
+			// And is the default, so an And group writes no LogicalOperation entry and reads back
+			// as And through the constructor.
+			writer.WriteValue(LogicalOperationPropertyName, LogicalOperation, BusinessRuleLogicalOperation.And);
+		}
+
+		#endregion
+
+	}
+
+}

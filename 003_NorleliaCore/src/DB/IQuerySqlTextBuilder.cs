@@ -1,0 +1,7 @@
+namespace Norlelia.Core.DB
+{
+	internal interface IQuerySqlTextBuilder
+	{
+		string GetQuerySqlText(Select select, HierarchicalSelectOptions hierarchicalSelectOptions);
+	}
+}

@@ -1,0 +1,9 @@
+using Norlelia.Common;
+namespace Norlelia.Core.DB
+{
+	public enum ModifyLookupColumnDirectionType
+	{
+		TextToLookup,
+		LookupToText
+	}
+}

@@ -1,0 +1,10 @@
+using Norlelia.Common;
+namespace Norlelia.Core.DB
+{
+	public enum QuerySourceExpressionType
+	{
+		SchemaName,
+		SubSelect,
+		SqlText
+	}
+}

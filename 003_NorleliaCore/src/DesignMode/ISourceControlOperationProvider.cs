@@ -1,0 +1,17 @@
+using Norlelia.Common;
+using Norlelia.Configuration.SvnRepository;
+using Norlelia.Core.Configuration;
+using Norlelia.Core.Packages;
+using Norlelia.Packaging;
+namespace Norlelia.Core.DesignMode
+{
+	internal interface ISourceControlOperationProvider
+	{
+		PackageStorageChangeCollection GetPackageStorageChanges(SysPackage package);
+		/// <summary>
+		/// The locker manager is passed in so the commit works with the same element locks the
+		/// caller holds.
+		/// </summary>
+		CommitResult Commit(SysPackage package, string logMessage, ILockerManager lockerManager);
+	}
+}

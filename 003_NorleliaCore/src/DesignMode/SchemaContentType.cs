@@ -1,0 +1,10 @@
+namespace Norlelia.Core.DesignMode
+{
+	internal enum SchemaContentType
+	{
+		Js,
+		Css,
+		Less,
+		SourceCode
+	}
+}

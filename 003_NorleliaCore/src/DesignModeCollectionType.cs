@@ -1,0 +1,9 @@
+namespace Norlelia.Core
+{
+	public enum DesignModeCollectionType
+	{
+		None,
+		SimilarItemType,
+		MixedItemType
+	}
+}

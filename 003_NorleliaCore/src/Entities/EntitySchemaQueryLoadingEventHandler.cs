@@ -1,0 +1,4 @@
+namespace Norlelia.Core.Entities
+{
+	public delegate void EntitySchemaQueryLoadingEventHandler(object sender, EntitySchemaQueryLoadingEventArgs e);
+}

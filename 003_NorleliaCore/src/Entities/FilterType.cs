@@ -1,0 +1,12 @@
+using Norlelia.Common;
+namespace Norlelia.Core.Entities
+{
+	public enum FilterType
+	{
+		Unknown,
+		SimpleFilter,
+		FilterSet,
+		NotFilter,
+		Function
+	}
+}

@@ -1,0 +1,19 @@
+namespace Norlelia.Core
+{
+	using System;
+
+	#region Interface: IAppInfo
+
+	public interface IAppInfo
+	{
+
+		#region Properties: Public
+
+		Guid WorkspaceId { get; }
+
+		#endregion
+
+	}
+
+	#endregion
+}

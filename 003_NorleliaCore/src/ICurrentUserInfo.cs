@@ -1,0 +1,9 @@
+namespace Norlelia.Core
+{
+	using System;
+
+	internal interface ICurrentUserInfo
+	{
+		Guid UserId { get;}
+	}
+}

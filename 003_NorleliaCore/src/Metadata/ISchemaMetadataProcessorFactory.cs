@@ -1,0 +1,9 @@
+using Norlelia.Core.Factories;
+namespace Norlelia.Core.Metadata
+{
+	internal interface ISchemaMetadataProcessorFactory
+	{
+		ISchemaMetadataProcessor GetClientUnitSchemaMetadataProcessor();
+		ISchemaMetadataProcessor GetSourceCodeSchemaMetadataProcessor();
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using Norlelia.Common;
+using Norlelia.Core.Db;
+using Norlelia.Core.Factories;
+using Norlelia.Core.Packages.ConfigurationInstallers;
+using Norlelia.Core.Store;
+namespace Norlelia.Core.Packages
+{
+	internal interface IPackageIdentifierMapper
+	{
+		Guid GetIdByUId(Guid uid, Guid workspaceId);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Norlelia.Core.Packages
+{
+	internal interface IPackageResourcesStorage
+	{
+		PackageStorageItemErrors ItemErrors { get; }
+		void Save();
+	}
+}

@@ -1,0 +1,7 @@
+namespace Norlelia.Core.Packages
+{
+	internal interface IPackageStorageFactory
+	{
+		PackageStorage GetPackageStorage(string storageDirectoryPath, string repositoryUri);
+	}
+}

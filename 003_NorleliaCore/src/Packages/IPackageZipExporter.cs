@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
+using Norlelia.Common;
+using Norlelia.Common.Json;
+using Norlelia.Core.Configuration;
+using Norlelia.Core.Metadata;
+using Norlelia.Core.Packages.Data;
+using Norlelia.Core.Store;
+using File = System.IO.File;
+using Norlelia.Configuration;
+using Norlelia.Core.Workspaces;
+using System.Security.AccessControl;
+using Norlelia.Core.OperationLog;
+using Norlelia.Core.Tasks;
+using Norlelia.Core.Factories;
+using Norlelia.Core.Exceptions;
+using Norlelia.Common.Resources;
+namespace Norlelia.Core.Packages
+{
+	internal interface IPackageZipExporter
+	{
+		/// <summary>
+		/// Only packages that pass the filter are exported.
+		/// </summary>
+		void Export(string directoryPath, Func<ISystemPackage, bool> packageFilter);
+	}
+}

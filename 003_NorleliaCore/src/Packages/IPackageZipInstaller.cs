@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Compression;
+using Norlelia.Common;
+using Norlelia.Common.Json;
+using Norlelia.Configuration;
+using Norlelia.Core.Configuration;
+using Norlelia.Core.OperationLog;
+using Norlelia.Core.Store;
+using BaseSchemaDescriptor = Norlelia.Core.Metadata.SchemaDescriptor;
+using Norlelia.Core.DB;
+using Norlelia.Core.Factories;
+using Norlelia.Core.Metadata;
+using Ns = Norlelia.Core.Workspaces;
+using Norlelia.Core.Workspaces;
+using System.Runtime.Caching;
+using Norlelia.Common.Resources;
+namespace Norlelia.Core.Packages
+{
+	internal interface IPackageZipInstaller
+	{
+		/// <summary>
+		/// Filled in by Install for the packages it put in place.
+		/// </summary>
+		IEnumerable<Guid> InstalledPackageUIds { get; }
+		bool Install(string sourcePath, string destinationPath, PackageInstallOptions installOptions);
+	}
+}

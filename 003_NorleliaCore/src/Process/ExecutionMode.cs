@@ -1,0 +1,25 @@
+namespace Norlelia.Core.Process
+{
+
+
+	#region Enum: ExecutionMode
+	/// <summary>
+	/// Binds exuction mode to the process.
+	/// </summary>
+	public enum ExecutionMode
+	{
+		/// <summary>
+		/// Compiled, interpreted, or a mix of both.
+		/// </summary>
+		Compile,
+		
+
+		 Interpretable,
+
+		 CompileInterpretable,
+
+	}
+
+	#endregion
+
+}

@@ -1,0 +1,10 @@
+namespace Norlelia.Core.Process
+{
+	/// <summary>
+	/// A single validation rule returning its own result.
+	/// </summary>
+	interface IProcessSchemaValidationRule
+	{
+		IProcessValidationResult Validate();
+	}
+}

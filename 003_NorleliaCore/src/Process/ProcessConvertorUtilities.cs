@@ -1,0 +1,30 @@
+namespace Norlelia.Core.Process
+{
+	#region Class: ProcessConvertorUtilities
+
+	/// <summary>
+	/// Utility methods for process data source filters.
+	/// </summary>
+	public static class ProcessConvertorUtilities
+	{
+		
+		#region Constants: Public
+		/// <summary>
+		/// Datacontract class "FilterGroup" format.
+		/// </summary>
+		public const string DataContractFilterGroupClassName = "\"className\":\"Norlelia.FilterGroup\"";
+		#endregion
+		
+		#region Methods : Public
+		/// <summary>
+		/// True only when the text contains the exact FilterGroup class name marker, including its
+		/// quotes; null or empty input returns false.
+		/// </summary>
+		public static bool GetIsDataContractFilter(string dataSourceFilters) {
+			return !Common.StringUtilities.IsNullOrEmpty(dataSourceFilters) 
+				&& dataSourceFilters.Contains(DataContractFilterGroupClassName);
+		}
+		#endregion
+	}
+	#endregion
+}

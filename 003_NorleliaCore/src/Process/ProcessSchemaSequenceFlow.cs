@@ -1,0 +1,3 @@
+namespace Norlelia.Core.Process
+{
+}

@@ -1,0 +1,18 @@
+namespace Norlelia.Nui.ServiceModel.DataContract
+{
+	using Norlelia.Core.Entities;
+	using Norlelia.Nui.ServiceModel.DataContract.History;
+
+	#region DeleteQuery
+
+	/// <summary>
+	/// Delete query; rows are chosen by the inherited Filters.
+	/// </summary>
+	[SspServiceAccess("DeleteQuery")]
+	public class DeleteQuery : BaseFilterableQuery
+	{
+		public override QueryType QueryType => QueryType.Delete;
+	}
+
+	#endregion
+}

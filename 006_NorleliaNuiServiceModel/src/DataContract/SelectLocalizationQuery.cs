@@ -1,0 +1,12 @@
+namespace Norlelia.Nui.ServiceModel.DataContract
+{
+    using Common;
+    using ServiceModel;
+
+    /// <summary>
+    /// Query for localization.
+    /// </summary>
+    public class SelectLocalizationQuery : SelectQuery
+    {
+    }
+}

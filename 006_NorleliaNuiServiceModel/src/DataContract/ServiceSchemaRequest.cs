@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace Norlelia.Nui.ServiceModel.DataContract
+{
+	using Common;
+	using ServiceModelTransfer;
+
+	/// <summary>
+	/// Request used to save a web service schema.
+	/// </summary>
+	[DataContract]
+	public class ServiceSchemaRequest : BaseSchemaRequest<ServiceDataContract>
+	{ }
+}

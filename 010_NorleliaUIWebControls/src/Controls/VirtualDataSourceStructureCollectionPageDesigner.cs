@@ -1,0 +1,37 @@
+namespace Norlelia.UI.WebControls.Controls
+{
+	#region Namespace: Global
+
+	using Norlelia.Core;
+	using Norlelia.Common;
+
+	#endregion
+
+	#region Classs: VirtualDataSourceStructureCollectionPageDesigner
+
+	/// <exclude/>
+	public class VirtualDataSourceStructureCollectionPageDesigner : PageSchemaSimpleControlDesigner
+	{
+		
+		#region Methods: Protected
+
+		/// <summary>
+		/// Adds a many-to-many link to the "VirtualDataSourceStructure" control type on top of the
+		/// base dependencies.
+		/// </summary>
+		protected override void InitializeDependenceCollection(PageSchemaControlTypeDependenceCollection dependenceCollection) {
+			base.InitializeDependenceCollection(dependenceCollection);
+			dependenceCollection.Add(
+				new PageSchemaControlTypeDependence(
+					PageSchemaControlTypeManager.GetInstanceByName("VirtualDataSourceStructure"),
+					PageSchemaControlTypeDependenceType.ManyToMany)
+			);
+		}
+
+		#endregion
+		
+	}
+
+	#endregion
+
+}
