@@ -138,7 +138,7 @@ namespace Norlelia.Common
 				throw new UnsupportedTypeException(type);
 			}
 			source.WriteStartObject(name);
-			source.WriteValue("t", fullTypeName);
+			source.WriteValue("t", fullTypeName, null);
 			source.WriteStartObject("v");
 			value.Serialize(source);
 			source.WriteFinishObject();

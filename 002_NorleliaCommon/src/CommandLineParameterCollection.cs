@@ -51,7 +51,7 @@ namespace Norlelia.Common {
 				}
 			}
 			// Unlike FindByName, a missing name is an error here rather than a null result.
-			throw new Exceptions.ItemNotFoundException(
+			throw new ItemNotFoundException(
 				(string)new LocalizableString("Norlelia.Common", "Exception.CommandLineParameterCollection.ItemByNameNotFound"), name);
 		}
 

@@ -125,7 +125,7 @@ namespace Norlelia.Common {
 						dataWriter.WriteValue("v", typeof(double), timeSpan.TotalMilliseconds, 0d);
 					} else
 					{
-						dataWriter.WriteValue("v", sourceType.Type, sourceType.Value);
+						dataWriter.WriteValue("v", sourceType.Type, sourceType.Value, null);
 					}
 				}
 				dataWriter.WriteFinishObject();
@@ -204,7 +204,7 @@ namespace Norlelia.Common {
 			// Null is checked as if it were a string, matching the serializer.
 			var type = value?.GetType() ?? typeof(string);
 			if (!IsTypeSupported(type)) {
-				throw new Exceptions.UnsupportedTypeException(type.AssemblyQualifiedName);
+				throw new UnsupportedTypeException(type.AssemblyQualifiedName);
 			}
 			_source.Add(key, value);
 		}

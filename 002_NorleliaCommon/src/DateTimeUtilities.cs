@@ -51,7 +51,7 @@ namespace Norlelia.Common
 			return TimeZoneInfo.ConvertTimeToUtc(source, timeZone);
 		}
 
-		internal static DateTime ToDateTime(TimeSpan time) {
+		internal static DateTime ToDateTime(this TimeSpan time) {
 			return DateTime.Today + time;
 		}
 

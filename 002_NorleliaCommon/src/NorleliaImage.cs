@@ -215,7 +215,7 @@ namespace Norlelia.Common
 		}
 
 		/// <include file="Norlelia.Common.doc.xml" name="//Members[@name='T:Norlelia.Common.LocalizableImage']/Constructors/Constructor[@name='M:.ctor(Norlelia.Common.LocalizableImage)']/*" />
-		public LocalizableImage(LocalizableImage source) : base(source) {
+		public LocalizableImage(LocalizableImage source) : base((LocalizableValue<NorleliaImage>)source) {
 
 		}
 
@@ -374,7 +374,7 @@ namespace Norlelia.Common
 				: base(storage, resourceManagerName, resourceItemName) { }
 
 		/// <include file="Norlelia.Common.doc.xml" name="//Members[@name='T:Norlelia.Common.LocalizableString']/Constructors/Constructor[@name='M:.ctor(Norlelia.Common.LocalizableString)']/*" />
-		public LocalizableString(LocalizableString source) : base(source) {
+		public LocalizableString(LocalizableString source) : base((LocalizableValue<string>)source) {
 		}
 
 

@@ -1,6 +1,7 @@
 namespace Norlelia.Common {
 
 	using Common.Logging;
+	using ILog = global::Common.Logging.ILog;
 
 	internal static class TimerExtension {
 

@@ -66,7 +66,7 @@ namespace Norlelia.Core
 		/// <summary>
 		/// Returns the root configuration.
 		/// </summary>
-		public Configuration RootConfiguration {
+		public System.Configuration.Configuration RootConfiguration {
 			// Not filled from configuration; whoever loads the group must set it.
 			get;
 			set;

@@ -16,7 +16,6 @@ namespace Norlelia.Core
 	using Norlelia.Core.Packages;
 	using Norlelia.Core.Process;
 	using Norlelia.Core.Process.Configuration;
-	using Norlelia.ServiceModel;
 
 	/// <summary>
 	/// Project schema manager.

@@ -9,6 +9,11 @@ namespace Norlelia.Core
 	[System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
 	public sealed class DesignModeEventAttribute: DesignModeItemAttribute
 	{
+		public DesignModeEventAttribute() {
+		}
+
+		public DesignModeEventAttribute(string name) : base(name) {
+		}
 	}
 
 	#endregion

@@ -13,7 +13,7 @@ namespace Norlelia.Core
 	using System.Collections.ObjectModel;
 	using System.Resources;
 
-	using Common.Logging;
+	using global::Common.Logging;
 	using Newtonsoft.Json;
 
 	using Norlelia.Common;
@@ -28,6 +28,7 @@ namespace Norlelia.Core
 	using DataReader = Norlelia.Common.DataReader;
 	using Select = Norlelia.Core.DB.Select;
 	using Column = Norlelia.Core.DB.Column;
+	using ProcessStatus = Norlelia.Core.Process.ProcessStatus;
 
 	/// <summary>
 	/// Process engine.

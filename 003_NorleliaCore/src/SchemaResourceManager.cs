@@ -14,7 +14,7 @@ namespace Norlelia.Core
 	using Norlelia.Core.ResourceProviders;
 	using Norlelia.Core.Culture;
 	using Norlelia.Core.DB;
-	using Common.Logging;
+	using global::Common.Logging;
 	
 	#region Class: SchemaResourceManager
 	

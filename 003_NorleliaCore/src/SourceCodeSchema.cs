@@ -351,6 +351,17 @@ namespace Norlelia.Core
         }
 
         /// <summary>
+        /// Assigns the parent schema; returns false if it is already the parent.
+        /// </summary>
+        public bool AssignParentSchema(SourceCodeSchema parentSchema) {
+            if (parentSchema != null && parentSchema.UId == ParentSchemaUId) {
+                return false;
+            }
+            ParentSchema = parentSchema;
+            return true;
+        }
+
+        /// <summary>
         /// Writes the raw _body rather than Body, so content that came only from the reader is not
         /// stored in metadata; empty values are passed as defaults.
         /// </summary>

@@ -5,8 +5,6 @@ namespace Norlelia.Core
     using System.Collections.ObjectModel;
     using Norlelia.Common;
     using Norlelia.Core.CodeGeneration;
-    using Norlelia.Core.DesignModeFeatures;
-    using Norlelia.Core.Features;
 
 	#region Class: ValueListSchema
 
@@ -322,6 +320,17 @@ namespace Norlelia.Core
 		/// <returns>A reference to a clone of this instance.</returns>
 		public override object Clone() {
 			return new ValueListSchema(this);
+		}
+
+		/// <summary>
+		/// Assigns the parent schema; returns false if it is already the parent.
+		/// </summary>
+		public bool AssignParentSchema(ValueListSchema parentSchema) {
+			if (parentSchema != null && parentSchema.UId == ParentSchemaUId) {
+				return false;
+			}
+			ParentSchema = parentSchema;
+			return true;
 		}
 
 		/// <summary>

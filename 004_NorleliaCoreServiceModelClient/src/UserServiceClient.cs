@@ -71,7 +71,7 @@ namespace Norlelia.Core.ServiceModelClient
 					idx++;
 					continue;
 				}
-				if (results[idx].Code == OperationResultCode.Success) {
+				if (results[idx].Code == OperationResultCode.Successfull) {
 					foreach (EntityColumnValueItem sv in row.StreamColumnValues) {
 						var entityValue = new EntityStreamMessage {
 							EntitySchemaName = row.SchemaName,
@@ -87,7 +87,7 @@ namespace Norlelia.Core.ServiceModelClient
 						sv.StreamValue = null;
 						// A failed stream upload overwrites the row's result, so a saved record
 						// can still report failure.
-						if (res.Code != OperationResultCode.Success) {
+						if (res.Code != OperationResultCode.Successfull) {
 							results[idx].Code = res.Code;
 							results[idx].Description = res.Description;
 						}
@@ -127,7 +127,7 @@ namespace Norlelia.Core.ServiceModelClient
 		/// only.
 		/// </summary>
 		private T DoRequest<T>(Func<T> operation) {
-			using (var contextScope = new OperationContextScope(Channel)) {
+			using (var contextScope = new OperationContextScope(InnerChannel)) {
 				SetHttpRequestProperty();
 				T result = operation.Invoke();
 				// Skipped if the call throws, so cookies only change on success.
@@ -137,7 +137,7 @@ namespace Norlelia.Core.ServiceModelClient
 		}
 
 		private void DoRequest(Action operation) {
-			using (new OperationContextScope(Channel)) {
+			using (new OperationContextScope(InnerChannel)) {
 				SetHttpRequestProperty();
 				operation.Invoke();
 				SetCookieFromHttpResponse();

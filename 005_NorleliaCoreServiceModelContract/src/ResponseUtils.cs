@@ -36,6 +36,26 @@ namespace Norlelia.Core.ServiceModelContract
 		}
 
 		/// <summary>
+		/// Error info of <paramref name="exception"/> with the local temp path removed from its texts; the stack
+		/// trace is copied only when asked.
+		/// </summary>
+		internal static ErrorInfo CreateErrorInfo(Exception exception, ISecurePathUtilities securePathUtilities,
+				bool includeStackTrace) {
+			var errorInfo = new ErrorInfo {
+				Message = RemoveLocalTempPath(exception.Message, securePathUtilities),
+				ErrorCode = exception.GetType().Name
+			};
+			if (includeStackTrace) {
+				errorInfo.StackTrace = RemoveLocalTempPath(exception.StackTrace, securePathUtilities);
+			}
+			return errorInfo;
+		}
+
+		private static string RemoveLocalTempPath(string text, ISecurePathUtilities securePathUtilities) {
+			return string.IsNullOrEmpty(text) ? text : securePathUtilities.RemoveLocalTempPath(text);
+		}
+
+		/// <summary>
 		/// For design-time callers: the stack trace is included in the error info.
 		/// </summary>
 		public static void SetDesingTimeException<TResponse>(this TResponse source, Exception exception)

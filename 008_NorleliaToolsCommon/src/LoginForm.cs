@@ -4,8 +4,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Norlelia.Common;
-using Norlelia.Common.TextLocalization;
-using Norlelia.Common.Tools;
 using Norlelia.Core;
 using System.Threading;
 using Norlelia.Core.ServiceModelContract;
@@ -62,7 +60,7 @@ namespace Norlelia.Tools.Common
 		}
 
 		private ServerList ServerSettingsList {
-			get { return _serverSettingsList ?? (_serverSettingsList = Norlelia.Common.ServerList.FromConfig()); }
+			get { return _serverSettingsList ?? (_serverSettingsList = ServerList.FromConfig()); }
 		}
 
 		private bool Expanded {
@@ -254,7 +252,7 @@ namespace Norlelia.Tools.Common
 				if (serverLookupForm.ShowDialog() == DialogResult.OK) { 
 					// The lookup form may have edited the configured servers, so the cached list
 					// is reread before rebuilding the combo box.
-					_serverSettingsList = Norlelia.Common.ServerList.FromConfig();
+					_serverSettingsList = ServerList.FromConfig();
 					InitilizeServerEdit();
 				}
 			}

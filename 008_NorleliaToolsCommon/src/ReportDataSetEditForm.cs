@@ -18,7 +18,6 @@ namespace Norlelia.Tools.Common {
 	using DevExpress.XtraGrid.Views.Base;
 	using Norlelia.Common;
 	using Norlelia.Core.ServiceModelContract;
-	using Norlelia.Common.ServiceModel;
 
 	public class ReportDataSetEditForm : BaseForm {
 

@@ -7,8 +7,6 @@ namespace Norlelia.Tools.Common
 	using System.Windows.Forms;
 	using Norlelia.Common;
 	using Norlelia.Core;
-	using Norlelia.Configuration;
-	using Resources;
 
 	#region Class: ServerLookupForm
 

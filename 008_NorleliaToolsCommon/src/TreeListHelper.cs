@@ -149,13 +149,13 @@ namespace Norlelia.Tools.Common
 			node.SetValue(TreeList.Columns["Name"].AbsoluteIndex, column.Name);
 			node.SetValue(TreeList.Columns["UIdTreeListColumn"].AbsoluteIndex, column.UId);
 			node.Tag = column;
-			if (column.DataValueType == DataValueType.Lookup) {
+			if (column.DataValueType == DataValueType.LookupDataValueType) {
 				node.ImageIndex = GetImageIndex("entityschemadesigner-lookupcolumn.png");
 			} else {
-				if (column.DataValueType == DataValueType.Guid) {
+				if (column.DataValueType == DataValueType.GuidDataValueType) {
 					node.ImageIndex = GetImageIndex("entityschemadesigner-guidcolumn.png");
 				} else {
-					if (column.DataValueType == DataValueType.Integer) {
+					if (column.DataValueType == DataValueType.NumericDataValueType) {
 						node.ImageIndex = GetImageIndex("entityschemadesigner-integercolumn.png");
 					} else {
 						node.ImageIndex = GetImageIndex("entityschemadesigner-textcolumn.png");

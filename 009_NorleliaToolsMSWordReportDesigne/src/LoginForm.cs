@@ -9,6 +9,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
     using System.Windows.Forms;
     using Authorization;
     using Common;
+    using QualeTorServiceReference;
     using Norlelia.Common;
 
     public class LoginForm : BaseForm

@@ -326,7 +326,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
             ((System.ComponentModel.ISupportInitialize)(this.WebView)).BeginInit();
             this.SuspendLayout();
             this.WebView.AllowExternalDrop = true;
-            this.WebView.SellezonProperties = null;
+            this.WebView.CreationProperties = null;
             this.WebView.DefaultBackgroundColor = System.Drawing.Color.White;
             this.WebView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.WebView.Location = new System.Drawing.Point(0, 0);

@@ -106,7 +106,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 			var tempPath = FileUtilities.GetUniqueFileName(Path.GetTempPath(), sysModuleReport.Caption, ".docx");
 
 			try {
-				using (var response = сonnection.GetReadStream(sysModuleReport, "File", new DataServiceRequestArgs())) {
+				using (var response = сonnection.GetReadStream(sysModuleReport, new DataServiceRequestArgs())) {
 					using (var stream = File.Create(tempPath.ToString())) {
 						response.Stream.CopyTo(stream);
 						stream.Close();
@@ -351,7 +351,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 				// share mode would fail to open it while the document is loaded.
 				using (var documentStream = new FileStream(Globals.ThisAddIn.Application.ActiveDocument.FullName,
 						FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-					сonnection.SetSaveStream(sysModuleModel, "File", documentStream, true, new DataServiceRequestArgs {
+					сonnection.SetSaveStream(sysModuleModel, documentStream, true, new DataServiceRequestArgs {
 						ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml"
 					});
 					сonnection.SaveChanges();

@@ -1,7 +1,6 @@
 namespace Norlelia.Common.Serialization
 {
 	using System;
-	using Norlelia.Common.Utilities;
 
 	/// <summary>
 	/// Serializes / Deserializes objects in binary form.

@@ -30,6 +30,7 @@ namespace Norlelia.Core.Campaign
 		MoveAudience,
 		Transition,
 		SyncTask,
-		AsyncTask
+		AsyncTask,
+		StartEvent
 	}
 }

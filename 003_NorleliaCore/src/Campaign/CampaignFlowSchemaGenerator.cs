@@ -209,8 +209,8 @@ namespace Norlelia.Core.Campaign
 			if (!flowElements.Any()) {
 				return resultElement;
 			}
-			foreach (var flowElement in flowElements) {
-				flowSchema.Add(flowElement);
+			foreach (var element in flowElements) {
+				flowSchema.Add(element);
 			}
 			// With several elements the previous step fans out through a gateway and they join
 			// again at a second one; an existing gateway is reused instead of opening a new one.
@@ -258,8 +258,8 @@ namespace Norlelia.Core.Campaign
 			if (!flowElements.Any()) {
 				return;
 			}
-			foreach (var flowElement in flowElements) {
-				flowSchema.Add(flowElement);
+			foreach (var element in flowElements) {
+				flowSchema.Add(element);
 			}
 			if (flowElements.Count() > 1) {
 				if (resultElement.BpmnElementName != "PG") {
@@ -310,6 +310,13 @@ namespace Norlelia.Core.Campaign
 		#endregion
 
 		#region Methods: Public
+
+		/// <summary>
+		/// Generates the flow schema for the current time.
+		/// </summary>
+		public override FlowSchema Generate() {
+			return Generate(DateTime.UtcNow);
+		}
 
 		/// <summary>
 		/// Генерирует схему потока кампании на заданную дату

@@ -80,7 +80,7 @@ namespace Norlelia.Core.Campaign
 		internal DateTime GetNextJobUtcFireTime(CampaignSchema schema, DateTime? previousFireTime) {
 			var startFlows = schema.FlowElements.Where(x => x.ElementType == CampaignSchemaElementType.Transition);
 			bool haveNonConditionalElement = schema.FlowElements.Any(
-				x => x.ElementType == CampaignSchemaElementType.Sequence && !x.Outgoings.Any());
+				x => x.ElementType == CampaignSchemaElementType.StartEvent && !x.Outgoings.Any());
 			bool isFirstStart = !previousFireTime.HasValue;
 			// A previous fire time is used as the reference as given, without rounding; only the
 			// current clock is rounded here.

@@ -377,6 +377,13 @@ namespace Norlelia.Core.Campaign
 		/// <inheritdoc />
 		public override void SynchronizeParameters() {}
 
+		/// <summary>
+		/// The parent of a campaign schema is always the default schema, so it is never changed.
+		/// </summary>
+		public bool AssignParentSchema(CampaignSchema parentSchema) {
+			return false;
+		}
+
 		/// <inheritdoc cref = "ProcessSchema" />
 		public override object Clone() {
 			return new CampaignSchema(this);

@@ -8,8 +8,8 @@ namespace Norlelia.Core.CodeGeneration
 	using System.Reflection;
 	using System.Text;
 	using System.Configuration;
-	using Common.Logging;
-	using Microsoft.CodeDom.Providers.DotNetCompilerPlatform;
+	using global::Common.Logging;
+	using Microsoft.CSharp;
 	using System.Linq;
 	using Norlelia.Common;
 

@@ -287,13 +287,4 @@ namespace Norlelia.Core.CodeGeneration
 		#endregion
 	}
 
-	#region Enum: IntelliSenseExtMode
-
-	public enum IntelliSenseExtMode
-	{
-		General = 0,
-		Advanced = 1
-	}
-
-	#endregion
 }

@@ -545,7 +545,7 @@ namespace Norlelia.Core.Compilation {
 		#region Methods: Public
 
 		public CompilerResults CompileAssemblyFromFile(CompilerParameters parameters, params string[] fileNames) {
-			var csharpCodeProvider = new Microsoft.CodeDom.Providers.DotNetCompilerPlatform.CSharpCodeProvider();
+			var csharpCodeProvider = new Microsoft.CSharp.CSharpCodeProvider();
 			return csharpCodeProvider.CompileAssemblyFromFile(parameters, fileNames);
 		}
 

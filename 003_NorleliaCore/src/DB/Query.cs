@@ -273,8 +273,8 @@ namespace Norlelia.Core.DB
 			if (conditionStack != null) {
 				// Walks the source stack so that the copy has an open block to append And/Or
 				// conditions to.
-				foreach (QueryCondition condition in conditionStack) {
-					ConditionStack.Push(condition);
+				foreach (QueryCondition stackCondition in conditionStack) {
+					ConditionStack.Push(stackCondition);
 				}
 			}
 			RowCount = source.RowCount;

@@ -51,7 +51,7 @@ namespace Norlelia.Core.DcmProcess
 		/// flow failed to start.
 		/// </summary>
 		private Process Run(BaseProcessSchema schema, Guid schemaElementUId, Guid entityId) {
-			Process scope = _serviceProvider.CreateProcessComponentSet(UserConnection, schema);
+			ProcessComponentSet scope = _serviceProvider.CreateProcessComponentSet(UserConnection, schema);
 			FlowEngine flowEngine = CreateFlowEngine();
 			try {
 				flowEngine.RunProcess(scope, schemaElementUId, entityId);

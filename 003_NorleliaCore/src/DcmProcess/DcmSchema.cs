@@ -492,6 +492,14 @@ namespace Norlelia.Core.DcmProcess
 			writer.WriteFinishCollection();
 		}
 
+		/// <summary>
+		/// Makes <paramref name="parentSchema"/> the parent of the schema.
+		/// </summary>
+		public bool AssignParentSchema(DcmSchema parentSchema) {
+			ParentSchema = parentSchema;
+			return true;
+		}
+
 		public override object Clone() {
 			return new DcmSchema(this);
 		}

@@ -1,7 +1,6 @@
 using System;
 using Norlelia.Common;
 using Norlelia.Core.Factories;
-using Norlelia.Packaging;
 using System.IO;
 using Norlelia.Core.Configuration;
 namespace Norlelia.Core.DesignMode

@@ -2,7 +2,6 @@ using Norlelia.Common;
 using Norlelia.Configuration.SvnRepository;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.Packages;
-using Norlelia.Packaging;
 namespace Norlelia.Core.DesignMode
 {
 	internal interface ISourceControlOperationProvider

@@ -3,6 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 using Norlelia.Common;
+using Norlelia.Core.DB;
 
 namespace Norlelia.Core.Entities
 {

@@ -2,7 +2,6 @@ using System;
 using Norlelia.Common;
 using Norlelia.Core.Db;
 using Norlelia.Core.Factories;
-using Norlelia.Core.Packages.ConfigurationInstallers;
 using Norlelia.Core.Store;
 namespace Norlelia.Core.Packages
 {

@@ -6,7 +6,6 @@ using Norlelia.Common;
 using Norlelia.Common.Json;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.Metadata;
-using Norlelia.Core.Packages.Data;
 using Norlelia.Core.Store;
 using File = System.IO.File;
 using Norlelia.Configuration;

@@ -10,7 +10,7 @@ namespace Norlelia.Core.Packages
 	using System.IO;
 	using System.Linq;
 	using System.Runtime.CompilerServices;
-	using Common.Logging;
+	using global::Common.Logging;
 	using Norlelia.Common;
 	using Norlelia.Core.DesignMode;
 

@@ -11,7 +11,8 @@ namespace Norlelia.Core.Packages
 		Absent,
 		Virtual,
 		Present,
-		Configured
+		Configured,
+		Undefined
 	}
 
 	#endregion

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Norlelia.Common;
 using Norlelia.Core.Packages.Operations;
 using Norlelia.IO;
@@ -19,6 +21,8 @@ namespace Norlelia.Core.Packages
 		private readonly IDirectory _directory;
 
 		#endregion
+
+		public IEnumerable<Guid> InstalledPackageUIds { get; private set; } = new Guid[0];
 
 		#region Constructors: Public
 
@@ -46,6 +50,7 @@ namespace Norlelia.Core.Packages
 			IEnumerable<Package> packages = packageLoader.Load();
 			// Added packages are only staged here and are written by Save.
 			_packageManager.Add(packages);
+			InstalledPackageUIds = packages.Select(package => package.UId).ToList();
 			return _packageManager.Save(installOptions);
 		}
 

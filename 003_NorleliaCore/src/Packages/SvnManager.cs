@@ -16,7 +16,7 @@ namespace Norlelia.Core.Packages {
 	using System.Text.RegularExpressions;
 	using System.Threading;
 	using System.Web.Hosting;
-	using Common.Logging;
+	using global::Common.Logging;
 	using SharpSvn;
 	using SharpSvn.Security;
 	using Norlelia.Common;

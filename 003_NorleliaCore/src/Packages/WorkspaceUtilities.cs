@@ -6,7 +6,7 @@ namespace Norlelia.Core.Packages
 	using System.IO;
 	using System.Linq;
 	using System.Text.RegularExpressions;
-	using Common.Logging;
+	using global::Common.Logging;
 	using Norlelia.Common;
 	using Norlelia.Common.IO;
 	using Norlelia.Core;

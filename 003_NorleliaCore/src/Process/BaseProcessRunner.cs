@@ -2,7 +2,7 @@ namespace Norlelia.Core.Process
 {
 	#region Using
 
-	using Common.Logging;
+	using global::Common.Logging;
 	using Norlelia.Common;
 
 	#endregion

@@ -138,6 +138,34 @@ namespace Norlelia.Core.Process
 			}
 		}
 
+		/// <summary>
+		/// Returns the default (unconditional) outgoing flows of the element.
+		/// </summary>
+		public virtual IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows() {
+			return new ProcessSchemaSequenceFlow[0];
+		}
+
+		/// <summary>
+		/// Returns the default outgoing flows of the element that lead to <paramref name="flowNode"/>.
+		/// </summary>
+		public virtual IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows(ProcessSchemaFlowNode flowNode) {
+			return new ProcessSchemaSequenceFlow[0];
+		}
+
+		/// <summary>
+		/// Returns the conditional outgoing flows of the element.
+		/// </summary>
+		public virtual IEnumerable<ProcessSchemaConditionalFlow> GetOutgoingsConditionalFlows() {
+			return new ProcessSchemaConditionalFlow[0];
+		}
+
+		/// <summary>
+		/// Returns the conditional outgoing flows of the element that lead to <paramref name="flowNode"/>.
+		/// </summary>
+		public virtual IEnumerable<ProcessSchemaConditionalFlow> GetOutgoingsConditionalFlows(ProcessSchemaFlowNode flowNode) {
+			return new ProcessSchemaConditionalFlow[0];
+		}
+
 		public override void WriteMetaData(DataWriter writer) {
 			base.WriteMetaData(writer);
 			// Only the container UId is written here, and only when not empty.

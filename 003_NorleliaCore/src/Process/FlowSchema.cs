@@ -343,7 +343,7 @@ namespace Norlelia.Core.Process
 		{
 			base.WriteProperties(dataWriter);
 			dataWriter.WriteValue(SchemaUIdPropertyName, SchemaId, Guid.Empty);
-			dataWriter.WriteSerializableObjectValue(ParameterMappingsPropertyName, ParametersMapInfo);
+			dataWriter.WriteSerializableObjectValue(ParameterMappingsPropertyName, ParametersMapInfo, null);
 			// Elements are written before links so loading meets them in that order.
 			WriteFlowElements(dataWriter);
 			WriteSequenceFlows(dataWriter);

@@ -2,7 +2,6 @@ namespace Norlelia.Core.Process
 {
 	using System;
 	using System.Collections.Generic;
-	using Norlelia.Core.Process.Flow;
 	using Norlelia.Core;
 
 	/// <summary>

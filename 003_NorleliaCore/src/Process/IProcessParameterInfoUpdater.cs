@@ -2,7 +2,6 @@ namespace Norlelia.Core.Process
 {
 	using System;
 	using Norlelia.Common;
-	using Norlelia.Core.Process.Flow;
 
 	/// <summary>
 	/// Represents process element <see cref="ProcessParameterInfo"/> values updater.

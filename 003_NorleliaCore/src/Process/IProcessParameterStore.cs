@@ -2,6 +2,7 @@ namespace Norlelia.Core.Process
 {
 	using System;
 	using System.Collections.Generic;
+	using Norlelia.Common;
 
 	/// <summary>
 	/// Per-process parameter storage keyed by process UId and parameter path; typed setters and

@@ -170,7 +170,7 @@ namespace Norlelia.Core.Process
 
 		private static bool GetIsProcessParameterBinding(ProcessSchemaParameterValue parameterValue) {
 			string parameterValueString = parameterValue.Value;
-			string parameterMapData = BaseFlowSchemaGenerator<ProcessSchema>.GetParameterMapData(parameterValueString);
+			var parameterMapData = BaseFlowSchemaGenerator<ProcessSchema>.GetParameterMapData(parameterValueString);
 			return BaseFlowSchemaGenerator<ProcessSchema>.GetIsProcessParameterBinding(parameterMapData,
 				parameterValueString);
 		}

@@ -117,7 +117,7 @@ namespace Norlelia.Core.Process
 			metaItems.Add(this);
 		}
 
-		public virtual FlowElement CreateFlowElement(Core.FlowSchema flowSchema) {
+		public virtual FlowElement CreateFlowElement(FlowSchema flowSchema) {
 			throw new NotImplementedException();
 		}
 

@@ -15,7 +15,7 @@ namespace Norlelia.Core.Process
 	/// Values come from the parameter store first, then from defaults, scripts, localized
 	/// constants, macros or the raw string, in that order.
 	/// </summary>
-	public class ProcessParametersDataReader: DataReader
+	public partial class ProcessParametersDataReader: DataReader
 	{
 		#region Constructors: Internal
 

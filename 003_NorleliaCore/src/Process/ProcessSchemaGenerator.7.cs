@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using Norlelia.Core.CodeGeneration;
+using CodeGenerator = Norlelia.Core.CodeGeneration.CodeGenerator;
 using Norlelia.Common;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.DB;

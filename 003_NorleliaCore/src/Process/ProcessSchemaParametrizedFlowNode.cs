@@ -29,7 +29,7 @@ namespace Norlelia.Core.Process
 		public virtual ProcessSchemaParameterCollection Parameters {
 			get;
 			private set;
-		}
+		} = new ProcessSchemaParameterCollection();
 
 		#endregion
 

@@ -329,7 +329,7 @@ namespace Norlelia.Core.Process
 						var propertyFormulaType = "Func<" + propertyTypeAlias + ">";
 						var propertyFormulaField = new CodeGenerator.FieldToken(fieldName,
 							propertyFormulaType, GeneratorTokenVisibility.Private);
-						var propertyFormulaItem = new CodeGenerator.PropertyCollectionItem(
+						var propertyScriptItem = new CodeGenerator.PropertyCollectionItem(
 							propertyName,
 							propertyScriptTypeAlias,
 							isInherited,
@@ -339,7 +339,7 @@ namespace Norlelia.Core.Process
 							propertyScriptBody,
 							propertyFormulaField
 						);
-						propertyCollection.Add(propertyFormulaItem);
+						propertyCollection.Add(propertyScriptItem);
 						break;
 					case ProcessSchemaParameterValueSource.None:
 						if (propertyType == typeof (LocalizableString)) {

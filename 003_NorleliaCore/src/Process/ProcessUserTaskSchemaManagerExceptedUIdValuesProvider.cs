@@ -1,4 +1,4 @@
-using Norlelia.Core.process.configuration;
+using Norlelia.Core.Process.Configuration;
 
 namespace Norlelia.Core.Process
 {

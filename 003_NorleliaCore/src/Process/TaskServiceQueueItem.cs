@@ -11,7 +11,6 @@ namespace Norlelia.Core.Process
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core.Factories;
-	using Norlelia.Core.Process.Store;
 
 	/// <summary>
 	/// The task queue item object.

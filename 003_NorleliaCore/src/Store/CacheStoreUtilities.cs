@@ -266,7 +266,7 @@ namespace Norlelia.Core.Store
 		/// <param name="keys">Запрашиваемые ключи.</param>
 		/// <param name="rawGetValuesResult">Значения из кеш-хранилища.</param>
 		/// <returns>Адаптированные значения.</returns>
-		public static IDictionary<string, object> AdjustRawGetValuesResult(IEnumerable<string> keys,
+		public static IDictionary<string, object> AdjustRawGetValuesResult(this IEnumerable<string> keys,
 				IDictionary<string, object> rawGetValuesResult) {
 			string[] keysArray = keys.ToArray();
 			// A null result maps every requested key to null.

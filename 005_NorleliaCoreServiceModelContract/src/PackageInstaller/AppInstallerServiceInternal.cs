@@ -11,7 +11,6 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 	using Sellezo.ConfigurationActivityLog.Abstractions.Context;
 	using Sellezo.ConfigurationActivityLog.Abstractions.Models;
 	using Sellezo.FeatureToggling;
-	using Sellezo.Messaging.MessageBus.Loader;
 	using Norlelia.Common;
 	using Norlelia.Common.Threading;
 	using Norlelia.Core.Applications;
@@ -22,13 +21,10 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 	using Norlelia.Core.Applications.Abstractions.Packages;
 	using Norlelia.Core.Applications.Abstractions.Validators;
 	using Norlelia.Core.Applications.Abstractions.WebAPI;
-	using Norlelia.Core.Applications.Sellezon;
 	using Norlelia.Core.Applications.Installation;
 	using Norlelia.Core.Applications.Marketplace;
 	using Norlelia.Core.Applications.Packages;
-	using Norlelia.Core.Applications.Synchronization;
 	using Norlelia.Core.Configuration;
-	using Norlelia.Core.Configuration.Files;
 	using Norlelia.Core.Factories;
 	using Norlelia.Core.Packages;
 	using Norlelia.Core.Packages.Operations;
@@ -152,7 +148,7 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 					&& getIdResult.ExistsOnMarketplace
 					&& !getIdResult.MarketplaceAppId.IsNullOrEmpty();
 			} catch (Exception e) {
-				var exceptionMessage = _securePathUtilities.RemoveLocalPath(e.ToString());
+				var exceptionMessage = _securePathUtilities.RemoveLocalTempPath(e.ToString());
 				LogWarn("AppInstallerService.Message.GetMarketplaceAppIdError", request.AppCode, request.AppFileName, exceptionMessage);
 			}
 			marketplaceAppId = getMarketplaceIdResultFetched ? getIdResult.MarketplaceAppId : null;
@@ -386,7 +382,7 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 				}
 				LogInfo("AppInstallerService.Message.AddingTrialLicense");
 				AddTrialLicenseResult result = webLicRequest.AddTrialLicense(licManager.CustomerId, appInfo.Code);
-				if (result == AddTrialLicenseResult.Success || result == AddTrialLicenseResult.ActiveLicAlreadyExists) {
+				if (result == AddTrialLicenseResult.Added || result == AddTrialLicenseResult.ActiveLicAlreadyExists) {
 					LogInfo("AppInstallerService.Message.TrialLicenseAdded");
 					LoadTrialLicense(licManager, webLicRequest);
 					return result;

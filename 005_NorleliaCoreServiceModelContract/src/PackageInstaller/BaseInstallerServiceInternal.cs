@@ -1,7 +1,7 @@
 namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 {
 	using System;
-	using Common.Logging;
+	using global::Common.Logging;
 	using Norlelia.Common;
 	using Norlelia.Common.IO;
 	using Norlelia.Core.Applications.Abstractions.Packages;
@@ -77,7 +77,7 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 		private void LogError(Exception exception)
 		{
 			// Local paths are stripped from the exception text before it is written to the log.
-			string message = _securePathUtilities.RemoveLocalPath(exception.ToString());
+			string message = _securePathUtilities.RemoveLocalTempPath(exception.ToString());
 			Log.Error(message);
 		}
 

@@ -2,7 +2,6 @@ namespace Norlelia.Core.ServiceModelContract.ExpressionEngine.Models
 {
 	using System;
 	using System.Runtime.Serialization;
-	using Norlelia.Core.ExpressionEngine.Models;
 
 	[DataContract]
 	public class ExpressionExecutionItem

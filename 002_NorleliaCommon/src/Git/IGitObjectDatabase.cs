@@ -1,0 +1,14 @@
+using System;
+
+namespace Norlelia.Common.Git {
+	/// <summary>
+	/// Declares only the object members.
+	/// </summary>
+	public interface IGitObjectDatabase {
+
+		bool Equals(object obj);
+		int GetHashCode();
+		Type GetType();
+		string ToString();
+	}
+}

@@ -1,0 +1,58 @@
+using System.CodeDom.Compiler;
+using System.Data.Services.Common;
+using System.ComponentModel;
+
+namespace Norlelia.Tools.MSWordReportDesigner.QualeTorServiceReference
+{
+    /// <summary>
+    /// Entity of the data service set "SysModuleReportTypeCollection", with the properties the add-in reads.
+    /// </summary>
+    [EntitySetAttribute("SysModuleReportTypeCollection")]
+    [DataServiceKeyAttribute("Id")]
+    public class SysModuleReportType : INotifyPropertyChanged
+    {
+        [GeneratedCodeAttribute("System.Data.Services.Design", "1.0.0")]
+        public System.Guid Id
+        {
+            get
+            {
+                return _Id;
+            }
+            set
+            {
+                _Id = value;
+                OnPropertyChanged("Id");
+            }
+        }
+        [GeneratedCodeAttribute("System.Data.Services.Design", "1.0.0")]
+        private System.Guid _Id;
+
+        [GeneratedCodeAttribute("System.Data.Services.Design", "1.0.0")]
+        public string Name
+        {
+            get
+            {
+                return _Name;
+            }
+            set
+            {
+                _Name = value;
+                OnPropertyChanged("Name");
+            }
+        }
+        [GeneratedCodeAttribute("System.Data.Services.Design", "1.0.0")]
+        private string _Name;
+
+        [GeneratedCodeAttribute("System.Data.Services.Design", "1.0.0")]
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        [GeneratedCodeAttribute("System.Data.Services.Design", "1.0.0")]
+        protected virtual void OnPropertyChanged(string property)
+        {
+            if ((this.PropertyChanged != null))
+            {
+                this.PropertyChanged(this, new PropertyChangedEventArgs(property));
+            }
+        }
+    }
+}

@@ -1,0 +1,2 @@
+-- Query builder tables (tests/Norlelia.Tests/CoreDB): the tests read and change rows of the platform's own
+-- "Contact" and "Account" tables, which 20-core-start.sql creates; this file creates no table of its own.
