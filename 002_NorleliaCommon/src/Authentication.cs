@@ -49,7 +49,7 @@ namespace Norlelia.Common
 			return hash;
 		}
 
-		public static string GetUserStateHash(IDataReader dataReader, bool checkPasswordAge = false) {
+		public static string GetUserStateHash(this IDataReader dataReader, bool checkPasswordAge = false) {
 			var id = DBUtilities.GetColumnValue<Guid>(dataReader, "Id");
 			var name = DBUtilities.GetColumnValue<string>(dataReader, "Name");
 			var password = DBUtilities.GetColumnValue<string>(dataReader, "UserPassword");

@@ -18,7 +18,7 @@ namespace Norlelia.Common
 		/// Returns the value of the column <paramref name="columnName"/> of the current row converted to
 		/// <typeparamref name="T"/>; the default of <typeparamref name="T"/> for a database null.
 		/// </summary>
-		public static T GetColumnValue<T>(IDataReader dataReader, string columnName) {
+		public static T GetColumnValue<T>(this IDataReader dataReader, string columnName) {
 			ValidateUtilities.CheckArgumentNull(dataReader, nameof(dataReader));
 			object value = dataReader.GetValue(dataReader.GetOrdinal(columnName));
 			if (value == null || value is DBNull) {
@@ -41,9 +41,40 @@ namespace Norlelia.Common
 		/// Returns the binary value of the column <paramref name="columnName"/> as a stream; null for
 		/// a database null.
 		/// </summary>
-		public static Stream GetStreamValue(IDataReader dataReader, string columnName) {
+		public static Stream GetStreamValue(this IDataReader dataReader, string columnName) {
 			byte[] bytes = GetColumnValue<byte[]>(dataReader, columnName);
 			return bytes == null ? null : new MemoryStream(bytes);
+		}
+
+		/// <summary>
+		/// Reads the remaining rows of the reader into a new table named <paramref name="tableName"/>.
+		/// </summary>
+		public static DataTable ReadToDataTable(this IDataReader dataReader, string tableName) {
+			ValidateUtilities.CheckArgumentNull(dataReader, nameof(dataReader));
+			var dataTable = new DataTable(tableName);
+			dataTable.Load(dataReader);
+			return dataTable;
+		}
+
+		/// <summary>
+		/// Returns true when <paramref name="value"/> is null or <see cref="DBNull"/>.
+		/// </summary>
+		public static bool GetIsNullOrDBNullValue(this object value) {
+			return value == null || value is DBNull;
+		}
+
+		/// <summary>
+		/// Reads the remaining rows of the reader and returns the values of the column
+		/// <paramref name="columnName"/>, in row order.
+		/// </summary>
+		public static System.Collections.Generic.List<T> GetAllColumnValues<T>(this IDataReader dataReader,
+				string columnName) {
+			ValidateUtilities.CheckArgumentNull(dataReader, nameof(dataReader));
+			var values = new System.Collections.Generic.List<T>();
+			while (dataReader.Read()) {
+				values.Add(GetColumnValue<T>(dataReader, columnName));
+			}
+			return values;
 		}
 
 		#endregion

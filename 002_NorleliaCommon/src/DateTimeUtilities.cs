@@ -63,7 +63,7 @@ namespace Norlelia.Common
 		/// useSpecifiedKind keeps only the Utc kind; Local and Unspecified inputs come back
 		/// Unspecified.
 		/// </summary>
-		public static DateTime DateTimeToDate(DateTime value, int dayOffset = 0, bool useSpecifiedKind = false) {
+		public static DateTime DateTimeToDate(this DateTime value, int dayOffset = 0, bool useSpecifiedKind = false) {
 			// NOTE: DateTime.Date strips kind, so create new instance directly
 			var result = new DateTime(value.Year, value.Month, value.Day);
 			if (useSpecifiedKind && value.Kind == DateTimeKind.Utc) {
@@ -183,7 +183,7 @@ namespace Norlelia.Common
 		/// </summary>
 		/// <param name="dateTime">Source DateTime.</param>
 		/// <returns>Date and time up to the multilation of seconds.</returns>
-		public static DateTime GetDateTimeTillSeconds(DateTime dateTime) {
+		public static DateTime GetDateTimeTillSeconds(this DateTime dateTime) {
 			return dateTime.AddTicks( -( dateTime.Ticks % TimeSpan.TicksPerSecond ) );
 		}
 

@@ -35,6 +35,20 @@ namespace Norlelia.Common
 			return (TValue)Convert.ChangeType(value, targetType, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>
+		/// Returns the value of <paramref name="key"/>; when the key is missing, a new
+		/// <typeparamref name="TValue"/> is added under it first.
+		/// </summary>
+		public static TValue ForceGetValue<TKey, TValue>(this IDictionary<TKey, TValue> source, TKey key)
+				where TValue : new() {
+			ValidateUtilities.CheckArgumentNull(source, nameof(source));
+			if (!source.TryGetValue(key, out TValue value)) {
+				value = new TValue();
+				source.Add(key, value);
+			}
+			return value;
+		}
+
 		#endregion
 
 	}

@@ -438,7 +438,7 @@ namespace Norlelia.Common {
 		/// </summary>
 		/// <param name="source">Строка, по которым датся расчет хэш-кода.</param>
 		/// <returns>MD5-код строки data.</returns>
-		public static string GetMD5HashFromString(string source) {
+		public static string GetMD5HashFromString(this string source) {
 			// The string is hashed as UTF-16LE bytes, so the result differs from the hash of the
 			// same text stored as UTF-8.
 			return GetMD5Hash(Encoding.Unicode.GetBytes(source));

@@ -33,6 +33,13 @@ namespace Norlelia.Common
 			return value == null || value.Value == Guid.Empty;
 		}
 
+		/// <summary>
+		/// Returns true when <paramref name="value"/> has no value, i.e. is <see cref="Guid.Empty"/>.
+		/// </summary>
+		public static bool ValueIsNullOrEmpty(this Guid value) {
+			return value == Guid.Empty;
+		}
+
 		#endregion
 
 	}

@@ -865,7 +865,7 @@ namespace Norlelia.Common
 			}
 		}
 
-		internal void ClearCultureValues() {
+		public void ClearCultureValues() {
 			lock (_cultureValues) {
 				// CultureValues is a snapshot, so ClearCultureValue can write to the dictionary
 				// during the loop. The nested lock is re-entered by the same thread.

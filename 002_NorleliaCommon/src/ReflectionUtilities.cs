@@ -71,7 +71,7 @@ namespace Norlelia.Common
 		/// Returns the value of the property <paramref name="propertyName"/> of <paramref name="source"/>.
 		/// </summary>
 		/// <exception cref="ItemNotFoundException">The object has no such property.</exception>
-		public static object GetPropertyValue(object source, string propertyName) {
+		public static object GetPropertyValue(this object source, string propertyName) {
 			return GetProperty(source, propertyName).GetValue(source, null);
 		}
 
@@ -87,7 +87,7 @@ namespace Norlelia.Common
 		/// Gets the value of the property <paramref name="propertyName"/> of <paramref name="source"/>;
 		/// false when the object has no such property.
 		/// </summary>
-		public static bool TryGetPropertyValue(object source, string propertyName, out object value) {
+		public static bool TryGetPropertyValue(this object source, string propertyName, out object value) {
 			PropertyInfo property = source?.GetType().GetProperty(propertyName,
 				BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			value = property?.GetValue(source, null);
@@ -112,7 +112,7 @@ namespace Norlelia.Common
 		/// Returns the value of <paramref name="property"/> of <paramref name="source"/>, through a
 		/// non-public getter too.
 		/// </summary>
-		public static object ForceGetValue(PropertyInfo property, object source) {
+		public static object ForceGetValue(this PropertyInfo property, object source) {
 			ValidateUtilities.CheckArgumentNull(property, nameof(property));
 			MethodInfo getter = property.GetGetMethod(true);
 			return getter == null ? null : getter.Invoke(source, null);
@@ -122,7 +122,7 @@ namespace Norlelia.Common
 		/// Returns the value at the property path <paramref name="path"/> ("Property.Nested") of
 		/// <paramref name="source"/>; null when a value on the way is null.
 		/// </summary>
-		public static object GetPropertyValueByPath(object source, string path) {
+		public static object GetPropertyValueByPath(this object source, string path) {
 			ValidateUtilities.CheckArgumentNullOrEmpty(path, nameof(path));
 			object value = source;
 			foreach (string propertyName in path.Split('.')) {
@@ -132,6 +132,23 @@ namespace Norlelia.Common
 				value = GetPropertyValue(value, propertyName);
 			}
 			return value;
+		}
+
+		/// <summary>
+		/// Returns the property that <paramref name="expression"/> reads, e.g. <c>x => x.Name</c>.
+		/// </summary>
+		/// <exception cref="ArgumentException">The expression does not read a property.</exception>
+		public static PropertyInfo GetPropertyInfo<TSource, TValue>(this Expression<Func<TSource, TValue>> expression) {
+			ValidateUtilities.CheckArgumentNull(expression, nameof(expression));
+			Expression body = expression.Body;
+			if (body is UnaryExpression unaryExpression && unaryExpression.NodeType == ExpressionType.Convert) {
+				body = unaryExpression.Operand;
+			}
+			if (body is MemberExpression memberExpression && memberExpression.Member is PropertyInfo propertyInfo) {
+				return propertyInfo;
+			}
+			throw new ArgumentException(string.Format("Expression '{0}' does not refer to a property.", expression),
+				nameof(expression));
 		}
 
 		/// <summary>

@@ -14,6 +14,11 @@ namespace Norlelia.Common
 		#region Properties: Public
 
 		/// <summary>
+		/// Identifier of the resource.
+		/// </summary>
+		public Guid Id { get; set; }
+
+		/// <summary>
 		/// String value of the resource.
 		/// </summary>
 		public string StringValue { get; set; }
@@ -22,6 +27,11 @@ namespace Norlelia.Common
 		/// Image value of the resource.
 		/// </summary>
 		public NorleliaImage ImageValue { get; set; }
+
+		/// <summary>
+		/// Content of a resource that is kept as a file.
+		/// </summary>
+		public byte[] FileValue { get; set; }
 
 		#endregion
 

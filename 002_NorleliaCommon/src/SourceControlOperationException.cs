@@ -12,6 +12,20 @@ namespace Norlelia.Common
 	public class SourceControlOperationException : Exception
 	{
 
+		#region Properties: Public
+
+		/// <summary>
+		/// The first cause of the failure as the source control client reported it.
+		/// </summary>
+		public Exception RootCause { get; set; }
+
+		/// <summary>
+		/// The error code of the source control client (e.g. "SVN_ERR_RA_ILLEGAL_URL").
+		/// </summary>
+		public string SvnErrorCode { get; set; }
+
+		#endregion
+
 		#region Constructors: Protected
 
 		protected SourceControlOperationException(SerializationInfo info, StreamingContext context)

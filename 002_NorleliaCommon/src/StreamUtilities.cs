@@ -1,5 +1,6 @@
 namespace Norlelia.Common
 {
+	using System;
 	using System.IO;
 	using System.Text;
 
@@ -46,7 +47,7 @@ namespace Norlelia.Common
 		/// <summary>
 		/// Returns true when <paramref name="stream"/> is null or has no data.
 		/// </summary>
-		public static bool IsNullOrEmpty(Stream stream) {
+		public static bool IsNullOrEmpty(this Stream stream) {
 			return stream == null || stream == Stream.Null || (stream.CanSeek && stream.Length == 0);
 		}
 
@@ -54,7 +55,7 @@ namespace Norlelia.Common
 		/// Copies the whole of <paramref name="source"/> into <paramref name="target"/> and leaves the
 		/// position of <paramref name="source"/> where it was; <paramref name="target"/> is rewound.
 		/// </summary>
-		public static void Write(Stream source, Stream target) {
+		public static void Write(this Stream source, Stream target) {
 			ValidateUtilities.CheckArgumentNull(source, nameof(source));
 			ValidateUtilities.CheckArgumentNull(target, nameof(target));
 			long position = source.CanSeek ? source.Position : 0;
@@ -68,6 +69,17 @@ namespace Norlelia.Common
 			if (target.CanSeek) {
 				target.Position = 0;
 			}
+		}
+
+		/// <summary>
+		/// Writes the bytes that <paramref name="getBytes"/> gives for <paramref name="value"/> to
+		/// <paramref name="stream"/> at its current position.
+		/// </summary>
+		public static void Write(this Stream stream, string value, Func<string, byte[]> getBytes) {
+			ValidateUtilities.CheckArgumentNull(stream, nameof(stream));
+			ValidateUtilities.CheckArgumentNull(getBytes, nameof(getBytes));
+			byte[] bytes = getBytes(value ?? string.Empty);
+			stream.Write(bytes, 0, bytes.Length);
 		}
 
 		#endregion

@@ -68,21 +68,36 @@ namespace Norlelia.Common
 		/// Joins <paramref name="first"/> and <paramref name="second"/> with <paramref name="separator"/>,
 		/// leaving out an empty one.
 		/// </summary>
-		public static string ConcatIfNotEmpty(string first, string second, string separator) {
+		public static string ConcatIfNotEmpty(this string first, string second, string separator) {
 			return ConcatIfNotEmpty(new[] { first, second }, separator);
 		}
 
 		/// <summary>
 		/// Joins the items of <paramref name="source"/> with ", ".
 		/// </summary>
-		public static string Concat(IEnumerable<string> source) {
+		public static string Concat(this IEnumerable<string> source) {
 			return string.Join(", ", source);
+		}
+
+		/// <summary>
+		/// Joins the items of <paramref name="source"/> with <paramref name="separator"/>, each item
+		/// written through <paramref name="itemFormat"/> (e.g. "\"{0}\"").
+		/// </summary>
+		public static string Concat(this IEnumerable<string> source, string separator, string itemFormat) {
+			var sb = new StringBuilder();
+			foreach (string item in source) {
+				if (sb.Length > 0) {
+					sb.Append(separator);
+				}
+				sb.AppendFormat(itemFormat, item);
+			}
+			return sb.ToString();
 		}
 
 		/// <summary>
 		/// Appends <paramref name="value"/> to <paramref name="sb"/> when <paramref name="sb"/> is not empty.
 		/// </summary>
-		public static StringBuilder AppendIfNotEmpty(StringBuilder sb, string value) {
+		public static StringBuilder AppendIfNotEmpty(this StringBuilder sb, string value) {
 			if (sb.Length > 0) {
 				sb.Append(value);
 			}
@@ -157,8 +172,15 @@ namespace Norlelia.Common
 		/// Returns true when <paramref name="source"/> is an identifier in any of the forms
 		/// <see cref="Guid"/> parses.
 		/// </summary>
-		public static bool IsValidGuid(string source) {
+		public static bool IsValidGuid(this string source) {
 			return Guid.TryParse(source, out Guid _);
+		}
+
+		/// <summary>
+		/// Formats <paramref name="format"/> with <paramref name="args"/>, as <see cref="string.Format(string, object[])"/>.
+		/// </summary>
+		public static string FormatWith(this string format, params object[] args) {
+			return string.Format(format, args);
 		}
 
 		/// <summary>
@@ -280,10 +302,72 @@ namespace Norlelia.Common
 		}
 
 		/// <summary>
+		/// Returns true when <paramref name="source"/> has a character that is not white space.
+		/// </summary>
+		public static bool IsNotNullOrWhiteSpace(this string source) {
+			return !string.IsNullOrWhiteSpace(source);
+		}
+
+		/// <summary>
+		/// Returns the part of <paramref name="source"/> after the first <paramref name="value"/>;
+		/// the whole string when <paramref name="value"/> is not in it.
+		/// </summary>
+		public static string RightOf(this string source, string value) {
+			int index = source.IndexOf(value, StringComparison.Ordinal);
+			return index < 0 ? source : source.Substring(index + value.Length);
+		}
+
+		/// <summary>
+		/// Returns the part of <paramref name="source"/> before the first <paramref name="value"/>;
+		/// the whole string when <paramref name="value"/> is not in it.
+		/// </summary>
+		public static string LeftOf(this string source, string value) {
+			int index = source.IndexOf(value, StringComparison.Ordinal);
+			return index < 0 ? source : source.Substring(0, index);
+		}
+
+		/// <summary>
+		/// Replaces the last occurrence of <paramref name="oldValue"/> in <paramref name="source"/> with
+		/// <paramref name="newValue"/>; the string stays as it is when <paramref name="oldValue"/> is not in it.
+		/// </summary>
+		public static string ReplaceLastInstanceOf(this string source, string oldValue, string newValue) {
+			if (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(oldValue)) {
+				return source;
+			}
+			int index = source.LastIndexOf(oldValue, StringComparison.Ordinal);
+			return index < 0
+				? source
+				: source.Substring(0, index) + newValue + source.Substring(index + oldValue.Length);
+		}
+
+		/// <summary>
+		/// Splits <paramref name="source"/> into its lines ("\r\n", "\n" or "\r" end a line).
+		/// </summary>
+		public static IEnumerable<string> SplitToLines(this string source) {
+			if (source == null) {
+				yield break;
+			}
+			using (var reader = new StringReader(source)) {
+				string line;
+				while ((line = reader.ReadLine()) != null) {
+					yield return line;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Returns a stream that holds <paramref name="source"/> in UTF-8.
 		/// </summary>
 		public static Stream ToStream(this string source) {
 			return new MemoryStream(Encoding.UTF8.GetBytes(source ?? string.Empty));
+		}
+
+		/// <summary>
+		/// Returns a stream that holds <paramref name="source"/> in <paramref name="encoding"/>.
+		/// </summary>
+		public static Stream ToStream(this string source, Encoding encoding) {
+			ValidateUtilities.CheckArgumentNull(encoding, nameof(encoding));
+			return new MemoryStream(encoding.GetBytes(source ?? string.Empty));
 		}
 
 		#endregion

@@ -2,6 +2,7 @@ namespace Norlelia.Common
 {
 	using System;
 	using System.Collections;
+	using System.Collections.Generic;
 
 	#region Class: ValidateUtilities
 
@@ -16,7 +17,7 @@ namespace Norlelia.Common
 		/// <summary>
 		/// Throws <see cref="ArgumentNullException"/> when <paramref name="value"/> is null.
 		/// </summary>
-		public static void CheckArgumentNull(object value, string paramName) {
+		public static void CheckArgumentNull(this object value, string paramName) {
 			if (value == null) {
 				throw new ArgumentNullException(paramName);
 			}
@@ -35,8 +36,18 @@ namespace Norlelia.Common
 		/// Throws <see cref="ArgumentNullOrEmptyException"/> when the collection <paramref name="value"/>
 		/// is null or has no items.
 		/// </summary>
-		public static void CheckArgumentNullOrEmpty(ICollection value, string paramName) {
-			if (value == null || value.Count == 0) {
+		public static void CheckArgumentNullOrEmpty(IEnumerable value, string paramName) {
+			if (CollectionUtilities.IsNullOrEmpty(value)) {
+				throw new ArgumentNullOrEmptyException(paramName);
+			}
+		}
+
+		/// <summary>
+		/// Throws <see cref="ArgumentNullOrEmptyException"/> when the sequence <paramref name="value"/>
+		/// is null or has no items.
+		/// </summary>
+		public static void CheckArgumentNullOrEmpty<T>(IEnumerable<T> value, string paramName) {
+			if (CollectionUtilities.IsNullOrEmpty(value)) {
 				throw new ArgumentNullOrEmptyException(paramName);
 			}
 		}

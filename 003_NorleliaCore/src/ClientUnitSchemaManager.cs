@@ -7,7 +7,6 @@ namespace Norlelia.Core
 	using System.Reflection;
 	using System.Text;
 	using Norlelia.Common;
-	using Norlelia.Configuration;
 	using Norlelia.Core.CodeGeneration;
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DB;

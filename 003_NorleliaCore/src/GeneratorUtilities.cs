@@ -915,7 +915,7 @@ namespace Norlelia.Core
 		public static string GetByteArrayStringForCodeGeneration(string source) {
 			// A null source is zipped as empty text, so the output is always a valid array
 			// initializer.
-			byte[] byteSource = CompressionUtilities.Zip(Encoding.UTF8.GetBytes(source ?? string.Empty));
+			byte[] byteSource = new CompressionUtilities().Zip(Encoding.UTF8.GetBytes(source ?? string.Empty));
 			return "new byte[] { " + byteSource.GetItemsString(",") + " }";
 		}
 		/// <summary>

@@ -21,7 +21,6 @@ namespace Norlelia.Core
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
     using Norlelia.Core.Store;
-	using Norlelia.Core.DataTemplates;
 	using Norlelia.Core.Factories;
 	using Norlelia.Core.Process;
 	using Norlelia.Core.DcmProcess;

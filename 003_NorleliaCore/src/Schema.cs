@@ -610,6 +610,13 @@ namespace Norlelia.Core
 		}
 
 		/// <summary>
+		/// Searching for a member of the diagram by the listed find methods.
+		/// </summary>
+		protected static MetaItem FindItem<T>(T arg, params Func<T, MetaItem>[] methods) {
+			return FindItem(arg, (IEnumerable<Func<T, MetaItem>>)methods);
+		}
+
+		/// <summary>
 		/// Reads schema details from reader.
 		/// </summary>
 		/// <param name="reader">Designer.</param>
@@ -945,6 +952,24 @@ namespace Norlelia.Core
 					caption.GetCultureValue(culture) + " " + index);
 			}
 			return caption;
+		}
+
+		/// <summary>
+		/// Returns the first index, counting from 1, at which the name prefix followed by the index names no
+		/// item of the schema. For prefix "Method", with "Method1" taken, the result is 2.
+		/// </summary>
+		/// <param name="namePrefix">Name prefix.</param>
+		public virtual int GenerateItemUniqueIndex(string namePrefix) {
+			var metaItems = new List<IMetaItem>();
+			GetMetaItems(metaItems);
+			var names = new HashSet<string>(metaItems.Select(metaItem => metaItem.Name));
+			int index = 0;
+			string name;
+			do {
+				index++;
+				name = namePrefix + index.ToString(CultureInfo.InvariantCulture);
+			} while (names.Contains(name));
+			return index;
 		}
 
 		public virtual void SetUniqueNameAndCaptionForItem(IDesignItem item,

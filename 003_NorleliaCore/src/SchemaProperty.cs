@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Web;
 
 using Norlelia.Common;
-using Norlelia.Core.Caching;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.Entities;
 using Norlelia.Core.Process;
-using Norlelia.Core.Scheduler;
 using Norlelia.Core.Store;
 using Column = Norlelia.Core.DB.Column;
 
@@ -54,7 +52,7 @@ namespace Norlelia.Core
 				}
 				// Only an entity schema parent supplies a manager; otherwise the null result is
 				// cached and not looked up again until the setter is used.
-				var entitySchema = _parentMetaSchema as EntitySchema;
+				var entitySchema = ParentMetaSchema as EntitySchema;
 				if (entitySchema != null) {
 					_dataValueTypeManager = entitySchema.DataValueTypeManager;
 				}

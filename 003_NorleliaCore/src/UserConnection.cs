@@ -17,7 +17,6 @@ namespace Norlelia.Core
 	using System.DirectoryServices.Protocols;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Configuration;
-	using Norlelia.Core.DCM;
 	using Norlelia.Core.DcmProcess;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Entities.Events;
@@ -26,7 +25,6 @@ namespace Norlelia.Core
 	using Norlelia.Core.Process.Configuration;
 	using Norlelia.Core.Profiles;
 	using Norlelia.Core.Store;
-	using Norlelia.Core.Tools;
 
 	#region Class: UserConnection
 

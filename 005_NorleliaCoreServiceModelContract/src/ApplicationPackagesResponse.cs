@@ -134,7 +134,7 @@ namespace Norlelia.Core.ServiceModelContract
 		public InstallScriptDto[] BeforePackageUninstall { get; set; }
 
 		[DataMember(Name = "installType")]
-		public Common.SysPackageInstallType InstallType { get; set; }
+		public SysPackageInstallType InstallType { get; set; }
 
 		[DataMember(Name = "hotfixState")]
 		public Norlelia.Core.Packages.Editability.PackageHotfixState HotfixState

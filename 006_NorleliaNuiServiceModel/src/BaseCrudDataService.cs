@@ -9,7 +9,6 @@ namespace Norlelia.Nui.ServiceModel
 	using Core;
 	using Core.Configuration;
 	using Core.DB;
-	using Core.DI;
 	using Core.Entities;
 	using Core.Process;
 	using Core.ServiceModelContract;
@@ -17,6 +16,12 @@ namespace Norlelia.Nui.ServiceModel
 	using Extensions;
 	using Web.FileSecurity;
 	using DataValueType = DataContract.DataValueType;
+	using BaseResponse = Norlelia.Nui.ServiceModel.DataContract.BaseResponse;
+	using EntityCollection = Norlelia.Core.Entities.EntityCollection;
+	using EntitySchema = Norlelia.Core.Entities.EntitySchema;
+	using EntitySchemaColumn = Norlelia.Core.Entities.EntitySchemaColumn;
+	using FilterType = Norlelia.Nui.ServiceModel.DataContract.FilterType;
+	using IResponseWithProcessExecutionData = Norlelia.Nui.ServiceModel.DataContract.IResponseWithProcessExecutionData;
 
 	/// <summary>
 	/// Implementation of base CRUD operations.

@@ -2,7 +2,6 @@ namespace Norlelia.Nui.ServiceModel
 {
 	using System.Threading.Tasks;
 	using Norlelia.Core;
-	using Norlelia.Core.DI;
 	using Norlelia.Nui.ServiceModel.DataContract;
 	using Norlelia.Nui.ServiceModel.Extensions;
 	using Norlelia.Web.FileSecurity;

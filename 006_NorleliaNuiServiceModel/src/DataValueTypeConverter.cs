@@ -5,6 +5,7 @@ using Norlelia.Common.Json;
 using Norlelia.Core;
 using Norlelia.Nui.ServiceModel.DataContract;
 using Norlelia.Nui.ServiceModel.Extensions;
+using DataValueType = Norlelia.Nui.ServiceModel.DataContract.DataValueType;
 
 namespace Norlelia.Nui.ServiceModel
 {

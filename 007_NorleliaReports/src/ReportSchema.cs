@@ -382,6 +382,17 @@ namespace Norlelia.Reports
 		}
 
 		/// <summary>
+		/// Assigns the parent schema; returns false if it is already the parent.
+		/// </summary>
+		public bool AssignParentSchema(ReportSchema parentSchema) {
+			if (parentSchema != null && parentSchema.UId == ParentSchemaUId) {
+				return false;
+			}
+			ParentSchema = parentSchema;
+			return true;
+		}
+
+		/// <summary>
 		/// Writes metadata to the metadata writer.
 		/// </summary>
 		/// <param name="writer">The metadata writer.</param>

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Services.Client;
 using System.IO;
+using File = System.IO.File;
 using System.Linq;
 using System.Net;
 using System.Windows.Forms;

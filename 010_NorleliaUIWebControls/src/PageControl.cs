@@ -279,7 +279,7 @@ namespace Norlelia.UI.WebControls
 		/// </summary>
 		public Page AspPage {
 			get {
-				return Page;
+				return (Page)Page;
 			}
 		}
 

@@ -9,6 +9,7 @@ namespace Norlelia.UI.WebControls {
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
 	using Norlelia.Common;
+	using Norlelia.UI.WebControls.Controls;
 
 	#endregion
 

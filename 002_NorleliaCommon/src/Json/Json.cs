@@ -40,7 +40,7 @@ namespace Norlelia.Common.Json
 		/// Parses JSON text: an object gives <see cref="JObject"/>, an array <see cref="JArray"/>,
 		/// a simple value the value itself (string, long, double, bool, <see cref="DateTime"/>, null).
 		/// </summary>
-		public static object Deserialize(string value) {
+		public static object Deserialize(this string value) {
 			if (value == null) {
 				return null;
 			}
@@ -70,6 +70,13 @@ namespace Norlelia.Common.Json
 		/// </summary>
 		public static object Deserialize(string value, Type type, params JsonConverter[] converters) {
 			return JsonConvert.DeserializeObject(value, type, converters);
+		}
+
+		/// <summary>
+		/// Deserializes JSON text to a value of <paramref name="type"/> with the given <paramref name="converters"/>.
+		/// </summary>
+		public static object Deserialize(string value, Type type, System.Collections.Generic.IEnumerable<JsonConverter> converters) {
+			return JsonConvert.DeserializeObject(value, type, System.Linq.Enumerable.ToArray(converters));
 		}
 
 		/// <summary>

@@ -40,6 +40,13 @@ namespace Norlelia.IO
 		string[] GetFiles(string path, string searchPattern);
 
 		/// <summary>
+		/// Returns the paths of the files of the directory <paramref name="path"/> that match
+		/// <paramref name="searchPattern"/>, of its subdirectories too when <paramref name="searchOption"/>
+		/// says so.
+		/// </summary>
+		string[] GetFiles(string path, string searchPattern, System.IO.SearchOption searchOption);
+
+		/// <summary>
 		/// Returns the paths of the subdirectories of the directory <paramref name="path"/>.
 		/// </summary>
 		string[] GetDirectories(string path);

@@ -1,6 +1,5 @@
 using System;
 using Norlelia.Core.Process;
-using Norlelia.Core.Scheduler;
 
 namespace Norlelia.Core.Campaign
 {

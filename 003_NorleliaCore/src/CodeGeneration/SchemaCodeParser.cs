@@ -210,7 +210,7 @@ namespace Norlelia.Core.CodeGeneration
 			managers.Add("PageSchemaManager");
 			SchemaManagerProvider provider = userConnection.Workspace.SchemaManagerProvider;
 			foreach (string name in managers) {
-				SchemaManager schemaManager = provider.GetManager(name);
+				ISchemaManager schemaManager = provider.GetManager(name);
 				ISchemaManagerItem schemaDesignItem = schemaManager.FindDesignItem(userConnection, uid);
 				if (schemaDesignItem != null) {
 					var processBasedSchema = schemaDesignItem.Instance as Process.ProcessBasedSchema;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using Norlelia.Common;
-using Norlelia.Configuration;
 using Norlelia.Core;
 using Norlelia.Core.Packages;
 using Norlelia.Core.Packages.FileStorage;

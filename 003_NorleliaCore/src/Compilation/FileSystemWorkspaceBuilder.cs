@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using Norlelia.Common;
-using Norlelia.Configuration;
 using Norlelia.Core.DesignMode;
 using Norlelia.Core.Packages;
 using Norlelia.Core.Packages.FileStorage;

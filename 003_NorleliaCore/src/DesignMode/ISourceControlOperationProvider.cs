@@ -1,5 +1,4 @@
 using Norlelia.Common;
-using Norlelia.Configuration.SvnRepository;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.Packages;
 namespace Norlelia.Core.DesignMode

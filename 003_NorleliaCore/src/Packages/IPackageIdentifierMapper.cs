@@ -1,6 +1,5 @@
 using System;
 using Norlelia.Common;
-using Norlelia.Core.Db;
 using Norlelia.Core.Factories;
 using Norlelia.Core.Store;
 namespace Norlelia.Core.Packages

@@ -9,12 +9,9 @@ using Norlelia.Core.Metadata;
 using Norlelia.Core.Store;
 using File = System.IO.File;
 using Norlelia.Configuration;
-using Norlelia.Core.Workspaces;
 using System.Security.AccessControl;
 using Norlelia.Core.OperationLog;
-using Norlelia.Core.Tasks;
 using Norlelia.Core.Factories;
-using Norlelia.Core.Exceptions;
 using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages
 {

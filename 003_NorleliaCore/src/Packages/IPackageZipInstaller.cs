@@ -7,12 +7,9 @@ using Norlelia.Configuration;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.OperationLog;
 using Norlelia.Core.Store;
-using BaseSchemaDescriptor = Norlelia.Core.Metadata.SchemaDescriptor;
 using Norlelia.Core.DB;
 using Norlelia.Core.Factories;
 using Norlelia.Core.Metadata;
-using Ns = Norlelia.Core.Workspaces;
-using Norlelia.Core.Workspaces;
 using System.Runtime.Caching;
 using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages

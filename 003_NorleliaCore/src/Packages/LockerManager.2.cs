@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Norlelia.Common;
-using Norlelia.Core.Db;
 using Norlelia.Core.Factories;
 namespace Norlelia.Core.Packages
 {

@@ -302,7 +302,7 @@ namespace Norlelia.Core.Process
 				$"\"{parameter.DataValueType.Name}\"),");
 			// A user-input source value is left out of the initializer and keeps whatever the
 			// constructor sets. Every other source is written out in full.
-			if (parameter.SourceValue.Source != SourceValueSource.UserInput) {
+			if (parameter.SourceValue.Source != ProcessSchemaParameterValueSource.None) {
 				body.Add("\tSourceValue = " + GeneratorUtilities.GenerateValue(parameter.SourceValue, null,
 					parameter.SourceValue.GetType(), 4) + ",");
 			}

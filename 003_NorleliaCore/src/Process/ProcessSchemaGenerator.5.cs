@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Norlelia.Common;
 using Norlelia.Core;
-using Norlelia.Core.Caching;
 using Norlelia.Core.CodeGeneration;
 using Norlelia.Core.Factories;
 using Norlelia.Core.Process;

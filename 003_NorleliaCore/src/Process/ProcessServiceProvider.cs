@@ -4,11 +4,8 @@ namespace Norlelia.Core.Process {
 	using System;
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
-	using Norlelia.Core.Entities.Events;
 	using Norlelia.Core.Factories;
-	using Norlelia.Core.Notifications;
 	using Norlelia.Core.Process.Configuration;
-	using Norlelia.Core.Scheduler;
 	using Norlelia.Core.Store;
 
 	#endregion

@@ -679,6 +679,21 @@ namespace Norlelia.Core.Process
 		#region Methods: Public
 
 		/// <summary>
+		/// Creates the run-time user task of the schema from its compiled class.
+		/// </summary>
+		public virtual ProcessUserTask CreateProcessUserTask(UserConnection userConnection) {
+			System.Reflection.Assembly assembly = userConnection.Workspace.WorkspaceAssembly;
+			string typeName = ProcessUserTaskSchemaManager.Namespace + "." + Name;
+			Type userTaskType = assembly == null ? null : assembly.GetType(typeName, false);
+			if (userTaskType == null) {
+				throw new ItemNotFoundException(typeName);
+			}
+			var userTask = (ProcessUserTask)Activator.CreateInstance(userTaskType, userConnection);
+			userTask.SchemaUId = UId;
+			return userTask;
+		}
+
+		/// <summary>
 		/// Инициализирует информацию локализованных значений.
 		/// </summary>
 		/// <param name="resourceManagerName">Имя менеджера ресурсов.</param>

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Norlelia.Core.ServiceModelContract")]
-[assembly: InternalsVisibleTo("Norlelia.Nui.ServiceModel")]
 [assembly: InternalsVisibleTo("Norlelia.Tests")]
+[assembly: InternalsVisibleTo("Norlelia.Nui.ServiceModel")]

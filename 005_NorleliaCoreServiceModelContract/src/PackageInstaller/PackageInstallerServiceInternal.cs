@@ -4,7 +4,6 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 	using System.IO;
 	using System.Collections.Generic;
 	using Norlelia.Common;
-	using Norlelia.Core.DI;
 	using Norlelia.IO;
     using Norlelia.Core.Packages;
     using Norlelia.Core.Applications.Abstractions.Installation;

@@ -3,9 +3,7 @@ namespace Norlelia.Nui.ServiceModel.DataContract
 	using System.Collections.Generic;
 	using System.Runtime.Serialization;
 	using Nui.ServiceModel.DataContract.JsonConverters;
-	using Norlelia.Core.Collections;
 	using Norlelia.Core.ServiceModelContract;
-	using Norlelia.Nui.ServiceModel.DataContract.Query.Response;
 	using Newtonsoft.Json;
 
 	/// <summary>

@@ -28,5 +28,18 @@ namespace Norlelia.Nui.ServiceModel.DataContract
 			}
 			return byteArray;
 		}
+
+		/// <summary>
+		/// Content of a posted file; null when the request has no such file.
+		/// </summary>
+		public static byte[] ConvertFileToByteArray(ServiceStack.ServiceHost.IFile file) {
+			if (file == null) {
+				return null;
+			}
+			using (var memoryStream = new System.IO.MemoryStream()) {
+				file.InputStream.CopyTo(memoryStream);
+				return memoryStream.ToArray();
+			}
+		}
 	}
 }

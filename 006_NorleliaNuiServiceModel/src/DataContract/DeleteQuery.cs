@@ -1,7 +1,6 @@
 namespace Norlelia.Nui.ServiceModel.DataContract
 {
 	using Norlelia.Core.Entities;
-	using Norlelia.Nui.ServiceModel.DataContract.History;
 
 	#region DeleteQuery
 

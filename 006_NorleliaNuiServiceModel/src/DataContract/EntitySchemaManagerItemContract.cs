@@ -15,7 +15,7 @@ namespace Norlelia.Nui.ServiceModel.DataContract
 		/// </summary>
 		public EntitySchemaManagerItemContract() { }
 
-		public EntitySchemaManagerItemContract(ISchemaManagerItem<EntitySchema> item) : base(item) {
+		public EntitySchemaManagerItemContract(ISchemaManagerItem<Norlelia.Core.Entities.EntitySchema> item) : base(item) {
 			// Looked up by the name "IsVirtual", with false passed as the default value.
 			IsVirtual = item.ExtraProperties.FindValueByName("IsVirtual", false);
 		}

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 
 namespace Norlelia.Nui.ServiceModel.DataContract
 {
-	using Norlelia.Nui.ServiceModel.Filters;
 
 	/// <summary>
 	/// Response of filters request

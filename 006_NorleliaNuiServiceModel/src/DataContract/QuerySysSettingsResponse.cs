@@ -4,7 +4,6 @@ namespace Norlelia.Nui.ServiceModel.DataContract
 	using System.Runtime.Serialization;
 	using Nui.ServiceModel.DataContract.JsonConverters;
 	using Core.Entities;
-	using Norlelia.Nui.ServiceModel.History;
 
 	/// <summary>
 	/// Settings not found and settings the user may not read are listed apart from the values.

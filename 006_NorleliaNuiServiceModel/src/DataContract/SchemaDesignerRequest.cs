@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 
 namespace Norlelia.Nui.ServiceModel.DataContract
 {
-	using Norlelia.Web.FileSecurity.ServiceModel;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
 

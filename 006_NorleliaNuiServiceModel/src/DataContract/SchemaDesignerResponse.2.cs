@@ -267,6 +267,9 @@ namespace Norlelia.Nui.ServiceModel.DataContract
 		[DataMember(Name = "refreshClientUnitSchemaItems")]
 		public bool RefreshClientUnitSchemaItems { get; set; }
 
+		[DataMember(Name = "regenerateIncludeDependencySources")]
+		public bool RegenerateIncludeDependencySources { get; set; }
+
 		//Запросы на получение информации для дизайнера
 
 		[DataMember(Name = "buildPackageHierarchy")]

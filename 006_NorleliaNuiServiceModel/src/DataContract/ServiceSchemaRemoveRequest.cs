@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 namespace Norlelia.Nui.ServiceModel.DataContract
 {
 	using Common;
-	using ServiceModelTransfer;
 	
 	/// <summary>
 	/// Same shape as ServiceSchemaRequest; it identifies the service schema to remove.

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 namespace Norlelia.Nui.ServiceModel.DataContract
 {
 	using Common;
-	using ServiceModelTransfer;
 
 	/// <summary>
 	/// Request used to save a web service schema.

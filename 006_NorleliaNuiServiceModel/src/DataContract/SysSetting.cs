@@ -4,8 +4,6 @@ using System.Runtime.Serialization;
 namespace Norlelia.Nui.ServiceModel.DataContract
 {
 	using Norlelia.Core.ServiceModelContract;
-	using Norlelia.Nui.ServiceModel.Expressions;
-	using Norlelia.Web.FileSecurity.ServiceModel;
 
 	/// <summary>
 	/// Result of inserting a system setting; Id carries the identifier assigned to the new setting.

@@ -142,7 +142,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		/// Coarse mapping: e.g. "MediumText" gives Text and "Float2" gives Float. Text, entity and
 		/// object types missing here throw UnsupportedTypeException.
 		/// </summary>
-		public static DataValueType GetDataValueType(string name) {
+		public static DataValueType GetDataValueType(this string name) {
 			switch(name) {
 				case "ShortText":
 				case "MediumText":

@@ -8,6 +8,8 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 	using Norlelia.Nui.ServiceModel.DataContract;
 	using Norlelia.Core.ServiceModelContract;
 	using Norlelia.Common;
+	using BaseResponse = Norlelia.Nui.ServiceModel.DataContract.BaseResponse;
+	using ErrorInfo = Norlelia.Nui.ServiceModel.DataContract.ErrorInfo;
 
 	public static class ExceptionExtension
 	{

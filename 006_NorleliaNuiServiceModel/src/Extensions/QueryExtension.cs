@@ -11,11 +11,13 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DB;
-	using Norlelia.Core.DI;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.ServiceModelContract;
 	using Norlelia.Core.Store;
 	using Norlelia.Nui.ServiceModel.DataContract;
+	using EntitySchema = Norlelia.Core.Entities.EntitySchema;
+	using EntitySchemaColumn = Norlelia.Core.Entities.EntitySchemaColumn;
+	using FilterType = Norlelia.Nui.ServiceModel.DataContract.FilterType;
 #if !NETSTANDARD2_0
 	using System.Web;
 #else

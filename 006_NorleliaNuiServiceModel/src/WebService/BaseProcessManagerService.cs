@@ -8,13 +8,12 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using System.Linq;
 	using System.Web;
 	using System.Web.UI;
-	using Common.Logging;
+	using global::Common.Logging;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
 	using Newtonsoft.Json.Serialization;
 	using Norlelia.Common;
 	using Norlelia.Core;
-	using Norlelia.Core.Json;
 	using Norlelia.Core.Process;
 	using Norlelia.Core.Store;
 	using Norlelia.Nui.ServiceModel.DataContract;

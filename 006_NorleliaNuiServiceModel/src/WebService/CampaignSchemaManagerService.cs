@@ -7,7 +7,6 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.Campaign;
-	using Norlelia.Core.Json;
 	using Norlelia.Nui.ServiceModel.DataContract;
 	using Norlelia.Core.Store;
 	using Norlelia.Nui.ServiceModel.Extensions;

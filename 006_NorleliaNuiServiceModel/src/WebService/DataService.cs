@@ -25,6 +25,8 @@ using Norlelia.Nui.ServiceModel.DataContract;
 using Norlelia.Nui.ServiceModel.Extensions;
 using Norlelia.UI.WebControls.ResourceHandlers;
 using DataValueType = Norlelia.Nui.ServiceModel.DataContract.DataValueType;
+using EntityCollection = Norlelia.Core.Entities.EntityCollection;
+using FilterType = Norlelia.Nui.ServiceModel.DataContract.FilterType;
 
 namespace Norlelia.Nui.ServiceModel.WebService
 {

@@ -9,6 +9,9 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using Norlelia.Core.Process;
 	using Norlelia.Nui.ServiceModel.DataContract;
 	using Norlelia.Nui.ServiceModel.Extensions;
+	using DataValueType = Norlelia.Core.DataValueType;
+	using EntitySchema = Norlelia.Core.Entities.EntitySchema;
+	using EntitySchemaColumn = Norlelia.Core.Entities.EntitySchemaColumn;
 
 	/// <summary>
 	/// Provides methods for working with entity schema designer.

@@ -10,6 +10,7 @@ using Norlelia.Core;
 using Norlelia.Core.Entities;
 using Norlelia.Core.ConfigurationBuild;
 using Norlelia.Nui.ServiceModel.DataContract;
+using Norlelia.Nui.ServiceModel.Extensions;
 using ServiceStack.ServiceInterface;
 using ServiceStack.ServiceHost;
 using System.Web;

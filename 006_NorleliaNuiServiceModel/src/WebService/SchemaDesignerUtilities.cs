@@ -10,13 +10,16 @@ using Norlelia.Core;
 using Norlelia.Core.Compilation;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.DB;
-using Norlelia.Core.DI;
 using Norlelia.Core.Entities;
 using Norlelia.Common;
 using Norlelia.Core.Packages;
 using Norlelia.Nui.ServiceModel.DataContract;
 using Norlelia.Nui.ServiceModel.Extensions;
 using Norlelia.Web.Http.Abstractions;
+using ClientUnitSchema = Norlelia.Core.ClientUnitSchema;
+using DataValueType = Norlelia.Core.DataValueType;
+using EntitySchema = Norlelia.Core.Entities.EntitySchema;
+using EntitySchemaColumn = Norlelia.Core.Entities.EntitySchemaColumn;
 
 namespace Norlelia.Nui.ServiceModel.WebService
 {

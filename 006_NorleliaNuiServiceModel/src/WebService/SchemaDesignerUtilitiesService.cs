@@ -5,6 +5,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using Norlelia.Common;
 	using Norlelia.Core.Packages;
 	using Norlelia.Nui.ServiceModel.DataContract;
+	using Norlelia.Nui.ServiceModel.Extensions;
 	using ServiceStack.ServiceHost;
 
 	#region Class: SchemaDesignerUtilitiesService

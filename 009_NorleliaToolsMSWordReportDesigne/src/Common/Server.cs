@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using File = System.IO.File;
 using System.Xml.Serialization;
 using System.ComponentModel;
 

@@ -13,7 +13,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Core.Process;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
-	using Norlelia.UI.WebControls.Utilities.Json.DependencyProviders;
 	using System.Web.UI.WebControls;
 
 	#endregion

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml.Serialization;
 using Norlelia.Common;
+using Norlelia.Core;
 using Norlelia.Common.Json;
 using Norlelia.UI.WebControls.Utilities.Json;
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Norlelia.Common;
+using Norlelia.Core;
 using Norlelia.Common.Json;
 using Norlelia.UI.WebControls.Utilities.Json;
 

@@ -580,7 +580,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public virtual void Expand()
 		{
 			const string script = "{0}.expand();";
-			ScriptManager.ScriptManager.AddScript(script, ClientID);
+			ScriptManager.AddScript(script, ClientID);
 		}
 
 		#endregion

@@ -19,10 +19,8 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Core.DomainModel;
 	using Norlelia.Reports;
 	using Norlelia.UI.WebControls.Controls;
-	using Norlelia.UI.WebControls.Utilities.Attributes;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
-	using Norlelia.UI.WebControls.Utilities.TypeConverters;
 
 	#endregion
 

@@ -4,7 +4,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.ComponentModel;
 	using System.Web.UI;
 	using Norlelia.Core;
-	using Norlelia.Web.Common;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
 

@@ -8,7 +8,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.UI.WebControls;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
-	using Norlelia.UI.WebControls.Utilities.SharedMetaData;
 
 	/// <summary>
 	/// Each MetaPropertyName here must equal the matching key constant below, or designer settings

@@ -63,7 +63,7 @@ namespace Norlelia.UI.WebControls.Controls
 	DesignModePropertyAttribute(
 		Name = "CaptionVerticalAlign",
 		Position = 8,
-		DefValue = VerticalAlign.NotSet
+		DefValue = System.Web.UI.WebControls.VerticalAlign.NotSet
 	),
 	//ElementsLayout
 	DesignModePropertyAttribute(

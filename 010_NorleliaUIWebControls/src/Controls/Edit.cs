@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using Norlelia.Common;
 using Norlelia.Core;
 using Norlelia.UI.WebControls.Utilities.Json;

@@ -6,7 +6,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Core.Designer;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.DB;
-	using Norlelia.Web.Common;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
 

@@ -21,7 +21,6 @@ namespace Norlelia.UI.WebControls.Controls
     using Norlelia.Common;
     using Norlelia.Common.Json;
     using Norlelia.Core;
-    using Norlelia.Web.Common;
     using Norlelia.UI.WebControls;
     using Norlelia.UI.WebControls.Utilities;
     using Norlelia.UI.WebControls.Utilities.Json;

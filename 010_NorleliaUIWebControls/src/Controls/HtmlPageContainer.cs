@@ -9,7 +9,6 @@ namespace Norlelia.UI.WebControls.Controls {
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.UI.WebControls.Utilities.Json;
-	using Norlelia.UI.WebControls.Validation;
 
 	#endregion
 

@@ -12,7 +12,6 @@ namespace Norlelia.UI.WebControls.Controls {
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core;
-	using Norlelia.UI.WebControls.Design;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
 	using Newtonsoft.Json;

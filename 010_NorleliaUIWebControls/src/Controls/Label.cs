@@ -5,6 +5,7 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.Diagnostics.CodeAnalysis;
 	using System.Web;
 	using System.Web.UI;
+	using System.Web.UI.WebControls;
 	using Norlelia.Configuration;
 	using Norlelia.Common;
 	using Norlelia.Core;

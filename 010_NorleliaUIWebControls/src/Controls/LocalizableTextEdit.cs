@@ -6,7 +6,6 @@ namespace Norlelia.UI.WebControls.Controls {
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core;
-	using Norlelia.UI.WebControls.Design;
 	using Norlelia.UI.WebControls.Utilities;
 	using Norlelia.UI.WebControls.Utilities.Json;
 

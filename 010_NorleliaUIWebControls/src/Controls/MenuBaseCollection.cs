@@ -8,7 +8,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.Text;
 	using System.Web;
 	using System.Web.UI;
-	using Design;
 	using Newtonsoft.Json;
 	using Norlelia.Common;
 	using Norlelia.Common.Json;

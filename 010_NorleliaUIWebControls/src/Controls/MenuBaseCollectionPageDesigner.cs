@@ -1,7 +1,6 @@
 namespace Norlelia.UI.WebControls.Controls {
 	#region Using Directives
 
-	using Norlelia.UI.WebControls.Design;
 
 	#endregion
 

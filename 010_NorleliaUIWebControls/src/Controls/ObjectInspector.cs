@@ -17,7 +17,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.UI;
-	using Norlelia.UI.WebControls.Design;
 	using Norlelia.UI.WebControls.Utilities;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;

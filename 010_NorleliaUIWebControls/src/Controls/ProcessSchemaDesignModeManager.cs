@@ -221,7 +221,7 @@ namespace Norlelia.UI.WebControls.Controls
 			entity.SetColumnValue("Name", baseElement.Name);
 			// Name mode always shows Name. Otherwise Caption is shown, falling back to Name when
 			// Caption is null or whitespace. The same rule repeats for each row kind below.
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? baseElement.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? baseElement.Name :
 					baseElement.Caption == null || string.IsNullOrWhiteSpace(baseElement.Caption.Value) ?
 					baseElement.Name : baseElement.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -248,7 +248,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", parameter.UId);
 			entity.SetColumnValue("Name", parameter.Name);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? parameter.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? parameter.Name :
 					parameter.Caption == null || string.IsNullOrWhiteSpace(parameter.Caption.Value) ?
 					parameter.Name : parameter.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -277,7 +277,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", method.UId);
 			entity.SetColumnValue("Name", method.Name);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? method.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? method.Name :
 					method.Caption == null || string.IsNullOrWhiteSpace(method.Caption.Value) ? method.Name :
 					method.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -295,7 +295,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", methodArgument.UId);
 			entity.SetColumnValue("Name", methodArgument.Name);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? methodArgument.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? methodArgument.Name :
 					methodArgument.Caption == null || string.IsNullOrWhiteSpace(methodArgument.Caption.Value) ?
 					methodArgument.Name : methodArgument.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -308,7 +308,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", localizableString.UId);
 			entity.SetColumnValue("Name", localizableString.Name);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? localizableString.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? localizableString.Name :
 					localizableString.Caption == null || string.IsNullOrWhiteSpace(localizableString.Caption.Value) ?
 					localizableString.Name : localizableString.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -330,7 +330,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceLinks(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", LinkGroupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Links" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Links" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.LinksCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -344,7 +344,7 @@ namespace Norlelia.UI.WebControls.Controls
 					dataSourceItem.SetColumnValue("Name", item.Name);
 					// Flow captions here do not check for a null Caption, unlike
 					// CreateSchemaDataSourceRow.
-					caption = (Settings.StructureCaptionMode == StructureCaptionMode.Name ||
+					caption = (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ||
 							string.IsNullOrWhiteSpace(item.Caption.Value)) ? item.Name : item.Caption.Value;
 					dataSourceItem.SetColumnValue("Caption", caption);
 					dataSourceItem.SetColumnValue("TypeName", item.GetType().Name);
@@ -359,7 +359,7 @@ namespace Norlelia.UI.WebControls.Controls
 					Entity dataSourceItem = CreateSchemaDataSourceRow(item);
 					dataSourceItem.SetColumnValue("UId", item.UId);
 					dataSourceItem.SetColumnValue("Name", item.Name);
-					caption = (Settings.StructureCaptionMode == StructureCaptionMode.Name) ?
+					caption = (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) ?
 							item.Name : item.Caption.Value;
 					dataSourceItem.SetColumnValue("Caption", caption);
 					dataSourceItem.SetColumnValue("TypeName", item.GetType().Name);
@@ -372,7 +372,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceParameters(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", ParameterGroupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Parameters" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Parameters" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.ParametersCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -393,7 +393,7 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			var entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", ExecutionContextsGroupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "ExecutionContexts" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "ExecutionContexts" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.ExecutionContextsGroupCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -428,7 +428,7 @@ namespace Norlelia.UI.WebControls.Controls
 				entity.SetColumnValue("MappingMetaPath", currentMappingMetaPath);
 			}
 			entity.SetColumnValue("UId", groupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Parameters" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Parameters" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.ParametersCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -440,7 +440,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceMethods(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", MethodGroupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Methods" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Methods" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.MethodsCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -457,7 +457,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceLocalizableStrings(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", LocalizableStringsGroupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "LocalizableStrings" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "LocalizableStrings" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.LocalizableStringsCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -474,7 +474,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceUsings(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", UsingsGroupId);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Usings" :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Usings" :
 					new LocalizableString("Norlelia.Core", "Schema.Usings.Caption").Value;
 			entity.SetColumnValue("Caption", caption);
 			entity.SetColumnValue("TypeName", typeof(SchemaUsingCollection).Name);
@@ -541,7 +541,7 @@ namespace Norlelia.UI.WebControls.Controls
 			entity.SetColumnValue("UId", Schema.UId);
 			entity.SetColumnValue("Name", Schema.Name);
 			entity.SetColumnValue("TypeName", Schema.GetType().Name);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? Schema.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? Schema.Name :
 					Schema.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
 			entity.SetColumnValue("ContainerId", null);
@@ -2277,7 +2277,7 @@ namespace Norlelia.UI.WebControls.Controls
 			entity.SetColumnValue("UId", schema.UId);
 			entity.SetColumnValue("Name", schema.Name);
 			entity.SetColumnValue("TypeName", schema.GetType().Name);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? schema.Name :
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? schema.Name :
 					schema.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
 			entity.SetColumnValue("ContainerId", containerUId);

@@ -14,6 +14,7 @@ namespace Norlelia.UI.WebControls.Controls
 	using Core;
     using Norlelia.Common;
     using Norlelia.UI.WebControls.Utilities;
+	using CompressionUtilities = Norlelia.UI.WebControls.Utilities.CompressionUtilities;
 
 	#endregion
 

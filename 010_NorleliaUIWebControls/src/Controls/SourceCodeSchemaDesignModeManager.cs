@@ -104,7 +104,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var uIdAsString = uId.ToString();
 			var prop = Schema.GetType().GetProperty(propertyName);
 			var propDescriptor = DesignItemDescriptor.Properties.FindByName(propertyName);
-			string caption = (Settings.StructureCaptionMode == SchemaStructureCaptionMode.Name)
+			string caption = (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name)
 				? prop.Name
 				: !LocalizableString.IsNullOrEmpty(propDescriptor.Caption) 
 					? propDescriptor.Caption.Value
@@ -425,7 +425,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		protected virtual string GetCaption(MetaItem item)
 		{
-			if (Settings.StructureCaptionMode == SchemaStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
 				return item.Name;
 			}
 			var localizableString = item as SchemaLocalizableString;
@@ -452,7 +452,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		protected virtual string GetCaption(SourceCodeSchema schema)
 		{
-			if (Settings.StructureCaptionMode == SchemaStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
 				return schema.Name;
 			}
 

@@ -10,6 +10,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	using System.Linq;
 	using System.Text.RegularExpressions;
 	using System.Web.UI;
+	using System.Web.UI.WebControls;
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core;

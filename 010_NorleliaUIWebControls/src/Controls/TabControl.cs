@@ -7,6 +7,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.Design;
 using System.Web;
 using Microsoft.CSharp;
+using Norlelia.Core;
+using Norlelia.UI.WebControls.Utilities.Json;
 
 namespace Norlelia.UI.WebControls.Controls
 {

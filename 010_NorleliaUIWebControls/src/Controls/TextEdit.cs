@@ -10,7 +10,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
-	using Norlelia.UI.WebControls.Design;
 	using Norlelia.UI.WebControls.Utilities;
 	using Norlelia.UI.WebControls.Utilities.Json;
 

@@ -1,0 +1,14 @@
+namespace Norlelia.UI.WebControls
+{
+	#region Enum: CheckBoxBaseCaptionPosition
+
+	/// <summary>
+	/// Position of the caption of a check box.
+	/// </summary>
+	public enum CheckBoxBaseCaptionPosition
+	{
+		Right
+	}
+
+	#endregion
+}

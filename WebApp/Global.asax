@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Norlelia.WebApp.Global" %>

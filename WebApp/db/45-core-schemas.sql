@@ -1,0 +1,23 @@
+-- Tables of the schema resources: the localizable values (strings and images) of the schemas, per culture and
+-- package, which SchemaResourceManager reads and the translation and resource writers write.
+-- The entity base columns (Id, CreatedOn, CreatedById, ModifiedOn, ModifiedById) are on every table.
+
+CREATE TABLE IF NOT EXISTS "SysLocalizableValue" (
+	"Id" uuid PRIMARY KEY,
+	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
+	"SysSchemaId" uuid NOT NULL,
+	"SysPackageId" uuid NOT NULL,
+	"SysCultureId" uuid NOT NULL,
+	"Key" varchar(250) NOT NULL DEFAULT '',
+	"Value" text NULL,
+	"ImageData" bytea NULL,
+	"ResourceType" integer NOT NULL DEFAULT 0,
+	"IsChanged" boolean NOT NULL DEFAULT false
+);
+
+-- The resource reader orders the values by the level of their package in the hierarchy of the package that
+-- the value's package is the base of.
+ALTER TABLE "SysPackageHierarchy" ADD COLUMN IF NOT EXISTS "BaseSysPackageId" uuid NULL;
+
+-- The compiled workspace assembly that InitializeWorkspace loads (DBWorkspaceAssemblyLoader).
+ALTER TABLE "SysWorkspace" ADD COLUMN IF NOT EXISTS "AssemblyData" bytea NULL;
