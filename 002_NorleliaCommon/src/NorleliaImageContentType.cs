@@ -12,14 +12,14 @@ namespace Norlelia.Common
 		Data = 0,
 		/// <summary>A decoded raster image.</summary>
 		Image = 1,
-		/// <summary>A vector image.</summary>
-		Vector = 2,
-		/// <summary>A raster image.</summary>
-		Raster = 3,
-		/// <summary>A bitmap image.</summary>
-		bmp = 4,
-		/// <summary>An SVG image.</summary>
-		svg = 5,
+		/// <summary>A vector image: its file's bytes, kept undecoded (same as <see cref="Data"/>).</summary>
+		Vector = Data,
+		/// <summary>A raster image (same as <see cref="Image"/>).</summary>
+		Raster = Image,
+		/// <summary>A bitmap image (same as <see cref="Image"/>).</summary>
+		bmp = Image,
+		/// <summary>An SVG image (same as <see cref="Data"/>).</summary>
+		svg = Data,
 		/// <summary>An SVG image.</summary>
 		Svg = svg
 	}

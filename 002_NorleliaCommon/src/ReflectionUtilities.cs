@@ -159,6 +159,26 @@ namespace Norlelia.Common
 			return type.IsValueType ? Activator.CreateInstance(type) : null;
 		}
 
+		/// <summary>
+		/// Returns the type of <paramref name="assembly"/> whose name without namespace is
+		/// <paramref name="shortName"/>, or null; types that fail to load are skipped.
+		/// </summary>
+		public static Type FindTypeByShortName(this Assembly assembly, string shortName) {
+			ValidateUtilities.CheckArgumentNull(assembly, nameof(assembly));
+			Type[] types;
+			try {
+				types = assembly.GetTypes();
+			} catch (ReflectionTypeLoadException e) {
+				types = e.Types;
+			}
+			foreach (Type type in types) {
+				if (type != null && type.Name == shortName) {
+					return type;
+				}
+			}
+			return null;
+		}
+
 		#endregion
 
 	}

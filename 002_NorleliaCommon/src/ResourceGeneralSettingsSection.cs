@@ -20,9 +20,9 @@ namespace Norlelia.Common
 			// The configured resourceDirectory value is never read here; the result is always the
 			// Resources folder next to the entry assembly.
 			get {
-				// Assembly.GetEntryAssembly can return null in hosts without a managed entry
-				// point, which makes this getter throw.
-				return Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Resources");
+				// The application's base folder: the entry assembly's folder for a program, the site
+				// folder under a web host (which has no entry assembly).
+				return Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources");
 			}
 			set {
 				base["resourceDirectory"] = value;

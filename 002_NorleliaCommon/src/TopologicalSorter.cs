@@ -77,8 +77,8 @@ namespace Norlelia.Common
 		}
 
 		/// <summary>
-		/// Returns the vertex values in topological order: every vertex after the vertices it depends
-		/// on; otherwise in the order they were added.
+		/// Returns the vertex values in topological order: every vertex before the vertices it depends
+		/// on (each edge points forward).
 		/// </summary>
 		/// <exception cref="TopologicalSorterLoopsException">The graph contains a loop.</exception>
 		public int[] Sort() {
@@ -91,7 +91,7 @@ namespace Norlelia.Common
 			}
 			var result = new int[order.Count];
 			for (int i = 0; i < order.Count; i++) {
-				result[i] = _vertices[order[i]];
+				result[i] = _vertices[order[order.Count - 1 - i]];
 			}
 			return result;
 		}

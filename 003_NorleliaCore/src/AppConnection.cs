@@ -13,7 +13,6 @@ namespace Norlelia.Core
 	using global::Common.Logging;
 	using Store;
 	using Configuration;
-	using Store.PreferenceStorageProviders;
 	using DB;
 	using Factories;
 	using Norlelia.Common;

@@ -53,7 +53,7 @@ namespace Norlelia.Core
 		/// </summary>
 		public void SaveCombinedSchemaDescriptors(UserConnection userConnection, Guid schemaId) {
 			KeyValuePair<Guid, string>[] combinedSchemasArray =
-				ClientUnitUtilities.CombineSchemaDescriptors(userConnection);
+				ClientUnitUtilities.CombineSchemaDescriptors(userConnection).ToArray();
 			foreach (var item in combinedSchemasArray) {
 				string combinedDescriptorBody = item.Value;
 				Guid cultureId = item.Key;
@@ -66,7 +66,7 @@ namespace Norlelia.Core
 		/// </summary>
 		public void SaveCombinedSchemaSource(UserConnection userConnection, ClientUnitSchema schema) {
 			KeyValuePair<Guid, string>[] combinedSchemasArray =
-				ClientUnitUtilities.CombineSchemaSources(userConnection, schema);
+				ClientUnitUtilities.CombineSchemaSources(userConnection, schema).ToArray();
 			foreach (var item in combinedSchemasArray) {
 				string combinedSchemaBody = item.Value;
 				Guid cultureId = item.Key;

@@ -52,6 +52,8 @@ namespace Norlelia.Core
 
 		IManager Manager { get; }
 
+		SchemaManagerProvider SchemaManagerProvider { get; }
+
 		#region Methods: Public
 		void InitializeCreatedInSchemaUId();
 

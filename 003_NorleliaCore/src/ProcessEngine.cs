@@ -391,7 +391,7 @@ namespace Norlelia.Core
 
 		private static void WriteErrorOccurredWhileApplyingConditions(UserConnection userConnection, Entity entity,
 				string condition, Exception e) {
-			ManagerResourceStorage resourceStorage = userConnection.Workspace?.ResourceStorage;
+			IResourceStorage resourceStorage = userConnection.Workspace?.ResourceStorage;
 			var resources = new LocalizableString(resourceStorage, ResourceManagerName,
 				"ProcessEngine.Exception.MatchCondition.ByEntityModifications");
 			string caption = GetSchemaCaptionOrName(entity.Schema);
@@ -825,7 +825,7 @@ namespace Norlelia.Core
 
 		private void SetActiveProcess(Process.Process process) {
 			if (ProcessSchemaManager.GetCanUseFlowEngine(UserConnection, process.BaseProcessSchema)) {
-				ProcessServiceProvider.FlowEngineStateService.SaveProcessComponentSet(process);
+				ProcessServiceProvider.FlowEngineStateService.SaveProcessComponentSet((ProcessComponentSet)process);
 			}
 			SetProcess(process);
 		}
@@ -1404,7 +1404,7 @@ namespace Norlelia.Core
 				EntityChangeType entityChangeType = EntityChangeType.Updated, Guid? workspaceId = null) {
 			EntitySchema verticalRootSchema = workspaceId == null
 				? EntitySchemaManager.FindInstanceByUId(entitySchemaUId)
-				: EntitySchemaManager.FindInstanceFromMetaData(entitySchemaUId, Guid.Empty, workspaceId);
+				: EntitySchemaManager.FindInstanceFromMetaData(entitySchemaUId, Guid.Empty, workspaceId.Value);
 			// With an unknown schema only the listener row is deleted, because the record's bit
 			// mask cannot be reached.
 			if (verticalRootSchema == null) {
@@ -1620,7 +1620,7 @@ namespace Norlelia.Core
 				processListeners.RemoveAt(i);
 				ProcessDescriptor descriptor;
 				try {
-					descriptor = _processEngineStrategy.CompleteExecuting(userConnection, listener.Id, entity);
+					descriptor = _processEngineStrategy.CompleteExecuting(userConnection, listener.Id, new object[] { entity });
 					descriptors.Add(descriptor);
 				} catch (Exception e) {
 					WriteErrorOccurredWhenContinueExecutingElement(listener.Id, e);

@@ -15,7 +15,7 @@ namespace Norlelia.Core
     /// <summary>
     /// Provides means for functionality of operations via site or portal.
     /// </summary>
-    public class SSPSecurityEngine : DBSecurityEngine
+    public class SSPSecurityEngine : PostgreSqlSecurityEngine
     {
 
         #region Fields: Private

@@ -512,7 +512,7 @@ namespace Norlelia.Core
 		/// <summary>
 		/// Providers for the manager of designer schemas.
 		/// </summary>
-		public SchemaManagerProvider SchemaManagerProvider {
+		public override SchemaManagerProvider SchemaManagerProvider {
 			get {
 				return Workspace.SchemaManagerProvider;
 			}

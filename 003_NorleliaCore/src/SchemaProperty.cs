@@ -354,7 +354,7 @@ namespace Norlelia.Core
 					// kind.
 					if ((_referenceSchema == null) && (ParentMetaSchema != null) && (ParentMetaSchema.UId == _referenceSchemaUId)) {
 						var parentSchema = (EntitySchema)ParentMetaSchema;
-						if (parentSchema.Kind == EntitySchemaKind.Default) {
+						if (parentSchema.Kind == EntitySchemaKind.General) {
 							_referenceSchema = parentSchema;
 						}
 					}

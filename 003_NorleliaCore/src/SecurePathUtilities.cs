@@ -26,6 +26,12 @@ namespace Norlelia.Core
             _tempDirectoryInfo = tempDirectoryInfo;
         }
 
+        /// <summary>
+        /// Initializes new instance of <see cref="SecurePathUtilities"/> with the registered temp directory info.
+        /// </summary>
+        public SecurePathUtilities() : this(CoreApiContainer.Resolve<ITempDirectoryInfo>()) {
+        }
+
         #endregion
 
         #region Methods: Public

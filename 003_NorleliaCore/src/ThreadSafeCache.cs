@@ -30,7 +30,9 @@ namespace Norlelia.Core
 		#region Methods: Public
 
 		public void Add(TKey key, TValue value) {
-			if (key == null) {
+			// Items without a key yet (an empty identifier) are not cached, so several of them may
+			// stand in one collection until they get their keys.
+			if (key == null || Equals(key, default(TKey))) {
 				return;
 			}
 			_items[key] = value;
@@ -53,7 +55,7 @@ namespace Norlelia.Core
 		/// </summary>
 		public TValue Find(TKey key) {
 			TValue value;
-			if (key == null || !_items.TryGetValue(key, out value)) {
+			if (key == null || Equals(key, default(TKey)) || !_items.TryGetValue(key, out value)) {
 				return null;
 			}
 			if (Equals(_keySelector(value), key)) {

@@ -19,7 +19,6 @@ namespace Norlelia.Core
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DcmProcess;
 	using Norlelia.Core.Entities;
-	using Norlelia.Core.Entities.Events;
 	using Norlelia.Core.OperationLog;
 	using Norlelia.Core.Process;
 	using Norlelia.Core.Process.Configuration;
@@ -291,6 +290,16 @@ namespace Norlelia.Core
 		#endregion
 
 		#region Properties: Public
+
+		/// <summary>
+		/// User connection of the current web request, kept in the session under "UserConnection";
+		/// null outside a request or before login.
+		/// </summary>
+		public static UserConnection Current {
+			get {
+				return System.Web.HttpContext.Current?.Session?["UserConnection"] as UserConnection;
+			}
+		}
 
 		public int MaxEntitySchemaNameLength {
 			get {
@@ -1444,6 +1453,11 @@ namespace Norlelia.Core
 			throw new ItemNotFoundException(string.Format(new LocalizableString(
 				"Norlelia.Core", "UserConnection.Exception.SettingsByCodeNotFound"),
 				settingsCode));
+		}
+
+		internal T GetSettingsValue<T>(string settingsCode) {
+			object value = GetSettingsValue(settingsCode);
+			return value == null ? default(T) : (T)value;
 		}
 
 		internal T GetSettingsValue<T>(string settingsCode, T defaultValue) {

@@ -50,7 +50,7 @@ namespace Norlelia.Core
 						.Where("SysAdminUnitInRole", "SysAdminUnitId")
 							.IsEqual(Column.Parameter(userConnection.CurrentUser.Id))
 						.And("SysAdminUnitInRole", "SysAdminUnitRoleId")
-							.IsEqual("UserIPRange", "SysAdminUnitId"));
+							.IsEqual("UserIPRange", "SysAdminUnitId")) as Select;
 			bool isAnyIPRange = false;
 			bool isCurrentIPInRange = false;
 			// Parse throws on a malformed or null clientIP, so login fails before any range is

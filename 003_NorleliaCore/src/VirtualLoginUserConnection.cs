@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Norlelia.Core.Configuration;
-using Norlelia.Core.Entities.Events;
 namespace Norlelia.Core
 {
 	/// <summary>

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using File = System.IO.File;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
 namespace Norlelia.Tools.Common
 {
+	using File = System.IO.File;
 	/// <summary>
 	/// Список серверов.
 	/// </summary>

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Services.Client;
 using System.IO;
-using File = System.IO.File;
 using System.Linq;
 using System.Net;
 using System.Windows.Forms;
@@ -26,6 +25,7 @@ using Window = Microsoft.Office.Interop.Word.Window;
 
 namespace Norlelia.Tools.MSWordReportDesigner
 {
+	using File = System.IO.File;
 	#region Class: QualeTorRibbon
 
 	public partial class QualeTorRibbon

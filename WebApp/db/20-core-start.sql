@@ -3,7 +3,7 @@
 -- ModifiedById) are on every table. No licence rows are seeded: a user login is refused until a licence is loaded.
 
 CREATE TABLE IF NOT EXISTS "SysCulture" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -11,7 +11,7 @@ CREATE TABLE IF NOT EXISTS "SysCulture" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysLanguage" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -19,7 +19,7 @@ CREATE TABLE IF NOT EXISTS "SysLanguage" (
 );
 
 CREATE TABLE IF NOT EXISTS "TimeZone" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -27,13 +27,13 @@ CREATE TABLE IF NOT EXISTS "TimeZone" (
 );
 
 CREATE TABLE IF NOT EXISTS "Account" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT ''
 );
 
 CREATE TABLE IF NOT EXISTS "Contact" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"AccountId" uuid NULL,
@@ -41,7 +41,7 @@ CREATE TABLE IF NOT EXISTS "Contact" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysAdminUnit" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -63,14 +63,14 @@ CREATE TABLE IF NOT EXISTS "SysAdminUnit" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysAdminUnitInRole" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"SysAdminUnitId" uuid NOT NULL,
 	"SysAdminUnitRoleId" uuid NOT NULL
 );
 
 CREATE TABLE IF NOT EXISTS "SysUserSession" (
-	"Id" uuid PRIMARY KEY DEFAULT md5(random()::text || clock_timestamp()::text)::uuid,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL DEFAULT now(), "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL DEFAULT now(),
 	"ModifiedById" uuid NULL,
 	"SysUserId" uuid NOT NULL,
@@ -83,7 +83,7 @@ CREATE TABLE IF NOT EXISTS "SysUserSession" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysSettings" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -97,7 +97,7 @@ CREATE TABLE IF NOT EXISTS "SysSettings" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysSettingsValue" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"SysSettingsId" uuid NOT NULL,
 	"SysAdminUnitId" uuid NULL,
@@ -113,17 +113,19 @@ CREATE TABLE IF NOT EXISTS "SysSettingsValue" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysWorkspace" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
 	"Number" integer NOT NULL DEFAULT 0,
-	"Version" integer NOT NULL DEFAULT 0
+	"Version" integer NOT NULL DEFAULT 0,
+	"RepositoryRevisionNumber" integer NOT NULL DEFAULT 0,
+	"AssemblyData" bytea NULL
 );
 
 -- Licences: a licence package (its operations packed), the licences loaded for it, and the users who hold it.
 CREATE TABLE IF NOT EXISTS "SysLicPackage" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -133,7 +135,7 @@ CREATE TABLE IF NOT EXISTS "SysLicPackage" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysLic" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"Name" varchar(250) NOT NULL DEFAULT '',
 	"Description" text NULL,
@@ -148,7 +150,7 @@ CREATE TABLE IF NOT EXISTS "SysLic" (
 );
 
 CREATE TABLE IF NOT EXISTS "SysLicUser" (
-	"Id" uuid PRIMARY KEY,
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
 	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
 	"SysLicPackageId" uuid NOT NULL,
 	"SysUserId" uuid NOT NULL,
@@ -201,3 +203,16 @@ INSERT INTO "SysSettingsValue" ("Id", "SysSettingsId", "SysAdminUnitId", "IsDef"
 	('c1d2e3f4-0002-4000-8000-000000000003', 'c1d2e3f4-0001-4000-8000-000000000003',
 		'a29a3ba5-4b0d-de11-9a51-005056c00008', true, 2147483647, 'Norlelia', NULL)
 	ON CONFLICT ("Id") DO NOTHING;
+
+-- Operation rights on entity schemas that DBSecurityEngine reads (the lowest Position of the user's roles decides).
+CREATE TABLE IF NOT EXISTS "SysEntitySchemaOperationRight" (
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
+	"CreatedOn" timestamp NULL, "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL, "ModifiedById" uuid NULL,
+	"SysAdminUnitId" uuid NULL,
+	"SubjectSchemaUId" uuid NULL,
+	"Position" integer NOT NULL DEFAULT 0,
+	"CanRead" boolean NOT NULL DEFAULT false,
+	"CanAppend" boolean NOT NULL DEFAULT false,
+	"CanEdit" boolean NOT NULL DEFAULT false,
+	"CanDelete" boolean NOT NULL DEFAULT false
+);

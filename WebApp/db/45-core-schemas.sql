@@ -21,3 +21,8 @@ ALTER TABLE "SysPackageHierarchy" ADD COLUMN IF NOT EXISTS "BaseSysPackageId" uu
 
 -- The compiled workspace assembly that InitializeWorkspace loads (DBWorkspaceAssemblyLoader).
 ALTER TABLE "SysWorkspace" ADD COLUMN IF NOT EXISTS "AssemblyData" bytea NULL;
+
+-- A second active culture for the translations (de-DE): the application reads its cultures when it starts.
+INSERT INTO "SysCulture" ("Id", "Name", "Active") VALUES
+	('3f1a5c2e-7d4b-4e0a-9b61-2c8f0d5e7a13', 'de-DE', true)
+ON CONFLICT ("Id") DO NOTHING;

@@ -7,3 +7,11 @@ CREATE TABLE IF NOT EXISTS "SysProcessIntermediateEvent" (
 	"SysProcessElementId" uuid NOT NULL,
 	"Message" varchar(250) NOT NULL DEFAULT ''
 );
+
+-- Roles of the users that their admin units give (DBEngine.GetAdminUnitListWithoutUserTypesQuery reads it
+-- when a system setting is read for the user, e.g. the process engine's MaxLoopCount).
+CREATE TABLE IF NOT EXISTS "SysUserInRole" (
+	"Id" uuid PRIMARY KEY,
+	"SysUserId" uuid NOT NULL,
+	"SysRoleId" uuid NOT NULL
+);

@@ -100,6 +100,22 @@ namespace Norlelia.Core.CodeGeneration
 		}
 
 		/// <summary>
+		/// Writes class name with the sealed and static modifiers.
+		/// </summary>
+		/// <param name="context">Code generator's context.</param>
+		/// <param name="className">Class name.</param>
+		/// <param name="parentName">Parent class name.</param>
+		/// <param name="isFinal">Is sealed.</param>
+		/// <param name="isStatic">Is static.</param>
+		/// <param name="accessVisibility">Visibility token.</param>
+		/// <param name="excludeDocumentationSection">Documentation body.</param>
+		protected void WriteClassName(GeneratorContext context, string className, string parentName, bool isFinal,
+				bool isStatic, GeneratorTokenVisibility accessVisibility, Collection<string> excludeDocumentationSection) {
+			context.WriteToken(new ClassToken(className, parentName, false, accessVisibility,
+				excludeDocumentationSection) { IsFinal = isFinal, IsStatic = isStatic });
+		}
+
+		/// <summary>
 		/// Writes line.
 		/// </summary>
 		/// <param name="context">Code generator's context.</param>
@@ -1032,6 +1048,16 @@ namespace Norlelia.Core.CodeGeneration
 				private set;
 			}
 
+			/// <summary>
+			/// Gets or sets the value of is sealed.
+			/// </summary>
+			public bool IsFinal { get; set; }
+
+			/// <summary>
+			/// Gets or sets the value of is static.
+			/// </summary>
+			public bool IsStatic { get; set; }
+
 			#endregion
 
 			#region Methods: Public
@@ -1044,7 +1070,8 @@ namespace Norlelia.Core.CodeGeneration
 				WriteDocumentationBody(context);
 				// The parent name is always appended after a colon, so callers must supply a
 				// non-empty parent or the output will not compile.
-				WriteLine(TokenVisibilityString + (IsPartial ? " partial" : string.Empty) + " class " + Name + " : " +
+				WriteLine(TokenVisibilityString + (IsStatic ? " static" : string.Empty) +
+					(IsFinal ? " sealed" : string.Empty) + (IsPartial ? " partial" : string.Empty) + " class " + Name + " : " +
 					ParentName);
 				WriteLine("{");
 			}

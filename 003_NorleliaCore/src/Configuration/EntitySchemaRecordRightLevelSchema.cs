@@ -2,7 +2,6 @@ namespace Norlelia.Core.Configuration
 {
     using System;
     using Norlelia.Common;
-    using Norlelia.Core.Schemas;
     using Norlelia.Core.Process.Configuration;
 
 	#region Class: EntitySchemaRecordRightLevelSchema

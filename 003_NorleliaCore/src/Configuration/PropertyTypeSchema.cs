@@ -3,7 +3,6 @@ namespace Norlelia.Core.Configuration
     using System;
     using System.Collections.Generic;
     using Norlelia.Common;
-    using Norlelia.Core.Schemas;
     using Norlelia.Core.Process.Configuration;
 
 	#region Class: PropertyTypeSchema

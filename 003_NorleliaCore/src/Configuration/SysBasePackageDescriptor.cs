@@ -6,7 +6,6 @@ namespace Norlelia.Core.Configuration {
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.Entities;
-	using Norlelia.Core.Merge;
 	using Norlelia.Core.DB;
 	using Newtonsoft.Json;
 	

@@ -6,7 +6,6 @@ namespace Norlelia.Core.Configuration {
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
-	using Norlelia.Core.DCM;
 	using Norlelia.Core.Factories;
 	using Norlelia.Core.Packages;
 

@@ -855,7 +855,7 @@ namespace Norlelia.Core.DB
 			using (DBExecutor dbExecutor = UserConnection.EnsureDBConnection()) {
 				using (IDataReader reader = select.ExecuteReader(dbExecutor)) {
 					while (reader.Read()) {
-						result = (Guid)typeGUID.GetValueForLoad(UserConnection, reader.GetColumnValue("RecordId"));
+						result = (Guid)typeGUID.GetValueForLoad(UserConnection, reader.GetColumnValue<object>("RecordId"));
 					}
 				}
 			}
@@ -2016,7 +2016,7 @@ namespace Norlelia.Core.DB
 		public EntitySchema GetAdministratedByRecordsSchema(EntitySchema sourceSchema) {
 			// Walks up through every DB inheritance link until it reaches a schema with
 			// inheritance None. That root is where record rights live.
-			return sourceSchema.DBInheritanceType != EntitySchemaDBInheritanceType.None
+			return sourceSchema.DBInheritanceType != EntitySchemaDBInheritanceType.IndependentTable
 				? GetAdministratedByRecordsSchema(sourceSchema.ParentSchema) : sourceSchema;
 		}
 

@@ -4,6 +4,7 @@ namespace Norlelia.Core.DesignMode
 	using System.IO;
 	using Norlelia.Common;
 	using Norlelia.Common.IO;
+	using Norlelia.Core.Packages;
 
 	/// <summary>
 	/// Builds workspace file paths; every path under the configuration directory follows the

@@ -6,9 +6,6 @@ namespace Norlelia.Core.Entities
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
-	using Norlelia.Core.Entities.DesignModeProperties;
-	using Norlelia.Core.Selection;
-	using Norlelia.Core.DataConfig;
 
 	#region Class: EntitySchemaColumn
 
@@ -524,6 +521,12 @@ namespace Norlelia.Core.Entities
 		public virtual string PrimaryImageColumnValueName {
 			get {
 				return Name + "PrimaryImage";
+			}
+		}
+
+		public virtual string PrimaryColorColumnValueName {
+			get {
+				return Name + "PrimaryColor";
 			}
 		}
 

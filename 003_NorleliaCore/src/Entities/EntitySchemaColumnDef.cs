@@ -82,6 +82,16 @@ namespace Norlelia.Core.Entities {
 		public EntitySchemaColumnDefSource Source { get; set; }
 
 		/// <summary>
+		/// Prefix of the values of a sequence default.
+		/// </summary>
+		public string SequencePrefix { get; set; }
+
+		/// <summary>
+		/// Number of digits of the values of a sequence default.
+		/// </summary>
+		public int SequenceNumberOfChars { get; set; }
+
+		/// <summary>
 		/// Entity schema default value.
 		/// </summary>
 		public object Value {

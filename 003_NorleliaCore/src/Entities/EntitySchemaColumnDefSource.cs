@@ -7,6 +7,8 @@ namespace Norlelia.Core.Entities
 		None,
 		Const,
 		Settings,
-		SystemValue
+		SystemValue,
+		Sequence,
+		Default
 	}
 }

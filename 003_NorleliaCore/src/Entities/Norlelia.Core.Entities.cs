@@ -6,7 +6,6 @@ namespace Norlelia.Core.Entities
 	using System.Collections.Generic;
 	using System.Data.SqlClient;
 	using Norlelia.Common;
-	using Norlelia.Common.Caching;
 	using Norlelia.Core;
 	using Norlelia.Core.Process;
 	using Norlelia.Core.Store;

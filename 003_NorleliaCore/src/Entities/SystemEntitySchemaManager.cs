@@ -8,13 +8,8 @@ namespace Norlelia.Core.Entities
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DB;
-	using Norlelia.Core.Entities.Events;
 	using Norlelia.Core.Factories;
 	using Norlelia.Core.Process;
-	using Norlelia.Core.Scheduler;
-	using Norlelia.Core.Security;
-	using Norlelia.Core.Storage;
-	using Norlelia.Globalization;
 
 	/// <exclude/>
 	public class SystemEntitySchemaManager : EntitySchemaManager

@@ -6,7 +6,6 @@ using System.CodeDom;
 using Microsoft.CodeDom;
 using System.Collections.Generic;
 using Norlelia.Core.Factories;
-using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages
 {
 	public interface IConfigurationAssembly

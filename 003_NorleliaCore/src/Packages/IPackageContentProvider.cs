@@ -6,7 +6,6 @@ using Norlelia.Core.DB;
 using Norlelia.Core.Metadata;
 using System.Xml.Schema;
 using Norlelia.Core.Configuration;
-using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages
 {
 	/// <summary>

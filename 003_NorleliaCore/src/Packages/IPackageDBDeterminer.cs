@@ -1,6 +1,5 @@
 using System;
 using Norlelia.Common;
-using Norlelia.Configuration;
 using Norlelia.Core.Factories;
 namespace Norlelia.Core.Packages
 {

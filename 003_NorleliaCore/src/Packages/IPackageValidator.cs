@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Norlelia.Configuration;
 namespace Norlelia.Core.Packages
 {
 	internal interface IPackageValidator

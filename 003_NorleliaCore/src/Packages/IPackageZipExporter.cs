@@ -8,11 +8,9 @@ using Norlelia.Core.Configuration;
 using Norlelia.Core.Metadata;
 using Norlelia.Core.Store;
 using File = System.IO.File;
-using Norlelia.Configuration;
 using System.Security.AccessControl;
 using Norlelia.Core.OperationLog;
 using Norlelia.Core.Factories;
-using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages
 {
 	internal interface IPackageZipExporter

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using Norlelia.Common;
 using Norlelia.Common.Json;
-using Norlelia.Configuration;
 using Norlelia.Core.Configuration;
 using Norlelia.Core.OperationLog;
 using Norlelia.Core.Store;
@@ -11,7 +10,6 @@ using Norlelia.Core.DB;
 using Norlelia.Core.Factories;
 using Norlelia.Core.Metadata;
 using System.Runtime.Caching;
-using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages
 {
 	internal interface IPackageZipInstaller

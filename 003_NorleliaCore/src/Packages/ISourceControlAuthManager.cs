@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Norlelia.Common;
 using Norlelia.Common.Json;
-using Norlelia.Configuration.SvnRepository;
 using Norlelia.Core.Factories;
 using File = System.IO.File;
 using Norlelia.Core.Packages;

@@ -17,7 +17,7 @@ namespace Norlelia.Core.Packages
 	/// <para>On initialization, a structure of the packages file system is created, and temporary files are deleted. After that, when saving any of the packages, it's structure is created.</para>
 	/// <para>On initialization, topological sorting by package dependency is performed.</para>
 	/// </remarks>
-	public abstract class PackageStorage
+	public abstract class PackageStorage : IPackageCompositeStorage
 	{
 
 		#region Constants: Protected
@@ -455,6 +455,14 @@ namespace Norlelia.Core.Packages
 			Clear();
 			LoadInternal();
 			LogInfoOperationEnd();
+		}
+
+		/// <summary>
+		/// Loads packages from current storage and returns them.
+		/// </summary>
+		IEnumerable<Package> IPackageCompositeStorage.LoadFileContentPackages() {
+			Load();
+			return Packages;
 		}
 
 		/// <summary>

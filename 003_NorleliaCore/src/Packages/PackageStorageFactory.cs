@@ -33,6 +33,13 @@ namespace Norlelia.Core.Packages
 
 		#region Methods: Public
 
+		/// <summary>
+		/// Database storage of the packages of the application's workspace.
+		/// </summary>
+		public PackageStorage CreateWorkspaceStorage() {
+			return new PackageDBStorage(_appConnection, _appConnection.Workspace.Id);
+		}
+
 		public PackageStorage GetPackageStorage(string storageDirectoryPath, string repositoryUri) {
 			// The schema checksum setting of the connection picks the storage kind; both kinds
 			// receive the same directory and repository address.

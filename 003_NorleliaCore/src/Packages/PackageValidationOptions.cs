@@ -67,6 +67,12 @@ namespace Norlelia.Core.Packages
 		/// </summary>
 		public bool ValidateHierarchy { get; set; }
 
+		/// <summary>
+		/// Gets or sets value, that indicates whether installing packages that were deactivated by hand
+		/// is an error.
+		/// </summary>
+		public bool ValidateManuallyDeactivatedPackages { get; set; }
+
 		#endregion
 	}
 

@@ -5,7 +5,6 @@ namespace Norlelia.Core.Packages
 	using System.IO;
 	using System.Text.RegularExpressions;
 	using Norlelia.Common;
-	using Norlelia.Configuration;
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DesignMode;

@@ -2,7 +2,6 @@ namespace Norlelia.Core.Packages
 {
 	using System.IO;
 	using Norlelia.Common;
-	using Norlelia.Configuration;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.DesignMode;

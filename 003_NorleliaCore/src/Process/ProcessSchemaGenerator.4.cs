@@ -8,7 +8,6 @@ namespace Norlelia.Core.Process
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core.CodeGeneration;
-	using Norlelia.Core.CodeGeneration.CsCodeProvider;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Process.Configuration;
 

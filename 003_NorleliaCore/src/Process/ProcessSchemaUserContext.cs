@@ -76,7 +76,7 @@ namespace Norlelia.Core.Process
 		#region Methods: Private
 
 		private static Select GetContextElementSelect(UserConnection userConnection) {
-			return _contextElementSelect ?? (_contextElementSelect = new Select(userConnection)
+			return _contextElementSelect ?? (_contextElementSelect = (Select)new Select(userConnection)
 				.Column("Id")
 				.Column("Name")
 				.Column("ClientUnitSchemaUId")

@@ -100,7 +100,7 @@ namespace Norlelia.Core.ResourceProviders {
 				.Set("SysSchemaId", new QueryParameter(SchemaIdParameter, null, GuidValueType))
 				.Set("SysCultureId", new QueryParameter(CultureIdParameter, null, GuidValueType))
 				.Set("Key", new QueryParameter(KeyParameter, null, MediumTextValueType))
-				.Set("IsChanged", Column.Const(1))
+				.Set("IsChanged", Column.Const(true))
 				.Set("ResourceType", new QueryParameter(ResourceTypeParameter, null, IntegerValueType));
 		}
 

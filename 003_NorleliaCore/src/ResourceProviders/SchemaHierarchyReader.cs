@@ -122,7 +122,7 @@ namespace Norlelia.Core.ResourceProviders {
 				.InnerJoin("SysPackage").WithHints(new NoLockHint()).As("WorkspacePackage")
 				.On("WorkspacePackage", "Id").IsEqual("ParentSchema", "SysPackageId")
 				.And("WorkspacePackage", "SysWorkspaceId").IsEqual(WorkspaceIdParameter)
-				.Where("ParentSchema", "ExtendParent").IsEqual(Column.Const(0)) as Select;
+				.Where("ParentSchema", "ExtendParent").IsEqual(Column.Const(false)) as Select;
 
 			// Parents mode follows ParentId upward from the starting rows.
 			var hierarchicalOptions = new HierarchicalSelectOptions {
@@ -139,7 +139,7 @@ namespace Norlelia.Core.ResourceProviders {
 					.On("StartingPackage", "Id").IsEqual("StartingSchema", "SysPackageId")
 					.And("StartingPackage", "SysWorkspaceId").IsEqual(WorkspaceIdParameter)
 				.Where("StartingSchema", "Name").IsEqual(schemaName)
-				.And("StartingSchema", "ExtendParent").IsEqual(Column.Const(0)) as Select;
+				.And("StartingSchema", "ExtendParent").IsEqual(Column.Const(false)) as Select;
 
 			var condition = hierarchicalOptions.StartingPrimaryColumnCondition;
 			condition.LeftExpression = new QueryColumnExpression("Id");

@@ -1,11 +1,11 @@
 using System;
 using System.IO;
-using File = System.IO.File;
 using System.Xml.Serialization;
 using System.ComponentModel;
 
 namespace Norlelia.Tools.MSWordReportDesigner.Common
 {
+	using File = System.IO.File;
 	#region Îáúåêòû N11
 
 	#region Serveur

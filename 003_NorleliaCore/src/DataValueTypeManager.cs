@@ -1,0 +1,127 @@
+namespace Norlelia.Core
+{
+	using System;
+	using System.Linq;
+	using System.Reflection;
+	using Norlelia.Common;
+
+	#region Class: DataValueTypeManager
+
+	/// <summary>
+	/// Manager of the data value types. Its items are the data value types that the core declares: every
+	/// non-abstract <see cref="DataValueType"/> class with a constructor that takes the manager.
+	/// </summary>
+	public class DataValueTypeManager : Manager<ManagerItem<DataValueType>, DataValueType>
+	{
+		#region Methods: Private
+
+		/// <summary>
+		/// Returns the types of the assembly that load; types that need an assembly missing on this host are
+		/// left out.
+		/// </summary>
+		private static Type[] GetLoadableTypes(Assembly assembly) {
+			try {
+				return assembly.GetTypes();
+			} catch (ReflectionTypeLoadException e) {
+				return e.Types.Where(type => type != null).ToArray();
+			}
+		}
+
+		private DataValueType CreateDataValueType(Type type) {
+			return (DataValueType)Activator.CreateInstance(type, this);
+		}
+
+		#endregion
+
+		#region Methods: Protected
+
+		protected override IManagerItemCollection<IManagerItem> CreateItemCollection() {
+			var items = new ManagerItemCollection<ManagerItem<DataValueType>>();
+			var types = GetLoadableTypes(typeof(DataValueType).Assembly)
+				.Where(type => type.IsClass && !type.IsAbstract && typeof(DataValueType).IsAssignableFrom(type)
+					&& type.GetConstructor(new[] { typeof(DataValueTypeManager) }) != null)
+				.OrderBy(type => type.FullName, StringComparer.Ordinal);
+			foreach (Type type in types) {
+				DataValueType dataValueType = CreateDataValueType(type);
+				bool isRegistered = items.FindByUId(dataValueType.UId) != null
+					|| (!string.IsNullOrEmpty(dataValueType.Name) && items.FindByName(dataValueType.Name) != null);
+				if (isRegistered || string.IsNullOrEmpty(dataValueType.Name)) {
+					continue;
+				}
+				var item = new ManagerItem<DataValueType> {
+					UId = dataValueType.UId,
+					RealUId = dataValueType.UId,
+					Name = dataValueType.Name,
+					Caption = dataValueType.Caption,
+					Instance = dataValueType,
+					OwnerManager = this
+				};
+				dataValueType.ManagerItem = item;
+				items.Add(item);
+			}
+			return items;
+		}
+
+		protected override DataValueType InitializeInstance(ManagerItem<DataValueType> item) {
+			return item.Instance;
+		}
+
+		protected override DataValueType InitializeSafeInstance(ManagerItem<DataValueType> item) {
+			return item.Instance;
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		/// <summary>
+		/// Returns the data value type that is an instance of exactly the given class.
+		/// </summary>
+		/// <exception cref="ItemNotFoundException">No data value type of this class.</exception>
+		public DataValueType GetDataValueTypeByType(Type type) {
+			ManagerItem<DataValueType> item = GetItems(managerItem => managerItem.Instance.GetType() == type)
+				.FirstOrDefault();
+			if (item == null) {
+				throw new ItemNotFoundException(new LocalizableString("Norlelia.Core",
+					"ManagerItemCollection.Exception.ItemNotFoundBy.Name"), type.Name);
+			}
+			return item.Instance;
+		}
+
+		/// <summary>
+		/// Returns a new instance of the data value type of the given name, so that its properties can be
+		/// changed without changing the shared one.
+		/// </summary>
+		public DataValueType GetDataValueTypeClone(string name) {
+			DataValueType dataValueType = GetInstanceByName(name);
+			DataValueType clone = CreateDataValueType(dataValueType.GetType());
+			clone.ManagerItem = dataValueType.ManagerItem;
+			return clone;
+		}
+
+		/// <summary>
+		/// Returns the name of the group that the data value type belongs to.
+		/// </summary>
+		public string GetGroupNameByType(DataValueType dataValueType) {
+			ValidateUtilities.CheckArgumentNull(dataValueType, "dataValueType");
+			if (dataValueType.IsLookup) {
+				return "Lookup";
+			}
+			if (dataValueType.IsNumeric) {
+				return "Numeric";
+			}
+			if (dataValueType.IsBinary) {
+				return "Binary";
+			}
+			if (dataValueType is TextDataValueType) {
+				return "Text";
+			}
+			var dbDataValueType = dataValueType as DBDataValueType;
+			return dbDataValueType != null && dbDataValueType.IsBaseDBType ? dbDataValueType.Name : "Other";
+		}
+
+		#endregion
+	}
+
+	#endregion
+}

@@ -1,0 +1,77 @@
+namespace Norlelia.Core
+{
+	using System;
+	using System.Globalization;
+	using System.Text;
+	using Norlelia.Core.DB;
+
+	#region Class: DateTimeDataValueType
+
+	/// <summary>
+	/// Date and time values.
+	/// </summary>
+	[DesignModeClass(ResourceManager = "Norlelia.Core", UsageType = DesignModeUsageType.None)]
+	[IsBaseDBType]
+	public class DateTimeDataValueType : DBDataValueType
+	{
+		#region Constructors: Public
+
+		public DateTimeDataValueType(DataValueTypeManager dataValueTypeManager) : base(dataValueTypeManager) {
+			UId = DateTimeDataValueTypeUId;
+			Name = "DateTime";
+			Caption.SetResourceInfo("Norlelia.Core", "DateTimeDataValueType.Caption", true);
+			ValueType = typeof(DateTime);
+		}
+
+		#endregion
+
+		#region Properties: Public
+
+		public override string ClientDataValueType {
+			get {
+				return "Norlelia.DataValueType.DATE_TIME";
+			}
+		}
+
+		#endregion
+
+		#region Methods: Protected
+
+		protected override DataValueTypeEditor CreateDataValueTypeEditor() {
+			return new DataValueTypeEditor("DateTimeEdit", "datetimeedit");
+		}
+
+		protected override void InitializeDBData(DBEngine dbEngine) {
+			dbEngine.InitializeDataValueDBData(this);
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		/// <summary>
+		/// Writes a date and time value as ISO 8601 text. A value without a kind is read as a clock
+		/// time of the given zone, a local or UTC value is first converted to that zone; the text
+		/// carries the zone's offset. A null value gives null.
+		/// </summary>
+		public static string Serialize(object value, TimeZoneInfo timeZone) {
+			if (value == null) {
+				return null;
+			}
+			DateTime dateTime = Convert.ToDateTime(value, CultureInfo.InvariantCulture);
+			if (dateTime.Kind != DateTimeKind.Unspecified) {
+				dateTime = DateTime.SpecifyKind(TimeZoneInfo.ConvertTime(dateTime, timeZone), DateTimeKind.Unspecified);
+			}
+			var dateTimeOffset = new DateTimeOffset(dateTime, timeZone.GetUtcOffset(dateTime));
+			return dateTimeOffset.ToString("yyyy-MM-dd'T'HH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
+		}
+
+		public override void BuildSqlText(StringBuilder sb, DBEngine dbEngine) {
+			dbEngine.BuildDateTimeDataValueTypeSqlText(sb, this);
+		}
+
+		#endregion
+	}
+
+	#endregion
+}

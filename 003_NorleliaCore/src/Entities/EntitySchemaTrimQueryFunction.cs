@@ -1,0 +1,87 @@
+namespace Norlelia.Core.Entities
+{
+	using System.Collections.ObjectModel;
+	using Norlelia.Core.DB;
+
+	#region Class: EntitySchemaTrimQueryFunction
+
+	/// <summary>
+	/// Text of its argument without leading and trailing spaces.
+	/// </summary>
+	public class EntitySchemaTrimQueryFunction : EntitySchemaQueryFunction
+	{
+
+		#region Constructors: Public
+
+		public EntitySchemaTrimQueryFunction(EntitySchemaQuery parentQuery) : base(parentQuery) {
+		}
+
+		public EntitySchemaTrimQueryFunction(EntitySchemaQueryExpression expression, EntitySchemaQuery parentQuery)
+				: base(parentQuery) {
+			Expression = expression;
+		}
+
+		public EntitySchemaTrimQueryFunction(EntitySchemaTrimQueryFunction source) : base(source) {
+			Expression = source.Expression == null ? null : new EntitySchemaQueryExpression(source.Expression);
+		}
+
+		#endregion
+
+		#region Properties: Public
+
+		/// <summary>
+		/// Argument of the function.
+		/// </summary>
+		public EntitySchemaQueryExpression Expression { get; set; }
+
+		public override string QueryAlias {
+			get {
+				return "Trim" + Expression?.QueryColumnAlias;
+			}
+		}
+
+		#endregion
+
+		#region Methods: Internal
+
+		internal override void AddUsingJoinedExpressions(Collection<EntitySchemaQueryExpression> expressions) {
+			Expression?.AddUsingJoinedExpressions(expressions);
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		public override QueryColumnExpression CreateQueryColumnExpression(DBSecurityEngine dbSecurityEngine) {
+			return new QueryColumnExpression(new TrimQueryFunction(Expression.CreateQueryColumnExpression(dbSecurityEngine)));
+		}
+
+		public override DataValueType GetResultDataValueType(DataValueTypeManager dataValueTypeManager) {
+			return Expression.GetResultDataValueType(dataValueTypeManager);
+		}
+
+		public override bool GetIsSupportedDataValueType(DataValueType dataValueType) {
+			return dataValueType is TextDataValueType;
+		}
+
+		public override string GetCaption() {
+			return "Trim(" + Expression?.GetCaption() + ")";
+		}
+
+		public override EntitySchemaQueryExpressionCollection GetArguments() {
+			EntitySchemaQueryExpressionCollection arguments = base.GetArguments();
+			arguments.Add(Expression);
+			return arguments;
+		}
+
+		public override object Clone() {
+			return new EntitySchemaTrimQueryFunction(this);
+		}
+
+		#endregion
+
+	}
+
+	#endregion
+
+}

@@ -1,0 +1,234 @@
+namespace Norlelia.Core.Process
+{
+	#region Using
+
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+	using System.Reflection;
+	using Norlelia.Common;
+	using Norlelia.Core.CodeGeneration;
+
+	#endregion
+
+	#region Class: ProcessSchemaManager
+
+	/// <summary>
+	/// Manager of the business process schemas.
+	/// </summary>
+	public class ProcessSchemaManager : BaseProcessSchemaManager<ProcessSchema>
+	{
+
+		#region Constants: Private
+
+		private const string ResourceGroupName = "Norlelia.Core";
+
+		#endregion
+
+		#region Fields: Private
+
+		private EmbeddedProcessSchema _defEmbeddedProcessSchema;
+
+		#endregion
+
+		#region Constructors: Public
+
+		public ProcessSchemaManager() {
+			Namespace = "Norlelia.Core.Process";
+		}
+
+		#endregion
+
+		#region Properties: Protected
+
+		protected override string ItemTypeName {
+			get {
+				return "Process";
+			}
+		}
+
+		#endregion
+
+		#region Properties: Public
+
+		public override string ItemCaption {
+			get {
+				return new LocalizableString(ResourceGroupName, "ProcessSchemaManager.ItemCaption");
+			}
+		}
+
+		public override string ResourceManagerName {
+			get {
+				return ResourceGroupName;
+			}
+		}
+
+		/// <summary>
+		/// Base schema of the event handler processes embedded in pages and entities.
+		/// </summary>
+		public EmbeddedProcessSchema DefEmbeddedProcessSchema {
+			get {
+				if (_defEmbeddedProcessSchema == null) {
+					var schema = new EmbeddedProcessSchema(this);
+					schema.InitializePrimaryInfo();
+					_defEmbeddedProcessSchema = schema;
+				}
+				return _defEmbeddedProcessSchema;
+			}
+		}
+
+		#endregion
+
+		#region Events: Public
+
+		/// <summary>
+		/// Raised after the stored information of a process was brought in line.
+		/// </summary>
+		public event EventHandler<ProcessSchemaEventArgs> ProcessInfoActualized;
+
+		/// <summary>
+		/// Raised after a process was enabled.
+		/// </summary>
+		public event EventHandler<ProcessSchemaEventArgs> ProcessEnabled;
+
+		/// <summary>
+		/// Raised after a process was disabled.
+		/// </summary>
+		public event EventHandler<ProcessSchemaEventArgs> ProcessDisabled;
+
+		/// <summary>
+		/// Raised after the active version of a process changed.
+		/// </summary>
+		public event EventHandler<ProcessSchemaEventArgs> ProcessVersionChanged;
+
+		#endregion
+
+		#region Methods: Private
+
+		private static bool GetCanUseFlowEngine(BaseProcessSchema schema) {
+			if (schema == null) {
+				return false;
+			}
+			var processSchema = schema as ProcessSchema;
+			if (processSchema == null) {
+				return schema.IsInterpretable;
+			}
+			return processSchema.IsInterpretable && !processSchema.UseForceCompile
+				&& !processSchema.IsEmbedded && GetIsCreatedInInterpretableVersion(processSchema);
+		}
+
+		#endregion
+
+		#region Methods: Protected
+
+		protected override ProcessSchema InitializeDefSchema() {
+			var schema = new ProcessSchema(this);
+			schema.InitializePrimaryInfo();
+			return schema;
+		}
+
+		protected override IInterpretationValidator<ProcessSchema> CreateInterpretationValidator(
+				UserConnection userConnection) {
+			return new InterpretationValidator(userConnection);
+		}
+
+		protected override void ActualizeSchemaInfo(ProcessSchema schema, Guid schemaId,
+				UserConnection userConnection) {
+			base.ActualizeSchemaInfo(schema, schemaId, userConnection);
+			ProcessInfoActualized?.Invoke(this, new ProcessSchemaEventArgs(schema));
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		/// <summary>
+		/// Whether the process can be run by the flow engine (interpreted) rather than compiled.
+		/// </summary>
+		public static bool GetCanUseFlowEngine(UserConnection userConnection, BaseProcessSchema schema) {
+			return GetCanUseFlowEngine(schema);
+		}
+
+		/// <summary>
+		/// Whether the process of the item can be run by the flow engine.
+		/// </summary>
+		public static bool GetCanUseFlowEngine(UserConnection userConnection, ISchemaManagerItem<ProcessSchema> item) {
+			return item != null && GetCanUseFlowEngine(item.Instance);
+		}
+
+		/// <summary>
+		/// Whether the process of the item can be run by the flow engine.
+		/// </summary>
+		public bool GetCanUseFlowEngine(ISchemaManagerItem<ProcessSchema> item) {
+			return item != null && GetCanUseFlowEngine(item.Instance);
+		}
+
+		/// <summary>
+		/// Whether the process was created in a version of the application that the flow engine
+		/// can run.
+		/// </summary>
+		public static bool GetIsCreatedInInterpretableVersion(ProcessSchema processSchema) {
+			return !processSchema.CreatedInPreviousApplicationVersion;
+		}
+
+		/// <summary>
+		/// Whether the compiled class of the process exists in the workspace assembly.
+		/// </summary>
+		public bool GetIsProcessExistsInAssembly(ProcessSchema processSchema) {
+			Assembly assembly = Workspace?.WorkspaceAssembly;
+			if (assembly == null) {
+				return false;
+			}
+			return assembly.GetType(Namespace + "." + processSchema.Name, false) != null;
+		}
+
+		/// <summary>
+		/// Enables or disables the process and tells the subscribers.
+		/// </summary>
+		public void SetIsProcessEnabled(ProcessSchema processSchema, bool isEnabled) {
+			processSchema.Enabled = isEnabled;
+			var args = new ProcessSchemaEventArgs(processSchema);
+			if (isEnabled) {
+				ProcessEnabled?.Invoke(this, args);
+			} else {
+				ProcessDisabled?.Invoke(this, args);
+			}
+		}
+
+		/// <summary>
+		/// Makes the process the active version and tells the subscribers.
+		/// </summary>
+		public void SetActiveVersion(ProcessSchema processSchema) {
+			Guid rootUId = processSchema.ParentSchemaUId == GetDefSchemaUId() || processSchema.ParentSchemaUId == Guid.Empty
+				? processSchema.UId
+				: processSchema.ParentSchemaUId;
+			foreach (ISchemaManagerItem item in GetAllVersionItems(rootUId)) {
+				ProcessSchema version = ((ISchemaManagerItem<ProcessSchema>)item).Instance;
+				if (version != null) {
+					version.IsActiveVersion = version.UId == processSchema.UId;
+				}
+			}
+			processSchema.IsActiveVersion = true;
+			ProcessVersionChanged?.Invoke(this, new ProcessSchemaEventArgs(processSchema));
+		}
+
+		public override SchemaCodeGenerator<ProcessSchema> GetGenerator(UserConnection userConnection) {
+			return new ProcessSchemaGenerator(userConnection, Namespace);
+		}
+
+		public override ProcessSchemaGenerator GetProcessSchemaGenerator(UserConnection userConnection) {
+			return new ProcessSchemaGenerator(userConnection, Namespace);
+		}
+
+		public override void Clear() {
+			base.Clear();
+			_defEmbeddedProcessSchema = null;
+		}
+
+		#endregion
+
+	}
+
+	#endregion
+
+}

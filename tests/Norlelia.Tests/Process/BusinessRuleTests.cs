@@ -1,0 +1,40 @@
+namespace Norlelia.Tests.Process
+{
+	using System.IO;
+	using Norlelia.Common;
+	using Norlelia.Core.BusinessRules.Meta;
+	using Norlelia.Core.BusinessRules.Meta.Concrete.Conditions;
+	using Norlelia.Core.BusinessRules.Meta.Concrete.Expressions;
+	using Xunit;
+
+	/// <summary>
+	/// A business rule condition keeps its operands through its metadata: each operand is written with its kind
+	/// and read back as an element of that kind with its values.
+	/// </summary>
+	public class BusinessRuleTests
+	{
+		[Fact]
+		public void ComparisonConditionReadsBackItsOperandsOfTheirKinds() {
+			var condition = new ComparisonBusinessRuleCondition {
+				LeftExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Account" },
+				RightExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Owner.Account" }
+			};
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Condition");
+				condition.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var restored = new ComparisonBusinessRuleCondition();
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				restored.ReadMetaData(dataReader);
+			}
+			Assert.Equal(BusinessRuleComparisonType.Equal, restored.ComparisonType);
+			Assert.Equal("Account", Assert.IsType<ColumnBusinessRuleExpression>(restored.LeftExpression).ColumnMetaPath);
+			Assert.Equal("Owner.Account",
+				Assert.IsType<ColumnBusinessRuleExpression>(restored.RightExpression).ColumnMetaPath);
+		}
+	}
+}

@@ -1,0 +1,126 @@
+namespace Norlelia.Tests.Process
+{
+	using System;
+	using System.IO;
+	using System.Linq;
+	using Norlelia.Common;
+	using Norlelia.Core.Process;
+	using Xunit;
+
+	/// <summary>
+	/// A process schema with a start event, a formula task, an exclusive gateway with two conditional flows and an
+	/// end event: its flow is linked and generated to a flow schema, and the branch the gateway takes follows the
+	/// value of the process parameter its conditions read. Formulas are worked out by the script session.
+	/// </summary>
+	[Collection(CoreSchemas.CoreSchemasApp.DatabaseCollection)]
+	public class ProcessSchemaTests
+	{
+		private static readonly Guid AmountParameterUId = Guid.NewGuid();
+
+		private static string AmountMacro =>
+			"[#[IsOwnerSchema:false].[IsSchema:false].[Parameter:{" + AmountParameterUId + "}]#]";
+
+		private static T Add<T>(ProcessSchema schema, T element, string name) where T : ProcessSchemaFlowElement {
+			element.UId = Guid.NewGuid();
+			element.Name = name;
+			schema.FlowElements.Add(element);
+			return element;
+		}
+
+		private static ProcessSchemaSequenceFlow Link(ProcessSchema schema, ProcessSchemaFlowNode source,
+				ProcessSchemaFlowNode target, string condition = null) {
+			ProcessSchemaSequenceFlow flow = condition == null
+				? new ProcessSchemaSequenceFlow(schema, ProcessSchemaEditSequenceFlowType.Sequence)
+				: new ProcessSchemaConditionalFlow(schema) { ConditionExpression = condition };
+			flow.UId = Guid.NewGuid();
+			flow.Name = source.Name + "To" + target.Name;
+			schema.FlowElements.Add(flow);
+			flow.SourceRefUId = source.UId;
+			flow.TargetRefUId = target.UId;
+			return flow;
+		}
+
+		private static ProcessSchema BuildSchema() {
+			var schema = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager) {
+				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = "UsrBranchProcess"
+			};
+			var start = Add(schema, new ProcessSchemaStartEvent(schema), "Start1");
+			var formula = Add(schema, new ProcessSchemaFormulaTask(schema), "Formula1");
+			var gateway = Add(schema, new ProcessSchemaExclusiveGateway(schema), "Gateway1");
+			var big = Add(schema, new ProcessSchemaTerminateEvent(schema), "BigEnd");
+			var small = Add(schema, new ProcessSchemaTerminateEvent(schema), "SmallEnd");
+			Link(schema, start, formula);
+			Link(schema, formula, gateway);
+			Link(schema, gateway, big, AmountMacro + " > 5");
+			Link(schema, gateway, small, AmountMacro + " <= 5");
+			return schema;
+		}
+
+		private static string ChooseBranch(ProcessSchema schema, int amount) {
+			ScriptEngine.ReplaceCreateSessionDelegate = () => new ScriptSession();
+			var processUId = Guid.NewGuid();
+			var store = new ProcessParameterMemoryStore();
+			store.SetParameterValue(processUId, AmountParameterUId.ToString(), amount);
+			var provider = new ProcessParameterValueProvider(null, processUId, null, store);
+			var gateway = schema.FlowElements.Single(e => e.Name == "Gateway1");
+			return schema.GetFlowElements().OfType<ProcessSchemaConditionalFlow>()
+				.Where(flow => flow.SourceRefUId == gateway.UId)
+				.Single(flow => provider.EvalExpression<bool>(flow.ConditionExpression))
+				.TargetRef.Name;
+		}
+
+		[Fact]
+		public void GatewayTakesTheBranchThatTheParameterValueSelects() {
+			ProcessSchema schema = BuildSchema();
+			var gateway = (ProcessSchemaFlowNode)schema.FlowElements.Single(e => e.Name == "Gateway1");
+			Assert.Equal(new[] { "BigEnd", "SmallEnd" },
+				schema.GetTargetFlowNodes(gateway.UId).Select(node => node.Name).OrderBy(name => name));
+			Assert.Equal(2, gateway.GetOutgoingsConditionalFlows().Count());
+			Assert.Empty(schema.GetSourceFlowNodes(schema.FlowElements.Single(e => e.Name == "Start1").UId));
+			Assert.Equal("BigEnd", ChooseBranch(schema, 7));
+			Assert.Equal("SmallEnd", ChooseBranch(schema, 3));
+		}
+
+		[Fact]
+		public void FlowSchemaKeepsTheConditionsOfTheGatewayFlows() {
+			FlowSchema flowSchema = BuildSchema().DependencyFactory.FlowSchemaGenerator.Generate();
+			var conditional = flowSchema.SequenceFlows.Where(flow => flow.BpmnElementName == "CSF").ToList();
+			Assert.Equal(2, conditional.Count);
+			Assert.All(conditional, flow => Assert.Contains(AmountMacro, flow.ExpressionText));
+			Assert.Equal("EG", flowSchema.GetFlowElement(conditional[0].SourceFlowElementUId).BpmnElementName);
+		}
+
+		[Fact]
+		public void SchemaReadFromItsMetadataKeepsItsFlow() {
+			ProcessSchema schema = BuildSchema();
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Schema");
+				schema.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				loaded.ReadMetaData(dataReader);
+			}
+			Assert.Equal(schema.FlowElements.Select(e => e.GetType()), loaded.FlowElements.Select(e => e.GetType()));
+			var gateway = loaded.FlowElements.Single(e => e.Name == "Gateway1");
+			Assert.Equal(new[] { AmountMacro + " <= 5", AmountMacro + " > 5" },
+				((ProcessSchemaFlowNode)gateway).GetOutgoingsConditionalFlows().Select(f => f.ConditionExpression)
+					.OrderBy(c => c));
+			Assert.Equal("BigEnd", ChooseBranch(loaded, 9));
+		}
+
+		[Fact]
+		public void InvalidFormulaIsReportedAndValidFormulaPasses() {
+			ScriptEngine.ReplaceCreateSessionDelegate = () => new ScriptSession();
+			var provider = new ProcessParameterValueProvider(null, Guid.NewGuid(), null, new ProcessParameterMemoryStore());
+			provider.ValidateExpression("2 * 21", typeof(int));
+			var error = Assert.Throws<ValidateExpressionException>(() => provider.ValidateExpression("2 *", typeof(int)));
+			Assert.Equal("2 *", error.Expression);
+			Assert.Throws<ValidateExpressionException>(() => provider.ValidateExpression("\"text\"", typeof(int)));
+		}
+	}
+}
