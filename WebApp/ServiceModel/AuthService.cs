@@ -3,8 +3,6 @@ namespace Norlelia.WebApp.ServiceModel
 	using System;
 	using System.Collections.Generic;
 	using System.Data;
-	using System.ServiceModel;
-	using System.ServiceModel.Activation;
 	using System.Web;
 	using Norlelia.Common;
 	using Norlelia.Core;
@@ -14,12 +12,10 @@ namespace Norlelia.WebApp.ServiceModel
 	#region Class: AuthService
 
 	/// <summary>
-	/// The sign-in service that the clients call (ServiceModel/AuthService.svc): a user's login goes through
+	/// The sign-in service that the clients call (ServiceModel/AuthService.svc/..., through AuthServiceHandler): a user's login goes through
 	/// UserConnection.Login, licence check included, and the logged-in connection is kept in
 	/// Session["UserConnection"].
 	/// </summary>
-	[ServiceBehavior(Name = "AuthService")]
-	[AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Required)]
 	public class AuthService : IAuthService
 	{
 

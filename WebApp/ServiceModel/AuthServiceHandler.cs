@@ -1,0 +1,72 @@
+namespace Norlelia.WebApp.ServiceModel
+{
+	using System;
+	using System.IO;
+	using System.Web;
+	using System.Web.SessionState;
+	using Newtonsoft.Json;
+	using Norlelia.Core.ServiceModelContract;
+
+	#region Class: AuthServiceHandler
+
+	/// <summary>
+	/// Serves ServiceModel/AuthService.svc/{operation} over HTTP with JSON bodies, as the contract's WebInvoke
+	/// attributes describe, by calling <see cref="AuthService"/>. Mono's WCF host gives a service no HttpContext,
+	/// which the sign-in needs for the session, so the program answers the contract through this handler.
+	/// </summary>
+	public class AuthServiceHandler : IHttpHandler, IRequiresSessionState
+	{
+
+		#region Properties: Public
+
+		public bool IsReusable => true;
+
+		#endregion
+
+		#region Methods: Private
+
+		private static T ReadBody<T>(HttpRequest request) {
+			using (var reader = new StreamReader(request.InputStream)) {
+				return JsonConvert.DeserializeObject<T>(reader.ReadToEnd());
+			}
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		public void ProcessRequest(HttpContext context) {
+			var service = new AuthService();
+			string operation = context.Request.Path.Substring(context.Request.Path.LastIndexOf('/') + 1);
+			object result;
+			switch (operation) {
+				case "Login":
+					result = service.Login(ReadBody<AuthToken>(context.Request));
+					break;
+				case "DoChangePasswordLogin":
+					result = service.DoChangePasswordLogin(ReadBody<AuthToken>(context.Request));
+					break;
+				case "GetWorkspaces":
+					result = service.GetWorkspaces();
+					break;
+				case "GetWorkspacesData":
+					result = service.GetWorkspacesData();
+					break;
+				case "GetDefaultWorkspacePath":
+					result = service.GetDefaultWorkspacePath();
+					break;
+				default:
+					context.Response.StatusCode = 404;
+					return;
+			}
+			context.Response.ContentType = "application/json";
+			context.Response.Write(JsonConvert.SerializeObject(result));
+		}
+
+		#endregion
+
+	}
+
+	#endregion
+
+}
