@@ -5,6 +5,7 @@ namespace Norlelia.WebApp.ServiceModel
 	using System.Web;
 	using System.Web.SessionState;
 	using Newtonsoft.Json;
+	using Norlelia.Core;
 	using Norlelia.Core.ServiceModelContract;
 
 	#region Class: AuthServiceHandler
@@ -25,6 +26,21 @@ namespace Norlelia.WebApp.ServiceModel
 
 		#region Methods: Private
 
+		/// <summary>
+		/// Answers a login as the clients read it: a refused one with 401 and the response as body; a granted one
+		/// with the workspace path in Location and the user's culture in X-Norlelia-UserCulture.
+		/// </summary>
+		private static LoginResponse AnswerLogin(HttpContext context, LoginResponse response) {
+			if (response.Code != (int)LoginResponseCode.Success) {
+				context.Response.StatusCode = 401;
+			} else {
+				var userConnection = (UserConnection)context.Session["UserConnection"];
+				context.Response.AddHeader("Location", "/0");
+				context.Response.AddHeader("X-Norlelia-UserCulture", userConnection.CurrentUser.Culture.Name);
+			}
+			return response;
+		}
+
 		private static T ReadBody<T>(HttpRequest request) {
 			using (var reader = new StreamReader(request.InputStream)) {
 				return JsonConvert.DeserializeObject<T>(reader.ReadToEnd());
@@ -41,10 +57,10 @@ namespace Norlelia.WebApp.ServiceModel
 			object result;
 			switch (operation) {
 				case "Login":
-					result = service.Login(ReadBody<AuthToken>(context.Request));
+					result = AnswerLogin(context, service.Login(ReadBody<AuthToken>(context.Request)));
 					break;
 				case "DoChangePasswordLogin":
-					result = service.DoChangePasswordLogin(ReadBody<AuthToken>(context.Request));
+					result = AnswerLogin(context, service.DoChangePasswordLogin(ReadBody<AuthToken>(context.Request)));
 					break;
 				case "GetWorkspaces":
 					result = service.GetWorkspaces();
