@@ -14,6 +14,7 @@ namespace Norlelia.Core
 		#region Fields: Private
 
 		private readonly ConcurrentDictionary<TKey, TValue> _items = new ConcurrentDictionary<TKey, TValue>();
+		private readonly ConcurrentDictionary<TValue, bool> _itemsWithoutKey = new ConcurrentDictionary<TValue, bool>();
 		private readonly Func<TValue, TKey> _keySelector;
 
 		#endregion
@@ -30,9 +31,10 @@ namespace Norlelia.Core
 		#region Methods: Public
 
 		public void Add(TKey key, TValue value) {
-			// Items without a key yet (an empty identifier) are not cached, so several of them may
-			// stand in one collection until they get their keys.
+			// Items without a key yet (an empty identifier) are kept aside until they get their keys, so
+			// several of them may stand in one collection.
 			if (key == null || Equals(key, default(TKey))) {
+				_itemsWithoutKey[value] = true;
 				return;
 			}
 			_items[key] = value;
@@ -44,10 +46,16 @@ namespace Norlelia.Core
 			}
 			TValue value;
 			_items.TryRemove(key, out value);
+			foreach (TValue itemWithoutKey in _itemsWithoutKey.Keys) {
+				if (Equals(_keySelector(itemWithoutKey), key)) {
+					_itemsWithoutKey.TryRemove(itemWithoutKey, out bool _);
+				}
+			}
 		}
 
 		public void Clear() {
 			_items.Clear();
+			_itemsWithoutKey.Clear();
 		}
 
 		/// <summary>
@@ -55,7 +63,17 @@ namespace Norlelia.Core
 		/// </summary>
 		public TValue Find(TKey key) {
 			TValue value;
-			if (key == null || Equals(key, default(TKey)) || !_items.TryGetValue(key, out value)) {
+			if (key == null || Equals(key, default(TKey))) {
+				return null;
+			}
+			if (!_items.TryGetValue(key, out value)) {
+				foreach (TValue itemWithoutKey in _itemsWithoutKey.Keys) {
+					if (Equals(_keySelector(itemWithoutKey), key)) {
+						_itemsWithoutKey.TryRemove(itemWithoutKey, out bool _);
+						_items[key] = itemWithoutKey;
+						return itemWithoutKey;
+					}
+				}
 				return null;
 			}
 			if (Equals(_keySelector(value), key)) {

@@ -578,6 +578,10 @@ namespace Norlelia.Core.Entities
 				return;
 			}
 			using (var memoryStream = new MemoryStream()) {
+				// The whole stream is stored, also when it was just written and stands at its end.
+				if (value.CanSeek) {
+					value.Position = 0;
+				}
 				value.CopyTo(memoryStream);
 				SetColumnValue(valueName, memoryStream.ToArray());
 			}

@@ -4,6 +4,7 @@ namespace Norlelia.Core.Entities
 	using System.Collections.Generic;
 	using System.Linq;
 	using Norlelia.Common;
+	using Norlelia.Core.CodeGeneration;
 
 	#region Class: EntitySchemaManager
 
@@ -14,6 +15,18 @@ namespace Norlelia.Core.Entities
 	/// </summary>
 	public class EntitySchemaManager : SchemaManager<EntitySchema>
 	{
+
+		#region Constructors: Public
+
+		/// <summary>
+		/// Initializes a new instance of the entity schema manager; the classes generated for its schemas
+		/// are placed in the "Norlelia.Configuration" namespace.
+		/// </summary>
+		public EntitySchemaManager() {
+			Namespace = "Norlelia.Configuration";
+		}
+
+		#endregion
 
 		#region Properties: Public
 
@@ -80,6 +93,13 @@ namespace Norlelia.Core.Entities
 		#endregion
 
 		#region Methods: Public
+
+		/// <summary>
+		/// Returns the generator of the C# classes of the entity schemas.
+		/// </summary>
+		public override SchemaCodeGenerator<EntitySchema> GetGenerator(UserConnection userConnection) {
+			return new EntitySchemaGenerator(userConnection, Namespace);
+		}
 
 		/// <summary>
 		/// Returns the schemas that have a lookup column referencing the given schema.

@@ -112,6 +112,15 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Schema of the process; a compiled process finds it by its schema identifier.
+		/// </summary>
+		public override Schema Schema {
+			get => base.Schema ?? (base.Schema = _baseProcessSchema
+				?? UserConnection?.ProcessSchemaManager.FindInstanceByUId(SchemaUId));
+			set => base.Schema = value;
+		}
+
+		/// <summary>
 		/// Type of the compiled class of the process.
 		/// </summary>
 		public virtual Type ProcessType {
@@ -573,6 +582,13 @@ namespace Norlelia.Core.Process
 				Status = ProcessStatus.Done;
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// Completes the process when the generated process reaches an end event.
+		/// </summary>
+		protected virtual void CompleteProcess() {
+			Status = ProcessStatus.Done;
 		}
 
 		public virtual string ConvertToProcessDataSourceFilters(ProcessActivity processActivity, Guid entitySchemaUId,

@@ -36,7 +36,7 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Question put to the user who chooses the branch.
 		/// </summary>
-		public LocalizableString Question { get; set; }
+		public LocalizableString Question { get; set; } = new LocalizableString();
 
 		/// <summary>
 		/// Whether the user must choose a branch.

@@ -15,7 +15,7 @@ namespace Norlelia.Core.Process
 	[MetaType("{5F1A3D9C-2B7E-4F48-9D6A-7C3E2B1F4A66}")]
 	[DesignModeProperty(Name = "ResultParameterMetaPath", UsageType = DesignModeUsageType.None,
 		MetaPropertyName = ResultParameterMetaPathMetaIndex)]
-	public class ProcessSchemaFormulaTask : ProcessSchemaTask
+	public class ProcessSchemaFormulaTask : ProcessSchemaScriptTask
 	{
 
 		#region Constants: Private
@@ -52,17 +52,19 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// The formula: the value of the Body parameter.
 		/// </summary>
-		public string Body {
+		public override string Body {
 			get {
 				ProcessSchemaParameter body = Parameters?.FindByName(BodyParameterName);
-				return body?.SourceValue.Value;
+				return body?.SourceValue.Value ?? base.Body;
 			}
 			set {
+				base.Body = value;
 				ProcessSchemaParameter body = Parameters.FindByName(BodyParameterName);
 				if (body == null) {
 					body = new ProcessSchemaParameter(DataValueType.TextDataValueTypeUId) {
 						UId = Guid.NewGuid(),
-						Name = BodyParameterName
+						Name = BodyParameterName,
+						ContainerUId = UId
 					};
 					Parameters.Add(body);
 				}

@@ -383,8 +383,9 @@ namespace Norlelia.Core.Process {
 			ProcessSchema schema = resource.Item;
 			// Falls back to looking the parent up by ParentName when the schema has no
 			// ParentSchema loaded.
-			ProcessSchema parentSchema = schema.ParentSchema ??
-				resource.Item.ProcessSchemaManager.GetInstanceByName(resource.ParentName);
+			ProcessSchema parentSchema = schema.ParentSchema ?? (string.IsNullOrEmpty(resource.ParentName)
+				? resource.Item.ProcessSchemaManager.DefSchema
+				: resource.Item.ProcessSchemaManager.GetInstanceByName(resource.ParentName));
 			WriteConstructorCollection(context, resource.SchemaName, GeneratorTokenVisibility.Public,
 				GetConstructorCollection(resource.SchemaName, schema.IsEmbedded));
 			var methodCollection = new Collection<MethodCollectionItem>();

@@ -63,7 +63,7 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Gets a value indicating whether this instance is current SchemaCodeGenerator is ProcessSchemaGenerator class.
 		/// </summary>
-		private bool IsEmbeddedProcessSchemaGenerator => true;
+		private bool IsEmbeddedProcessSchemaGenerator => this is EmbeddedProcessSchemaGenerator;
 
 		/// <summary>
 		/// Gets the regex property name parser.

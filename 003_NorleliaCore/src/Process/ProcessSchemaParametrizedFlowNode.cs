@@ -31,6 +31,17 @@ namespace Norlelia.Core.Process
 			private set;
 		} = new ProcessSchemaParameterCollection();
 
+		/// <summary>
+		/// Schema of the node; its parameters belong to the same schema.
+		/// </summary>
+		public override IMetaSchema ParentMetaSchema {
+			get => base.ParentMetaSchema;
+			set {
+				base.ParentMetaSchema = value;
+				Parameters.ParentMetaSchema = value as MetaSchema;
+			}
+		}
+
 		#endregion
 
 		#region Methods: Protected

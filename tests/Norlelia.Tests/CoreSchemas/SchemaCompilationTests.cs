@@ -106,6 +106,38 @@ namespace Norlelia.Tests.CoreSchemas
 		}
 
 		[Fact]
+		public void GeneratedEntitySchemaCompilesToAnAssemblyWithTheEntitySchemaClass() {
+			UserConnection userConnection = CoreSchemasApp.UserConnection;
+			Norlelia.Core.Entities.EntitySchemaManager manager = userConnection.EntitySchemaManager;
+			var schema = new Norlelia.Core.Entities.EntitySchema(manager) {
+				UId = Guid.NewGuid(),
+				Name = "UsrCodegenThing"
+			};
+			schema.AddColumn("Text").Name = "Caption";
+			SchemaCodeGenerator<Norlelia.Core.Entities.EntitySchema> generator = manager.GetGenerator(userConnection);
+			Assert.True(generator != null, "EntitySchemaManager has no code generator for entity schemas");
+			string source;
+			using (var writer = new StringWriter()) {
+				writer.WriteLine("namespace " + generator.Namespace + " {");
+				writer.WriteLine("using System; using System.Collections.Generic; using System.Collections.ObjectModel;");
+				writer.WriteLine("using Norlelia.Common; using Norlelia.Core; using Norlelia.Core.Entities;");
+				var context = new GeneratorContext(writer);
+				generator.WriteSchemaSourceInContext(manager.GetSchemaCodeGeneratorResource(schema, Guid.NewGuid()),
+					context, GeneratorTokenVisibility.Public);
+				context.CloseOpenedTokens(0);
+				writer.WriteLine("}");
+				source = writer.ToString();
+			}
+
+			CompilerResults results = Compile(CreateWorkingDirectory(), "UsrCodegenThingSchema", source);
+
+			Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Output));
+			Type schemaType = Assembly.LoadFrom(results.PathToAssembly)
+				.GetType(generator.Namespace + ".UsrCodegenThingSchema", true);
+			Assert.True(typeof(Norlelia.Core.Entities.EntitySchema).IsAssignableFrom(schemaType));
+		}
+
+		[Fact]
 		public void SourceWithSyntaxErrorComesBackAsCompilerErrors() {
 			string directory = CreateWorkingDirectory();
 

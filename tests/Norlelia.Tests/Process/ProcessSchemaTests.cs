@@ -1,9 +1,17 @@
 namespace Norlelia.Tests.Process
 {
 	using System;
+	using System.CodeDom.Compiler;
+	using System.Collections.ObjectModel;
 	using System.IO;
 	using System.Linq;
+	using System.Reflection;
 	using Norlelia.Common;
+	using Norlelia.Core;
+	using Norlelia.Core.CodeGeneration;
+	using Norlelia.Core.Configuration;
+	using Norlelia.Core.DB;
+	using Norlelia.Core.Entities;
 	using Norlelia.Core.Process;
 	using Xunit;
 
@@ -121,6 +129,66 @@ namespace Norlelia.Tests.Process
 			var error = Assert.Throws<ValidateExpressionException>(() => provider.ValidateExpression("2 *", typeof(int)));
 			Assert.Equal("2 *", error.Expression);
 			Assert.Throws<ValidateExpressionException>(() => provider.ValidateExpression("\"text\"", typeof(int)));
+		}
+
+		[Fact]
+		public void SavedAndLoadedSchemaIsGeneratedCompiledAndRunTakingTheBranchOfTheParameter() {
+			UserConnection userConnection = CoreSchemas.CoreSchemasApp.UserConnection;
+			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
+			ProcessSchema schema = BuildSchema();
+			schema.Name = "UsrBranchProcess" + schema.UId.ToString("N").Substring(0, 8);
+			schema.Parameters.Add(new ProcessSchemaParameter(schema) {
+				UId = AmountParameterUId, Name = "Amount",
+				DataValueType = userConnection.DataValueTypeManager.GetInstanceByName("Integer")
+			});
+			var laneSet = new ProcessSchemaLaneSet(schema) { UId = Guid.NewGuid(), Name = "LaneSet1" };
+			var lane = new ProcessSchemaLane(schema) { UId = Guid.NewGuid(), Name = "Lane1" };
+			schema.LaneSets.Add(laneSet);
+			laneSet.Lanes.Add(lane);
+			foreach (ProcessSchemaFlowNode node in schema.FlowElements.OfType<ProcessSchemaFlowNode>()) {
+				node.ContainerUId = lane.UId;
+			}
+			var formula = (ProcessSchemaFormulaTask)schema.FlowElements.Single(e => e.Name == "Formula1");
+			formula.ResultParameterMetaPath = AmountParameterUId.ToString();
+			formula.Body = AmountMacro + " * 2";
+			Guid packageUId = Guid.NewGuid();
+			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
+				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(schema.Name + "Package"))
+				.Set("SysWorkspaceId", Column.Parameter(userConnection.AppConnection.WorkspaceId)).Execute();
+			var item = (ISchemaManagerItem<ProcessSchema>)manager.CreateSchema(schema.Name, null, userConnection,
+				schema.UId, false);
+			item.Instance = schema;
+			schema.ManagerItem = item;
+			item.PackageUId = packageUId;
+			Assert.True(manager.SaveSchema(item, userConnection, false, false));
+			manager.ClearItems(null, EventArgs.Empty);
+			ProcessSchema loaded = manager.GetInstanceByUId(schema.UId);
+			Assert.Equal(schema.FlowElements.Count, loaded.FlowElements.Count);
+			EntityCollection sources = manager.GetProcessSchemaGenerator(userConnection)
+				.GenerateSources(manager.GetSchemaCodeGeneratorResource(loaded, loaded.Id));
+			string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), loaded.Name)).FullName;
+			var files = new Collection<string>();
+			foreach (SysSchemaSource source in sources) {
+				files.Add(Path.Combine(directory, source.Name));
+				File.WriteAllBytes(files.Last(), source.GetBytesValue("Source"));
+			}
+			var references = new CodeCompilerReferenceCollection(AppDomain.CurrentDomain.GetAssemblies()
+				.Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).GroupBy(a => a.GetName().Name)
+				.Select(g => new CodeCompilerReference(g.First().Location)));
+			CompilerResults results = new Norlelia.Core.CodeGeneration.CodeCompiler().CompileSourceFiles(
+				new AssemblyName(loaded.Name) { Version = new Version(1, 0, 0, 0) }, files, references,
+				Path.Combine(directory, loaded.Name + ".dll"), 1);
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+			Type processType = results.CompiledAssembly.GetTypes().Single(t => t.Name == loaded.Name);
+			string Run(int amount) {
+				var process = (Norlelia.Core.Process.Process)Activator.CreateInstance(processType, userConnection);
+				processType.GetProperty("Amount").SetValue(process, amount);
+				process.Execute(userConnection);
+				return new[] { "BigEnd", "SmallEnd" }
+					.Single(name => ((ProcessFlowElement)processType.GetProperty(name).GetValue(process)).IsExecuted);
+			}
+			Assert.Equal("BigEnd", Run(3));
+			Assert.Equal("SmallEnd", Run(2));
 		}
 	}
 }
