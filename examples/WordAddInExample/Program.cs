@@ -1,21 +1,33 @@
 // Example of the Word add-in (Norlelia.Tools.MSWordReportDesigner) doing Word's part with the host stand-in:
 // creates the add-in, raises its start, hands it a document, shows its ribbon and clicks the ribbon's
 // authorization button, which opens the login form.
-//   WordAddInExample.exe [-autoExit]   (with -autoExit each form that opens is printed and cancelled)
+//   WordAddInExample.exe [-autoExit] [-login <server address> <user> <password>]
+// With -autoExit each form that opens is printed and cancelled. With -login the program at the address is put in the
+// add-in's server list and the login form is filled in and sent once, as a user would; a message box is printed.
 namespace WordAddInExample
 {
 	using System;
 	using System.Linq;
+	using System.Reflection;
 	using System.Windows.Forms;
 	using Microsoft.Office.Interop.Word;
 	using Microsoft.Office.Tools.Ribbon;
 	using Norlelia.Tools.MSWordReportDesigner;
+	using Norlelia.Tools.MSWordReportDesigner.Common;
 
 	public static class Program
 	{
+		private static string[] _login;
+
 		[STAThread]
 		public static int Main(string[] args) {
 			System.Windows.Forms.Application.EnableVisualStyles();
+			int loginIndex = Array.IndexOf(args, "-login");
+			if (loginIndex >= 0) {
+				System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+				new ServerList { new Server { Name = "Program", Address = args[loginIndex + 1] } }.SaveConfig();
+				_login = new[] { args[loginIndex + 2], args[loginIndex + 3] };
+			}
 			if (args.Contains("-autoExit")) {
 				CancelFormsWhenShown();
 			}
@@ -53,11 +65,16 @@ namespace WordAddInExample
 		private static void CancelFormsWhenShown() {
 			var timer = new Timer { Interval = 1500 };
 			timer.Tick += (sender, e) => {
-				foreach (Form form in System.Windows.Forms.Application.OpenForms) {
+				foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Reverse().ToList()) {
 					if (!form.Visible) {
 						continue;
 					}
-					Console.WriteLine("Shown: {0} \"{1}\"", form.GetType().Name, form.Text);
+					Console.WriteLine("Shown: {0} \"{1}\" {2}", form.GetType().Name, form.Text, form.GetType()
+						.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form));
+					if (form is LoginForm && _login != null) {
+						SendLogin(form);
+						return;
+					}
 					foreach (Control control in form.Controls) {
 						Console.WriteLine("  {0} {1} \"{2}\"", control.GetType().Name, control.Name, control.Text);
 					}
@@ -67,6 +84,27 @@ namespace WordAddInExample
 				}
 			};
 			timer.Start();
+		}
+
+		/// <summary>
+		/// Fills in the login form as a user would: picks the server, opens the workspace list, which the server
+		/// answers, picks the first workspace, types the user and password and clicks the login button.
+		/// </summary>
+		private static void SendLogin(Form form) {
+			Control Find(string name) => form.Controls[name];
+			string[] login = _login;
+			_login = null;
+			var serverEdit = (ComboBox)Find("ServerEdit");
+			serverEdit.SelectedIndex = 0;
+			var solutionsEdit = (ComboBox)Find("SolutionsEdit");
+			typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(solutionsEdit, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+			Console.WriteLine("Workspaces: {0}", string.Join(", ", solutionsEdit.Items.Cast<object>()));
+			solutionsEdit.SelectedIndex = 0;
+			Find("UserNameEdit").Text = login[0];
+			Find("UserPasswordEdit").Text = login[1];
+			// Clicked after this tick returns, so that the timer ticks again while a message box is shown.
+			form.BeginInvoke(new Action(((Button)Find("DoLoginButton")).PerformClick));
 		}
 	}
 }
