@@ -198,6 +198,12 @@ namespace Norlelia.Common
 		/// false when there is none.
 		/// </summary>
 		public static bool TryGetObject(string managerName, string resourceName, out object result) {
+			// The default manager stands for a manager without resource files: it holds no objects (under Mono
+			// its base GetObject fails with ArgumentNullException instead of MissingManifestResourceException).
+			if (GetManager(managerName) is DefaultResourceManager) {
+				result = null;
+				return false;
+			}
 			try {
 				result = GetObject(managerName, resourceName);
 			} catch (System.Resources.MissingManifestResourceException) {

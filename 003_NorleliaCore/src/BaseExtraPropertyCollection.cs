@@ -38,6 +38,13 @@ namespace Norlelia.Core
 		}
 
 		/// <summary>
+		/// Whether the collection holds a property of the name (compared as <see cref="FindByName"/> does).
+		/// </summary>
+		public bool Contains(string name) {
+			return FindByName(name) != null;
+		}
+
+		/// <summary>
 		/// Search element property by name.
 		/// </summary>
 		/// <param name="name">Search element name.</param>

@@ -1,6 +1,7 @@
 namespace Norlelia.Core
 {
 	using System;
+	using System.Collections.Generic;
 	using System.Linq;
 	using System.Reflection;
 	using Norlelia.Common;
@@ -29,6 +30,19 @@ namespace Norlelia.Core
 
 		private DataValueType CreateDataValueType(Type type) {
 			return (DataValueType)Activator.CreateInstance(type, this);
+		}
+
+		private static string GetDesignerGroupName(DataValueType dataValueType) {
+			if (dataValueType.IsLookup) {
+				return "Dictionaries";
+			}
+			if (dataValueType.IsNumeric) {
+				return "Numbers";
+			}
+			if (dataValueType is TextDataValueType) {
+				return "Strings";
+			}
+			return dataValueType.ValueType == typeof(DateTime) ? "Dates" : "Others";
 		}
 
 		#endregion
@@ -97,6 +111,18 @@ namespace Norlelia.Core
 			DataValueType clone = CreateDataValueType(dataValueType.GetType());
 			clone.ManagerItem = dataValueType.ManagerItem;
 			return clone;
+		}
+
+		/// <summary>
+		/// Returns the data value types of the group the schema designers show them in: "Strings" (text types),
+		/// "Numbers", "Dates" (date and time types), "Dictionaries" (lookups) or "Others" (the rest).
+		/// </summary>
+		public IEnumerable<DataValueType> GetDataValueTypesByGroupName(string groupName) {
+			ValidateUtilities.CheckArgumentNullOrEmpty(groupName, "groupName");
+			return GetItems()
+				.Select(item => item.Instance)
+				.Where(dataValueType => GetDesignerGroupName(dataValueType) == groupName)
+				.ToList();
 		}
 
 		/// <summary>

@@ -26,6 +26,12 @@ namespace Norlelia.Core
 			}
 		}
 
+		public override DateTimeValueKind Kind {
+			get {
+				return DateTimeValueKind.Date;
+			}
+		}
+
 		#endregion
 
 		#region Methods: Protected

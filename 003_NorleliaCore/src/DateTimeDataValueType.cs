@@ -33,6 +33,15 @@ namespace Norlelia.Core
 			}
 		}
 
+		/// <summary>
+		/// Gets what part of a date and time value the type keeps.
+		/// </summary>
+		public virtual DateTimeValueKind Kind {
+			get {
+				return DateTimeValueKind.DateTime;
+			}
+		}
+
 		#endregion
 
 		#region Methods: Protected

@@ -192,7 +192,12 @@ namespace Norlelia.Core
 		DetailViewModelSchema,
 		GridDetailViewModelSchema,
 		EditControlsDetailViewModelSchema,
-		UnitTestModule
+		UnitTestModule,
+		ViewModel,
+		PageV2ViewModel,
+		DetailV2ViewModel,
+		EntityDetailViewModel,
+		HistoryStateSchema
 	}
 
 	#endregion

@@ -1013,6 +1013,28 @@ namespace Norlelia.Core
 			return item;
 		}
 
+		/// <summary>
+		/// Reads the schema as package <paramref name="sysPackageId"/> (SysPackage.Id) holds it; a schema without
+		/// meta data there throws <see cref="ItemNotFoundException"/> when <paramref name="throwIfNotFound"/> is set,
+		/// otherwise gives null.
+		/// </summary>
+		public ISchemaManagerItem<TSchema> GetItemFromMetaData(Guid sysSchemaUId, UserConnection userConnection,
+				bool throwIfNotFound, Guid sysPackageId) {
+			userConnection = userConnection ?? SystemUserConnection;
+			Guid sysPackageUId = sysPackageId == Guid.Empty
+				? Guid.Empty
+				: Packages.WorkspaceUtilities.GetPackageUIdById(sysPackageId, userConnection);
+			ISchemaManagerItem<TSchema> item = FindMetaDataItem(sysSchemaUId, sysPackageUId, userConnection);
+			if (item == null) {
+				if (throwIfNotFound) {
+					throw new ItemNotFoundException(sysSchemaUId.ToString());
+				}
+				return null;
+			}
+			item.Instance = ReadSchema(item, userConnection);
+			return item;
+		}
+
 		public Stream GetSchemaMetaData(Guid schemaUId, UserConnection userConnection) {
 			ISchemaManagerItem<TSchema> item = FindMetaDataItem(schemaUId, Guid.Empty, userConnection);
 			byte[] metaData = item == null ? null : ReadMetaData(userConnection, item.Id);

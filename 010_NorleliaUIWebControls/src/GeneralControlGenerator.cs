@@ -12,7 +12,7 @@ namespace Norlelia.UI.WebControls
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.CodeGeneration;
-	using Norlelia.Core.CodeGeneration.CodeGenerator;
+	using static Norlelia.Core.CodeGeneration.CodeGenerator;
 	using Norlelia.UI.WebControls.Controls;
 
 	#endregion

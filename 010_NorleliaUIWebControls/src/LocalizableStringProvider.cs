@@ -9,7 +9,6 @@ namespace Norlelia.UI.WebControls
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core;
-	using Norlelia.Core.Validation;
 
 	public class LocalizableStringProvider : WebServiceDesignModeValuesProvider
 	{

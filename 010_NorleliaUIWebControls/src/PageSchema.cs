@@ -60,6 +60,8 @@ namespace Norlelia.UI.WebControls
 		private string _helpContextId;
 		private string _primaryDataSourceName;
 		private Norlelia.UI.WebControls.Controls.DataSource _primaryDataSource;
+		private string _resourceManagerName;
+		private string _resourceGroupName;
 
 		/// <exclude/>
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Соответствует спецификации: Оптимизация выполнения запросов")]

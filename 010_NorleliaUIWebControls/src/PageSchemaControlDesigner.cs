@@ -2,7 +2,6 @@ using System;
 using System.Web.UI;
 using Norlelia.Common;
 using Norlelia.Core.Entities;
-using Norlelia.Core.Schemas;
 using Action = System.Action;
 using Component = System.ComponentModel.Component;
 

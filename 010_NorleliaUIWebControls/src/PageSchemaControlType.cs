@@ -133,6 +133,13 @@ namespace Norlelia.UI.WebControls {
 			_pageSchemaControlTypeManager = pageSchemaControlTypeManager;
 		}
 
+		/// <summary>
+		/// Returns a shallow copy of this control type (same manager, type names and caches).
+		/// </summary>
+		public override object Clone() {
+			return MemberwiseClone();
+		}
+
 		#region IManagerItem<IPageSchemaControlInstance> Members
 
 		private IPageSchemaControlInstance _instance;
@@ -274,7 +281,7 @@ namespace Norlelia.UI.WebControls {
 					DesignModePropertyDescriptorCollection properties = descriptor.Properties;
 					var sp = new DesignModePropertyDescriptor(extendedPropertyType.GetProperty("Value"), descriptor);
 					sp.Name = culture.Name;
-					sp.PropertyType = PropertyType.Text;
+					sp.PropertyType = PropertyType.String;
 					sp.ViewName = descriptor.ViewName;
 					sp.DefValue = string.Empty;
 					sp.IsReadOnly = descriptor.IsReadOnly;

@@ -17,6 +17,7 @@ namespace Norlelia.UI.WebControls
 	using Norlelia.Core.Process;
 	using Norlelia.Core.Process.Configuration;
 	using Norlelia.Core.CodeGeneration;
+	using Json = Norlelia.Common.Json;
 
 	#region Class: PageSchemaGenerator
 
@@ -274,7 +275,7 @@ namespace Norlelia.UI.WebControls
 			// they add to addMethodCollection is written in the public block at the end.
 			AddSchemaMethods(pageSchema, parentPageSchema, addMethodCollection, customMethods);
 			if (customMethods.Count > 0) {
-				WriteCustomRegion(context, RegionTokenType.PartialClassUserCode);
+				WriteCustomRegion(context, RegionTokenType.Custom);
 				WriteMethodCollection(context, GeneratorTokenVisibility.Public, customMethods, false);
 			}
 			// ThrowClientEvent and AjaxRefresh are only added to code-behinds that derive directly
@@ -809,8 +810,8 @@ namespace Norlelia.UI.WebControls
 			}
 			PropertyType propertyType = propertyDescriptor.PropertyType;
 			switch (propertyType) {
-				case PropertyType.Standard:
-				case PropertyType.Mixed:
+				case PropertyType.List:
+				case PropertyType.Object:
 					return Json.Json.Serialize(value);
 				case PropertyType.Numeric:
 					// Numeric values must be boxed doubles. The invariant culture keeps "." as the
@@ -835,7 +836,7 @@ namespace Norlelia.UI.WebControls
 				var imageValue = value as ControlImage;
 				var result = new StringBuilder("new ControlImage {");
 				// An image whose Source is the default value is written as an empty initializer.
-				if (imageValue.Source == default(ControlImageType)) {
+				if (imageValue.Source == default(ControlImageSource)) {
 					return result.Append("}").ToString();
 				}
 				result.AppendLine();

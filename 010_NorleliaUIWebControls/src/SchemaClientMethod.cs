@@ -1,7 +1,6 @@
 namespace Norlelia.UI.WebControls {
 	using System;
 	using Norlelia.Core;
-	using Norlelia.Core.Entities.Events;
 	using System.Collections.ObjectModel;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Factories;

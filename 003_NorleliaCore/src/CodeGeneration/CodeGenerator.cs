@@ -2029,6 +2029,17 @@ namespace Norlelia.Core.CodeGeneration
 			}
 
 			/// <summary>
+			/// Initializes a new instance of the <see cref="MethodCollectionItem"/> class for a method without
+			/// parameters that does not call the base method.
+			/// </summary>
+			/// <param name="methodName">Method name.</param>
+			/// <param name="resultType">Result type; null for a method that returns nothing.</param>
+			/// <param name="methodBody">Method body.</param>
+			public MethodCollectionItem(string methodName, string resultType = null, Collection<string> methodBody = null)
+					: this(methodName, resultType, string.Empty, false, string.Empty, methodBody) {
+			}
+
+			/// <summary>
 			/// Initializes a new instance of the <see cref="MethodCollectionItem"/> class.
 			/// </summary>
 			/// <param name="methodName">Method name.</param>

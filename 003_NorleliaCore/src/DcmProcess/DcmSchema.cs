@@ -443,6 +443,46 @@ namespace Norlelia.Core.DcmProcess
 
 		#region Methods: Public
 
+		/// <summary>
+		/// Rebuilds the system elements: one change-stage user task for each next stage that the conditions of the
+		/// stage elements name ("nextStageId" of each entry of the JSON array), named by
+		/// <see cref="FlowSchemaGeneratorUtilities.GetDcmChangeStageUserTaskName"/>. A task that exists already keeps
+		/// its identifier; the tasks of removed conditions are dropped.
+		/// </summary>
+		public void ReinitializeSystemElements() {
+			var existingTasks = new Dictionary<string, DcmSchemaChangeStageUserTask>();
+			foreach (DcmSchemaChangeStageUserTask task in SystemElements) {
+				existingTasks[task.Name] = task;
+			}
+			SystemElements.Clear();
+			foreach (DcmSchemaStage stage in Stages) {
+				foreach (DcmSchemaElement element in stage.Elements) {
+					if (string.IsNullOrEmpty(element.Conditions)) {
+						continue;
+					}
+					foreach (Newtonsoft.Json.Linq.JToken condition in Newtonsoft.Json.Linq.JArray.Parse(element.Conditions)) {
+						var nextStageId = new Guid(condition["nextStageId"].ToString());
+						string name = FlowSchemaGeneratorUtilities.GetDcmChangeStageUserTaskName(element.UId, nextStageId);
+						if (SystemElements.FindByName(name) != null) {
+							continue;
+						}
+						if (!existingTasks.TryGetValue(name, out DcmSchemaChangeStageUserTask task)) {
+							task = new DcmSchemaChangeStageUserTask {
+								UId = Guid.NewGuid(),
+								Name = name,
+								CreatedInSchemaUId = UId,
+								ModifiedInSchemaUId = UId
+							};
+						}
+						task.NextStageId = nextStageId;
+						task.EntitySchemaUId = EntitySchemaUId;
+						task.StageColumnUId = StageColumnUId;
+						SystemElements.Add(task);
+					}
+				}
+			}
+		}
+
 		public override void InitializeLocalizableValues(string resourceManagerName, string resourceGroupName) {
 			base.InitializeLocalizableValues(resourceManagerName, resourceGroupName);
 			// Appending and trimming a dot turns a null or empty group into an empty prefix, e.g.

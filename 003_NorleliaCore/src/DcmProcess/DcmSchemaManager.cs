@@ -153,6 +153,19 @@ namespace Norlelia.Core.DcmProcess
 		#region Methods: Public
 
 		/// <summary>
+		/// Enables or disables the case schema and saves it; a schema already in that state is left as it is.
+		/// </summary>
+		public void SetEnabled(Guid schemaUId, bool enabled) {
+			ISchemaManagerItem<DcmSchema> item = GetItemByUId(schemaUId);
+			DcmSchema schema = item.Instance;
+			if (schema.Enabled == enabled) {
+				return;
+			}
+			schema.Enabled = enabled;
+			SaveSchema(item, SystemUserConnection, false, false);
+		}
+
+		/// <summary>
 		/// <see cref="ProcessSchemaManager{TSchema}.GetInstanceByUId(Guid)"/>.
 		/// </summary>
 		public override DcmSchema GetInstanceByUId(Guid schemaUId) {

@@ -375,6 +375,25 @@ namespace Norlelia.Core.Entities
 		#region Methods: Public
 
 		/// <summary>
+		/// Returns the schema that keeps the localized column values of this schema's records
+		/// (<see cref="LocalizationSchemaName"/>); null when its manager has none.
+		/// </summary>
+		public EntitySchema GetLocalizationSchema() {
+			return EntitySchemaManager?.FindInstanceByName(LocalizationSchemaName);
+		}
+
+		/// <summary>
+		/// Returns the schema that keeps the changes of this schema's records tracked in the database
+		/// (named as <see cref="LocalizationSchemaName"/> with "Log" in place of "Lcz"); null when its
+		/// manager has none.
+		/// </summary>
+		public EntitySchema GetTrackChangesInDBSchema() {
+			string localizationSchemaName = LocalizationSchemaName;
+			string name = localizationSchemaName.Substring(0, localizationSchemaName.Length - 3) + "Log";
+			return EntitySchemaManager?.FindInstanceByName(name);
+		}
+
+		/// <summary>
 		/// Creates an entity of the schema. Generated schema classes return their own entity class.
 		/// </summary>
 		public virtual Entity CreateEntity(UserConnection userConnection) {
@@ -424,6 +443,15 @@ namespace Norlelia.Core.Entities
 				Name = _columns.GenerateItemUniqueName(dataValueTypeName)
 			};
 			_columns.Add(column);
+			return column;
+		}
+
+		/// <summary>
+		/// Adds a column of the given data value type with the given name.
+		/// </summary>
+		public EntitySchemaColumn AddColumn(string dataValueTypeName, string name) {
+			EntitySchemaColumn column = AddColumn(dataValueTypeName);
+			column.Name = name;
 			return column;
 		}
 

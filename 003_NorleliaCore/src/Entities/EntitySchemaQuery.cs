@@ -102,6 +102,8 @@ namespace Norlelia.Core.Entities
 			RowCount = source.RowCount;
 			RowsOffset = source.RowsOffset;
 			Caption = source.Caption;
+			CacheItemName = source.CacheItemName;
+			JoinRightState = source.JoinRightState;
 			foreach (EntitySchemaQueryColumn column in source.Columns) {
 				_columns.Add(new EntitySchemaQueryColumn(column));
 			}
@@ -212,6 +214,16 @@ namespace Norlelia.Core.Entities
 		/// Number of rows to skip before the rows read.
 		/// </summary>
 		public int RowsOffset { get; set; }
+
+		/// <summary>
+		/// Name under which the callers keep the results of the query (see <see cref="ClearDefCach"/>).
+		/// </summary>
+		public string CacheItemName { get; set; }
+
+		/// <summary>
+		/// How the record rights of the joined schemas apply to the query.
+		/// </summary>
+		public QueryJoinRightLevel JoinRightState { get; set; }
 
 		#endregion
 
@@ -642,6 +654,14 @@ namespace Norlelia.Core.Entities
 		}
 
 		/// <summary>
+		/// Clears the results kept under the cache name of a query (<see cref="CacheItemName"/>).
+		/// The query reads its rows anew each time and keeps none under the name, so there is
+		/// nothing to clear here; the callers call it after a save.
+		/// </summary>
+		public static void ClearDefCach(string cacheItemName) {
+		}
+
+		/// <summary>
 		/// Creates an expression of a parameter value; its type comes from the value.
 		/// </summary>
 		public static EntitySchemaQueryExpression CreateParameterExpression(object parameterValue) {
@@ -787,6 +807,23 @@ namespace Norlelia.Core.Entities
 				? aggregationType.ToString()
 				: _rootSchema.GetSchemaColumnByPath(columnPath).Name + aggregationType;
 			var column = new EntitySchemaQueryColumn(_columns.GetUniqueName(name)) {
+				Path = columnPath,
+				ValueExpression = expression
+			};
+			_columns.Add(column);
+			return column;
+		}
+
+		/// <summary>
+		/// Adds a column of the aggregation of the column at the path. A back reference path
+		/// ("[Contact:Account].Id") is aggregated by a sub query, which is given back so that its
+		/// filters can be added; for any other path <paramref name="subQuery"/> is null.
+		/// </summary>
+		public EntitySchemaQueryColumn AddColumn(string columnPath, AggregationTypeStrict aggregationType,
+				out EntitySchemaQuery subQuery) {
+			EntitySchemaQueryExpression expression = CreateAggregationEntitySchemaExpression(columnPath, aggregationType);
+			subQuery = expression.IsSubQuery ? expression.SubQuery : null;
+			var column = new EntitySchemaQueryColumn(_columns.GetUniqueName(aggregationType.ToString())) {
 				Path = columnPath,
 				ValueExpression = expression
 			};

@@ -855,6 +855,30 @@ namespace Norlelia.Core.Packages
 		}
 
 		/// <summary>
+		/// Saves the schema data as the four-argument overload does, then marks the columns named in
+		/// <paramref name="forceUpdateColumns"/> (names of columns of the root schema) to be updated on install
+		/// even where the installed record was changed.
+		/// </summary>
+		public Guid SavePackageSchemaData(string schemaDataName, Guid packageId, EntitySchemaQuery query,
+				string serializedFilters, IEnumerable<string> forceUpdateColumns) {
+			Guid sysSchemaDataId = SavePackageSchemaData(schemaDataName, packageId, query, serializedFilters);
+			if (forceUpdateColumns == null) {
+				return sysSchemaDataId;
+			}
+			EntitySchema schema = query.RootSchema;
+			Guid primaryColumnUId = schema.PrimaryColumn?.UId ?? Guid.Empty;
+			foreach (string columnName in forceUpdateColumns) {
+				EntitySchemaColumn column = schema.Columns.FindByName(columnName);
+				if (column == null) {
+					continue;
+				}
+				SavePackageSchemaDataColumn(sysSchemaDataId, column.UId, true, column.UId == primaryColumnUId,
+					new Core.Configuration.SysPackageSchemaDataColumn(_userConnection), column);
+			}
+			return sysSchemaDataId;
+		}
+
+		/// <summary>
 		/// Сохранение данных схемы в пакет.
 		/// </summary>
 		/// <param name="schemaDataName">Имя сохраняемой схемы.</param>

@@ -47,6 +47,13 @@ namespace Norlelia.Core.Packages
 			_workspaceId = workspaceId;
 		}
 
+		/// <summary>
+		/// Works in the workspace of the application connection.
+		/// </summary>
+		public WorkspaceUtilities(AppConnection appConnection)
+			: this(appConnection, appConnection?.Workspace != null ? appConnection.WorkspaceId : Guid.Empty) {
+		}
+
 		#endregion
 
 		#region Properties: Private

@@ -93,6 +93,14 @@ namespace Norlelia.Core.Process
 			return validator.Validate(schema, checkAllRules);
 		}
 
+		/// <summary>
+		/// Validates the schema by all the rules, as the designers show the result when the schema is saved.
+		/// </summary>
+		public ProcessValidationResult GetProcessValidationResult(TSchema schema, UserConnection userConnection) {
+			ValidateUtilities.CheckArgumentNull(schema, "schema");
+			return ValidateSchema(schema, userConnection, true);
+		}
+
 		/// <inheritdoc />
 		public virtual bool GetIsProcessEnabled(Guid schemaId) {
 			TSchema schema = FindInstanceById(schemaId);

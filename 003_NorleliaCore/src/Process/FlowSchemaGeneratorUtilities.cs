@@ -56,6 +56,37 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Path of a parameter of the process itself in the parameter store.
 		/// </summary>
+		/// <summary>
+		/// Finds the parameter that takes the result of a formula: the parameter <paramref name="parameterName"/>
+		/// of the element <paramref name="elementName"/>, or of the schema when no element is named. The result
+		/// type is the parameter's own data value type where it has one, else <paramref name="resultDataValueTypeUId"/>.
+		/// The formula text itself is checked by the caller.
+		/// </summary>
+		/// <exception cref="ItemNotFoundException">No element or parameter of the name.</exception>
+		public static ActualizeFormulaResultInfo ActualizeFormulaParameter(BaseProcessSchema schema, string formulaValue,
+				Guid resultDataValueTypeUId, string parameterName, string elementName) {
+			ValidateUtilities.CheckArgumentNull(schema, "schema");
+			ValidateUtilities.CheckArgumentNullOrEmpty(parameterName, "parameterName");
+			ProcessSchemaParameter parameter;
+			string parameterPath;
+			if (string.IsNullOrEmpty(elementName)) {
+				parameter = schema.Parameters.GetByName(parameterName);
+				parameterPath = GetProcessParameterPath(parameter.UId);
+			} else {
+				BaseProcessSchemaElement element = schema.BaseElements.GetByName(elementName);
+				var parametrizedElement = element as IParametrizedProcessSchemaElement;
+				if (parametrizedElement == null) {
+					throw new ItemNotFoundException(parameterName);
+				}
+				parameter = parametrizedElement.Parameters.GetByName(parameterName);
+				parameterPath = GetProcessParameterPath(parameter.UId, element.UId);
+			}
+			Guid dataValueTypeUId = parameter.DataValueTypeUId == Guid.Empty
+				? resultDataValueTypeUId
+				: parameter.DataValueTypeUId;
+			return new ActualizeFormulaResultInfo(dataValueTypeUId, parameterPath);
+		}
+
 		public static string GetProcessParameterPath(Guid parameterUId) {
 			return parameterUId.ToString();
 		}

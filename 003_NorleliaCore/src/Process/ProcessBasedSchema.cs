@@ -16,6 +16,26 @@ namespace Norlelia.Core.Process
 	public abstract class ProcessBasedSchema : Schema
 	{
 
+		#region Fields: Protected
+
+		/// <summary>
+		/// Lazily resolved parent schema that <see cref="ParentProcessBasedSchema"/> returns; a schema
+		/// that has a parent sets it in its constructors.
+		/// </summary>
+		protected Lazy<ProcessBasedSchema> _parentProcessBasedSchema;
+
+		#endregion
+
+		#region Properties: Protected
+
+		/// <summary>
+		/// Whether <see cref="MetaItem.CreatedInSchemaUId"/> is settled for the current parent schema;
+		/// cleared when another parent schema is assigned.
+		/// </summary>
+		protected bool IsCreatedInSchemaUIdInitialized { get; set; }
+
+		#endregion
+
 		#region Constructors: Protected
 
 		protected ProcessBasedSchema(ISchemaManager schemaManager) : base(schemaManager) { }
@@ -41,7 +61,7 @@ namespace Norlelia.Core.Process
 		/// </summary>
 		public virtual ProcessBasedSchema ParentProcessBasedSchema {
 			get {
-				return null;
+				return (_parentProcessBasedSchema == null) ? null : _parentProcessBasedSchema.Value;
 			}
 		}
 

@@ -61,7 +61,7 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Arguments of the event that started the run (for example an entity event).
 		/// </summary>
-		public EventArgs ThrowEventArgs { get; set; }
+		public object ThrowEventArgs { get; set; }
 
 		/// <summary>
 		/// Name of the event handler that started the run.

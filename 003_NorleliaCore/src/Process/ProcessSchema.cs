@@ -229,7 +229,7 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Names of the methods changed since the last compilation.
 		/// </summary>
-		public Dictionary<Guid, ChangedSchemaMethod> ChangedMethods { get; private set; }
+		public Dictionary<Guid, ChangedSchemaMethod> ChangedMethods { get; set; }
 
 		/// <summary>
 		/// Parent process schema.

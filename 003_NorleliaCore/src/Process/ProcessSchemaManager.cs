@@ -143,6 +143,32 @@ namespace Norlelia.Core.Process
 		#region Methods: Public
 
 		/// <summary>
+		/// Gives the process schema that handles an event a parameter for each argument of the event that it lacks,
+		/// typed by the data value type whose value type is the argument's type; arguments of other types get none.
+		/// </summary>
+		public void BuildDefEventHandlerSchemaProperties(ProcessSchema schema, DesignModeEventDescriptor eventDescriptor) {
+			ValidateUtilities.CheckArgumentNull(schema, "schema");
+			ValidateUtilities.CheckArgumentNull(eventDescriptor, "eventDescriptor");
+			DataValueTypeManager dataValueTypeManager = SystemUserConnection.DataValueTypeManager;
+			foreach (DesignModeEventArgumentDescriptor argument in eventDescriptor.Arguments) {
+				if (string.IsNullOrEmpty(argument.Name) || schema.Parameters.FindByName(argument.Name) != null) {
+					continue;
+				}
+				DataValueType dataValueType = dataValueTypeManager.GetItems()
+					.Select(item => item.Instance)
+					.FirstOrDefault(type => type.ValueType == argument.ExtendedPropertyType);
+				if (dataValueType == null) {
+					continue;
+				}
+				schema.Parameters.Add(new ProcessSchemaParameter(schema) {
+					UId = Guid.NewGuid(),
+					Name = argument.Name,
+					DataValueType = dataValueType
+				});
+			}
+		}
+
+		/// <summary>
 		/// Whether the process can be run by the flow engine (interpreted) rather than compiled.
 		/// </summary>
 		public static bool GetCanUseFlowEngine(UserConnection userConnection, BaseProcessSchema schema) {

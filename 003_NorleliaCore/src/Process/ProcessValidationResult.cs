@@ -82,6 +82,30 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Messages of the results that have errors: the result's own message for a leaf, the messages of the
+		/// nested results otherwise (each once).
+		/// </summary>
+		public IList<string> ErrorMessages {
+			get {
+				var errorMessages = new List<string>();
+				if (Results == null || Results.Count == 0) {
+					if (HasErrors && !string.IsNullOrEmpty(_message)) {
+						errorMessages.Add(_message);
+					}
+					return errorMessages;
+				}
+				foreach (IProcessValidationResult item in Results) {
+					if (item is ProcessValidationResult result) {
+						errorMessages.AddRangeIfNotExists(result.ErrorMessages);
+					} else if (item.HasErrors && !string.IsNullOrEmpty(item.Message)) {
+						errorMessages.AddRangeIfNotExists(new[] { item.Message });
+					}
+				}
+				return errorMessages;
+			}
+		}
+
+		/// <summary>
 		/// The text of the message.
 		/// </summary>
 		public string Message {

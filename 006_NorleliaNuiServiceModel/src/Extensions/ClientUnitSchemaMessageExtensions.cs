@@ -31,7 +31,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 				case "broadcast":
 				return MessageMode.Broadcast;
 				case "ptp":
-				return MessageMode.PTP;
+				return MessageMode.PointToPoint;
 				default:
 				throw new ArgumentOutOfRangeException("mode");
 			}
@@ -52,7 +52,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			switch (mode) {
 				case MessageMode.Broadcast:
 					return "broadcast";
-				case MessageMode.PTP:
+				case MessageMode.PointToPoint:
 					return "ptp";
 				default:
 					throw new ArgumentOutOfRangeException("mode");

@@ -4,7 +4,6 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using System.Collections.Generic;
 	using Norlelia.Common;
 	using Norlelia.Core;
-	using Norlelia.Core.BaseElements;
 	using Norlelia.Core.Factories;
 	using Norlelia.Core.Packages;
 	using Norlelia.Core.Process;

@@ -206,12 +206,12 @@ namespace Norlelia.Nui.ServiceModel.WebService
 			} else {
 				ApplyExistingColumnDataValueType(column, columnConfig);
 			}
-			column.IsDeserializedFromMetaData = true;
+			column.IsSerializedFromMetaData = true;
 			column.UsageType = columnConfig.UsageType;
 			column.Caption = columnConfig.Caption.ToLocalizableString();
 			column.IsValueCloneable = columnConfig.IsValueCloneable;
 			column.RequirementType = columnConfig.IsRequired
-				? EntitySchemaColumnRequirementType.Required
+				? EntitySchemaColumnRequirementType.ApplicationLevel
 				: EntitySchemaColumnRequirementType.None;
 			// Inherited columns keep their name, description and structural flags; only the
 			// settings above may be changed on them.

@@ -279,7 +279,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 					if (request.RegenerateIncludeDependencySources && UserConnection.AppConnection
 							.UseIncludeDependenciesSource) {
 						CreateCombinedSchemaGenerator()
-							.RegenerateIncludeDependencySources(useContextStorageAccessService: false);
+							.RegenerateIncludeDependencySources(false);
 					}
 					// Configuration rebuild happens only when static file content is enabled;
 					// BuildChangedConfiguration wins when both flags are set, and BuildAll is then

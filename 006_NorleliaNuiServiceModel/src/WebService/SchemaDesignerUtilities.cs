@@ -291,6 +291,14 @@ namespace Norlelia.Nui.ServiceModel.WebService
             dbStructureInstaller.InstallSchemas(schemaUIds, false, default(ActionsConfig));
         }
 
+        /// <summary>
+        /// Writes the content of the given client unit schemas from the database to their files.
+        /// </summary>
+        public void UpdateClienUnitSchemasFileContent(IEnumerable<Guid> schemaUIds)
+        {
+            new ClientUnitUtilities(AppConnection).UpdateClientUnitsFromDB(schemaUIds, true);
+        }
+
         public virtual CompilerErrorCollection BuildWorkspace()
         {
             var builder = CoreApiContainer.Resolve<IWorkspaceBuilder>();

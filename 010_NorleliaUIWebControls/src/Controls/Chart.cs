@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Norlelia.Core;
 using Norlelia.Core.Entities;
-using Norlelia.Core.Json;
 using Norlelia.UI.WebControls.Utilities;
 using Norlelia.UI.WebControls.Utilities.Json.Converters;
 using Norlelia.UI.WebControls.Utilities.Json;
@@ -22,7 +21,7 @@ namespace Norlelia.UI.WebControls.Controls
     [DesignModeClass(DefProperty = "Name", UsageType = DesignModeUsageType.Server)]
     [DesignModeProperty(Name = "Name", UsageType = DesignModeUsageType.Design)]
     [DesignModeProperty(Name = "Caption", FormatType = DesignModePropertyScriptFormatType.String,
-        ForeignPackageEditMode = ForeignPackageEditMode.JustNew,
+        ForeignPackageEditMode = ForeignPackageEditMode.Edit,
         UsageType = DesignModeUsageType.Design)]
     [DesignModeProperty(Name = "Height", DefValue = "300", UsageType = DesignModeUsageType.Design)]
     [DesignModeProperty(Name = "Width", DefValue = "300", UsageType = DesignModeUsageType.Design)]

@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Norlelia.Common;
+using Norlelia.Core;
 using Norlelia.Common.Json;
 using Norlelia.UI.WebControls.Utilities;
 using Norlelia.UI.WebControls.Utilities.Json;

@@ -18,7 +18,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// </summary>
 	[DesignModeProperty(Name = "Caption",
 		UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.NotEditable,
+		ForeignPackageEditMode = ForeignPackageEditMode.Read,
 		Position = 2
 		)]
 	[DesignModeProperty(Name = "AjaxEvents",

@@ -16,7 +16,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Common;
 	using Norlelia.Common.Json;
 	using Norlelia.Core;
-	using Norlelia.Core.DomainModel;
 	using Norlelia.Reports;
 	using Norlelia.UI.WebControls.Controls;
 	using Norlelia.UI.WebControls.Utilities.Json;

@@ -23,7 +23,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeProperty(Name
 		= "StartNewAlignGroup", UsageType = DesignModeUsageType.Advanced)]
 	[DesignModeProperty(Name = "Caption",
-		UsageType = DesignModeUsageType.ServerAndClient, ForeignPackageEditMode = ForeignPackageEditMode.Enable)]
+		UsageType = DesignModeUsageType.ServerAndClient, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
 	[DesignModeProperty(Name = "CaptionColor", Position = 3,
 		UsageType = DesignModeUsageType.ServerOnly)]
 	[DesignModeProperty(Name = "HelpContextId",

@@ -5,7 +5,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.Web.UI;
 	using System.ComponentModel;
 	using Norlelia.Core;
-	using Norlelia.Core.Entities.Filters;
 	using Norlelia.Common;
 	using Norlelia.UI.WebControls.Utilities;
 	using Norlelia.UI.WebControls.Utilities.Json;

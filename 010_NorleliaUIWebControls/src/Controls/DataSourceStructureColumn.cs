@@ -69,7 +69,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// </summary>
 	[DesignModeProperty(Name = "Caption", MetaPropertyName = "CP4",
 		 ValuesProvider = "LocalizableStringProvider", Editor = "xtype=localizabletextedit",
-		 Group = "Appearance", ForeignPackageEditMode = ForeignPackageEditMode.Merged)]
+		 Group = "Appearance", ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
 	/// <summary>
 	/// Состояние конфигурации одноименного свойства: По умолчанию.
 	/// </summary>
@@ -1246,8 +1246,8 @@ namespace Norlelia.UI.WebControls.Controls
 			// A Required value set on the column wins over the schema's requirement type. Both
 			// Required and RequiredForEntity map to true.
 			if (!UseCustomRequired) {
-				Required = schemaColumn.RequirementType == EntitySchemaColumnRequirementType.Required 
-					|| schemaColumn.RequirementType == EntitySchemaColumnRequirementType.RequiredForEntity;
+				Required = schemaColumn.RequirementType == EntitySchemaColumnRequirementType.ApplicationLevel 
+					|| schemaColumn.RequirementType == EntitySchemaColumnRequirementType.DBLevel;
 			}
 			var newPath = string.Empty;
 			if (schema == null) {

@@ -264,7 +264,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// them against the new schema.
 			_isIsInheritedInitialized = false;
 			_isIsOverrideInitialized = false;
-			ClassDescriptorResolver classDescriptorResolver = AppConnection.DesignModeClassResolver;
+			DesignModeClassResolver classDescriptorResolver = AppConnection.DesignModeClassResolver;
 			DesignModeClassDescriptor classDescriptor = classDescriptorResolver.ResolveClass(this.GetType(),
 				DesignModeItemKind.Property, DesignModeUsageType.Normal | DesignModeUsageType.Advanced, null, null);
 			foreach (DesignModePropertyDescriptor innerPropity in classDescriptor.InnerProperties) {

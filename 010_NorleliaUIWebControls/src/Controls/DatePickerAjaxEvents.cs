@@ -144,7 +144,7 @@ namespace Norlelia.UI.WebControls.Controls
 					};
 					
 					writer.WriteValue("blur", jsonConverter, Blur,
-						ownerObj: ConfigOwner);
+						configOwner: ConfigOwner);
 				}
 				if (!Focus.IsDefault)
 				{
@@ -155,7 +155,7 @@ namespace Norlelia.UI.WebControls.Controls
 					};
 					
 					writer.WriteValue("focus", jsonConverter, Focus,
-						ownerObj: ConfigOwner);
+						configOwner: ConfigOwner);
 				}
 				if (!Change.IsDefault)
 				{
@@ -167,7 +167,7 @@ namespace Norlelia.UI.WebControls.Controls
 					};
 					
 					writer.WriteValue("change", jsonConverter, Change, 
-						ownerObj: ConfigOwner);
+						configOwner: ConfigOwner);
 				}
 		}
 		#endregion

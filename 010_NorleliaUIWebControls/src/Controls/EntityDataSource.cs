@@ -22,7 +22,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Common.Json;
 	using Newtonsoft.Json;
 	using Core.Entities;
-	using Core.Reports;
 	using Common;
 	using Core;
 	using Core.DB;
@@ -173,7 +172,7 @@ namespace Norlelia.UI.WebControls.Controls
 					// change tracking, or localization. Every query built from Schema then targets
 					// that derived schema.
 					switch (SchemaKind) {
-						case EntitySchemaKind.RecordRights:
+						case EntitySchemaKind.RecordRight:
 							_schema = UserConnection.DBSecurityEngine.GetRecordRightsSchema(_schema);
 							break;
 						case EntitySchemaKind.TrackChangesInDB:
@@ -516,7 +515,7 @@ namespace Norlelia.UI.WebControls.Controls
 			} else {
 				// With no request, the first page is read downward with no key values, so it
 				// begins at the start of the ordered set.
-				options.PageableDirection = PageableSelectDirection.Down;
+				options.PageableDirection = PageableSelectDirection.First;
 				options.PageableConditionValues = new Dictionary<string, object>();
 			}
 			return entitySchemaQuery.GetEntityCollection(UserConnection, options);
@@ -886,7 +885,7 @@ namespace Norlelia.UI.WebControls.Controls
 			DataSourceStructureColumnCollection columns;
 			if (!string.IsNullOrEmpty(request.SummaryColumnName)) {
 				DataSourceStructureColumn column = currentStructure.Columns.FindByDisplayColumnName(request.SummaryColumnName);
-				columns = currentStructure.GetSummaryColumns(column);
+				columns = currentStructure.GetSummaryColumns(new[] { column });
 			} else {
 				columns = currentStructure.GetSummaryColumns(currentStructure.Columns);
 			}
@@ -904,7 +903,7 @@ namespace Norlelia.UI.WebControls.Controls
 				case EntitySchemaKind.TrackChangesInDB :
                     workSchema = workSchema.GetTrackChangesInDBSchema();
 					break;
-				case EntitySchemaKind.RecordRights :
+				case EntitySchemaKind.RecordRight :
 					workSchema = UserConnection.DBSecurityEngine.GetRecordRightsSchema(_schema);
 					break;
 				case EntitySchemaKind.Localization :

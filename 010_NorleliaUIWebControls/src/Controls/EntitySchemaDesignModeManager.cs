@@ -873,11 +873,11 @@ namespace Norlelia.UI.WebControls.Controls
 				if (isForeignPackageItem) {
 					ForeignPackageEditMode editMode = columnsDescriptor.ForeignPackageEditMode;
 					eventArgs.CanRemoveItem =
-						(editMode & ForeignPackageEditMode.AllowRemove) == ForeignPackageEditMode.AllowRemove;
+						(editMode & ForeignPackageEditMode.ItemsDelete) == ForeignPackageEditMode.ItemsDelete;
 					eventArgs.CanAddItem =
-						(editMode & ForeignPackageEditMode.AllowAdd) == ForeignPackageEditMode.AllowAdd;
+						(editMode & ForeignPackageEditMode.ItemsAdd) == ForeignPackageEditMode.ItemsAdd;
 					eventArgs.CanMoveDownItem = eventArgs.CanMoveUpItem =
-						(editMode & ForeignPackageEditMode.AllowMove) == ForeignPackageEditMode.AllowMove;
+						(editMode & ForeignPackageEditMode.ItemsMove) == ForeignPackageEditMode.ItemsMove;
 				} else if (!column.IsInherited) {
 					upIndex = Schema.Columns.IndexOf(column);
 					downIndex = upIndex;

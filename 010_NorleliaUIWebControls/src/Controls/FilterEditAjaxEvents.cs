@@ -3,7 +3,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.ComponentModel;
 	using System.Web.UI;
 	using Norlelia.Core;
-	using Norlelia.Core.Designer;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.DB;
 	using Norlelia.UI.WebControls.Utilities.Json;

@@ -1,7 +1,5 @@
 namespace Norlelia.UI.WebControls.Controls
 {
-	using Norlelia.Core.Designer;
-	using Norlelia.Web.UI;
 
 	/// <summary>
 	/// Page designer for filter edit tools. It declares which control types may sit with them in a

@@ -6,7 +6,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.Web;
 	using System.Web.UI;
 	using System.Web.UI.WebControls;
-	using Norlelia.Configuration;
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.UI.WebControls.Utilities.Json;
@@ -149,7 +148,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeClass(UsageType = DesignModeUsageType.None)]
 	[DesignModeProperty(
 		Name = "Caption",
-		ForeignPackageEditMode = ForeignPackageEditMode.Text,
+		ForeignPackageEditMode = ForeignPackageEditMode.Edit,
 		UsageType = DesignModeUsageType.None)
 	]
 	[DesignModeProperty(Name = "Width", Position = 6, UsageType = DesignModeUsageType.None)]

@@ -26,7 +26,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	/// </summary>
 	[DesignModeClass(UsageType = DesignModeUsageType.Run),
 	DesignModeProperty(Name = "Caption", FormatType = DesignModePropertyScriptFormatType.Text, UsageType = DesignModeUsageType.Run,
-		Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.AllowDatabaseEditOnly),
+		Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Edit),
 	DesignModeProperty(Name = "CaptionNumber", Position = 4, UsageType = DesignModeUsageType.Design),
 	DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Design, Position = 3),
 	DesignModeProperty(Name = "EmptyText", Position = 5, UsageType = DesignModeUsageType.Design),
@@ -839,13 +839,11 @@ namespace Norlelia.UI.WebControls.Controls {
 	[NonBindable]
 	[RegisterRequiredScript("core.ui.widgets.lookupedit.js")]
 	[RegisterRequiredScript("core.ui.widgets.grid.js")]
-	public partial class LookupEditAjaxEvents: BaseEditAjaxEvents {
+	public partial class LookupEditAjaxEvents: TextEditAjaxEvents {
 
 		#region Constructor: Public
 
 		/// <remarks/>
-		public LookupEditAjaxEvents(WebControl webControl) : base(webControl) { }
-
 		public LookupEditAjaxEvents(BaseEditAjaxEvents source) : base(source) {}
 
 		#endregion

@@ -12,7 +12,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// <summary>
 	/// Event handlers for the <see cref="Norlelia.UI.WebControls.Controls.LookupEdit">LookupEdit</see> component.
 	/// </summary>
-	public class LookupEditAjaxEvents : TextEditAjaxEvents
+	public partial class LookupEditAjaxEvents : TextEditAjaxEvents
 	{
 		#region Fields: Private
 

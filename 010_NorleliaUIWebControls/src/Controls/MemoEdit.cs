@@ -25,7 +25,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[PersistChildren(false)]
 	[SupportsEventValidation]
 	[DesignModeProperty(Name = "Name", Position = 1, UsageType = DesignModeUsageType.Server)]
-	[DesignModeProperty(Name = "Caption", Position = 2, UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.LocalizableInOriginPackageOnly)]
+	[DesignModeProperty(Name = "Caption", Position = 2, UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
 	[DesignModeProperty(Name = "Height", Position = 7, DefValue = "100", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Width", Position = 8, DefValue = "300", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "AjaxEvents", UsageType = DesignModeUsageType.Client, MetaPropertyName = AjaxEventsPropertyName)]
@@ -296,5 +296,14 @@ namespace Norlelia.UI.WebControls.Controls
 		#endregion
 
 		private static readonly object _eventTextChanged = new object();
+
+		public event EventHandler TextChanged {
+			add { Events.AddHandler(_eventTextChanged, value); }
+			remove { Events.RemoveHandler(_eventTextChanged, value); }
+		}
+
+		protected virtual void OnTextChanged(EventArgs e) {
+			(Events[_eventTextChanged] as EventHandler)?.Invoke(this, e);
+		}
 	}
 }

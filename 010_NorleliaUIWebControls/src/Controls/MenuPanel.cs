@@ -9,7 +9,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.Diagnostics.CodeAnalysis;
 	using System.Web.UI;
 	using System.Web.UI.WebControls;
-	using Design;
 	using Norlelia.Common;
 	using Norlelia.UI.WebControls.Utilities;
 	using Norlelia.UI.WebControls.Utilities.Json;
@@ -35,7 +34,7 @@ namespace Norlelia.UI.WebControls.Controls
 		Group = "Appearance",
 		Position = 2,
 		UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Any)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
 	[DesignModeProperty(
 		Name = nameof(Height),
 		UsageType = DesignModeUsageType.Client,
@@ -55,7 +54,7 @@ namespace Norlelia.UI.WebControls.Controls
 		UsageType = DesignModeUsageType.Design,
 		Position = 6)]
 	[DesignModeProperty(
-		Name = nameof(Hidden),
+		Name = "Hidden",
 		UsageType = DesignModeUsageType.Design,
 		Position = 7)]
 	[DesignModeProperty(

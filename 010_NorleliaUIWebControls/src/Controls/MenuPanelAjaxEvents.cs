@@ -6,7 +6,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.ComponentModel;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Web.UI;
-	using Design;
 	using Norlelia.Common;
 
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;

@@ -16,7 +16,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Common.Json;
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
-	using Norlelia.Core.UI;
 	using Norlelia.UI.WebControls.Utilities;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;

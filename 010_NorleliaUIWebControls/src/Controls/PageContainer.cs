@@ -11,12 +11,13 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.Process;
 	using Norlelia.UI.WebControls.Utilities;
+	using Page = Norlelia.UI.WebControls.Page;
 
 	[DesignModeProperty(Name = "FitHeightByContent", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "Margins", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "AutoScroll", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Basic,
-		ForeignPackageEditMode = ForeignPackageEditMode.SelfSchema)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
 	[DesignModeProperty(Name = "Direction", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "Edges", UsageType = DesignModeUsageType.Advanced, Group = "Appearance")]
 	[DesignModeProperty(Name = "HasSplitter", UsageType = DesignModeUsageType.Basic)]

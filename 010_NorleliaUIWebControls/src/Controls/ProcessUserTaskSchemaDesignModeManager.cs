@@ -8,7 +8,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Process;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
-	using Ext = Norlelia.Web.Common.Ext;
+	using Ext = Norlelia.UI.WebControls.Ext;
 	using Newtonsoft.Json.Linq;
 	using Norlelia.Common.Json;
 

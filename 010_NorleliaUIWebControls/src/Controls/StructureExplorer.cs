@@ -15,7 +15,6 @@ namespace Norlelia.UI.WebControls.Controls {
 	using Norlelia.Common.Json;
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
-	using Norlelia.Core.DataValueTypes;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Store;
 	using Norlelia.UI.WebControls.Utilities.Json;

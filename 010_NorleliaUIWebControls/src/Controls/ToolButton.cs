@@ -6,7 +6,6 @@ namespace Norlelia.UI.WebControls.Controls
 	using System.ComponentModel;
 	using System.Collections.Generic;
 	using Norlelia.Common;
-	using Norlelia.Configuration;
 	using Norlelia.Core;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	
@@ -238,7 +237,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[PageDesigner(typeof(ToolButtonControlPageDesigner))]
 	[DesignModeProperty(
 		Name = "Caption",
-		ForeignPackageEditMode = ForeignPackageEditMode.Text,
+		ForeignPackageEditMode = ForeignPackageEditMode.Edit,
 		UsageType = DesignModeUsageType.All)
 	]
 	public class ToolButton : ToolButtonBase

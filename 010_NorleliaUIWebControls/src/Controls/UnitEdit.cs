@@ -11,10 +11,8 @@ namespace Norlelia.UI.WebControls.Controls {
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.Entities;
-	using Norlelia.Core.Entities.Events;
 	using Norlelia.Core.Configuration;
 	using Norlelia.UI.WebControls;
-    using Norlelia.UI.WebControls.ScriptModel;
 
 	/// <summary>
 	/// Контрол, отображающий ввод Чтение и запись unit.
@@ -26,7 +24,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	[PageDesigner(typeof(PageSchemaBlankControlDesigner))]
 	[DesignModeClass(DefProperty = "Caption", UsageType = DesignModeUsageType.Client)]
 	[DesignModeProperty(Name = "Caption", FormatType = DesignModePropertyScriptFormatType.String,
-			UsageType = DesignModeUsageType.Server, Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Modify)]
+			UsageType = DesignModeUsageType.Server, Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
 	[DesignModeProperty(Name = "DataSource", Position = 11, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "ColumnUId", Position = 12, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Required", Position = 16, UsageType = DesignModeUsageType.Script)]

@@ -11,7 +11,6 @@ using Norlelia.Common;
 using Norlelia.Common.Json;
 using Norlelia.Core;
 using Norlelia.Core.Entities;
-using Norlelia.Core.Json;
 using Norlelia.UI.WebControls.Utilities;
 using Norlelia.UI.WebControls.Utilities.Json.Converters;
 using ColumnData = System.Collections.Generic.IDictionary<string, System.Collections.Generic.IDictionary<string, object>>;

@@ -305,6 +305,13 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 		}
 
+		// The rows of a virtual data source are given by the page: it has no quick view or summary to load.
+		public override void LoadQuickView(DataSourceRequest request) {
+		}
+
+		public override void LoadSummary(DataSourceRequest request) {
+		}
+
 		protected override void LoadRow(DataSourceRequest request) {
 			var eventArgs = new DataSourceEventArgs {
 				Request = request

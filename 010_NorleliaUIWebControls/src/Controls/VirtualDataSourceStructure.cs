@@ -3,6 +3,7 @@ namespace Norlelia.UI.WebControls.Controls
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.Entities;
+	using Norlelia.UI.WebControls.Designers;
 
 	#region Class: VirtualDataSourceStructure
 

@@ -54,7 +54,7 @@ namespace Norlelia.UI.WebControls.ResourceHandlers
 
 		private Norlelia.Core.Schema FindSchema(string schemaName) {
 			Schema schema = (Schema)_entitySchemaManager.FindInstanceByName(schemaName)
-				?? _sourceCodeSchemaManager.FindInstanceByName(schemaName)
+				?? (Schema)_sourceCodeSchemaManager.FindInstanceByName(schemaName)
 				?? _clientUnitSchemaManager.FindInstanceByName(schemaName);
 			return schema;
 		}

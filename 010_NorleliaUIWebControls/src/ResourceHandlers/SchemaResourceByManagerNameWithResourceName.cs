@@ -28,7 +28,7 @@ internal class SchemaResourceByManagerNameWithResourceName : WorkspaceLevelResou
 
 	public SchemaResourceByManagerNameWithResourceName(SysWorkspace workspace, string resourceManagerName, string resourceName)
 				: base(workspace) {
-		if (!string.IsNullOrEmpty(resourceManagerName)) {
+		if (string.IsNullOrEmpty(resourceManagerName)) {
 			throw new ArgumentNullOrEmptyException("resourceManagerName");
 		}
 		_resourceManagerName = resourceManagerName;

@@ -13,10 +13,8 @@ namespace Norlelia.UI.WebControls.Utilities
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
-	using Norlelia.Core.Controls;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
-	using Norlelia.Core.Import;
 	using Norlelia.UI.WebControls.Controls;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;

@@ -242,14 +242,14 @@ namespace Norlelia.UI.WebControls.Utilities.Json
 		}
 
 		public void WriteValue(string name, ExtendedJsonConverter converter, object value, 
-			object defValue, IManualConfigSerialization owner) {
+			object defValue = null, IManualConfigSerialization configOwner = null) {
 			if (value == null || value.Equals(defValue)) {
 				return;
 			}
 			// Name and owner are set on the converter before writing, because the converter writes
 			// the property name itself and may skip it.
 			converter.PropertyName = name;
-			converter.Owner = owner;
+			converter.Owner = configOwner;
 			converter.WriteJson(JsonWriter, value, null);
 		}
 

@@ -83,7 +83,7 @@ namespace Norlelia.UI.WebControls.Utilities.Json.Converters
 						}
 						// The converter returns JSON text, which is why the value is later written
 						// raw.
-						value = CtorDateTimeJsonConverter.WriteJson(dataValue as DateTime?);
+						value = dataValue == null ? null : CtorDateTimeJsonConverter.WriteJson((DateTime)dataValue);
 						valueAsJson = true;
 					} else if (column.DataValueType is ValueListDataValueType) {
 						value = entity.GetColumnDisplayValue(column);

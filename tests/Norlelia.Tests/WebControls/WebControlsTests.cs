@@ -1,0 +1,125 @@
+namespace Norlelia.Tests.WebControls
+{
+	using System;
+	using System.Configuration;
+	using System.IO;
+	using System.Linq;
+	using System.Runtime.CompilerServices;
+	using Newtonsoft.Json;
+	using Norlelia.Core;
+	using Norlelia.Core.DB;
+	using Norlelia.Core.Entities;
+	using Norlelia.UI.WebControls;
+	using Norlelia.UI.WebControls.Controls;
+	using Norlelia.UI.WebControls.Utilities;
+	using Norlelia.UI.WebControls.Utilities.Json.Converters;
+	using Xunit;
+
+	/// <summary>
+	/// The controls' jobs: a data source reads the request its client sends, a button writes its client
+	/// configuration, and the filters the client sends become the filters of an entity query (run against the
+	/// database that WebApp/db creates, started from WebApp/Web.config).
+	/// </summary>
+	public class WebControlsTests
+	{
+		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
+
+		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
+			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
+		}
+
+		private static AppConnection StartApp() {
+			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
+			System.Configuration.Configuration configuration =
+				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
+			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
+			if (!string.IsNullOrEmpty(connectionString)) {
+				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
+			}
+			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
+			sectionGroup.RootConfiguration = configuration;
+			var appConnection = new AppConnection();
+			appConnection.Initialize(sectionGroup);
+			return appConnection;
+		}
+
+		private static UserConnection UserConnection => _appConnection.Value.SystemUserConnection;
+
+		private static Entity CreateContact(string name) {
+			Entity entity = UserConnection.SystemEntitySchemaManager.GetInstanceByName("Contact")
+				.CreateEntity(UserConnection);
+			entity.SetDefColumnValues();
+			entity.SetColumnValue("Name", name);
+			Assert.True(entity.Save());
+			return entity;
+		}
+
+		private static string EqualFilterJson(string name, string value, bool isEnabled = true) {
+			return "{\"name\":\"" + name + "\",\"isEnabled\":" + (isEnabled ? "true" : "false") +
+				",\"comparisonType\":\"Equal\",\"leftExpression\":{\"type\":\"SchemaColumn\",\"columnPath\":\"Name\"}," +
+				"\"rightExpression\":{\"type\":\"Parameter\",\"parameters\":[{\"value\":\"" + value + "\"}]}}";
+		}
+
+		[Fact]
+		public void FiltersFromClientSelectOnlyMatchingRows() {
+			string tag = Guid.NewGuid().ToString("N");
+			Entity alice = CreateContact("Alice " + tag);
+			Entity bob = CreateContact("Bob " + tag);
+			Entity carol = CreateContact("Carol " + tag);
+			try {
+				EntitySchema schema = UserConnection.SystemEntitySchemaManager.GetInstanceByName("Contact");
+				string json = "{\"name\":\"root\",\"logicalOperation\":\"Or\",\"items\":[" +
+					EqualFilterJson("alice", "Alice " + tag) + "," + EqualFilterJson("bob", "Bob " + tag) + "," +
+					EqualFilterJson("carol", "Carol " + tag, false) + "]}";
+				var converter = new DataSourceFiltersJsonConverter(UserConnection, schema) {
+					PreventRegisteringClientScript = true
+				};
+				var filters = JsonConvert.DeserializeObject<DataSourceFilterCollection>(json, converter);
+				var esq = new EntitySchemaQuery(schema) { UseAdminRights = false };
+				esq.AddColumn("Name").OrderByAsc();
+				EntityDataSource.ApplyFilters(esq, filters);
+				var names = esq.GetEntityCollection(UserConnection)
+					.Select(entity => entity.GetTypedColumnValue<string>("Name")).ToList();
+				Assert.Equal(new[] { "Alice " + tag, "Bob " + tag }, names);
+			} finally {
+				foreach (Entity entity in new[] { alice, bob, carol }) {
+					entity.Delete();
+				}
+			}
+		}
+		[Fact]
+		public void DataSourceReadsRequestAndItsFiltersFromAjaxEvent() {
+			var dataSource = new VirtualDataSource { ID = "ds" };
+			string json = "{\"id\":\"r1\",\"primaryColumnValue\":\"8b1f7c1e-3a5d-4c55-9a0e-5d4e2f3b6a71\"," +
+				"\"pageableDirection\":\"Next\",\"values\":{\"Name\":\"Ann\"}," +
+				"\"filters\":{\"name\":\"root\",\"logicalOperation\":\"Or\",\"items\":[{\"name\":\"byName\"," +
+				"\"comparisonType\":\"Equal\",\"leftExpression\":{\"type\":\"SchemaColumn\",\"columnPath\":\"Name\"}," +
+				"\"rightExpression\":{\"type\":\"Parameter\",\"parameters\":[{\"value\":\"Ann\"}]}}]}}";
+			var args = new AjaxEventArgs(new ParameterCollection { new Parameter("request", json) });
+			DataSourceRequest request = dataSource.GetDataSourceRequest(args);
+			Assert.Equal("r1", request.Id);
+			Assert.Equal(new Guid("8b1f7c1e-3a5d-4c55-9a0e-5d4e2f3b6a71"), request.PrimaryColumnValue);
+			Assert.Equal(PageableSelectDirection.Next, request.PageableDirection);
+			Assert.Equal("Ann", request.Values["Name"]);
+			var filter = (DataSourceFilter)request.Filters.FindByName("byName");
+			Assert.Equal("Name", filter.LeftExpression.TargetColumnPath);
+			Assert.Equal("Ann", filter.RightExpression.Parameters[0].Value);
+			Assert.Null(dataSource.GetDataSourceRequest(new AjaxEventArgs(new ParameterCollection())));
+		}
+
+		[Fact]
+		public void ButtonWritesItsClientConfigAndServerEvent() {
+			var button = new Button { ID = "save", CloseResult = CloseResult.Ok };
+			string config = button.GetClientConfig();
+			Assert.Contains("id: \"save\"", config);
+			Assert.Contains("closeResult: \"Ok\"", config);
+			Assert.DoesNotContain("imageAsSprite", config);
+			Assert.DoesNotContain("click", button.AjaxEvents.GetClientConfig());
+			button.AjaxEvents.Click.Event += (sender, e) => { };
+			string events = button.AjaxEvents.GetClientConfig();
+			Assert.Contains("eventName: \"Click\"", events);
+			Assert.Contains("controlId: \"save\"", events);
+			Assert.Contains("isServerEvent: true", events);
+		}
+	}
+}
