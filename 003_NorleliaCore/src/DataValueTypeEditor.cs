@@ -41,6 +41,11 @@ namespace Norlelia.Core
 		/// </summary>
 		public Dictionary<string, object> DefConfiguration { get; set; }
 
+		/// <summary>
+		/// Gets a value indicating whether the editor names no client control.
+		/// </summary>
+		public bool IsEmpty => string.IsNullOrEmpty(ControlXType);
+
 		#endregion
 	}
 

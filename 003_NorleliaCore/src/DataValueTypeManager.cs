@@ -103,6 +103,35 @@ namespace Norlelia.Core
 		}
 
 		/// <summary>
+		/// Finds the data value type whose values are of the given .NET type: of several such types the
+		/// base database type (e.g. Text for <see cref="string"/>), else the first by name; null when
+		/// there is none.
+		/// </summary>
+		public DataValueType FindDataValueTypeByType(Type valueType) {
+			List<DataValueType> dataValueTypes = GetItems()
+				.Select(item => item.Instance)
+				.Where(dataValueType => dataValueType.ValueType == valueType)
+				.OrderBy(dataValueType => dataValueType.Name, StringComparer.Ordinal)
+				.ToList();
+			return dataValueTypes.FirstOrDefault(dataValueType => (dataValueType as DBDataValueType)?.IsBaseDBType == true)
+				?? dataValueTypes.FirstOrDefault();
+		}
+
+		/// <summary>
+		/// Returns the data value type whose values are of the given .NET type (see
+		/// <see cref="FindDataValueTypeByType"/>).
+		/// </summary>
+		/// <exception cref="ItemNotFoundException">No data value type has values of this type.</exception>
+		public DataValueType GetDataValueTypeByValueType(Type valueType) {
+			DataValueType dataValueType = FindDataValueTypeByType(valueType);
+			if (dataValueType == null) {
+				throw new ItemNotFoundException(new LocalizableString("Norlelia.Core",
+					"ManagerItemCollection.Exception.ItemNotFoundBy.Name"), valueType.Name);
+			}
+			return dataValueType;
+		}
+
+		/// <summary>
 		/// Returns a new instance of the data value type of the given name, so that its properties can be
 		/// changed without changing the shared one.
 		/// </summary>

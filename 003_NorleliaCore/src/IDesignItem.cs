@@ -197,7 +197,11 @@ namespace Norlelia.Core
 		PageV2ViewModel,
 		DetailV2ViewModel,
 		EntityDetailViewModel,
-		HistoryStateSchema
+		HistoryStateSchema,
+		Model,
+		View,
+		Collection,
+		DataModel
 	}
 
 	#endregion

@@ -1881,6 +1881,14 @@ namespace Norlelia.Core
 			return EnsureDBConnection(QueryKind.Default);
 		}
 
+		/// <summary>
+		/// Returns the executor that the queries of the connection run on, connected; a transaction started on it
+		/// takes in the queries run meanwhile.
+		/// </summary>
+		public DBExecutor CreateDbExecutor() {
+			return EnsureDBConnection();
+		}
+
 		private readonly Dictionary<QueryKind, DBExecutor> _dbExecutors = new Dictionary<QueryKind, DBExecutor>();
 		/// <summary>
 		/// Connects to the database and returns the initialized object of database work by

@@ -83,7 +83,7 @@ namespace Norlelia.UI.WebControls
 			string columnTypeName = valueSource.ParentColumn.DataValueType.Name;
 			// For a constant lookup value the client needs a caption as well as the Id, so the
 			// primary display column of the referenced schema is read for that row.
-			if (columnTypeName == "Lookup" && valueSource.Source == EntitySchemaColumnDefSource.ConstValue) {
+			if (columnTypeName == "Lookup" && valueSource.Source == EntitySchemaColumnDefSource.Const) {
 				string displayConstValue = string.Empty;
 				EntitySchema lookupSchema = valueSource.ParentColumn.EntitySchemaManager.FindInstanceByUId(valueSource.ReferenceSchemaUId);
 				// If the referenced schema is not found, "displayConstValue" is still written, as
@@ -296,9 +296,9 @@ namespace Norlelia.UI.WebControls
 			// "SysValue_sysValue=GetFilteredSystemValuesSources". The entries are joined with ";".
 			// Overriding the method-name properties changes what the client calls.
 			var getDataSourceMethodNames = StringUtilities.ConcatIfNotEmpty(new[] {
-				EntitySchemaColumnDefSource.SystemSettings.ToString() + "_sysSettings=" + GetSysSettingsMethod,
-				EntitySchemaColumnDefSource.SysValue.ToString() + "_sysValue=" + GetSysValueMethod,
-				EntitySchemaColumnDefSource.ConstValue.ToString() + "_constValue=" + GetValueListMethod},";");
+				EntitySchemaColumnDefSource.Settings.ToString() + "_sysSettings=" + GetSysSettingsMethod,
+				EntitySchemaColumnDefSource.SystemValue.ToString() + "_sysValue=" + GetSysValueMethod,
+				EntitySchemaColumnDefSource.Const.ToString() + "_constValue=" + GetValueListMethod},";");
 			// This entry is rebuilt on every call, so overridden method names always take effect.
 			ExtraParameters["getDataMethods"] = getDataSourceMethodNames;
 			// Empty placeholders are added only when no value is set yet, so values supplied

@@ -174,6 +174,18 @@ namespace Norlelia.Core.Campaign
 		public List<ElementValidationInfo> ValidationResults { get; }
 
 		public string ValidationMessage => GetValidationString(ValidationResults, ValidationStringFormat);
+
+		/// <summary>
+		/// The error messages of the validation, one a line.
+		/// </summary>
+		public string ErrorValidationMessage =>
+			GetValidationString(ValidationResults.Where(result => !result.IsWarning), ValidationStringFormat);
+
+		/// <summary>
+		/// The warning messages of the validation, one a line.
+		/// </summary>
+		public string WarningValidationMessage =>
+			GetValidationString(ValidationResults.Where(result => result.IsWarning), ValidationStringFormat);
 		#endregion
 
 		#region Methods: Private
@@ -449,6 +461,14 @@ namespace Norlelia.Core.Campaign
 			throw new ItemNotFoundException(
 				new LocalizableString("Norlelia.Core", "MetaItemCollection.Exception.ItemNotFoundBy.UId"),
 				uid.ToString("B").ToUpper());
+		}
+
+		/// <summary>
+		/// Whether the schema is valid: it passes the base validation and the validation recorded no error, nor a
+		/// warning unless <paramref name="allowWarnings"/> is set.
+		/// </summary>
+		public bool IsSchemaValid(bool allowWarnings) {
+			return base.IsValid && !ValidationResults.Any(result => !result.IsWarning || !allowWarnings);
 		}
 
 		/// <summary>

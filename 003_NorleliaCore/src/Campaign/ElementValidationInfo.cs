@@ -16,6 +16,12 @@ namespace Norlelia.Core.Campaign
 		/// </summary>
 		public string Message { get; set; }
 
+		/// <summary>
+		/// Whether the message is a warning, which does not keep the campaign from starting when warnings are
+		/// allowed; otherwise it is an error.
+		/// </summary>
+		public bool IsWarning { get; set; }
+
 		#endregion
 
 		#region Methods: Public

@@ -37,6 +37,23 @@ namespace Norlelia.Core.Entities
 		private readonly EntitySchemaManager _entitySchemaManager;
 		private EntitySchemaColumnCollection _columns;
 		private EntitySchemaIndexCollection _indexes;
+		private const string ParentSchemaUIdMetaName = "ParentSchemaUId";
+		private const string IsVirtualMetaName = "IsVirtual";
+		private const string IsDBViewMetaName = "IsDBView";
+		private const string IsTrackChangesInDBMetaName = "IsTrackChangesInDB";
+		private const string AdministratedByRecordsMetaName = "AdministratedByRecords";
+		private const string AdministratedByOperationsMetaName = "AdministratedByOperations";
+		private const string AdministratedByColumnsMetaName = "AdministratedByColumns";
+		private const string UseMasterRecordRightsMetaName = "UseMasterRecordRights";
+		private const string MasterRecordSchemaNameMetaName = "MasterRecordSchemaName";
+		private const string UseRecordDeactivationMetaName = "UseRecordDeactivation";
+		private const string ColumnsMetaName = "Columns";
+		private const string PrimaryColumnUIdMetaName = "PrimaryColumnUId";
+		private const string PrimaryDisplayColumnUIdMetaName = "PrimaryDisplayColumnUId";
+		private const string HierarchyColumnUIdMetaName = "HierarchyColumnUId";
+		private Guid _primaryColumnUIdToRead;
+		private Guid _primaryDisplayColumnUIdToRead;
+		private Guid _hierarchyColumnUIdToRead;
 		private Guid _parentSchemaUId;
 		[NonSerialized]
 		private EntitySchema _parentSchema;
@@ -108,6 +125,7 @@ namespace Norlelia.Core.Entities
 			PrimaryImageColumn = FindCopiedColumn(source.PrimaryImageColumn);
 			PrimaryColorColumn = FindCopiedColumn(source.PrimaryColorColumn);
 			HierarchyColumn = FindCopiedColumn(source.HierarchyColumn);
+			OneToOneParentAssociationColumn = FindCopiedColumn(source.OneToOneParentAssociationColumn);
 			CreatedOnColumn = FindCopiedColumn(source.CreatedOnColumn);
 			CreatedByColumn = FindCopiedColumn(source.CreatedByColumn);
 			ModifiedOnColumn = FindCopiedColumn(source.ModifiedOnColumn);
@@ -157,6 +175,17 @@ namespace Norlelia.Core.Entities
 		public EntitySchemaColumn PrimaryColorColumn { get; set; }
 
 		public EntitySchemaColumn HierarchyColumn { get; set; }
+
+		/// <summary>
+		/// Column that joins the schema's table to the parent schema's table when the schema inherits
+		/// by <see cref="EntitySchemaDBInheritanceType.OneToOneParentAssociation"/>.
+		/// </summary>
+		public EntitySchemaColumn OneToOneParentAssociationColumn { get; set; }
+
+		/// <summary>
+		/// Process that handles the events of the schema; null until the designer makes one.
+		/// </summary>
+		public Norlelia.Core.Process.ProcessSchema EventsProcessSchema { get; set; }
 
 		public EntitySchemaColumn CreatedOnColumn { get; set; }
 
@@ -370,6 +399,79 @@ namespace Norlelia.Core.Entities
 		protected virtual void InitializeIndexes() {
 		}
 
+		/// <summary>
+		/// Reads the settings and the columns of the schema that <see cref="WriteMetaData"/> writes; the key
+		/// columns are found among the columns read once all of them are read.
+		/// </summary>
+		protected override void ApplyMetaDataValue(DataReader reader) {
+			base.ApplyMetaDataValue(reader);
+			switch (reader.CurrentName) {
+				case ParentSchemaUIdMetaName:
+					ParentSchemaUId = reader.GetGuidValue();
+					break;
+				case IsVirtualMetaName:
+					IsVirtual = reader.GetBoolValue();
+					break;
+				case IsDBViewMetaName:
+					IsDBView = reader.GetBoolValue();
+					break;
+				case IsTrackChangesInDBMetaName:
+					IsTrackChangesInDB = reader.GetBoolValue();
+					break;
+				case AdministratedByRecordsMetaName:
+					AdministratedByRecords = reader.GetBoolValue();
+					break;
+				case AdministratedByOperationsMetaName:
+					AdministratedByOperations = reader.GetBoolValue();
+					break;
+				case AdministratedByColumnsMetaName:
+					AdministratedByColumns = reader.GetBoolValue();
+					break;
+				case UseMasterRecordRightsMetaName:
+					UseMasterRecordRights = reader.GetBoolValue();
+					break;
+				case MasterRecordSchemaNameMetaName:
+					MasterRecordSchemaName = reader.GetStringValue();
+					break;
+				case UseRecordDeactivationMetaName:
+					UseRecordDeactivation = reader.GetBoolValue();
+					break;
+				case ColumnsMetaName:
+					reader.ReadInto();
+					while (reader.ReadNextCollectionItem()) {
+						reader.ReadInto();
+						var column = new EntitySchemaColumn();
+						column.ReadMetaData(reader);
+						Columns.Add(column);
+						reader.ReadOut();
+					}
+					reader.ReadOut();
+					break;
+				case PrimaryColumnUIdMetaName:
+					_primaryColumnUIdToRead = reader.GetGuidValue();
+					break;
+				case PrimaryDisplayColumnUIdMetaName:
+					_primaryDisplayColumnUIdToRead = reader.GetGuidValue();
+					break;
+				case HierarchyColumnUIdMetaName:
+					_hierarchyColumnUIdToRead = reader.GetGuidValue();
+					break;
+			}
+		}
+
+		protected override void CompleteApplyingMetaDataValues() {
+			base.CompleteApplyingMetaDataValues();
+			if (_primaryColumnUIdToRead != Guid.Empty) {
+				PrimaryColumn = Columns.FindByUId(_primaryColumnUIdToRead);
+			}
+			if (_primaryDisplayColumnUIdToRead != Guid.Empty) {
+				PrimaryDisplayColumn = Columns.FindByUId(_primaryDisplayColumnUIdToRead);
+			}
+			if (_hierarchyColumnUIdToRead != Guid.Empty) {
+				HierarchyColumn = Columns.FindByUId(_hierarchyColumnUIdToRead);
+			}
+		}
+
 		#endregion
 
 		#region Methods: Public
@@ -400,6 +502,36 @@ namespace Norlelia.Core.Entities
 			return new Entity(userConnection) {
 				Schema = this
 			};
+		}
+
+		/// <summary>
+		/// Writes the settings of the schema, its columns (each as <see cref="EntitySchemaColumn.WriteMetaData"/>
+		/// writes it) and the identifiers of its key columns.
+		/// </summary>
+		public override void WriteMetaData(DataWriter writer) {
+			base.WriteMetaData(writer);
+			writer.WriteValue(ParentSchemaUIdMetaName, ParentSchemaUId, Guid.Empty);
+			writer.WriteValue(IsVirtualMetaName, IsVirtual, false);
+			writer.WriteValue(IsDBViewMetaName, IsDBView, false);
+			writer.WriteValue(IsTrackChangesInDBMetaName, IsTrackChangesInDB, false);
+			writer.WriteValue(AdministratedByRecordsMetaName, AdministratedByRecords, false);
+			writer.WriteValue(AdministratedByOperationsMetaName, AdministratedByOperations, false);
+			writer.WriteValue(AdministratedByColumnsMetaName, AdministratedByColumns, false);
+			writer.WriteValue(UseMasterRecordRightsMetaName, UseMasterRecordRights, false);
+			writer.WriteValue(MasterRecordSchemaNameMetaName, MasterRecordSchemaName, null);
+			writer.WriteValue(UseRecordDeactivationMetaName, UseRecordDeactivation, false);
+			if (Columns.Count > 0) {
+				writer.WriteStartCollection(ColumnsMetaName);
+				foreach (EntitySchemaColumn column in Columns) {
+					writer.WriteStartObject();
+					column.WriteMetaData(writer);
+					writer.WriteFinishObject();
+				}
+				writer.WriteFinishCollection();
+			}
+			writer.WriteValue(PrimaryColumnUIdMetaName, PrimaryColumnUId, Guid.Empty);
+			writer.WriteValue(PrimaryDisplayColumnUIdMetaName, PrimaryDisplayColumnUId, Guid.Empty);
+			writer.WriteValue(HierarchyColumnUIdMetaName, HierarchyColumn?.UId ?? Guid.Empty, Guid.Empty);
 		}
 
 		public override object Clone() {

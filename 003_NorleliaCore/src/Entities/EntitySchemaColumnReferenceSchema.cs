@@ -37,6 +37,27 @@ namespace Norlelia.Core.Entities
 
 		public Guid ReferenceSchemaUId { get; set; }
 
+		/// <summary>
+		/// Caption of the item, shown while no reference schema is set.
+		/// </summary>
+		public LocalizableString Caption { get; set; } = new LocalizableString();
+
+		/// <summary>
+		/// Collection that holds the item; set when the item is added to it.
+		/// </summary>
+		public EntitySchemaColumnReferenceSchemaCollection ParentCollection { get; internal set; }
+
+		/// <summary>
+		/// The schema that <see cref="ReferenceSchemaUId"/> names, found by the manager of the entity schema that
+		/// holds the column; null when there is none.
+		/// </summary>
+		public EntitySchema ReferenceSchema {
+			get {
+				var parentSchema = ParentMetaSchema as EntitySchema;
+				return parentSchema == null ? null : parentSchema.EntitySchemaManager.FindInstanceByUId(ReferenceSchemaUId);
+			}
+		}
+
 		#endregion
 
 		#region Methods: Protected

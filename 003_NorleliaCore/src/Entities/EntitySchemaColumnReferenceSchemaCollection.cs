@@ -40,6 +40,21 @@ namespace Norlelia.Core.Entities
 
 		#endregion
 
+		#region Methods: Protected
+
+		protected override void InsertItem(int index, EntitySchemaColumnReferenceSchema item) {
+			base.InsertItem(index, item);
+			item.ParentCollection = this;
+		}
+
+		protected override void RemoveItem(int index) {
+			EntitySchemaColumnReferenceSchema item = this[index];
+			base.RemoveItem(index);
+			item.ParentCollection = null;
+		}
+
+		#endregion
+
 		#region Methods: Public
 
 		public bool Contains(Guid referenceSchemaUId) {

@@ -70,6 +70,16 @@ namespace Norlelia.Core.Entities
 
 		public OrderDirectionStrict OrderDirection { get; set; }
 
+		/// <summary>
+		/// Whether the index column was created in a parent schema.
+		/// </summary>
+		public bool IsInherited {
+			get {
+				return ParentMetaSchema != null && CreatedInSchemaUId != Guid.Empty &&
+					CreatedInSchemaUId != ParentMetaSchema.UId;
+			}
+		}
+
 		#endregion
 
 		#region Methods: Public

@@ -116,6 +116,31 @@ namespace Norlelia.Core.Entities
 			}
 		}
 
+		/// <summary>
+		/// Returns the lookup columns of the given usage type that reference the given schema, with
+		/// their schemas.
+		/// </summary>
+		public EntitySchemaOppositeReferenceInfoCollection GetSchemaOppositeReferences(Guid schemaUId,
+				EntitySchemaColumnUsageType usageType, UserConnection userConnection) {
+			var result = new EntitySchemaOppositeReferenceInfoCollection();
+			foreach (EntitySchema schema in GetSchemaOppositeReferences(schemaUId)) {
+				foreach (EntitySchemaColumn column in schema.Columns) {
+					if (column.ReferenceSchemaUId != schemaUId || column.UsageType != usageType) {
+						continue;
+					}
+					result.Add(new EntitySchemaOppositeReferenceInfo {
+						SchemaUId = schema.UId,
+						SchemaName = schema.Name,
+						SchemaCaption = schema.Caption,
+						ColumnUId = column.UId,
+						ColumnName = column.Name,
+						ColumnCaption = column.Caption
+					});
+				}
+			}
+			return result;
+		}
+
 		#endregion
 
 	}

@@ -7,8 +7,9 @@ namespace Norlelia.Core.Process
 	#region Class: ProcessSchemaDesignDataReader
 
 	/// <summary>
-	/// Reads the metadata that the designers send back in readable form (property names in place of meta property
-	/// names, as <see cref="MetaUtilities.GetReadableMetaItemMetaData"/> writes it): while a meta item reads itself
+	/// Reads the metadata that the designers send back: schema meta data as the schema managers write it, or meta
+	/// item meta data in readable form (property names in place of meta property names, as
+	/// <see cref="MetaUtilities.GetReadableMetaItemMetaData"/> writes it). While a meta item reads itself
 	/// (<see cref="MetaItem.ReadMetaData"/>), the names are turned back into the meta property names of the item's
 	/// class, which the designer class descriptors give.
 	/// </summary>
@@ -21,6 +22,7 @@ namespace Norlelia.Core.Process
 		private readonly Stack<Dictionary<string, string>> _metaNameMaps = new Stack<Dictionary<string, string>>();
 		private readonly Dictionary<Type, Dictionary<string, string>> _metaNameMapsByType =
 			new Dictionary<Type, Dictionary<string, string>>();
+		private bool _isStarted;
 
 		#endregion
 
@@ -51,6 +53,32 @@ namespace Norlelia.Core.Process
 
 		#endregion
 
+		#region Methods: Public
+
+		/// <summary>
+		/// The first read also steps over the wrapper of schema meta data ({"MetaData": {"Schema": {"ManagerName":
+		/// ..., ...}}}, as the schema managers write it), so that the schema's own properties follow.
+		/// </summary>
+		public override string Read() {
+			string name = base.Read();
+			if (_isStarted) {
+				return name;
+			}
+			_isStarted = true;
+			if (base.CurrentName == "MetaData") {
+				ReadInto();
+				if (base.CurrentName == "Schema") {
+					ReadInto();
+				}
+				if (base.CurrentName == "ManagerName") {
+					base.Read();
+				}
+			}
+			return CurrentName;
+		}
+
+		#endregion
+
 		#region Methods: Private
 
 		/// <summary>
@@ -67,7 +95,8 @@ namespace Norlelia.Core.Process
 			descriptor.GetMetaPropertyNameMap(_resolver, readableNameMap);
 			metaNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			foreach (DesignModePropertyMapItem item in readableNameMap.Values) {
-				if (!string.IsNullOrEmpty(item.Name) && !metaNames.ContainsKey(item.Name)) {
+				// "UId" is never mapped: meta items write their identifier under that literal name (see MetaItem).
+				if (!string.IsNullOrEmpty(item.Name) && item.Name != "UId" && !metaNames.ContainsKey(item.Name)) {
 					metaNames.Add(item.Name, item.MetaName);
 				}
 			}

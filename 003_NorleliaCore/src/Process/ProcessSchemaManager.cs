@@ -169,6 +169,47 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Creates the process that handles the events of a schema (a page or an entity): a new embedded process,
+		/// owned by the schema when it is process based, based on the default process schema, with a parameter for
+		/// each argument of the event.
+		/// </summary>
+		public EmbeddedProcessSchema CreateDefEventHandlerSchema(Schema ownerSchema, DesignModeEventDescriptor eventDescriptor) {
+			ValidateUtilities.CheckArgumentNull(ownerSchema, "ownerSchema");
+			var schema = new EmbeddedProcessSchema(this, ownerSchema as ProcessBasedSchema) {
+				UId = Guid.NewGuid(),
+				ParentSchemaUId = GetDefSchemaUId()
+			};
+			schema.InitializePrimaryInfo();
+			if (eventDescriptor != null) {
+				BuildDefEventHandlerSchemaProperties(schema, eventDescriptor);
+			}
+			return schema;
+		}
+
+		/// <summary>
+		/// Makes the events process handle the event of the given name: adds a start message event that waits for
+		/// the message of that name, unless the process already has one. An inherited handler
+		/// (<paramref name="isInherited"/>) counts only when it was made in this process schema itself.
+		/// </summary>
+		public void AddEventHandler(ProcessSchema schema, string eventName, bool isInherited = false) {
+			if (schema == null || string.IsNullOrEmpty(eventName)) {
+				return;
+			}
+			bool exists = schema.FlowElements.OfType<ProcessSchemaStartMessageEvent>().Any(element =>
+				element.Message == eventName && (!isInherited || element.CreatedInSchemaUId == schema.UId));
+			if (exists) {
+				return;
+			}
+			schema.FlowElements.Add(new ProcessSchemaStartMessageEvent(schema) {
+				UId = Guid.NewGuid(),
+				Name = eventName,
+				Message = eventName,
+				CreatedInSchemaUId = schema.UId,
+				ModifiedInSchemaUId = schema.UId
+			});
+		}
+
+		/// <summary>
 		/// Whether the process can be run by the flow engine (interpreted) rather than compiled.
 		/// </summary>
 		public static bool GetCanUseFlowEngine(UserConnection userConnection, BaseProcessSchema schema) {

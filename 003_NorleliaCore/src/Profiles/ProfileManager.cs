@@ -316,6 +316,15 @@ namespace Norlelia.Core.Profiles
 		/// </summary>
 		/// <param name="userConnection">Подключение к БД.</param>
 		/// <param name="source">Выбираемый профиль.</param>
+		public void ApplyProfile(UserConnection userConnection, IProfileSerializable source) {
+			ApplyProfile(userConnection, source, string.Empty);
+		}
+
+		/// <summary>
+		/// Выполняет применение профиля пользовательского интерфейса.
+		/// </summary>
+		/// <param name="userConnection">Подключение к БД.</param>
+		/// <param name="source">Выбираемый профиль.</param>
 		/// <param name="key">Ключ блока профиля.</param>
 		public void ApplyProfile(UserConnection userConnection, IProfileSerializable source, string key) {
 			userConnection.CheckArgumentNull("userConnection");
@@ -327,6 +336,16 @@ namespace Norlelia.Core.Profiles
 		#endregion
 
 		#region Methods: Save
+
+		/// <summary>
+		/// Выполняет сохранение профиля пользовательского интерфейса.
+		/// </summary>
+		/// <param name="userConnection">Подключение к БД.</param>
+		/// <param name="source">Сохраняемы профиль.</param>
+		/// <returns>Признак сохранения профиля.</returns>
+		public bool SaveProfile(UserConnection userConnection, IProfileSerializable source) {
+			return SaveProfile(userConnection, source, string.Empty);
+		}
 
 		/// <summary>
 		/// Выполняет сохранение профиля пользовательского интерфейса.

@@ -38,6 +38,34 @@ namespace Norlelia.UI.WebControls.Controls
 		#region Properties: Public
 
 		/// <summary>
+		/// Gets or sets a value indicating whether the button is pressed when the user presses Enter in its window.
+		/// </summary>
+		[DefaultValue(false)]
+		public virtual bool DefaultButton {
+			get {
+				object value = ViewState["DefaultButton"];
+				return value != null && (bool)value;
+			}
+			set {
+				ViewState["DefaultButton"] = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the button is pressed when the user presses Escape in its window.
+		/// </summary>
+		[DefaultValue(false)]
+		public virtual bool CancelButton {
+			get {
+				object value = ViewState["CancelButton"];
+				return value != null && (bool)value;
+			}
+			set {
+				ViewState["CancelButton"] = value;
+			}
+		}
+
+		/// <summary>
 		/// Gets or sets the image of the button.
 		/// </summary>
 		[TypeConverter(typeof(ControlImageConverter))]
@@ -75,6 +103,8 @@ namespace Norlelia.UI.WebControls.Controls
 			base.WriteInitialConfig(writer, owner);
 			writer.WriteValue("imageConfig", new ControlImageJsonConverter(), Image, null);
 			writer.WriteValue("imageAsSprite", ImageAsSprite, true);
+			writer.WriteValue("defaultButton", DefaultButton, false);
+			writer.WriteValue("cancelButton", CancelButton, false);
 		}
 
 		#endregion

@@ -30,6 +30,10 @@ namespace Norlelia.UI.WebControls.Controls
 
 		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
 		[CLSCompliant(false)]
+		protected string _defaultHelpContextId = string.Empty;
+
+		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
+		[CLSCompliant(false)]
 		protected string _defaultCls = string.Empty;
 
 		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
@@ -98,6 +102,46 @@ namespace Norlelia.UI.WebControls.Controls
 		#endregion
 
 		#region Properties: Public
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the user can use the component.
+		/// </summary>
+		[DefaultValue(true)]
+		public virtual bool Enabled {
+			get {
+				object value = ViewState["Enabled"];
+				return value == null || (bool)value;
+			}
+			set {
+				ViewState["Enabled"] = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the identifier of the help topic of the component.
+		/// </summary>
+		public virtual string HelpContextId {
+			get {
+				return (string)ViewState["HelpContextId"] ?? _defaultHelpContextId;
+			}
+			set {
+				ViewState["HelpContextId"] = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the client element of the component is hidden.
+		/// </summary>
+		[DefaultValue(false)]
+		public virtual bool Hidden {
+			get {
+				object value = ViewState["Hidden"];
+				return value != null && (bool)value;
+			}
+			set {
+				ViewState["Hidden"] = value;
+			}
+		}
 
 		/// <summary>
 		/// Gets or sets any text the page keeps with the component (its tag).
@@ -209,17 +253,27 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 		}
 
+		/// <summary>
+		/// Enables or disables the component; during an AJAX request the client component follows.
+		/// </summary>
+		public void SetEnabled(bool enabled) {
+			Enabled = enabled;
+			if (Ext.IsAjaxRequest && AllowCallbackScriptMonitoring) {
+				AddScript("{0}.setEnabled({1});", ClientID, enabled ? "true" : "false");
+			}
+		}
+
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
 			writer.WriteValue("cls", Cls, _defaultCls);
+			writer.WriteValue("hidden", Hidden || !Visible, false);
+			writer.WriteValue("disabled", !Enabled, false);
+			writer.WriteValue("helpContextId", HelpContextId, _defaultHelpContextId);
 			writer.WriteValue("overCls", OverCls, _defaultOverCls);
 			if (!CancelRenderToParameter) {
 				writer.WriteValue("renderTo", RenderTo, _defaultRenderTo);
 			}
 			writer.WriteValue("margins", Margins, _defaultMargins);
-			if (!Visible) {
-				writer.WriteValue("hidden", true, false);
-			}
 			if (_lazyItems.Count > 0) {
 				writer.WriteValue("items", new ItemCollectionJsonConverter(), (object)_lazyItems);
 			}

@@ -40,6 +40,10 @@ namespace Norlelia.UI.WebControls.Controls
 		[CLSCompliant(false)]
 		protected bool _defaultCollapsed = false;
 
+		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
+		[CLSCompliant(false)]
+		protected bool _defaultHasSplitter = false;
+
 		#endregion
 
 		#region Constructors: Public
@@ -58,11 +62,45 @@ namespace Norlelia.UI.WebControls.Controls
 			if (source.Collapsed != _defaultCollapsed) {
 				Collapsed = source.Collapsed;
 			}
+			if (source.HasSplitter != _defaultHasSplitter) {
+				HasSplitter = source.HasSplitter;
+			}
+			if (source.AutoHeight) {
+				AutoHeight = true;
+			}
 		}
 
 		#endregion
 
 		#region Properties: Public
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the region of the container has a splitter.
+		/// </summary>
+		[DefaultValue(false)]
+		public virtual bool HasSplitter {
+			get {
+				object value = ViewState["HasSplitter"];
+				return value == null ? _defaultHasSplitter : (bool)value;
+			}
+			set {
+				ViewState["HasSplitter"] = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the container takes the height of its content.
+		/// </summary>
+		[DefaultValue(false)]
+		public virtual bool AutoHeight {
+			get {
+				object value = ViewState["AutoHeight"];
+				return value != null && (bool)value;
+			}
+			set {
+				ViewState["AutoHeight"] = value;
+			}
+		}
 
 		/// <summary>
 		/// Gets the items of the container.
@@ -221,6 +259,8 @@ namespace Norlelia.UI.WebControls.Controls
 			base.WriteInitialConfig(writer, owner);
 			writer.WriteValue("collapsible", Collapsible, _defaultCollapsible);
 			writer.WriteValue("collapsed", Collapsed, _defaultCollapsed);
+			writer.WriteValue("hasSplitter", HasSplitter, _defaultHasSplitter);
+			writer.WriteValue("autoHeight", AutoHeight, false);
 		}
 
 		#endregion

@@ -20,7 +20,7 @@ namespace Norlelia.UI.WebControls.Controls
 	{
 		#region Fields: Private
 
-		private List<DataSourceFilterExpressionParameterValue> _parameters;
+		private DataSourceFilterExpressionParametersCollection _parameters;
 		private Dictionary<string, object> _functionParameters;
 
 		#endregion
@@ -43,6 +43,7 @@ namespace Norlelia.UI.WebControls.Controls
 			AggregationType = source.AggregationType;
 			MacrosType = source.MacrosType;
 			DataValueType = source.DataValueType;
+			ReferenceSchemaUId = source.ReferenceSchemaUId;
 			Function = source.Function;
 			if (source._parameters != null) {
 				foreach (DataSourceFilterExpressionParameterValue parameter in source._parameters) {
@@ -78,14 +79,19 @@ namespace Norlelia.UI.WebControls.Controls
 		/// </summary>
 		public DataValueType DataValueType { get; set; }
 
+		/// <summary>
+		/// Gets or sets the schema a lookup expression references.
+		/// </summary>
+		public Guid ReferenceSchemaUId { get; set; }
+
 		public DataSourceFilterFunction Function { get; set; }
 
 		/// <summary>
 		/// Gets the parameters of a parameter expression.
 		/// </summary>
-		public List<DataSourceFilterExpressionParameterValue> Parameters {
+		public DataSourceFilterExpressionParametersCollection Parameters {
 			get {
-				return _parameters ?? (_parameters = new List<DataSourceFilterExpressionParameterValue>());
+				return _parameters ?? (_parameters = new DataSourceFilterExpressionParametersCollection());
 			}
 		}
 

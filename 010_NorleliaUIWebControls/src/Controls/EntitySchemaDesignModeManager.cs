@@ -103,7 +103,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// </summary>
 		private string GetCaption(MetaItem item) {
 			String name = ReflectionUtilities.GetPropertyValue(item, "Name") as string;
-			if (Settings.StructureCaptionMode == StructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
 				return name;
 			}
 			PropertyInfo property = item.GetType().GetProperty("Caption");
@@ -116,7 +116,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		private Entity GetNodeRow(string nodeUId, string nodeCaption, string nodeName, string nodeType, string nodeParentId) {
 			var result = SchemaDataSource.CreateRow(true);
-			var caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? nodeName : nodeCaption;
+			var caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? nodeName : nodeCaption;
 			result.SetColumnValue("UId", nodeUId);
 			result.SetColumnValue("Caption", caption);
 			result.SetColumnValue("Name", nodeName);
@@ -210,7 +210,7 @@ namespace Norlelia.UI.WebControls.Controls
 			PropertyInfo property = Schema.GetType().GetProperty(propertyName);
 			DesignModePropertyDescriptor propertyDescriptor = DesignItemDescriptor.Properties.FindByName(propertyName);
 			Guid uId = MetaUtilities.GetObjectPropertyUId(Schema, propertyName);
-			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name
+			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name
 				? property.Name
 				: (!LocalizableString.IsNullOrEmpty(propertyDescriptor.Caption)
 					? propertyDescriptor.Caption.Value
@@ -237,7 +237,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		private void AddColumnNodeRow(string columnsUId, string inheritedColumnsUId, EntitySchemaColumn entitySchemaColumn) {
 			// Non-standard columns are skipped unless system columns are shown.
-			if (!Settings.ShowSystemColumns && entitySchemaColumn.UsageType != EntitySchemaColumnUsageType.Standard) {
+			if (!Settings.ShowSystemColumns && entitySchemaColumn.UsageType != EntitySchemaColumnUsageType.General) {
 				return;
 			}
 			string uId = columnsUId;
@@ -510,7 +510,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var columnSchema = (EntitySchema)column.ParentMetaSchema;
 				EntitySchema parentSchema = columnSchema.ParentSchema;
 				bool isParentVirtual = parentSchema != null && parentSchema.IsVirtual;
-				bool isParentTableColumn = columnSchema.DBInheritanceType == EntitySchemaDBInheritanceType.Table
+				bool isParentTableColumn = columnSchema.DBInheritanceType == EntitySchemaDBInheritanceType.OneToOneParentAssociation
 					&& parentSchema != null && parentSchema.Columns.FindByUId(column.UId) != null;
 				// Inherited columns reject properties not marked editable for inherited items,
 				// unless the parent schema is virtual and the column is not a table-inherited
@@ -800,7 +800,7 @@ namespace Norlelia.UI.WebControls.Controls
 					property.IsReadOnly = true;
 				}
 			} else if (selectedItem is EntitySchemaIndex && ((EntitySchemaIndex)selectedItem).IsInherited
-					&& Schema.DBInheritanceType == EntitySchemaDBInheritanceType.Table) {
+					&& Schema.DBInheritanceType == EntitySchemaDBInheritanceType.OneToOneParentAssociation) {
 				property.IsReadOnly = true;
 			}
 		}

@@ -508,7 +508,7 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			if (filter.LeftExpression.DataValueType.Name == "Lookup") {
 				explorer.IncludedDataValueTypes.Add(filter.LeftExpression.DataValueType.UId,
-					filter.LeftExpression.RefernceSchemaUId);
+					filter.LeftExpression.ReferenceSchemaUId);
 			} else {
 				explorer.IncludedDataValueTypes.Add(filter.LeftExpression.DataValueType.UId, Guid.Empty);
 			}
@@ -897,7 +897,7 @@ namespace Norlelia.UI.WebControls.Controls
 			DataSourceFilterExpression rightExpression = new DataSourceFilterExpression(DataSourceFilterExpressionType.Custom);
 			rightExpression.Parameters.Add(new DataSourceFilterExpressionParameterValue(caption, metaPath));
 			ProcessSchemaManager processSchemaManager = UserConnection.ProcessSchemaManager;
-			var schemaGenerator = (ProcessSchemaGeneratorNew)processSchemaManager.GetGenerator(UserConnection);
+			var schemaGenerator = (ProcessSchemaGenerator)processSchemaManager.GetGenerator(UserConnection);
 			var schema = processSchemaManager.GetDesignInstance(UserConnection, SchemaUId);
 			metaPath = schemaGenerator.GetMetaPath(schema , metaPath);
 			rightExpression.Parameters.Add(new DataSourceFilterExpressionParameterValue(string.Empty, metaPath));

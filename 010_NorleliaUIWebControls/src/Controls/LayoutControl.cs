@@ -52,9 +52,6 @@ namespace Norlelia.UI.WebControls.Controls
 		[CLSCompliant(false)]
 		protected Color _defaultCaptionColor = Color.Empty;
 
-		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
-		[CLSCompliant(false)]
-		protected string _defaultHelpContextId = string.Empty;
 
 		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
 		[CLSCompliant(false)]
@@ -184,17 +181,6 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 		}
 
-		/// <summary>
-		/// Gets or sets the identifier of the help topic of the control.
-		/// </summary>
-		public virtual string HelpContextId {
-			get {
-				return (string)ViewState["HelpContextId"] ?? _defaultHelpContextId;
-			}
-			set {
-				ViewState["HelpContextId"] = value;
-			}
-		}
 
 		/// <summary>
 		/// Gets or sets a value indicating whether the control shows a single item that fills it.
@@ -240,7 +226,6 @@ namespace Norlelia.UI.WebControls.Controls
 			writer.WriteValueToLower("captionVerticalAlign", CaptionVerticalAlign, _defaultCaptionVerticalAlign);
 			writer.WriteValue("captionNumber", CaptionNumber, _defaultCaptionNumber);
 			writer.WriteValue("alignedByCaption", AlignedByCaption, _defaultAlignedByCaption);
-			writer.WriteValue("helpContextId", HelpContextId, _defaultHelpContextId);
 			writer.WriteValue("edges", Edges, _defaultEdges);
 		}
 

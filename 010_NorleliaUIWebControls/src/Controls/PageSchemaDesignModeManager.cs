@@ -190,7 +190,7 @@ namespace Norlelia.UI.WebControls.Controls {
 					// string literal.
 					controlLayout.CustomConfig.Add(new ConfigItem("dragDropMode", "\"dragdrop\""));
 				}
-				pageControl.CustomConfig.Add(new ConfigItem("designMode", "true"));
+				webControl.CustomConfig.Add(new ConfigItem("designMode", "true"));
 				pageControl.IsDesignMode = true;
 				// Script monitoring of callbacks is turned off for design-time controls.
 				webControl.AllowCallbackScriptMonitoring = false;
@@ -561,7 +561,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			// name is the schema name plus "EventsProcess", which the rename rule in
 			// ChangeProperty depends on.
 			if (!string.IsNullOrEmpty(value as string) && (Schema.EventsProcessSchema == null)) {
-				Schema.EventsProcessSchema = (ProcessSchema) UserConnection.ProcessSchemaManager.CreateDefEventHandlerSchema(Schema, new DesignModeEventDescriptor());
+				Schema.EventsProcessSchema = (EmbeddedProcessSchema) UserConnection.ProcessSchemaManager.CreateDefEventHandlerSchema(Schema, new DesignModeEventDescriptor());
 				Schema.EventsProcessSchema.Name = Schema.Name + "EventsProcess";
 			}
 			if (!eventProperty.Equals(string.Empty)) {

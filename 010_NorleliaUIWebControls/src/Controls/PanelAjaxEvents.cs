@@ -17,6 +17,7 @@ namespace Norlelia.UI.WebControls.Controls
 		#region Fields: Private
 
 		private ComponentAjaxEvent _activate;
+		private ComponentAjaxEvent _contextMenu;
 		private ComponentAjaxEvent _deactivate;
 		private ComponentAjaxEvent _beforeClose;
 		private ComponentAjaxEvent _close;
@@ -54,6 +55,18 @@ namespace Norlelia.UI.WebControls.Controls
 		#endregion
 
 		#region Properties: Public
+
+		/// <summary>
+		/// Gets or sets the event raised when the user opens the context menu of the panel.
+		/// </summary>
+		public virtual ComponentAjaxEvent ContextMenu {
+			get {
+				return _contextMenu ?? (_contextMenu = new ComponentAjaxEvent(this));
+			}
+			set {
+				_contextMenu = value;
+			}
+		}
 
 		public virtual ComponentAjaxEvent Activate {
 			get {

@@ -25,13 +25,6 @@ namespace Norlelia.UI.WebControls.Controls
 
 		#endregion
 
-		#region Fields: Protected
-
-		[SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
-		[CLSCompliant(false)]
-		protected bool _defaultHasSplitter = false;
-
-		#endregion
 
 		#region Constructors: Public
 
@@ -47,9 +40,6 @@ namespace Norlelia.UI.WebControls.Controls
 			AllowAddBody = source.AllowAddBody;
 			if (source.Html != string.Empty) {
 				Html = source.Html;
-			}
-			if (source.HasSplitter != _defaultHasSplitter) {
-				HasSplitter = source.HasSplitter;
 			}
 		}
 
@@ -91,19 +81,6 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 		}
 
-		/// <summary>
-		/// Gets or sets a value indicating whether the region of the panel has a splitter.
-		/// </summary>
-		[DefaultValue(false)]
-		public virtual bool HasSplitter {
-			get {
-				object value = ViewState["HasSplitter"];
-				return value == null ? _defaultHasSplitter : (bool)value;
-			}
-			set {
-				ViewState["HasSplitter"] = value;
-			}
-		}
 
 		#endregion
 
@@ -126,7 +103,6 @@ namespace Norlelia.UI.WebControls.Controls
 
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			writer.WriteValue("hasSplitter", HasSplitter, _defaultHasSplitter);
 			if (BodyContainer != null) {
 				writer.WriteValue("contentEl", BodyContainer.ClientID, string.Empty);
 			}

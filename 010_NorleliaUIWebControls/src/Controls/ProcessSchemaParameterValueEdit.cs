@@ -292,11 +292,11 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			set {
 				ViewState["Required"] = value;
-				bool requiredValueContains = InvalidSources.Contains(ProcessSchemaParameterValueSource.Const);
+				bool requiredValueContains = InvalidSources.Contains(ProcessSchemaParameterValueSource.ConstValue);
 				if (value && !requiredValueContains) {
-					InvalidSources.Add(ProcessSchemaParameterValueSource.Const);
+					InvalidSources.Add(ProcessSchemaParameterValueSource.ConstValue);
 				} else if (!value && requiredValueContains) {
-					InvalidSources.Remove(ProcessSchemaParameterValueSource.Const);
+					InvalidSources.Remove(ProcessSchemaParameterValueSource.ConstValue);
 				}
 			}
 		}

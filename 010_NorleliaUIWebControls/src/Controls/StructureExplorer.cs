@@ -945,9 +945,9 @@ namespace Norlelia.UI.WebControls.Controls {
 
 		private EntitySchema GetSchemaBySchemaKind(EntitySchema schema, EntitySchemaKind schemaKind) {
 			switch (schemaKind) {
-				case EntitySchemaKind.RecordRights:
+				case EntitySchemaKind.RecordRight:
 					return UserConnection.DBSecurityEngine.GetRecordRightsSchema((EntitySchema)schema);
-				case EntitySchemaKind.Audit:
+				case EntitySchemaKind.TrackChangesInDB:
 					return schema.GetTrackChangesInDBSchema();
 				case EntitySchemaKind.Localization:
 					return schema.GetLocalizationSchema();
@@ -1011,10 +1011,10 @@ namespace Norlelia.UI.WebControls.Controls {
 			// Falls back to the first item when the field named by the metapath is not in the
 			// list, and selects nothing when the list is empty.
 			if (structureRowItem == null) {
-				if (StructureItemsDataSource.Rows.First == null) {
+				if (StructureItemsDataSource.Rows.FirstOrDefault() == null) {
 					return;
 				}
-				structureRowItem = StructureItemsDataSource.Rows.First.Value;
+				structureRowItem = StructureItemsDataSource.Rows.First();
 			}
 			string nodeId = structureRowItem.GetColumnValue("Id").ToString();
 			StructureItemsGrid.SelectNode(nodeId);

@@ -93,7 +93,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		/// </summary>
 		private Entity GetNodeRow(ValueListSchemaItem item, string parentId) {
 			string uId = item.UId.ToString();
-			Entity row = SchemaDataSource.CreateRow(useTypedColumnValues: true);
+			Entity row = SchemaDataSource.CreateRow(true);
 			row.SetColumnValue("UId", uId);
 			row.SetColumnValue("Caption", GetCaption(item));
 			row.SetColumnValue("Name", item.Name);
@@ -105,7 +105,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		
 
 		private Entity GetRootNodeRow() {
-			Entity row = SchemaDataSource.CreateRow(useTypedColumnValues: true);
+			Entity row = SchemaDataSource.CreateRow(true);
 			string uId;
 			uId = Schema.UId.ToString();
 			row.SetColumnValue("UId", uId);

@@ -215,6 +215,13 @@ namespace Norlelia.UI.WebControls.Controls
 		/// <summary>
 		/// Returns the script that creates the client object of the control.
 		/// </summary>
+		public string GetClientConstructor() {
+			return GetSafeConstructorByAjax(string.Empty, false);
+		}
+
+		/// <summary>
+		/// Returns the script that creates the client object of the control.
+		/// </summary>
 		/// <param name="prefix">Text put before the script.</param>
 		/// <param name="isBeforeClientInit">True when the script runs before the other controls
 		/// are created (then the object is not rendered into a parent).</param>

@@ -2,6 +2,8 @@ namespace Norlelia.Tests.Nui
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Data;
+	using System.Linq;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Process;
@@ -67,8 +69,8 @@ namespace Norlelia.Tests.Nui
 			string json = "{\"uId\":\"" + schemaUId + "\",\"name\":\"" + name + "\",\"packageUId\":\"" + packageUId +
 				"\",\"caption\":{\"en-US\":\"" + name + "\"},\"description\":{},\"primaryColumnUId\":\"" + idUId +
 				"\",\"primaryDisplayColumnUId\":\"" + nameUId + "\",\"columns\":{\"Items\":{" +
-				"\"" + idUId + "\":{\"uId\":\"" + idUId + "\",\"name\":\"Id\",\"dataValueType\":0,\"caption\":{\"en-US\":\"Id\"}}," +
-				"\"" + nameUId + "\":{\"uId\":\"" + nameUId + "\",\"name\":\"Name\",\"dataValueType\":1,\"caption\":{\"en-US\":\"Name\"}}}}}";
+				"\"" + idUId + "\":{\"uId\":\"" + idUId + "\",\"name\":\"Id\",\"status\":2,\"dataValueType\":0,\"caption\":{\"en-US\":\"Id\"},\"description\":{}}," +
+				"\"" + nameUId + "\":{\"uId\":\"" + nameUId + "\",\"name\":\"Name\",\"status\":2,\"dataValueType\":1,\"caption\":{\"en-US\":\"Name\"},\"description\":{}}}}}";
 			var contract = Newtonsoft.Json.JsonConvert.DeserializeObject<EntitySchema>(json,
 				new Newtonsoft.Json.JsonSerializerSettings {
 					ConstructorHandling = Newtonsoft.Json.ConstructorHandling.AllowNonPublicDefaultConstructor
@@ -77,16 +79,20 @@ namespace Norlelia.Tests.Nui
 			try {
 				SchemaDesignerResponse saved = service.Post(contract);
 				Assert.True(saved.Success, saved.ErrorInfo?.Message + saved.ErrorInfo?.StackTrace);
-				var dbg = userConnection.EntitySchemaManager.GetInstanceByUId(schemaUId);
 				SchemaDesignerResponse installed = service.Post(new SchemaDesignerRequest {
 					SaveSchemaDBStructure = new List<Guid> { schemaUId }
 				});
 				Assert.True(installed.Success, installed.ErrorInfo?.Message + installed.ErrorInfo?.StackTrace);
-				// The entity schema's columns do not reach the table yet: the core writes no columns into entity
-				// schema metadata, so the schema read back has none.
-				var tableCount = new CustomQuery(userConnection,
-					"SELECT COUNT(*) FROM information_schema.tables WHERE table_name = @name").WithParameter("name", name);
-				Assert.Equal(1L, Convert.ToInt64(tableCount.ExecuteScalar<object>()));
+				var names = new List<string>();
+				using (DBExecutor executor = userConnection.EnsureDBConnection())
+				using (IDataReader reader = new CustomQuery(userConnection,
+						"SELECT column_name FROM information_schema.columns WHERE table_name = @name")
+						.WithParameter("name", name).ExecuteReader(executor)) {
+					while (reader.Read()) {
+						names.Add(reader.GetString(0));
+					}
+				}
+				Assert.Equal(new[] { "Id", "Name" }, names.OrderBy(column => column));
 			} finally {
 				new CustomQuery(userConnection, "DROP TABLE IF EXISTS \"" + name + "\"").Execute();
 				new Delete(userConnection).From("SysSchema").Where("UId").IsEqual(Column.Parameter(schemaUId)).Execute();

@@ -13,8 +13,7 @@ namespace Norlelia.Tests.Nui
 	using Norlelia.Core.Process;
 
 	/// <summary>
-	/// The start of the Nui tests: AppConnection from WebApp/Web.config (plus the schema managers of
-	/// <see cref="NuiSchemaManagers"/>) and its "Default" workspace (as Global.asax does), the
+	/// The start of the Nui tests: AppConnection from WebApp/Web.config and its "Default" workspace (as Global.asax does), the
 	/// HTTP context a handler sees, with the system user connection the start creates in the session.
 	/// </summary>
 	internal static class NuiApp
@@ -25,28 +24,8 @@ namespace Norlelia.Tests.Nui
 			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
 		}
 
-		/// <summary>
-		/// WebApp/Web.config with the schema managers the Nui services need and the program does not name yet.
-		/// </summary>
-		private static string GetNuiConfigPath() {
-			string text = File.ReadAllText(GetConfigPath());
-			foreach (string line in NuiSchemaManagers) {
-				if (!text.Contains(line)) {
-					text = text.Replace("\t\t</schemaManagers>", "\t\t\t" + line + "\n\t\t</schemaManagers>");
-				}
-			}
-			string path = Path.Combine(Path.GetTempPath(), "norlelia-nui-" + Guid.NewGuid().ToString("N") + ".config");
-			File.WriteAllText(path, text);
-			return path;
-		}
-
-		internal static readonly string[] NuiSchemaManagers = {
-			"<manager name=\"ProcessUserTaskSchemaManager\" type=\"Norlelia.Core.Process.ProcessUserTaskSchemaManager, Norlelia.Core\" />",
-			"<manager name=\"ServiceSchemaManager\" type=\"Norlelia.Services.ServiceSchemaManager, Norlelia.Core\" />"
-		};
-
 		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetNuiConfigPath() };
+			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
 			System.Configuration.Configuration configuration =
 				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
 			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
@@ -58,6 +37,14 @@ namespace Norlelia.Tests.Nui
 			var appConnection = new AppConnection();
 			appConnection.Initialize(sectionGroup);
 			appConnection.InitializeWorkspace("Default");
+			// Schema managers are kept in the process-wide workspace cache; one that another test's start made
+			// (before its workspace was read) would look for packages of an empty workspace, so this start makes its own.
+			foreach (string managerName in new[] { "EntitySchemaManager", "ProcessSchemaManager", "DcmSchemaManager",
+					"ProcessUserTaskSchemaManager", "ServiceSchemaManager", "CampaignSchemaManager" }) {
+				Norlelia.Core.Store.CacheStoreUtilities.ExpireGroup(
+					Norlelia.Core.Store.Store.Cache[Norlelia.Core.Store.CacheLevel.Workspace],
+					managerName + "CachingGroupKey");
+			}
 			return appConnection;
 		}
 

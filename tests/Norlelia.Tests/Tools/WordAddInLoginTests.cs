@@ -35,7 +35,9 @@ namespace Norlelia.Tests.Tools
 				output = process.StandardOutput.ReadToEnd();
 				process.WaitForExit();
 			}
-			Directory.Delete(home, true);
+			if (Directory.Exists(home)) {
+				Directory.Delete(home, true);
+			}
 			Assert.Contains("Workspaces: Default", output);
 			Assert.Contains("Shown: MessageBoxForm \"LoginFault.Caption\" LoginFault.Description", output);
 			Assert.Contains("Signed in: False", output);

@@ -46,6 +46,14 @@ namespace Norlelia.Core.Campaign.EventHandler
 	}
 
 	/// <summary>
+	/// Handler of the finalization of a campaign (its run is brought to an end).
+	/// </summary>
+	public interface IOnCampaignFinalize
+	{
+		void OnFinalize();
+	}
+
+	/// <summary>
 	/// Обработчик события остановки кампании.
 	/// </summary>
 	public interface IOnCampaignStop
