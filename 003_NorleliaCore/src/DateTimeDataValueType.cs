@@ -75,6 +75,26 @@ namespace Norlelia.Core
 			return dateTimeOffset.ToString("yyyy-MM-dd'T'HH:mm:ss.fffzzz", CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>
+		/// Writes a date and time value as text of the given kind: a date "yyyy-MM-dd", a time
+		/// "HH:mm:ss", any other kind as <see cref="Serialize(object, TimeZoneInfo)"/> does. A null value
+		/// gives null.
+		/// </summary>
+		public static string Serialize(object value, DateTimeValueKind valueKind, TimeZoneInfo timeZone) {
+			if (value == null) {
+				return null;
+			}
+			DateTime dateTime = Convert.ToDateTime(value, CultureInfo.InvariantCulture);
+			switch (valueKind) {
+				case DateTimeValueKind.Date:
+					return dateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+				case DateTimeValueKind.Time:
+					return dateTime.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+				default:
+					return Serialize(value, timeZone);
+			}
+		}
+
 		public override void BuildSqlText(StringBuilder sb, DBEngine dbEngine) {
 			dbEngine.BuildDateTimeDataValueTypeSqlText(sb, this);
 		}

@@ -309,6 +309,13 @@ namespace Norlelia.Core
 
 		public IProcessExecutor ProcessExecutor => _processEngineStrategy.CreateProcessExecutor();
 
+		private ProcessInteractionManager _interactionManager;
+		/// <summary>
+		/// Hands the execution data of the elements that wait for the user to the open collectors.
+		/// </summary>
+		public ProcessInteractionManager InteractionManager =>
+			_interactionManager ?? (_interactionManager = new ProcessInteractionManager());
+
 		public IProcessParameterStore ProcessParameterStore => ProcessServiceProvider.FlowEngineStateService;
 		#endregion
 

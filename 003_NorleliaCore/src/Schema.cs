@@ -130,7 +130,7 @@ namespace Norlelia.Core
 		IsReadOnly = true,
 			UsageType = DesignModeUsageType.None)]
 	[DebuggerDisplay("Name = {Name}; UId = {UId}; ExtendParent={ExtendParent}")]
-	public abstract partial class Schema : MetaSchema, IManagerItemInstance
+	public abstract partial class Schema : MetaSchema, IManagerItemInstance, ISchema
 	{
 
 		#region Constants: Private

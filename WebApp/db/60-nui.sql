@@ -46,3 +46,22 @@ INSERT INTO "SysAdminOperationGrantee" ("Id", "SysAdminOperationId", "SysAdminUn
 	('6b1f0c2e-3d4a-4c5b-9e7f-8a9b0c1d2e02', '6b1f0c2e-3d4a-4c5b-9e7f-8a9b0c1d2e01', '7f3b869f-34f3-4f20-ab4d-7480a5fdf647',
 		true, 0)
 	ON CONFLICT ("Id") DO NOTHING;
+
+-- Entity schemas open to portal (SSP) users (DBSecurityEngine.GetIsAvailableOnSsp, DataService's SSP queries).
+CREATE TABLE IF NOT EXISTS "SysSSPEntitySchemaAccessList" (
+	"Id" uuid PRIMARY KEY DEFAULT gen_random_uuid(),
+	"CreatedOn" timestamp NULL DEFAULT now(), "CreatedById" uuid NULL, "ModifiedOn" timestamp NULL DEFAULT now(),
+	"ModifiedById" uuid NULL,
+	"EntitySchemaUId" uuid NOT NULL
+);
+
+-- DataService's select reads every schema with "CanManageSolution" (else it checks the restricted schema names):
+-- given here to the Supervisor administrator.
+INSERT INTO "SysAdminOperation" ("Id", "Name", "Code") VALUES
+	('6b1f0c2e-3d4a-4c5b-9e7f-8a9b0c1d2e03', 'Manage solution', 'CanManageSolution')
+	ON CONFLICT ("Id") DO NOTHING;
+
+INSERT INTO "SysAdminOperationGrantee" ("Id", "SysAdminOperationId", "SysAdminUnitId", "CanExecute", "Position") VALUES
+	('6b1f0c2e-3d4a-4c5b-9e7f-8a9b0c1d2e04', '6b1f0c2e-3d4a-4c5b-9e7f-8a9b0c1d2e03', '7f3b869f-34f3-4f20-ab4d-7480a5fdf647',
+		true, 0)
+	ON CONFLICT ("Id") DO NOTHING;

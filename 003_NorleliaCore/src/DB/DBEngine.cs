@@ -1103,6 +1103,14 @@ namespace Norlelia.Core.DB
 		}
 
 		/// <summary>
+		/// Строит оконную функцию: внутренняя функция по всем строкам результата.
+		/// </summary>
+		public void BuildQueryFunctionSqlText(StringBuilder sb, WindowQueryFunction function) {
+			BuildColumnExpressionSqlText(sb, function.InnerExpression, false);
+			sb.Append(" OVER ()");
+		}
+
+		/// <summary>
 		/// Строит функцию разницы дат в указанных единицах.
 		/// </summary>
 		public void BuildQueryFunctionSqlText(StringBuilder sb, DateDiffQueryFunction function) {

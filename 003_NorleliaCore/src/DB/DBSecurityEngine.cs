@@ -4793,6 +4793,25 @@ namespace Norlelia.Core.DB
 			return result.Value as string;
 		}
 
+		/// <summary>
+		/// Whether the entity schema is open to portal (SSP) users: its UId is listed in
+		/// "SysSSPEntitySchemaAccessList". A name of no schema gives false.
+		/// </summary>
+		public virtual bool GetIsAvailableOnSsp(string schemaName) {
+			EntitySchema schema = UserConnection.EntitySchemaManager.FindInstanceByName(schemaName);
+			if (schema == null) {
+				return false;
+			}
+			var select = new Select(UserConnection).Column(Column.Const(1))
+				.From("SysSSPEntitySchemaAccessList")
+				.Where("EntitySchemaUId").IsEqual(Column.Parameter(schema.UId)) as Select;
+			using (DBExecutor dbExecutor = UserConnection.EnsureDBConnection()) {
+				using (IDataReader reader = select.ExecuteReader(dbExecutor)) {
+					return reader.Read();
+				}
+			}
+		}
+
 		#region Methods: Public, WorkspaceOperations
 
 		public bool GetCanSetEntitySchemaNotAdministratedByColumns(Guid schemaUId) {

@@ -13,6 +13,8 @@ namespace Norlelia.Core.Entities
 	/// classes fill it by overriding the Initialize methods, which the constructor calls.
 	/// </summary>
 	[Serializable]
+	[DesignModeProperty(Name = "Columns", UsageType = DesignModeUsageType.None, MetaPropertyName = ColumnsMetaName)]
+	[DesignModeProperty(Name = "Indexes", UsageType = DesignModeUsageType.None)]
 	public class EntitySchema : Schema, ISchemaManagerSchema<EntitySchema>
 	{
 
@@ -154,12 +156,14 @@ namespace Norlelia.Core.Entities
 			}
 		}
 
+		[MetaTypeProperty("{E5DBC666-AD75-4037-A2D4-39CAA3342572}")]
 		public EntitySchemaColumnCollection Columns {
 			get {
 				return _columns;
 			}
 		}
 
+		[MetaTypeProperty("{0AA1E4DD-8638-4A28-97D1-7BCA410A72D0}")]
 		public EntitySchemaIndexCollection Indexes {
 			get {
 				return _indexes;

@@ -32,6 +32,7 @@ namespace Norlelia.Core.Entities
 
 		public EntitySchemaAggregationQueryFunction(EntitySchemaAggregationQueryFunction source) : base(source) {
 			AggregationType = source.AggregationType;
+			AggregationEvalType = source.AggregationEvalType;
 			Expression = source.Expression == null ? null : new EntitySchemaQueryExpression(source.Expression);
 		}
 
@@ -40,6 +41,11 @@ namespace Norlelia.Core.Entities
 		#region Properties: Public
 
 		public AggregationTypeStrict AggregationType { get; set; }
+
+		/// <summary>
+		/// How the values are taken in: all of them or the distinct ones.
+		/// </summary>
+		public AggregationEvalType AggregationEvalType { get; set; }
 
 		/// <summary>
 		/// Argument of the function.
@@ -97,7 +103,9 @@ namespace Norlelia.Core.Entities
 			QueryColumnExpression argument = AggregationType == AggregationTypeStrict.Count && Expression == null
 				? new QueryColumnExpression { ExpressionType = QueryColumnExpressionType.Asterisk }
 				: Expression.CreateQueryColumnExpression(dbSecurityEngine);
-			return new QueryColumnExpression(new AggregationQueryFunction(AggregationType, argument));
+			return new QueryColumnExpression(new AggregationQueryFunction(AggregationType, argument) {
+				AggregationEvalType = AggregationEvalType
+			});
 		}
 
 		public override DataValueType GetResultDataValueType(DataValueTypeManager dataValueTypeManager) {

@@ -8,6 +8,7 @@ namespace Norlelia.Core.Entities
 	/// <summary>
 	/// Index of an entity schema table.
 	/// </summary>
+	[DesignModeProperty(Name = "Columns", UsageType = DesignModeUsageType.None)]
 	public class EntitySchemaIndex : MetaItem
 	{
 

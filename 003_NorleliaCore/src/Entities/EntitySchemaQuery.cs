@@ -9,6 +9,7 @@ namespace Norlelia.Core.Entities
 	using System.Threading.Tasks;
 	using Norlelia.Common;
 	using Norlelia.Core.DB;
+	using Norlelia.Core.Store;
 
 	#region Class: EntitySchemaQuery
 
@@ -104,6 +105,12 @@ namespace Norlelia.Core.Entities
 			Caption = source.Caption;
 			CacheItemName = source.CacheItemName;
 			JoinRightState = source.JoinRightState;
+			Cache = source.Cache;
+			QueryKind = source.QueryKind;
+			UseRecordDeactivation = source.UseRecordDeactivation;
+			QueryOptimize = source.QueryOptimize;
+			AdminUnitRoleSources = source.AdminUnitRoleSources;
+			ChunkSize = source.ChunkSize;
 			foreach (EntitySchemaQueryColumn column in source.Columns) {
 				_columns.Add(new EntitySchemaQueryColumn(column));
 			}
@@ -224,6 +231,40 @@ namespace Norlelia.Core.Entities
 		/// How the record rights of the joined schemas apply to the query.
 		/// </summary>
 		public QueryJoinRightLevel JoinRightState { get; set; }
+
+		/// <summary>
+		/// Store that keeps the entity collection read by <see cref="GetEntityCollection(UserConnection)"/>
+		/// under <see cref="CacheItemName"/>; a later read with the same name returns the kept collection.
+		/// Null keeps nothing.
+		/// </summary>
+		public ICacheStore Cache { get; set; }
+
+		/// <summary>
+		/// Kind of the query: the rows are read through the connection's executor of this kind.
+		/// </summary>
+		public QueryKind QueryKind { get; set; }
+
+		/// <summary>
+		/// Whether the client asks for the deactivated records of the root schema to be left out; carried
+		/// for the callers that read it.
+		/// </summary>
+		public bool UseRecordDeactivation { get; set; }
+
+		/// <summary>
+		/// Whether the client asks for an optimized query; carried for the callers that read it.
+		/// </summary>
+		public bool QueryOptimize { get; set; }
+
+		/// <summary>
+		/// Sources of the roles of the user that the record rights take in; carried for the callers
+		/// that read it.
+		/// </summary>
+		public AdminUnitRoleSources AdminUnitRoleSources { get; set; }
+
+		/// <summary>
+		/// Number of rows a pageable client reads at once; carried for the callers that read it.
+		/// </summary>
+		public int ChunkSize { get; set; }
 
 		#endregion
 
@@ -525,6 +566,68 @@ namespace Norlelia.Core.Entities
 			return values;
 		}
 
+		private EntitySchemaQueryExpression CreateDatePartExpression(EntitySchemaDatePartQueryFunctionInterval interval,
+				EntitySchemaQueryExpression expression) {
+			return new EntitySchemaQueryExpression(new EntitySchemaDatePartQueryFunction(this, interval, expression));
+		}
+
+		private EntitySchemaQueryFilter CreateMacrosPeriodFilter(FilterComparisonType comparisonType,
+				EntitySchemaQueryExpression leftExpression, DateTime value) {
+			EntitySchemaQueryExpression parameter = leftExpression.SchemaColumn != null
+				? CreateParameterExpression(value, leftExpression.SchemaColumn.DataValueType)
+				: CreateParameterExpression(value);
+			return CreateFilter(comparisonType, leftExpression, parameter);
+		}
+
+		/// <summary>
+		/// Start (inclusive) and end (exclusive) of the period of a macro at the given time. Weeks
+		/// start on Monday.
+		/// </summary>
+		private static void GetMacrosPeriod(EntitySchemaQueryMacrosType macrosType, DateTime dateTime, int count,
+				out DateTime start, out DateTime end) {
+			DateTime hour = dateTime.Date.AddHours(dateTime.Hour);
+			DateTime today = dateTime.Date;
+			DateTime week = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+			DateTime month = new DateTime(today.Year, today.Month, 1);
+			DateTime quarter = month.AddMonths(-((today.Month - 1) % 3));
+			DateTime halfYear = month.AddMonths(-((today.Month - 1) % 6));
+			DateTime year = new DateTime(today.Year, 1, 1);
+			switch (macrosType) {
+				case EntitySchemaQueryMacrosType.CurrentHour: start = hour; end = hour.AddHours(1); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousHour: start = hour.AddHours(-1); end = hour; break;
+				case EntitySchemaQueryMacrosType.CurrentNextHour: start = hour.AddHours(1); end = hour.AddHours(2); break;
+				case EntitySchemaQueryMacrosType.CurrentHoursInterval: start = dateTime; end = dateTime.AddHours(count); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousHoursInterval:
+					start = dateTime.AddHours(-count); end = dateTime; break;
+				case EntitySchemaQueryMacrosType.CurrentDate: start = today; end = today.AddDays(1); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousDate: start = today.AddDays(-1); end = today; break;
+				case EntitySchemaQueryMacrosType.CurrentNextDate: start = today.AddDays(1); end = today.AddDays(2); break;
+				case EntitySchemaQueryMacrosType.CurrentDaysInterval: start = today; end = today.AddDays(count + 1); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousDaysInterval:
+					start = today.AddDays(-count); end = today.AddDays(1); break;
+				case EntitySchemaQueryMacrosType.CurrentWeek: start = week; end = week.AddDays(7); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousWeek: start = week.AddDays(-7); end = week; break;
+				case EntitySchemaQueryMacrosType.CurrentNextWeek: start = week.AddDays(7); end = week.AddDays(14); break;
+				case EntitySchemaQueryMacrosType.CurrentMonth: start = month; end = month.AddMonths(1); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousMonth: start = month.AddMonths(-1); end = month; break;
+				case EntitySchemaQueryMacrosType.CurrentNextMonth: start = month.AddMonths(1); end = month.AddMonths(2); break;
+				case EntitySchemaQueryMacrosType.CurrentQuarter: start = quarter; end = quarter.AddMonths(3); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousQuarter: start = quarter.AddMonths(-3); end = quarter; break;
+				case EntitySchemaQueryMacrosType.CurrentNextQuarter:
+					start = quarter.AddMonths(3); end = quarter.AddMonths(6); break;
+				case EntitySchemaQueryMacrosType.CurrentHalfYear: start = halfYear; end = halfYear.AddMonths(6); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousHalfYear:
+					start = halfYear.AddMonths(-6); end = halfYear; break;
+				case EntitySchemaQueryMacrosType.CurrentNextHalfYear:
+					start = halfYear.AddMonths(6); end = halfYear.AddMonths(12); break;
+				case EntitySchemaQueryMacrosType.CurrentYear: start = year; end = year.AddYears(1); break;
+				case EntitySchemaQueryMacrosType.CurrentPreviousYear: start = year.AddYears(-1); end = year; break;
+				case EntitySchemaQueryMacrosType.CurrentNextYear: start = year.AddYears(1); end = year.AddYears(2); break;
+				default:
+					throw new NotSupportedException(macrosType.ToString());
+			}
+		}
+
 		/// <summary>
 		/// Executes the select (after the <see cref="Loading"/> handlers) and passes each row to the
 		/// reader function until it returns false.
@@ -535,7 +638,9 @@ namespace Norlelia.Core.Entities
 			var loadingEventArgs = new EntitySchemaQueryLoadingEventArgs(select);
 			OnLoading(loadingEventArgs);
 			select = loadingEventArgs.SelectQuery;
-			using (DBExecutor dbExecutor = userConnection.EnsureDBConnection()) {
+			using (DBExecutor dbExecutor = QueryKind == QueryKind.Default
+					? userConnection.EnsureDBConnection()
+					: userConnection.EnsureDBConnection(QueryKind)) {
 				using (IDataReader dataReader = select.ExecuteReader(dbExecutor)) {
 					while (dataReader.Read() && readRow(dataReader)) {
 					}
@@ -901,6 +1006,76 @@ namespace Norlelia.Core.Entities
 		}
 
 		/// <summary>
+		/// Creates a filter comparing the expression with a macro taken at the current time: a period
+		/// (current, previous or next hour, day, week, month, quarter, half year, year; for the
+		/// intervals <paramref name="macrosValue"/> hours or days).
+		/// </summary>
+		/// <exception cref="NotSupportedException">The macro is not a period of time.</exception>
+		public IEntitySchemaQueryFilterItem CreateFilter(FilterComparisonType comparisonType,
+				EntitySchemaQueryExpression leftExpression, EntitySchemaQueryMacrosType macrosType, int macrosValue) {
+			return CreateFilter(comparisonType, leftExpression, macrosType, DateTime.Now, macrosValue);
+		}
+
+		/// <summary>
+		/// Creates a filter comparing the expression with a macro taken at the given time: a period
+		/// around it (Equal: within the period, NotEqual: outside it, Less: before its start, Greater:
+		/// after its end), the hour and minute of the time (HourMinuteValue), the month and day of the
+		/// time moved by <paramref name="macrosValue"/> days (YearDayValue) or its day of month
+		/// (MonthDayValue).
+		/// </summary>
+		/// <exception cref="NotSupportedException">The macro is not one of those.</exception>
+		public IEntitySchemaQueryFilterItem CreateFilter(FilterComparisonType comparisonType,
+				EntitySchemaQueryExpression leftExpression, EntitySchemaQueryMacrosType macrosType, DateTime dateTime,
+				int macrosValue) {
+			switch (macrosType) {
+				case EntitySchemaQueryMacrosType.HourMinuteValue:
+					return CreateFilter(comparisonType, CreateDatePartExpression(
+							EntitySchemaDatePartQueryFunctionInterval.HourMinute, leftExpression),
+						CreateParameterExpression(dateTime.Hour * 100 + dateTime.Minute));
+				case EntitySchemaQueryMacrosType.YearDayValue:
+					DateTime day = dateTime.Date.AddDays(macrosValue);
+					var dayFilters = new EntitySchemaQueryFilterCollection(this) {
+						IsNot = comparisonType == FilterComparisonType.NotEqual
+					};
+					dayFilters.Add(CreateFilter(FilterComparisonType.Equal, CreateDatePartExpression(
+						EntitySchemaDatePartQueryFunctionInterval.Month, leftExpression), CreateParameterExpression(day.Month)));
+					dayFilters.Add(CreateFilter(FilterComparisonType.Equal, CreateDatePartExpression(
+						EntitySchemaDatePartQueryFunctionInterval.Day, leftExpression), CreateParameterExpression(day.Day)));
+					return dayFilters;
+				case EntitySchemaQueryMacrosType.MonthDayValue:
+					return CreateFilter(comparisonType, CreateDatePartExpression(
+							EntitySchemaDatePartQueryFunctionInterval.Day, leftExpression),
+						CreateParameterExpression(dateTime.Day));
+			}
+			DateTime start, end;
+			GetMacrosPeriod(macrosType, dateTime, macrosValue, out start, out end);
+			var filters = new EntitySchemaQueryFilterCollection(this);
+			switch (comparisonType) {
+				case FilterComparisonType.Equal:
+				case FilterComparisonType.NotEqual:
+					filters.IsNot = comparisonType == FilterComparisonType.NotEqual;
+					filters.Add(CreateMacrosPeriodFilter(FilterComparisonType.GreaterOrEqual, leftExpression, start));
+					filters.Add(CreateMacrosPeriodFilter(FilterComparisonType.Less, leftExpression, end));
+					break;
+				case FilterComparisonType.Less:
+					filters.Add(CreateMacrosPeriodFilter(FilterComparisonType.Less, leftExpression, start));
+					break;
+				case FilterComparisonType.LessOrEqual:
+					filters.Add(CreateMacrosPeriodFilter(FilterComparisonType.Less, leftExpression, end));
+					break;
+				case FilterComparisonType.Greater:
+					filters.Add(CreateMacrosPeriodFilter(FilterComparisonType.GreaterOrEqual, leftExpression, end));
+					break;
+				case FilterComparisonType.GreaterOrEqual:
+					filters.Add(CreateMacrosPeriodFilter(FilterComparisonType.GreaterOrEqual, leftExpression, start));
+					break;
+				default:
+					throw new NotSupportedException(comparisonType.ToString());
+			}
+			return filters;
+		}
+
+		/// <summary>
 		/// Creates a filter that holds when a record of the back reference path exists, e.g.
 		/// "[Contact:Account].Id": a contact references the account.
 		/// </summary>
@@ -1068,6 +1243,10 @@ namespace Norlelia.Core.Entities
 		}
 
 		public EntityCollection GetEntityCollection(UserConnection userConnection, EntitySchemaQueryOptions options) {
+			bool useCache = Cache != null && !string.IsNullOrEmpty(CacheItemName);
+			if (useCache && Cache[CacheItemName] is EntityCollection cachedResult) {
+				return cachedResult;
+			}
 			int rowsOffset = options != null && options.RowsOffset > 0 ? options.RowsOffset : RowsOffset;
 			var result = new EntityCollection(userConnection, _rootSchema);
 			ReadRows(userConnection, options, dataReader => {
@@ -1080,6 +1259,9 @@ namespace Norlelia.Core.Entities
 				result.Add(entity);
 				return true;
 			});
+			if (useCache) {
+				Cache[CacheItemName] = result;
+			}
 			return result;
 		}
 

@@ -156,6 +156,14 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Returns the highest <see cref="BaseProcessSchema.Version"/> among the schema <paramref name="parentUId"/> and
+		/// the schemas whose parent it is; 0 when there is none.
+		/// </summary>
+		public virtual int GetMaxVersionByParentUId(Guid parentUId) {
+			return GetMaxVersionSchemaManagerItemByParentUId(parentUId)?.Instance?.Version ?? 0;
+		}
+
+		/// <summary>
 		/// Returns the item of the active version of the schema of <paramref name="item"/>.
 		/// </summary>
 		public virtual ISchemaManagerItem<TSchema> GetActiveVersionItem(ISchemaManagerItem<TSchema> item) {

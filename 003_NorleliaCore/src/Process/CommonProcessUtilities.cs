@@ -28,6 +28,13 @@ namespace Norlelia.Core.Process
 		#region Methods: Public
 
 		/// <summary>
+		/// Returns the process engine of the platform's own implementation for the user's session.
+		/// </summary>
+		public static ProcessEngine GetInternalProcessEngine(UserConnection userConnection) {
+			return userConnection.ProcessEngine;
+		}
+
+		/// <summary>
 		/// Sets a field of an object, public or not, declared in its type or in a base type.
 		/// </summary>
 		public static void SetPrivateFieldValue(string fieldName, object source, object value) {

@@ -273,6 +273,12 @@ namespace Norlelia.Core.Process
 			OnBeforeExecute?.Invoke(this, EventArgs.Empty);
 			PrepareStart(context);
 			ProcessQueue(context);
+			if (WaitingUserTasks.Count > 0 && UserConnection?.IProcessEngine is ProcessEngine processEngine) {
+				ProcessInteractionManager interactionManager = processEngine.InteractionManager;
+				foreach (ProcessActivity userTask in WaitingUserTasks.OfType<ProcessActivity>()) {
+					interactionManager.AddExecutionData(userTask.GetExecutionData());
+				}
+			}
 			return WaitingUserTasks.Count == 0;
 		}
 

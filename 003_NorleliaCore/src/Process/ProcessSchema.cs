@@ -525,6 +525,74 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Removes <paramref name="element"/> from the schema with the elements placed in it (lanes, the nodes of a
+		/// lane or a sub-process, the parameters of an element), which go first. A sequence flow that starts or ends
+		/// in a removed node stays, with that end cleared; the flow and the cleared property
+		/// (SourceRefUId / TargetRefUId) are added to <paramref name="changedElements"/>. The unique identifiers of
+		/// the removed elements are added to <paramref name="removedElementUIds"/>.
+		/// </summary>
+		public void RemoveElementByUIdWithChangeDependecies(ProcessSchemaBaseElement element,
+				Collection<Guid> removedElementUIds, Collection<KeyValuePair<Guid, string>> changedElements) {
+			Guid uid = element.UId;
+			List<ProcessSchemaBaseElement> children = GetBaseElements()
+				.Where(item => item.ContainerUId == uid && item != element).ToList();
+			foreach (ProcessSchemaBaseElement child in children) {
+				if (FindBaseElementByUId(child.UId) != null) {
+					RemoveElementByUIdWithChangeDependecies(child, removedElementUIds, changedElements);
+				}
+			}
+			if (element is ProcessSchemaSequenceFlow removedFlow) {
+				removedFlow.SourceRefUId = Guid.Empty;
+				removedFlow.TargetRefUId = Guid.Empty;
+			} else if (element is ProcessSchemaFlowNode) {
+				foreach (ProcessSchemaSequenceFlow flow in GetFlowElements().OfType<ProcessSchemaSequenceFlow>().ToList()) {
+					if (flow.SourceRefUId == uid) {
+						flow.SourceRefUId = Guid.Empty;
+						changedElements.Add(new KeyValuePair<Guid, string>(flow.UId, "SourceRefUId"));
+					}
+					if (flow.TargetRefUId == uid) {
+						flow.TargetRefUId = Guid.Empty;
+						changedElements.Add(new KeyValuePair<Guid, string>(flow.UId, "TargetRefUId"));
+					}
+				}
+			}
+			IProcessSchemaFlowElementsContainer container = element.Container;
+			if (element is ProcessSchemaLaneSet laneSet) {
+				LaneSets.Remove(laneSet);
+			} else if (element is ProcessSchemaLane lane) {
+				((ProcessSchemaLaneSet)GetBaseElementByUId(lane.ContainerUId)).Lanes.Remove(lane);
+			} else if (element is ProcessSchemaParameter parameter) {
+				if (!Parameters.Remove(parameter) && !ExecutionContexts.Remove(parameter)) {
+					var owner = FindBaseElementByUId(parameter.ContainerUId) as IParametrizedProcessSchemaElement;
+					owner?.Parameters.Remove(parameter);
+				}
+			} else if (element is ProcessSchemaArtifact artifact) {
+				container.Artifacts.Remove(artifact);
+			} else {
+				container.FlowElements.Remove((ProcessSchemaFlowElement)element);
+			}
+			removedElementUIds.Add(uid);
+			for (int i = changedElements.Count - 1; i >= 0; i--) {
+				if (changedElements[i].Key == uid) {
+					changedElements.RemoveAt(i);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Removes the mappings (<see cref="BaseProcessSchema.Mappings"/>) whose target is one of
+		/// <paramref name="parameters"/>.
+		/// </summary>
+		public void RemoveParametersMappingInfo(ProcessSchemaParameterCollection parameters) {
+			foreach (ProcessSchemaParameter parameter in parameters) {
+				ProcessSchemaMapping mapping;
+				while ((mapping = Mappings.FindByTargetUId(parameter.UId)) != null) {
+					Mappings.Remove(mapping);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Returns the sequence flows that end in the element with the given identifier.
 		/// </summary>
 		public IEnumerable<ProcessSchemaSequenceFlow> GetSourceFlowNodes(Guid flowNodeUId) {

@@ -19,7 +19,7 @@ namespace Norlelia.Core.Process
 	[DesignModeProperty(Name = "Size", UsageType = DesignModeUsageType.NotVisible, MetaPropertyName = SizeMetaIndex)]
 [DesignModeProperty(Name = "ContainerItemIndex", UsageType = DesignModeUsageType.NotVisible,
 	MetaPropertyName = ContainerItemIndexMetaIndex)]
-	public class ProcessSchemaBaseElement : BaseProcessSchemaElement
+	public class ProcessSchemaBaseElement : BaseProcessSchemaElement, IUIDataSerializable
 	{
 
 		#region Constants: Private

@@ -32,7 +32,12 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Sequence flow process element type.
 		/// </summary>
-		SequenceFlow
+		SequenceFlow,
+
+		/// <summary>
+		/// Parameter process element type.
+		/// </summary>
+		Parameter
 	}
 
 	#endregion

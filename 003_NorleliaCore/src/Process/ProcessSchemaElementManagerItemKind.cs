@@ -23,6 +23,7 @@ namespace Norlelia.Core.Process
 		Lane,
 		SubProcess,
 		EventSubProcess,
-		Data
+		Data,
+		Reference
 	}
 }

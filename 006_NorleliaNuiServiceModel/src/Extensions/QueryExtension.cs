@@ -481,9 +481,9 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 						object value = conditionalParam.Value.Parameter.GetValue(userConnection);
 						conditionValues.Add(columnName, value);
 					}
-					options.PageableDirection = PageableSelectDirection.FirstPage | PageableSelectDirection.GoToPage;
+					options.PageableDirection = PageableSelectDirection.Next;
 				} else {
-					options.PageableDirection = PageableSelectDirection.FirstPage;
+					options.PageableDirection = PageableSelectDirection.First;
 				}
 				options.PageableConditionValues = conditionValues;
 			}
@@ -564,11 +564,17 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 						return CancellationToken.None;
 					}
 					try {
-						return HttpContext.Current.Response.ClientDisconnectedToken;
+						return GetClientDisconnectedToken();
 					} catch (Exception) {
 						return CancellationToken.None;
 					}
 				}
+			}
+
+			// A runtime without the member (Mono) fails when this is compiled, which the caller's catch takes in.
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			private static CancellationToken GetClientDisconnectedToken() {
+				return HttpContext.Current.Response.ClientDisconnectedToken;
 			}
 
 			private SSPSecurityEngine SSPSecurityEngine {
@@ -631,7 +637,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 				if (_hasAggregationColumns) {
 					return;
 				}
-				if (!_esq.IsDistinct && !primaryColumn.IsAlwaysSelect) {
+				if (!_esq.IsDistinct && _esq.PrimaryQueryColumn?.IsAlwaysSelect != true) {
 					SelectPrimaryColumn(addToResponseColumnMap: true);
 				}
 				if (!GlobalAppSettings.AlwaysAddPrimaryImageColumnInQuery) {
@@ -742,7 +748,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			private EntitySchemaQueryColumn AddLengthFunctionColumn(BaseExpression expression) {
 				BaseExpression argumentExpression = expression.FunctionArgument;
 				ValidateUtilities.CheckArgumentNull(argumentExpression, nameof(expression.FunctionArgument));
-				EntitySchemaLengthQueryFunction function = _esq.CreateLengthFunction(argumentExpression.ColumnPath);
+				EntitySchemaLengthQueryFunction function = (EntitySchemaLengthQueryFunction)_esq.CreateLengthFunction(argumentExpression.ColumnPath);
 				return _esq.AddColumn(function);
 			}
 
@@ -756,7 +762,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			}
 
 			private EntitySchemaQueryColumn SelectPrimaryColumn(bool addToResponseColumnMap) {
-				EntitySchemaQueryColumn primaryColumn = _esq.PrimaryQueryColumn;
+				EntitySchemaQueryColumn primaryColumn = _esq.PrimaryQueryColumn ?? _esq.AddColumn(_esq.RootSchema.GetPrimaryColumnName());
 				primaryColumn.IsAlwaysSelect = true;
 				if (addToResponseColumnMap) {
 					_serverToClientColumnNameMap[primaryColumn.Name] = _esq.RootSchema.GetPrimaryColumnName();
@@ -1055,7 +1061,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			}
 
 			private EntitySchemaQueryExpression CreateSchemaColumnEntitySchemaExpression(BaseExpression expression) {
-				return EntitySchemaQuery.CreateSchemaColumnExpression(_esq.RootSchema, expression.ColumnPath);
+				return EntitySchemaQuery.CreateSchemaColumnExpression(_esq, _esq.RootSchema, expression.ColumnPath);
 			}
 
 			private EntitySchemaQueryExpression CreateParameterEntitySchemaExpression(BaseExpression expression) {
@@ -1098,7 +1104,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 							useUtcTime), type);
 					case EntitySchemaQueryExpressionType.SchemaColumn:
 						// Should generate unique UIds because this instance could be execution parallel.
-						EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq.RootSchema, expression.ColumnPath);
+						EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq, _esq.RootSchema, expression.ColumnPath);
 						schemaColumnExpr.UId = Guid.NewGuid();
 						return schemaColumnExpr;
 					case EntitySchemaQueryExpressionType.Function:
@@ -1156,7 +1162,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 						throw new NotSupportedException(expression.MacrosType.ToString());
 				}
 				// Should generate unique UIds because this instance could be execution parallel.
-				EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq.RootSchema, columnName);
+				EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq, _esq.RootSchema, columnName);
 				schemaColumnExpr.UId = Guid.NewGuid();
 				return schemaColumnExpr;
 			}

@@ -626,7 +626,7 @@ namespace Norlelia.UI.WebControls.Controls
 									// Method arguments are searched before localizable strings.
 									// Base elements are the last resort, and an unknown id ends
 									// the selection without a response.
-									item = FindSchemaMethodArgumentByUId(id) ?? ((ISchema)schema).LocalizableStrings.FindByUId(id);
+									item = (object)FindSchemaMethodArgumentByUId(id) ?? ((ISchema)schema).LocalizableStrings.FindByUId(id);
 								}
 								if (item == null) {
 									item = schema.FindBaseElementByUId(id);

@@ -58,7 +58,8 @@ namespace Norlelia.Tests.Nui
 			Guid packageUId = Guid.NewGuid();
 			new Insert(UserConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
 				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(name + "Package"))
-				.Set("SysWorkspaceId", Column.Parameter(UserConnection.AppConnection.WorkspaceId)).Execute();
+				.Set("SysWorkspaceId", Column.Parameter(manager.Workspace?.Id ?? UserConnection.AppConnection.WorkspaceId))
+				.Execute();
 			var schema = new ProcessUserTaskSchema(manager) { UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name };
 			var item = (ISchemaManagerItem<ProcessUserTaskSchema>)manager.CreateSchema(name, null, UserConnection,
 				schema.UId, false);

@@ -1,0 +1,146 @@
+namespace Norlelia.Tests.Nui
+{
+	using System;
+	using System.Collections.Generic;
+	using Norlelia.Common;
+	using Norlelia.Core;
+	using Norlelia.Core.DB;
+	using Norlelia.Core.Entities;
+	using Norlelia.Core.ServiceModelContract;
+	using Norlelia.Nui.ServiceModel.DataContract;
+	using Norlelia.Nui.ServiceModel.WebService;
+	using Xunit;
+	using DataValueType = Norlelia.Nui.ServiceModel.DataContract.DataValueType;
+	using FilterType = Norlelia.Nui.ServiceModel.DataContract.FilterType;
+	using EntitySchema = Norlelia.Core.Entities.EntitySchema;
+
+	/// <summary>
+	/// DataService's select in-process with the system user connection (in the session of the current request).
+	/// </summary>
+	public class DataServiceTests
+	{
+		static DataServiceTests() {
+			// The serializer of the rows; the program's start gives no binding of it yet (the class is internal to
+			// Norlelia.Core.ServiceModelContract).
+			CoreApiContainer.Unbind<IEntitySerializer>();
+			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
+		}
+
+		private static BaseExpression SchemaColumn(string path) {
+			return new BaseExpression { ExpressionType = EntitySchemaQueryExpressionType.SchemaColumn, ColumnPath = path };
+		}
+
+		private static SelectQuery CreateNameQuery(string rootSchemaName, Filter filter) {
+			return new SelectQuery {
+				RootSchemaName = rootSchemaName,
+				Columns = new SelectQueryColumns {
+					Items = new Dictionary<string, SelectQueryColumn> {
+						["Name"] = new SelectQueryColumn { Expression = new ColumnExpression {
+							ExpressionType = EntitySchemaQueryExpressionType.SchemaColumn, ColumnPath = "Name" } }
+					}
+				},
+				Filters = new Filters {
+					RootSchemaName = rootSchemaName,
+					FilterType = FilterType.FilterGroup,
+					Items = new Dictionary<string, Filter> { ["filter"] = filter }
+				}
+			};
+		}
+
+		/// <summary>
+		/// Puts the platform's Contact schema into a new package of the workspace (its table is there: WebApp/db), adds
+		/// two contacts whose names start with a new tag (A created now, B three days ago), runs the action with the tag,
+		/// then removes them.
+		/// </summary>
+		private static void WithContacts(Action<string> action) {
+			NuiApp.SetCurrentRequest();
+			UserConnection userConnection = NuiApp.UserConnection;
+			string tag = "UsrNuiData" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			EntitySchemaManager manager = userConnection.EntitySchemaManager;
+			var schema = new EntitySchema(userConnection.SystemEntitySchemaManager.GetInstanceByName("Contact")) {
+				UId = Guid.NewGuid()
+			};
+			// In the workspace of the manager: the managers are kept process-wide and another test's start may have left its own.
+			Guid packageUId = Guid.NewGuid();
+			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
+				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(tag + "Package"))
+				.Set("SysWorkspaceId", Column.Parameter(manager.Workspace?.Id ?? userConnection.AppConnection.WorkspaceId))
+				.Execute();
+			var item = (ISchemaManagerItem<EntitySchema>)manager.CreateSchema(schema.Name, null, userConnection, schema.UId,
+				false);
+			item.Instance = schema;
+			item.PackageUId = packageUId;
+			try {
+				Assert.True(manager.SaveSchema(item, userConnection, false, false));
+				foreach (string suffix in new[] { "A", "B" }) {
+					new Insert(userConnection).Into("Contact").Set("Id", Column.Parameter(Guid.NewGuid()))
+						.Set("Name", Column.Parameter(tag + suffix))
+						.Set("CreatedOn", Column.Parameter(suffix == "A" ? DateTime.Now : DateTime.Now.AddDays(-3))).Execute();
+				}
+				action(tag);
+			} finally {
+				new Delete(userConnection).From("Contact").Where("Name").IsLike(Column.Parameter(tag + "%")).Execute();
+				NuiApp.RemoveSchema(schema.UId, packageUId);
+				manager.ClearItems(null, EventArgs.Empty);
+			}
+		}
+
+		[Fact]
+		public void SelectQueryReturnsTheContactsThatPassTheFilter() {
+			WithContacts(tag => {
+				SelectQuery query = CreateNameQuery("Contact", new Filter {
+					FilterType = FilterType.CompareFilter,
+					ComparisonType = FilterComparisonType.Equal,
+					LeftExpression = SchemaColumn("Name"),
+					RightExpression = new BaseExpression {
+						ExpressionType = EntitySchemaQueryExpressionType.Parameter,
+						Parameter = new Parameter { DataValueType = DataValueType.Text, Value = tag + "A" }
+					}
+				});
+
+				SelectQueryResponse response = new DataService().Post(query);
+
+				Assert.True(response.Success);
+				Assert.Equal(tag + "A", Assert.Single(response.Rows)["Name"]);
+			});
+		}
+
+		[Fact]
+		public void MacroFilterTakesTheContactsCreatedToday() {
+			WithContacts(tag => {
+				SelectQuery query = CreateNameQuery("Contact", new Filter {
+					FilterType = FilterType.CompareFilter,
+					ComparisonType = FilterComparisonType.Equal,
+					LeftExpression = SchemaColumn("CreatedOn"),
+					RightExpression = new BaseExpression {
+						ExpressionType = EntitySchemaQueryExpressionType.Function,
+						FunctionType = FunctionType.Macros,
+						MacrosType = EntitySchemaQueryMacrosType.CurrentDate
+					}
+				});
+				query.Filters.Items["name"] = new Filter {
+					FilterType = FilterType.CompareFilter,
+					ComparisonType = FilterComparisonType.StartWith,
+					LeftExpression = SchemaColumn("Name"),
+					RightExpression = new BaseExpression {
+						ExpressionType = EntitySchemaQueryExpressionType.Parameter,
+						Parameter = new Parameter { DataValueType = DataValueType.Text, Value = tag }
+					}
+				};
+
+				SelectQueryResponse response = new DataService().Post(query);
+
+				Assert.Equal(tag + "A", Assert.Single(response.Rows)["Name"]);
+			});
+		}
+
+		[Fact]
+		public void SelectQueryOfAnUnknownSchemaFails() {
+			NuiApp.SetCurrentRequest();
+			SelectQuery query = CreateNameQuery("UsrNoSuchSchema", new Filter { FilterType = FilterType.FilterGroup,
+				Items = new Dictionary<string, Filter>() });
+
+			Assert.ThrowsAny<ItemNotFoundException>(() => new DataService().Post(query));
+		}
+	}
+}

@@ -1,0 +1,89 @@
+namespace Norlelia.Tests.WebControls
+{
+	using System;
+	using System.Configuration;
+	using System.IO;
+	using System.Linq;
+	using System.Runtime.CompilerServices;
+	using System.Web;
+	using System.Web.SessionState;
+	using Norlelia.Core;
+	using Norlelia.Core.Entities;
+	using Norlelia.UI.WebControls.Controls;
+	using Xunit;
+
+	/// <summary>
+	/// The entity schema designer's job: it shows the items of the schema it edits (here an index and its column)
+	/// as the rows of its structure tree, under the group node of their collection.
+	/// </summary>
+	public class SchemaDesignerTests
+	{
+		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
+
+		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
+			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
+		}
+
+		private static AppConnection StartApp() {
+			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
+			System.Configuration.Configuration configuration =
+				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
+			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
+			if (!string.IsNullOrEmpty(connectionString)) {
+				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
+			}
+			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
+			sectionGroup.RootConfiguration = configuration;
+			var appConnection = new AppConnection();
+			appConnection.Initialize(sectionGroup);
+			return appConnection;
+		}
+
+		private static void SetCurrentRequest() {
+			var context = new HttpContext(new HttpRequest(string.Empty, "http://127.0.0.1:8080/", string.Empty),
+				new HttpResponse(new StringWriter()));
+			var session = new HttpSessionStateContainer(Guid.NewGuid().ToString("N"), new SessionStateItemCollection(),
+				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+			SessionStateUtility.AddHttpSessionStateToContext(context, session);
+			context.Application["AppConnection"] = _appConnection.Value;
+			context.Session["UserConnection"] = _appConnection.Value.SystemUserConnection;
+			HttpContext.Current = context;
+		}
+
+		/// <summary>
+		/// The designer with its tree structure made, as a page load makes it.
+		/// </summary>
+		private class TreeDesigner : EntitySchemaDesignModeManager
+		{
+			public TreeDesigner(EntitySchema schema) {
+				Schema = schema;
+				SchemaDataSource = new VirtualDataSource { ID = "tree" };
+				InitializeSchemaDataSourceDefStructure();
+			}
+		}
+
+		[Fact]
+		public void EntitySchemaDesignerAddsIndexNodeWithItsColumns() {
+			SetCurrentRequest();
+			var schema = new EntitySchema(_appConnection.Value.SystemUserConnection.SystemEntitySchemaManager
+				.GetInstanceByName("Contact"));
+			var index = new EntitySchemaIndex { UId = Guid.NewGuid(), Name = "IXContactName" };
+			schema.Indexes.Add(index);
+			var indexColumn = new EntitySchemaIndexColumn { UId = Guid.NewGuid(), Name = "Name" };
+			index.Columns.Add(indexColumn);
+			var designer = new TreeDesigner(schema);
+			try {
+				designer.CreateEntitySchemaIndexNodeRow(index);
+			} finally {
+				HttpContext.Current = null;
+			}
+			Entity[] rows = designer.SchemaDataSource.Rows.ToArray();
+			Assert.Equal(2, rows.Length);
+			Assert.Equal(MetaUtilities.GetObjectPropertyUId(schema, "Indexes").ToString(),
+				rows[0].GetTypedColumnValue<string>("ParentId"));
+			Assert.Equal("IXContactName", rows[0].GetTypedColumnValue<string>("Caption"));
+			Assert.Equal(index.UId.ToString(), rows[1].GetTypedColumnValue<string>("ParentId"));
+			Assert.Equal(nameof(EntitySchemaIndexColumn), rows[1].GetTypedColumnValue<string>("NodeType"));
+		}
+	}
+}
