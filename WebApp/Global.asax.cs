@@ -5,6 +5,7 @@ namespace Norlelia.WebApp
 	using System.Web;
 	using System.Web.Configuration;
 	using Norlelia.Core;
+	using Norlelia.Core.ServiceModelContract;
 
 	#region Class: Global
 
@@ -23,8 +24,29 @@ namespace Norlelia.WebApp
 			sectionGroup.RootConfiguration = configuration;
 			var appConnection = new AppConnection();
 			appConnection.Initialize(sectionGroup);
-			appConnection.InitializeWorkspace(ConfigurationManager.AppSettings["DefaultWorkspaceName"] ?? "Default");
+			appConnection.InitializeWorkspace(ConfigurationManager.AppSettings["DefaultWorkspaceName"] ?? "Default",
+				() => InitializeDependencies(appConnection));
 			Application["AppConnection"] = appConnection;
+		}
+
+		#endregion
+
+		#region Methods: Private
+
+		/// <summary>
+		/// Binds what Core's module and the services resolve from the container: the application connection, its
+		/// system user connection, the user connection of the current session (the system one outside a session),
+		/// Core's module and the contract's entity serializer.
+		/// </summary>
+		private static void InitializeDependencies(AppConnection appConnection) {
+			CoreApiContainer.Bind<AppConnection>().ToConstant(appConnection);
+			CoreApiContainer.Bind<IAppInfo>().ToConstant(appConnection);
+			CoreApiContainer.Bind<SystemUserConnection>().ToMethod(
+				context => (SystemUserConnection)appConnection.SystemUserConnection);
+			CoreApiContainer.Bind<UserConnection>().ToMethod(context =>
+				HttpContext.Current?.Session?["UserConnection"] as UserConnection ?? appConnection.SystemUserConnection);
+			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
+			CoreApiContainer.Load(new CoreModule());
 		}
 
 		#endregion

@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Norlelia.Tests")]
 [assembly: InternalsVisibleTo("Norlelia.Nui.ServiceModel")]
 [assembly: InternalsVisibleTo("Norlelia.UI.WebControls")]
+[assembly: InternalsVisibleTo("Norlelia.WebApp")]

@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Norlelia.Tests")]
+[assembly: InternalsVisibleTo("Norlelia.WebApp")]
