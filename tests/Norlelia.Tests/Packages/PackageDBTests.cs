@@ -212,6 +212,9 @@ namespace Norlelia.Tests.Packages
 		public void PackageChangedByInstallIsRestoredFromBackup() {
 			var content = new PackageTestContent(_suffix);
 			SaveToDB(content);
+			// The changed copy keeps the data as stored, so the install changes only the description and the schema.
+			content.Data.ModifiedOnUtc = FindTestPackages(LoadTestPackages())
+				.Single(package => package.UId == content.PackageC.UId).PackageData.Single().ModifiedOnUtc;
 			content.PackageC.Description = "Changed";
 			content.BaseSchema.Caption = "Changed";
 			content.BaseSchema.ModifiedOnUtc = DateTime.UtcNow.AddDays(1);
