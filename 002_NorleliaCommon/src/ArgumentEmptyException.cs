@@ -26,7 +26,7 @@ namespace Norlelia.Common
 		/// Initializes a new instance for the argument named <paramref name="paramName"/>.
 		/// </summary>
 		public ArgumentEmptyException(string paramName)
-			: base(string.Format("Value cannot be empty. Parameter name: {0}", paramName), paramName) {
+			: base("Value cannot be empty.", paramName) {
 		}
 
 		#endregion

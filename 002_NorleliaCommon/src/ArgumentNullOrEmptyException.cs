@@ -29,11 +29,11 @@ namespace Norlelia.Common
 		/// Initializes a new instance for the argument named <paramref name="paramName"/>.
 		/// </summary>
 		public ArgumentNullOrEmptyException(string paramName)
-			: base(string.Format("Value cannot be null or empty. Parameter name: {0}", paramName), paramName) {
+			: base("Value cannot be null or empty.", paramName) {
 		}
 
 		public ArgumentNullOrEmptyException(string paramName, Exception innerException)
-			: base(string.Format("Value cannot be null or empty. Parameter name: {0}", paramName), paramName,
+			: base("Value cannot be null or empty.", paramName,
 				innerException) {
 		}
 

@@ -52,7 +52,7 @@ namespace Norlelia.Reporting.Word.DesignServiceClient
 		}
 
 		/// <summary>
-		/// Signs in; true when the server answered OK and set the authentication cookie.
+		/// Signs in; true when the server answered OK and set the authentication cookie (AuthCookieName).
 		/// </summary>
 		public bool Login(Uri serverUri, string userName, string userPassword, bool use2FA, string code2FA) {
 			_serverUri = WithSlash(serverUri);
@@ -84,10 +84,7 @@ namespace Norlelia.Reporting.Word.DesignServiceClient
 
 		private bool HasAuthCookie() {
 			CookieCollection cookies = _cookies.GetCookies(_serverUri);
-			if (string.IsNullOrEmpty(AuthCookieName)) {
-				return cookies.Count > 0;
-			}
-			return cookies.Cast<Cookie>().Any(cookie => cookie.Name == AuthCookieName);
+			return !string.IsNullOrEmpty(AuthCookieName) && cookies.Cast<Cookie>().Any(cookie => cookie.Name == AuthCookieName);
 		}
 
 		private HttpRequestMessage CreateRequest(HttpMethod method, string operation) {
@@ -139,7 +136,7 @@ namespace Norlelia.Reporting.Word.DesignServiceClient
 			request.Content = new StreamContent(stream);
 			HttpResponseMessage response = await SendAsync(request).ConfigureAwait(false);
 			string json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-			return JsonConvert.DeserializeObject<BaseResponse>(json) ?? new BaseResponse { Success = true };
+			return JsonConvert.DeserializeObject<BaseResponse>(json);
 		}
 
 		public void Dispose() {

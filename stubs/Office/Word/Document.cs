@@ -409,14 +409,6 @@ namespace Microsoft.Office.Interop.Word
 			}
 		}
 
-		public int RowsCount {
-			get { return _cells.GetLength(0); }
-		}
-
-		public int ColumnsCount {
-			get { return _cells.GetLength(1); }
-		}
-
 		public Borders Borders { get; private set; }
 
 		public bool ApplyStyleHeadingRows { get; set; }
