@@ -1,0 +1,52 @@
+namespace Norlelia.Tests.WebControls
+{
+	using System;
+	using Norlelia.Common;
+	using Norlelia.Core;
+	using Norlelia.Tests.Nui;
+	using Norlelia.UI.WebControls;
+	using Norlelia.UI.WebControls.Controls;
+	using Xunit;
+
+	/// <summary>
+	/// A page schema through the program's PageSchemaManager and the control types that WebApp/Web.config configures:
+	/// saved and read back.
+	/// </summary>
+	public class PageSchemaTests
+	{
+		private static PageSchemaManager Manager =>
+			(PageSchemaManager)NuiApp.UserConnection.GetSchemaManager("PageSchemaManager");
+
+		[Fact]
+		public void SavedPageWithButtonAndTextEditIsReadBack() {
+			PageSchemaManager manager = Manager;
+			string name = "UsrPage" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Guid packageUId = NuiApp.CreatePackage(name + "Package");
+			var schema = new PageSchema(manager) { UId = Guid.NewGuid(), Name = name };
+			schema.Controls.Add(new Button { Name = "SaveButton", UId = Guid.NewGuid() });
+			schema.Controls.Add(new TextEdit { Name = "NameEdit", UId = Guid.NewGuid() });
+			var item = (ISchemaManagerItem<PageSchema>)manager.CreateSchema(name, null, NuiApp.UserConnection,
+				schema.UId, false);
+			item.Instance = schema;
+			schema.ManagerItem = item;
+			item.PackageUId = packageUId;
+			try {
+				Assert.True(manager.SaveSchema(item, NuiApp.UserConnection, false, false));
+				manager.ClearItems(null, EventArgs.Empty);
+
+				PageSchema read = manager.GetInstanceByName(name);
+				Assert.IsType<Button>(read.FindPageControlByName("SaveButton"));
+				Assert.IsType<TextEdit>(read.FindPageControlByName("NameEdit"));
+			} finally {
+				NuiApp.RemoveSchema(schema.UId, packageUId);
+				manager.ClearItems(null, EventArgs.Empty);
+			}
+		}
+
+		[Fact]
+		public void UnknownControlTypeNameAnswersTheCodesError() {
+			Assert.Throws<ItemNotFoundException>(() =>
+				Manager.PageSchemaControlTypeManager.GetInstanceByName("NoSuchControl"));
+		}
+	}
+}
