@@ -380,12 +380,13 @@ namespace Norlelia.UI.WebControls.Controls
                     culture = contextUserCulture;
                 }
             }
-			return Task.Factory.StartNew(() => {
+			// The task carries extraData as its AsyncState: the host finds the handler there to call EndProcessRequest.
+			return Task.Factory.StartNew(state => {
 				HttpContext.Current = context;
 			    GeneralResourceStorage.CurrentCulture = culture;
 				BaseResourceFetcher resource = CreateResourceByQueryParams(context, UserConnection);
 				SendResource(context, resource);
-			}).ContinueWith((task) => {
+			}, extraData).ContinueWith((task) => {
 				GeneralResourceStorage.CurrentCulture = culture;
 				cb(task);
 			});

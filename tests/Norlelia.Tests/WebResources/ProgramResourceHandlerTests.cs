@@ -72,5 +72,14 @@ namespace Norlelia.Tests.WebResources
 				Assert.Equal(SchemaBody, reader.ReadToEnd());
 			}
 		}
+
+		[Fact]
+		public void UnknownClientModuleAnswersAnErrorStatus() {
+			// The program reads the workspace's client modules once: the one the other test asks for is saved first.
+			EnsureClientUnitSchema();
+			var request = (HttpWebRequest)WebRequest.Create(new Uri(ServerUri, "norlelia.axd?s=nui-conf&r=NoSuchModule.js"));
+			var error = Assert.Throws<WebException>(() => request.GetResponse().Dispose());
+			Assert.Equal(HttpStatusCode.InternalServerError, ((HttpWebResponse)error.Response).StatusCode);
+		}
 	}
 }
