@@ -192,14 +192,6 @@ namespace Norlelia.UI.WebControls.Controls
 
 		#region Methods: Public
 
-		/// <summary>
-		/// Raises the event on the server with the given parameters.
-		/// </summary>
-		/// <param name="extraParameters">Parameters the client sent.</param>
-		public void RaiseEvent(ParameterCollection extraParameters) {
-			OnEvent(new AjaxEventArgs(extraParameters ?? new ParameterCollection()));
-		}
-
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
 			writer.WriteValue("isServerEvent", HasServerHandler || IsProcessEventHandler, false);

@@ -80,8 +80,11 @@ namespace DevExpress.XtraReports.Serialization
 			}
 		}
 
+		/// <summary>
+		/// The services of the root component: those of its site (none when it is not sited).
+		/// </summary>
 		protected IServiceProvider GetNativeServiceProvider() {
-			return null;
+			return rootComponent?.Site;
 		}
 
 		protected void SaveComponentSites() {

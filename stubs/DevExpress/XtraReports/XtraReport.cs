@@ -87,10 +87,6 @@ namespace DevExpress.XtraReports.UI
 		/// <summary>
 		/// Saves the report's layout, as C# code, to the stream.
 		/// </summary>
-		public void SaveLayout(Stream stream) {
-			SaveLayoutInternal(stream);
-		}
-
 		protected virtual void SaveLayoutInternal(Stream stream) {
 			var components = new DesignItemList(this);
 			CollectAssociatedComponents(components);
