@@ -10,7 +10,12 @@ namespace Norlelia.Common
 		Addition,
 		Subtraction,
 		Multiplication,
-		Division
+		Division,
+		// The names that QueryColumnExpression uses, for the same operations.
+		Add = Addition,
+		Subtract = Subtraction,
+		Multiply = Multiplication,
+		Divide = Division
 	}
 
 	#endregion

@@ -113,7 +113,7 @@ namespace Norlelia.Core.DB
 		private static void SwitchNoLockHintsState(QuerySourceExpression expression, bool state) {
 			// Only table sources take the hint; other source kinds are only searched for
 			// sub-selects.
-			if (expression.ExpressionType == QuerySourceExpressionType.SchemaName) {
+			if (expression.ExpressionType == QuerySourceExpressionType.Table) {
 				var noLockHint = expression.Hints.FirstOrDefault(
 					item => item.HintType == HintType.NoLock) as NoLockHint;
 				// Checks before adding or removing, so repeated calls never duplicate or fail: at

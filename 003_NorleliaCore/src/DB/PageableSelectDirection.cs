@@ -10,6 +10,17 @@ namespace Norlelia.Core.DB
 		Prior,
 		First,
 		Current,
-		Next
+		Next,
+
+		/// <summary>
+		/// The first page of the ordered rows; with <see cref="GoToPage"/>, the page that the pageable condition
+		/// values (the values of the last row read before) lead to.
+		/// </summary>
+		FirstPage = 4,
+
+		/// <summary>
+		/// Combined with <see cref="FirstPage"/>: the page begins after the row of the pageable condition values.
+		/// </summary>
+		GoToPage = 8
 	}
 }

@@ -219,12 +219,12 @@ namespace Norlelia.Core.DB
 		/// </summary>
 		public static QueryColumnExpression Add(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Addition, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Add, leftOperand, rightOperand);
 		}
 
 		public static QueryColumnExpression operator +(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Addition, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Add, leftOperand, rightOperand);
 		}
 
 		/// <summary>
@@ -234,37 +234,37 @@ namespace Norlelia.Core.DB
 		/// </summary>
 		public static QueryColumnExpression operator +(QueryColumnExpression leftOperand, IQueryColumnExpressionConvertible rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Addition, leftOperand, rightOperand.GetQueryColumnExpression());
+			return new QueryColumnExpression(ArithmeticOperation.Add, leftOperand, rightOperand.GetQueryColumnExpression());
 		}
 
 		public static QueryColumnExpression operator +(IQueryColumnExpressionConvertible leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Addition, leftOperand.GetQueryColumnExpression(), rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Add, leftOperand.GetQueryColumnExpression(), rightOperand);
 		}
 
 		public static QueryColumnExpression Subtract(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Subtraction, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Subtract, leftOperand, rightOperand);
 		}
 
 		public static QueryColumnExpression operator -(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Subtraction, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Subtract, leftOperand, rightOperand);
 		}
 
 		public static QueryColumnExpression operator -(QueryColumnExpression leftOperand, IQueryColumnExpressionConvertible rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Subtraction, leftOperand, rightOperand.GetQueryColumnExpression());
+			return new QueryColumnExpression(ArithmeticOperation.Subtract, leftOperand, rightOperand.GetQueryColumnExpression());
 		}
 
 		public static QueryColumnExpression operator -(IQueryColumnExpressionConvertible leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Subtraction, leftOperand.GetQueryColumnExpression(), rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Subtract, leftOperand.GetQueryColumnExpression(), rightOperand);
 		}
 
 		public static QueryColumnExpression Multiply(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Multiplication, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Multiply, leftOperand, rightOperand);
 		}
 
 		public static QueryColumnExpression operator *(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
@@ -274,32 +274,32 @@ namespace Norlelia.Core.DB
 
 		public static QueryColumnExpression operator *(QueryColumnExpression leftOperand, IQueryColumnExpressionConvertible rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Multiplication, leftOperand, rightOperand.GetQueryColumnExpression());
+			return new QueryColumnExpression(ArithmeticOperation.Multiply, leftOperand, rightOperand.GetQueryColumnExpression());
 		}
 
 		public static QueryColumnExpression operator *(IQueryColumnExpressionConvertible leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Multiplication, leftOperand.GetQueryColumnExpression(), rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Multiply, leftOperand.GetQueryColumnExpression(), rightOperand);
 		}
 
 		public static QueryColumnExpression Divide(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Division, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Divide, leftOperand, rightOperand);
 		}
 
 		public static QueryColumnExpression operator /(QueryColumnExpression leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Division, leftOperand, rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Divide, leftOperand, rightOperand);
 		}
 
 		public static QueryColumnExpression operator /(QueryColumnExpression leftOperand, IQueryColumnExpressionConvertible rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Division, leftOperand, rightOperand.GetQueryColumnExpression());
+			return new QueryColumnExpression(ArithmeticOperation.Divide, leftOperand, rightOperand.GetQueryColumnExpression());
 		}
 
 		public static QueryColumnExpression operator /(IQueryColumnExpressionConvertible leftOperand, QueryColumnExpression rightOperand)
 		{
-			return new QueryColumnExpression(ArithmeticOperation.Division, leftOperand.GetQueryColumnExpression(), rightOperand);
+			return new QueryColumnExpression(ArithmeticOperation.Divide, leftOperand.GetQueryColumnExpression(), rightOperand);
 		}
 
 		public object Clone()

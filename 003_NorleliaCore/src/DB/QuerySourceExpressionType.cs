@@ -5,6 +5,8 @@ namespace Norlelia.Core.DB
 	{
 		SchemaName,
 		SubSelect,
-		SqlText
+		SqlText,
+		// The name HintsHelper uses for the source of a table (a schema name).
+		Table = SchemaName
 	}
 }

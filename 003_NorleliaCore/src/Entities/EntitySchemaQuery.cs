@@ -164,12 +164,22 @@ namespace Norlelia.Core.Entities
 
 		/// <summary>
 		/// Query column of the root schema's primary column, added by <see cref="AddColumn(string)"/>
-		/// or <see cref="AddAllSchemaColumns()"/>.
+		/// or <see cref="AddAllSchemaColumns()"/>. A query that has none gets it here, hidden: it is read only
+		/// once <see cref="EntitySchemaQueryColumn.IsAlwaysSelect"/> is set. Null for a root schema without a
+		/// primary column.
 		/// </summary>
 		public EntitySchemaQueryColumn PrimaryQueryColumn {
 			get {
 				string primaryColumnName = _rootSchema.PrimaryColumn?.Name;
-				return _columns.FirstOrDefault(column => column.Path == primaryColumnName);
+				if (primaryColumnName == null) {
+					return null;
+				}
+				EntitySchemaQueryColumn primaryColumn = _columns.FirstOrDefault(column => column.Path == primaryColumnName);
+				if (primaryColumn == null) {
+					primaryColumn = AddColumn(primaryColumnName);
+					primaryColumn.IsVisible = false;
+				}
+				return primaryColumn;
 			}
 		}
 
@@ -365,10 +375,15 @@ namespace Norlelia.Core.Entities
 
 		/// <summary>
 		/// Gives every schema column expression that goes through joins the alias of its joined
-		/// schema.
+		/// schema, and the left expressions of the filters that belong to no query this query.
 		/// </summary>
 		private void PrepareJoins() {
 			_joins = new List<JoinInfo>();
+			foreach (EntitySchemaQueryFilter filter in ((IEntitySchemaQueryFilterItem)_filters).GetFilterInstances()) {
+				if (filter.LeftExpression != null && filter.LeftExpression.ParentQuery == null) {
+					filter.LeftExpression.ParentQuery = this;
+				}
+			}
 			var expressions = new Collection<EntitySchemaQueryExpression>();
 			_columns.AddUsingJoinedExpressions(expressions);
 			_filters.AddUsingJoinedExpressions(expressions);
@@ -759,6 +774,15 @@ namespace Norlelia.Core.Entities
 		}
 
 		/// <summary>
+		/// Creates an expression of the column at the path from the root schema, of no query yet: the query whose
+		/// columns or filters take it in reads it as its own (see <see cref="PrepareJoins"/>).
+		/// </summary>
+		public static EntitySchemaQueryExpression CreateSchemaColumnExpression(EntitySchema rootSchema,
+				string columnPath) {
+			return CreateSchemaColumnExpression(null, rootSchema, columnPath);
+		}
+
+		/// <summary>
 		/// Clears the results kept under the cache name of a query (<see cref="CacheItemName"/>).
 		/// The query reads its rows anew each time and keeps none under the name, so there is
 		/// nothing to clear here; the callers call it after a save.
@@ -794,7 +818,7 @@ namespace Norlelia.Core.Entities
 			return CreateSchemaColumnExpression(this, _rootSchema, columnPath);
 		}
 
-		public EntitySchemaQueryFunction CreateLengthFunction(string columnPath) {
+		public EntitySchemaLengthQueryFunction CreateLengthFunction(string columnPath) {
 			return new EntitySchemaLengthQueryFunction(CreateSchemaColumnExpression(columnPath), this);
 		}
 
@@ -1293,9 +1317,7 @@ namespace Norlelia.Core.Entities
 		/// </summary>
 		public Entity GetEntity(UserConnection userConnection, object primaryColumnValue) {
 			var query = new EntitySchemaQuery(this);
-			if (query.PrimaryQueryColumn == null) {
-				query.AddColumn(_rootSchema.PrimaryColumn.Name);
-			}
+			query.PrimaryQueryColumn.IsAlwaysSelect = true;
 			query.Filters.Add(query.CreateFilterWithParameters(FilterComparisonType.Equal,
 				_rootSchema.PrimaryColumn.Name, primaryColumnValue));
 			EntityCollection entities = query.GetEntityCollection(userConnection);

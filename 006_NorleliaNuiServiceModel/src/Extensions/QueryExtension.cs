@@ -481,9 +481,9 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 						object value = conditionalParam.Value.Parameter.GetValue(userConnection);
 						conditionValues.Add(columnName, value);
 					}
-					options.PageableDirection = PageableSelectDirection.Next;
+					options.PageableDirection = PageableSelectDirection.FirstPage | PageableSelectDirection.GoToPage;
 				} else {
-					options.PageableDirection = PageableSelectDirection.First;
+					options.PageableDirection = PageableSelectDirection.FirstPage;
 				}
 				options.PageableConditionValues = conditionValues;
 			}
@@ -637,7 +637,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 				if (_hasAggregationColumns) {
 					return;
 				}
-				if (!_esq.IsDistinct && _esq.PrimaryQueryColumn?.IsAlwaysSelect != true) {
+				if (!_esq.IsDistinct && !primaryColumn.IsAlwaysSelect) {
 					SelectPrimaryColumn(addToResponseColumnMap: true);
 				}
 				if (!GlobalAppSettings.AlwaysAddPrimaryImageColumnInQuery) {
@@ -748,7 +748,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			private EntitySchemaQueryColumn AddLengthFunctionColumn(BaseExpression expression) {
 				BaseExpression argumentExpression = expression.FunctionArgument;
 				ValidateUtilities.CheckArgumentNull(argumentExpression, nameof(expression.FunctionArgument));
-				EntitySchemaLengthQueryFunction function = (EntitySchemaLengthQueryFunction)_esq.CreateLengthFunction(argumentExpression.ColumnPath);
+				EntitySchemaLengthQueryFunction function = _esq.CreateLengthFunction(argumentExpression.ColumnPath);
 				return _esq.AddColumn(function);
 			}
 
@@ -762,7 +762,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			}
 
 			private EntitySchemaQueryColumn SelectPrimaryColumn(bool addToResponseColumnMap) {
-				EntitySchemaQueryColumn primaryColumn = _esq.PrimaryQueryColumn ?? _esq.AddColumn(_esq.RootSchema.GetPrimaryColumnName());
+				EntitySchemaQueryColumn primaryColumn = _esq.PrimaryQueryColumn;
 				primaryColumn.IsAlwaysSelect = true;
 				if (addToResponseColumnMap) {
 					_serverToClientColumnNameMap[primaryColumn.Name] = _esq.RootSchema.GetPrimaryColumnName();
@@ -1061,7 +1061,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			}
 
 			private EntitySchemaQueryExpression CreateSchemaColumnEntitySchemaExpression(BaseExpression expression) {
-				return EntitySchemaQuery.CreateSchemaColumnExpression(_esq, _esq.RootSchema, expression.ColumnPath);
+				return EntitySchemaQuery.CreateSchemaColumnExpression(_esq.RootSchema, expression.ColumnPath);
 			}
 
 			private EntitySchemaQueryExpression CreateParameterEntitySchemaExpression(BaseExpression expression) {
@@ -1104,7 +1104,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 							useUtcTime), type);
 					case EntitySchemaQueryExpressionType.SchemaColumn:
 						// Should generate unique UIds because this instance could be execution parallel.
-						EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq, _esq.RootSchema, expression.ColumnPath);
+						EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq.RootSchema, expression.ColumnPath);
 						schemaColumnExpr.UId = Guid.NewGuid();
 						return schemaColumnExpr;
 					case EntitySchemaQueryExpressionType.Function:
@@ -1162,7 +1162,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 						throw new NotSupportedException(expression.MacrosType.ToString());
 				}
 				// Should generate unique UIds because this instance could be execution parallel.
-				EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq, _esq.RootSchema, columnName);
+				EntitySchemaQueryExpression schemaColumnExpr = EntitySchemaQuery.CreateSchemaColumnExpression(_esq.RootSchema, columnName);
 				schemaColumnExpr.UId = Guid.NewGuid();
 				return schemaColumnExpr;
 			}
