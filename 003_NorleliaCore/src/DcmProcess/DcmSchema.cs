@@ -788,10 +788,10 @@ namespace Norlelia.Core.DcmProcess
 		/// These flow methods assume the wrapped element is a ProcessSchemaFlowNode; any other
 		/// element type makes the cast throw.
 		/// </summary>
-		public override IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows() {
+		public override IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows() {
 			return ((ProcessSchemaFlowNode)ProcessFlowElement).GetOutgoingsDefaultFlows();
 		}
-		public override IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows(
+		public override IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows(
 				ProcessSchemaFlowNode flowNode) {
 			return ((ProcessSchemaFlowNode)ProcessFlowElement).GetOutgoingsDefaultFlows(flowNode);
 		}

@@ -141,15 +141,15 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Returns the default (unconditional) outgoing flows of the element.
 		/// </summary>
-		public virtual IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows() {
-			return new ProcessSchemaSequenceFlow[0];
+		public virtual IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows() {
+			return new ProcessSchemaDefaultFlow[0];
 		}
 
 		/// <summary>
 		/// Returns the default outgoing flows of the element that lead to <paramref name="flowNode"/>.
 		/// </summary>
-		public virtual IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows(ProcessSchemaFlowNode flowNode) {
-			return new ProcessSchemaSequenceFlow[0];
+		public virtual IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows(ProcessSchemaFlowNode flowNode) {
+			return new ProcessSchemaDefaultFlow[0];
 		}
 
 		/// <summary>

@@ -26,7 +26,12 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Condition is chosen which result in <b>True</b>.
 		/// </summary>
-		Inclusive
+		Inclusive,
+		/// <summary>
+		/// The name FlowConditionalGateway uses: the first flow whose condition is true is taken, the
+		/// others are not (<see cref="Exclusive"/>).
+		/// </summary>
+		FirstTrueCondition = Exclusive
 	}
 
 	#endregion

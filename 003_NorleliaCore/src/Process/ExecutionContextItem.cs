@@ -47,7 +47,7 @@ namespace Norlelia.Core.Process
 				SourceValue.Value = value;
 				SourceValue.Source = string.IsNullOrEmpty(value)
 						? ProcessSchemaParameterValueSource.None
-						: ProcessSchemaParameterValueSource.Script;
+						: ProcessSchemaParameterValueSource.Code;
 			}
 		}
 

@@ -18,6 +18,9 @@ namespace Norlelia.Core.Process
 
 		 CompileInterpretable,
 
+		// The name ProcessValidationResult uses for Compile.
+		Compilable = Compile,
+
 	}
 
 	#endregion

@@ -173,7 +173,7 @@ namespace Norlelia.Core.Process
 					ResultSequenceFlows.Add(sequenceFlow);
 					// With first-true evaluation, the first matching flow wins and the default is
 					// discarded at once.
-					if (ConditionEvalStrategy == ConditionEvalStrategy.Exclusive) {
+					if (ConditionEvalStrategy == ConditionEvalStrategy.FirstTrueCondition) {
 						RemoveDefSequenceFlow(ResultSequenceFlows);
 						base.Accept(visitor, null);
 						return;

@@ -110,11 +110,11 @@ namespace Norlelia.Core.Process
 
 		#region Methods: Public
 
-		public override IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows() {
-			return Outgoings.Where(flow => flow.FlowType == ProcessSchemaEditSequenceFlowType.Default).ToList();
+		public override IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows() {
+			return Outgoings.OfType<ProcessSchemaDefaultFlow>().ToList();
 		}
 
-		public override IEnumerable<ProcessSchemaSequenceFlow> GetOutgoingsDefaultFlows(ProcessSchemaFlowNode flowNode) {
+		public override IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows(ProcessSchemaFlowNode flowNode) {
 			return GetOutgoingsDefaultFlows().Where(flow => flow.TargetRefUId == flowNode.UId).ToList();
 		}
 

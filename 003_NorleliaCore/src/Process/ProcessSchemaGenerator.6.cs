@@ -177,7 +177,7 @@ namespace Norlelia.Core.Process {
 			if (!string.IsNullOrEmpty(flowElementName)) {
 				flowElementName += ".";
 			}
-			if (parameter.SourceValue.Source == ProcessSchemaParameterValueSource.ConstValue ||
+			if (parameter.SourceValue.Source == ProcessSchemaParameterValueSource.Value ||
 				parameter.SourceValue.Source == ProcessSchemaParameterValueSource.ConstValue) {
 				string parameterName = flowElementName + parameter.Name;
 				// Types that serialize themselves are checked first, so they never reach the

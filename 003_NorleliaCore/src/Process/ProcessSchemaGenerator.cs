@@ -416,7 +416,7 @@ namespace Norlelia.Core.Process
 			}
 			var propertyAdvancedMembers = new Collection<MethodCollectionItem>();
 			// Allowed results are emitted only when the task has no default outgoing flow.
-			IEnumerator<ProcessSchemaSequenceFlow> defaultFlowEnumerator = task.GetOutgoingsDefaultFlows().GetEnumerator();
+			IEnumerator<ProcessSchemaDefaultFlow> defaultFlowEnumerator = task.GetOutgoingsDefaultFlows().GetEnumerator();
 			if (!defaultFlowEnumerator.MoveNext()) {
 				var selectedResults = new Collection<Guid>();
 				foreach (ProcessSchemaConditionalFlow conditionalFlow in task.GetOutgoingsConditionalFlows()) {

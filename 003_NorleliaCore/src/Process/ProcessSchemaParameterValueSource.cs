@@ -12,6 +12,13 @@ namespace Norlelia.Core.Process
 		SystemValue,
 		SystemSetting,
 		EntityMapping,
-		SamplingEntityMapping
+		SamplingEntityMapping,
+		/// <summary>
+		/// The value given to the parameter itself; kept with the schema like a constant value.
+		/// </summary>
+		Value,
+		// The names that ProcessSchemaScriptTask and ExecutionContextItem use, for the same sources.
+		Const = ConstValue,
+		Code = Script
 	}
 }

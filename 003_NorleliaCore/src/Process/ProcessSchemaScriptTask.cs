@@ -203,7 +203,7 @@ namespace Norlelia.Core.Process
 			bodyProcessSchemaParameterValue.Value = Body;
 			bodyProcessSchemaParameterValue.Source = Body.IsNullOrEmpty()
 				? ProcessSchemaParameterValueSource.None
-				: ProcessSchemaParameterValueSource.ConstValue;
+				: ProcessSchemaParameterValueSource.Const;
 			return _parameters;
 		}
 

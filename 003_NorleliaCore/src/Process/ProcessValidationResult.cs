@@ -39,7 +39,7 @@ namespace Norlelia.Core.Process
 			// interpretable only when every nested result is.
 			get {
 				if (Results == null || Results.Count == 0) {
-					return ExecutionMode != ExecutionMode.Compile;
+					return ExecutionMode != ExecutionMode.Compilable;
 				}
 				foreach (IProcessValidationResult item in Results) {
 					if (!item.IsInterpretable) {
@@ -64,7 +64,7 @@ namespace Norlelia.Core.Process
 					ExecutionMode mode = ExecutionMode;
 					// A leaf reports its message only for the two compiled modes; an
 					// interpretable-only leaf adds nothing.
-					if (mode == ExecutionMode.Compile || mode == ExecutionMode.CompileInterpretable) {
+					if (mode == ExecutionMode.Compilable || mode == ExecutionMode.CompileInterpretable) {
 						validatorInfo.Add(Message);
 					}
 					return validatorInfo;
@@ -129,7 +129,7 @@ namespace Norlelia.Core.Process
 					foreach (IProcessValidationResult item in Results) {
 						var itemExecutionMode = item.ExecutionMode;
 						// One Compilable child decides the whole result, and the scan stops there.
-						if (itemExecutionMode == ExecutionMode.Compile) {
+						if (itemExecutionMode == ExecutionMode.Compilable) {
 							return itemExecutionMode;
 						}
 						// CompileInterpretable sticks once reached; otherwise the last child's

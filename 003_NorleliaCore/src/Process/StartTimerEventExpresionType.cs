@@ -12,5 +12,7 @@ namespace Norlelia.Core.Process
 		Month = 4,
 		Year = 5,
 		CustomCronExpression = 6,
+		// The name StartTimerScheduleSynchronizer uses for a timer that fires once, at its start time.
+		Absolute = SingleRun,
 	}
 }

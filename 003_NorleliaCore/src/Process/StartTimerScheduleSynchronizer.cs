@@ -80,7 +80,7 @@ namespace Norlelia.Core.Process {
 		/// Relative or cron timers are always scheduled.
 		/// </summary>
 		private static bool GetIsJobActive(StartTimerEventExpresionType expresionType, DateTimeOffset startTimeUtc) {
-			return expresionType != StartTimerEventExpresionType.SingleRun
+			return expresionType != StartTimerEventExpresionType.Absolute
 				|| startTimeUtc >= DateTimeOffset.UtcNow;
 		}
 
