@@ -38,7 +38,7 @@ namespace Norlelia.UI.WebControls
 	[DesignModeProperty(Name = "ModifiedInSchemaUId", MetaPropertyName = ModifiedInSchemaUIdPropertyName, UsageType = DesignModeUsageType.ServerCode)]
 	[DesignModeProperty(Name = "Caption", MetaPropertyName = CaptionPropertyName, UsageType = DesignModeUsageType.ServerCode,
 		Editor = "xtype=localizabletextedit", FormatType = DesignModePropertyScriptFormatType.String, ValuesProvider = "LocalizableStringProvider",
-			Group = "Appearance", Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+			Group = "Appearance", Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.DefaultPositionForSchemaAction)]
 	[DesignModeProperty(Name = "CreatedInPackageId", MetaPropertyName = CreatedInPackageIdPropertyName, UsageType = DesignModeUsageType.ServerCode)]
 	[DesignModeClass(ResourceManager = "Norlelia.UI.WebControls", UsageType = DesignModeUsageType.ServerCode)]
 	[DesignModeGroup(Name = "General", Position = 1)]

@@ -15,7 +15,7 @@ namespace Norlelia.UI.WebControls
 	[DesignModeClass(ResourceManager="Norlelia.UI.WebControls")]
 	[DesignModeGroup(Name="General", Position=1, ResourceManager="Norlelia.Core")]
 	[DesignModeGroup(Name="Data", Position=2)]
-	[DesignModeProperty(Name="Caption", Position=2, Group="General", MetaPropertyName=CaptionPropertyName, Editor="xtype=localizabletextedit", ValuesProvider="LocalizableStringProvider", AllowEditInherited=false, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name="Caption", Position=2, Group="General", MetaPropertyName=CaptionPropertyName, Editor="xtype=localizabletextedit", ValuesProvider="LocalizableStringProvider", AllowEditInherited=false, ForeignPackageEditMode = ForeignPackageEditMode.ExcludeFromPackageAndPageEdit)]
 	[DesignModeProperty(Name="DataValueType", UsageType=DesignModeUsageType.ServerAndClient, Group="Data", Position=3, AllowEditInherited=false, ValuesProvider="PageSchemaParametersDataValueTypeManagerInstanceValuesProvider", MetaPropertyName=DataValueTypeUIdPropertyName, IsRequired=true)]
 	[DesignModeProperty(Name="IsRequired", AllowEditInherited=true, UsageType=DesignModeUsageType.ServerAndClient, Group="Data", Position=4, MetaPropertyName=IsRequiredPropertyName)]
 	[DesignModeProperty(Name="DefaultValue", AllowEditInherited=true, UsageType=DesignModeUsageType.ServerAndClient, Group="Data", Position=5, MetaPropertyName=DefaultValuePropertyName, DefValue="")]

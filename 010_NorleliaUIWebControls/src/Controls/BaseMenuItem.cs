@@ -24,7 +24,7 @@ namespace Norlelia.UI.WebControls.Controls
 	
 	[DesignModeProperty(Name = "Caption", Group = "Appearance", Position = 1, UsageType = DesignModeUsageType.Server,
 		OverrideResources = true, FormatType = DesignModePropertyScriptFormatType.StringLiteral, DefValue = "",
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.SaveToExternalPackage)]
 	
 	[DesignModeProperty(Name = "CaptionColor", Group = "Appearance", UsageType = DesignModeUsageType.Server,
 		MetaPropertyName = CaptionColorPropertyName, DefValue = "#024D9C",

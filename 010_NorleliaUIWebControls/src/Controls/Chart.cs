@@ -21,7 +21,7 @@ namespace Norlelia.UI.WebControls.Controls
     [DesignModeClass(DefProperty = "Name", UsageType = DesignModeUsageType.Server)]
     [DesignModeProperty(Name = "Name", UsageType = DesignModeUsageType.Design)]
     [DesignModeProperty(Name = "Caption", FormatType = DesignModePropertyScriptFormatType.String,
-        ForeignPackageEditMode = ForeignPackageEditMode.Edit,
+        ForeignPackageEditMode = ForeignPackageEditMode.JustNew,
         UsageType = DesignModeUsageType.Design)]
     [DesignModeProperty(Name = "Height", DefValue = "300", UsageType = DesignModeUsageType.Design)]
     [DesignModeProperty(Name = "Width", DefValue = "300", UsageType = DesignModeUsageType.Design)]

@@ -28,7 +28,7 @@ namespace Norlelia.UI.WebControls.Controls
 		Position = 2,
 		UsageType = DesignModeUsageType.Server,
 		FormatType = DesignModePropertyScriptFormatType.Common,
-		ForeignPackageEditMode = ForeignPackageEditMode.Read
+		ForeignPackageEditMode = ForeignPackageEditMode.NotEditable
 		)]
 	[DesignModeProperty(Name = "ColumnUId",
 		Position = 13,

@@ -18,7 +18,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// </summary>
 	[DesignModeProperty(Name = "Caption",
 		UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Read,
+		ForeignPackageEditMode = ForeignPackageEditMode.NotEditable,
 		Position = 2
 		)]
 	[DesignModeProperty(Name = "AjaxEvents",

@@ -22,7 +22,7 @@ namespace Norlelia.UI.WebControls.Controls
 	#region Class: ComboBoxEdit
 
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Enabled)]
 	[DesignModeProperty(Name = "Width", Position = 8, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "DataSource", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "HelpContextId", UsageType = DesignModeUsageType.Client)]

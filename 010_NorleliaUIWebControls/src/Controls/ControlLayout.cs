@@ -23,7 +23,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeProperty(Name
 		= "StartNewAlignGroup", UsageType = DesignModeUsageType.Advanced)]
 	[DesignModeProperty(Name = "Caption",
-		UsageType = DesignModeUsageType.ServerAndClient, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		UsageType = DesignModeUsageType.ServerAndClient, ForeignPackageEditMode = ForeignPackageEditMode.Enable)]
 	[DesignModeProperty(Name = "CaptionColor", Position = 3,
 		UsageType = DesignModeUsageType.ServerOnly)]
 	[DesignModeProperty(Name = "HelpContextId",

@@ -33,7 +33,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModePropertyAttribute(Name = "ID", UsageType = DesignModeUsageType.InDeveloping, MetaPropertyName = "CO1")]
 	[DesignModePropertyAttribute(Name = "UId", UsageType = DesignModeUsageType.InDeveloping, MetaPropertyName = "CO2")]
 	[DesignModePropertyAttribute(Name = "Caption", UsageType = DesignModeUsageType.InDeveloping,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit, MetaPropertyName = "CO3")]
+		ForeignPackageEditMode = ForeignPackageEditMode.Customization, MetaPropertyName = "CO3")]
 	[DesignModePropertyAttribute(Name = "Name", IsRequired = true, MetaPropertyName = "CO4",
 		UsageType = DesignModeUsageType.InDeveloping)]
 	[DesignModePropertyAttribute(Name = "HierarchicalColumnName", Position = 4,

@@ -69,7 +69,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// </summary>
 	[DesignModeProperty(Name = "Caption", MetaPropertyName = "CP4",
 		 ValuesProvider = "LocalizableStringProvider", Editor = "xtype=localizabletextedit",
-		 Group = "Appearance", ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		 Group = "Appearance", ForeignPackageEditMode = ForeignPackageEditMode.Merged)]
 	/// <summary>
 	/// Состояние конфигурации одноименного свойства: По умолчанию.
 	/// </summary>

@@ -32,7 +32,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeClass(DefProperty = "Caption", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Caption", Position = 2, UsageType = DesignModeUsageType.Server,
 		FormatType = DesignModePropertyScriptFormatType.CultureInfo,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.InCreation)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.ClientOnly, Position = 3)]
 	[DesignModeProperty(Name = "CaptionNumber", Position = 5, UsageType = DesignModeUsageType.ClientOnly)]
 	[DesignModeProperty(Name = "DataSource", Position = 14, UsageType = DesignModeUsageType.Server)]

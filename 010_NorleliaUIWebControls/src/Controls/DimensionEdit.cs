@@ -18,7 +18,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[InstanceOf(ClassName = "Norlelia.DimensionEdit")]
 	[DesignModeClass(DefProperty = "Caption", UsageType = DesignModeUsageType.ServerClient)]
 	[DesignModeProperty(Name = "Caption", Position = 2, FormatType = DesignModePropertyScriptFormatType.StringConstant,
-		UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.OwnerPackageOnly)]
 	[DesignModeProperty(Name = "CaptionPosition", Position = 6, UsageType = DesignModeUsageType.Server,
 		DefValue = CaptionPosition.Left)]
 	[DesignModeProperty(Name = "CaptionVerticalAlign", Position = 7, UsageType = DesignModeUsageType.ServerClient)]

@@ -40,7 +40,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		FormatType = DesignModePropertyScriptFormatType.SimpleString, Group = "Layout", DefValue = HorizontalAlign.Right,
 		MetaPropertyName = ValueAlignPropertyName)]
 	[DesignModeProperty(Name = "CaptionNumber", UsageType = DesignModeUsageType.Designer, Position = 5)]
-	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server, Position = 6, ForeignPackageEditMode = ForeignPackageEditMode.Read)]
+	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server, Position = 6, ForeignPackageEditMode = ForeignPackageEditMode.View)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "CaptionPosition", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "CaptionVerticalAlign", UsageType = DesignModeUsageType.Designer)]

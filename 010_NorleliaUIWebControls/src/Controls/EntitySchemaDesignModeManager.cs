@@ -873,11 +873,11 @@ namespace Norlelia.UI.WebControls.Controls
 				if (isForeignPackageItem) {
 					ForeignPackageEditMode editMode = columnsDescriptor.ForeignPackageEditMode;
 					eventArgs.CanRemoveItem =
-						(editMode & ForeignPackageEditMode.ItemsDelete) == ForeignPackageEditMode.ItemsDelete;
+						(editMode & ForeignPackageEditMode.AllowRemove) == ForeignPackageEditMode.AllowRemove;
 					eventArgs.CanAddItem =
-						(editMode & ForeignPackageEditMode.ItemsAdd) == ForeignPackageEditMode.ItemsAdd;
+						(editMode & ForeignPackageEditMode.AllowAdd) == ForeignPackageEditMode.AllowAdd;
 					eventArgs.CanMoveDownItem = eventArgs.CanMoveUpItem =
-						(editMode & ForeignPackageEditMode.ItemsMove) == ForeignPackageEditMode.ItemsMove;
+						(editMode & ForeignPackageEditMode.AllowMove) == ForeignPackageEditMode.AllowMove;
 				} else if (!column.IsInherited) {
 					upIndex = Schema.Columns.IndexOf(column);
 					downIndex = upIndex;

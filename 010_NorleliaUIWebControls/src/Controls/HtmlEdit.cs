@@ -70,7 +70,7 @@ namespace Norlelia.UI.WebControls.Controls
      FormatType = DesignModePropertyScriptFormatType.Boolean, MetaPropertyName = "GD7", DefValue = true,
      Position = 11)]
     [DesignModeProperty(Name = "Caption", Position = 2, 
-        UsageType = DesignModeUsageType.Visible, ForeignPackageEditMode = ForeignPackageEditMode.Read)]
+        UsageType = DesignModeUsageType.Visible, ForeignPackageEditMode = ForeignPackageEditMode.Show)]
     [DesignModeProperty(Name = "SpellTextButtonVisible", UsageType = DesignModeUsageType.Visible, Group = "Appearance",
      FormatType = DesignModePropertyScriptFormatType.Boolean, MetaPropertyName = "GD14", DefValue = false,
      Position = 12)]

@@ -22,7 +22,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	[PageDesigner(typeof(PageSchemaBlankControlDesigner))]
 	[InstanceOf(ClassName = "Norlelia.HtmlPageContainer")]
 	[DesignModeClass(DefProperty = "Name", UsageType = DesignModeUsageType.ClientLoad)]
-	[DesignModeProperty(Name = "Caption", Group = "Appearance", Position = 2, UsageType = DesignModeUsageType.ServerAndClient, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name = "Caption", Group = "Appearance", Position = 2, UsageType = DesignModeUsageType.ServerAndClient, ForeignPackageEditMode = ForeignPackageEditMode.All)]
 	[DesignModeProperty(Name = "Height", Position = 3, UsageType = DesignModeUsageType.Server, Group = "Layout", DefValue = "50")]
 	[DesignModeProperty(Name = "Width", Position = 2, UsageType = DesignModeUsageType.Server, Group = "Layout", DefValue = "400")]
 	[DesignModeProperty(Name = "Margins", UsageType = DesignModeUsageType.ServerAndClient)]

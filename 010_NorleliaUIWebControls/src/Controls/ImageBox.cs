@@ -29,7 +29,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	[ContainerStyle("display:inline;")]
 	[DesignModeProperty(Name = "HelpContextId", UsageType = DesignModeUsageType.Hidden)]
 	[DesignModeProperty(Name = "Caption", Group = "Appearance", Position = 2, UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Enabled)]
 	[DesignModeProperty(Name = "CaptionColor", Group = "Appearance", Position = 3, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "CaptionNumber", Group = "Appearance", Position = 4, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Image", Group = "Appearance", Position = 7, UsageType = DesignModeUsageType.ClientServer, Editor = "xtype=controlimageedit;dataProvider=controlimagedataprovider",

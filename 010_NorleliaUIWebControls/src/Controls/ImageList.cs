@@ -17,7 +17,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[InstanceOf(ClassName = "Norlelia.ImageListItem")]
 	[PageDesigner(typeof(ImageListItemControlDesigner))]
 	[DesignModeClass(DefProperty = "Caption", ResourceManager = "Norlelia.UI.WebControls", UsageType = DesignModeUsageType.Basic)]
-	[DesignModeProperty(Name = "Caption", Group = "General", Position = 2, UsageType = DesignModeUsageType.Advanced, ValuesProvider = "LocalizableStringProvider", Editor = "xtype=localizabletextedit", ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name = "Caption", Group = "General", Position = 2, UsageType = DesignModeUsageType.Advanced, ValuesProvider = "LocalizableStringProvider", Editor = "xtype=localizabletextedit", ForeignPackageEditMode = ForeignPackageEditMode.Editable)]
 	[DesignModeGroup(Name = "General", Position = 1)]
 	[DesignModeGroup(Name = "Appearance", Position = 2)]
 	[DesignModeProperty(Name = "Image", Group = "General", Position = 3, UsageType = DesignModeUsageType.Advanced, Editor = "xtype=fileuploadedit")]
@@ -603,7 +603,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 	[DesignModeProperty(Name = "Items", InnerProperty = true, UsageType = DesignModeUsageType.Basic)]
 	[DefaultProperty("Items")]
-	[DesignModeProperty(Name = "Caption", Group = "Appearance", Position = 1, UsageType = DesignModeUsageType.Basic, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name = "Caption", Group = "Appearance", Position = 1, UsageType = DesignModeUsageType.Basic, ForeignPackageEditMode = ForeignPackageEditMode.Editable)]
 	[DesignModeClass(UsageType = DesignModeUsageType.Hidden, DefCaptionPrefix = "")]
 	[PageDesigner(typeof(ImageListControlDesigner))]
 	[InstanceOf(ClassName = "Norlelia.ImageList")]

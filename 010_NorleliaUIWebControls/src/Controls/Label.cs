@@ -148,7 +148,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeClass(UsageType = DesignModeUsageType.None)]
 	[DesignModeProperty(
 		Name = "Caption",
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit,
+		ForeignPackageEditMode = ForeignPackageEditMode.Text,
 		UsageType = DesignModeUsageType.None)
 	]
 	[DesignModeProperty(Name = "Width", Position = 6, UsageType = DesignModeUsageType.None)]

@@ -26,7 +26,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	/// </summary>
 	[DesignModeClass(UsageType = DesignModeUsageType.Run),
 	DesignModeProperty(Name = "Caption", FormatType = DesignModePropertyScriptFormatType.Text, UsageType = DesignModeUsageType.Run,
-		Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Edit),
+		Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.AllowDatabaseEditOnly),
 	DesignModeProperty(Name = "CaptionNumber", Position = 4, UsageType = DesignModeUsageType.Design),
 	DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Design, Position = 3),
 	DesignModeProperty(Name = "EmptyText", Position = 5, UsageType = DesignModeUsageType.Design),

@@ -25,7 +25,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[PersistChildren(false)]
 	[SupportsEventValidation]
 	[DesignModeProperty(Name = "Name", Position = 1, UsageType = DesignModeUsageType.Server)]
-	[DesignModeProperty(Name = "Caption", Position = 2, UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name = "Caption", Position = 2, UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.LocalizableInOriginPackageOnly)]
 	[DesignModeProperty(Name = "Height", Position = 7, DefValue = "100", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Width", Position = 8, DefValue = "300", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "AjaxEvents", UsageType = DesignModeUsageType.Client, MetaPropertyName = AjaxEventsPropertyName)]

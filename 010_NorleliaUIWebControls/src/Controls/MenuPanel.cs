@@ -34,7 +34,7 @@ namespace Norlelia.UI.WebControls.Controls
 		Group = "Appearance",
 		Position = 2,
 		UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Any)]
 	[DesignModeProperty(
 		Name = nameof(Height),
 		UsageType = DesignModeUsageType.Client,

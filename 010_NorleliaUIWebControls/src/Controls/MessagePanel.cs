@@ -263,7 +263,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeClass(DefProperty = "Name", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "AlignedByCaption", UsageType = DesignModeUsageType.Design)]
 	[DesignModeProperty(Name = "Caption", Position = 2, UsageType = DesignModeUsageType.Design,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.ChildPackage)]
 	[DesignModeProperty(Name = "CaptionVerticalAlign", UsageType = DesignModeUsageType.Design)]
 	[DesignModeProperty(Name = "CaptionNumber", UsageType = DesignModeUsageType.Design)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Design)]

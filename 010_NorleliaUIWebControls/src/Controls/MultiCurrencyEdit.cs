@@ -11,6 +11,7 @@ namespace Norlelia.UI.WebControls.Controls
     using Norlelia.Core;
     using Norlelia.Common;
     using Norlelia.Common.Json;
+    using Norlelia.Services;
     using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Configuration;
@@ -30,7 +31,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeProperty(Name = "CurrentCurrency", Position = 15, UsageType = DesignModeUsageType.NoReadWrite)]
 	[DesignModeProperty(Name = "AjaxEvents", UsageType = DesignModeUsageType.NoReadWrite, MetaPropertyName = AjaxEventsPropertyName)]
 	[DesignModeClass(DefProperty = "Caption", UsageType = DesignModeUsageType.ReadOnly)]
-	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.ReadOnlyData, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.ReadOnlyData, ForeignPackageEditMode = ForeignPackageEditMode.InOwnerPackage)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.ReadOnly, Position = 3)]
 	[DesignModeProperty(Name = "CaptionNumber", Position = 4, UsageType = DesignModeUsageType.ReadOnly)]
 	[DesignModeProperty(Name = "AlignedByCaption", Position = 8, UsageType = DesignModeUsageType.ReadOnly)]

@@ -33,7 +33,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	[DesignModeProperty(Name="MultiLevelMode", Position=2, UsageType=DesignModeUsageType.Client, MetaPropertyName="DY8", FormatType=DesignModePropertyScriptFormatType.Function)]
 	[DesignModeProperty(Name="ActiveTabId", Group="Appearance", Position=5, MetaPropertyName="DY3", UsageType=DesignModeUsageType.Server, FormatType=DesignModePropertyScriptFormatType.Function)]
 	[DesignModeProperty(Name="AjaxEvents", UsageType=DesignModeUsageType.Client, MetaPropertyName="DY4")]	
-	[DesignModeProperty(Name="Caption", Position=1, UsageType=DesignModeUsageType.Client, ForeignPackageEditMode=ForeignPackageEditMode.Edit)] 	
+	[DesignModeProperty(Name="Caption", Position=1, UsageType=DesignModeUsageType.Client, ForeignPackageEditMode=ForeignPackageEditMode.LocalizableResourceString)] 	
 	[DefaultProperty("TabHeaders")]
 	[DesignModeClass(DefProperty="Name", UsageType=DesignModeUsageType.SchemaCatalog)]
 	[DesignModeProperty(Name="HelpContextId", UsageType=DesignModeUsageType.SchemaCatalog)]

@@ -17,7 +17,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeProperty(Name = "Margins", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "AutoScroll", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Basic,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.SelfSchema)]
 	[DesignModeProperty(Name = "Direction", UsageType = DesignModeUsageType.Basic)]
 	[DesignModeProperty(Name = "Edges", UsageType = DesignModeUsageType.Advanced, Group = "Appearance")]
 	[DesignModeProperty(Name = "HasSplitter", UsageType = DesignModeUsageType.Basic)]

@@ -197,7 +197,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeProperty(Name = "Required", UsageType = DesignModeUsageType.Designer)]
 	[DesignModeProperty(Name = "DataValueTypeUId", UsageType = DesignModeUsageType.Both, Group = "Data", ValuesProvider = "DataValueTypeProvider", IsRequired = true, Position = 3, MetaPropertyName = DataValueTypeUIdPropertyName)]
 	[DesignModeGroup(Name = "Documentation", Position = 6)]
-	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Both, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Both, ForeignPackageEditMode = ForeignPackageEditMode.MetaDataEdit)]
 	[DesignModeProperty(Name = "Width", Position = 8, UsageType = DesignModeUsageType.Both)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Designer)]
 	[DesignModeProperty(Name = "CaptionNumber", Position = 4, UsageType = DesignModeUsageType.Designer)]

@@ -400,7 +400,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 	[PageDesigner(typeof(PageSchemaBlankControlDesigner))]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Designer,
-		ForeignPackageEditMode = ForeignPackageEditMode.Read)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Disabled)]
 	[DesignModeProperty(Name = "CaptionVerticalAlign", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "AlignedByCaption", UsageType = DesignModeUsageType.Server)]
@@ -576,7 +576,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// </summary>
 	[DesignModeClass(DefProperty = "Name", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Read)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Disabled)]
 	[InstanceOf(ClassName = "Norlelia.ReportPreview")]
 	[DesignModeProperty(Name = "AjaxEvents", UsageType = DesignModeUsageType.Server, MetaPropertyName = AjaxEventsPropertyName)]
 	[DesignModeProperty(Name = "Source", UsageType = DesignModeUsageType.Server)]

@@ -31,7 +31,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 	[DesignModeProperty(Name = "TaskTextColumnName", UsageType = DesignModeUsageType.Data, DefValue = "", Group = "Data", Position = 2, MetaPropertyName = TaskTextColumnNamePropertyName, IsRequired = true)]
 
-	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Code, ForeignPackageEditMode = ForeignPackageEditMode.ItemsAdd)]
+	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Code, ForeignPackageEditMode = ForeignPackageEditMode.Add)]
 	[DesignModeClass(DefProperty = "Name", UsageType = DesignModeUsageType.Code)]
 	[DesignModeProperty(Name = "AjaxEvents", UsageType = DesignModeUsageType.Code, MetaPropertyName = AjaxEventsPropertyName)]
 	[DesignModeProperty(Name = "Source", UsageType = DesignModeUsageType.Code)]

@@ -828,8 +828,8 @@ namespace Norlelia.UI.WebControls.Controls
 				// mode has the AllowEdit flag set; a mode combining other flags without AllowEdit
 				// yields read-only.
 				if (isMetaItemCreatedInForeignPackage) {
-					allowEdit = (propertyDescriptor.ForeignPackageEditMode & ForeignPackageEditMode.Edit)
-						== ForeignPackageEditMode.Edit;
+					allowEdit = (propertyDescriptor.ForeignPackageEditMode & ForeignPackageEditMode.AllowEdit)
+						== ForeignPackageEditMode.AllowEdit;
 				}
 				// Items inherited from a parent schema add a second restriction on top of the
 				// package rule, so both must permit editing. An empty CreatedInSchemaUId counts as
@@ -887,8 +887,8 @@ namespace Norlelia.UI.WebControls.Controls
 
 		public bool GetCanMoveItem(ForeignPackageEditMode foreignPackageEditMode)
 		{
-			return !IsSchemaCreatedInForeignPackage || ((foreignPackageEditMode & ForeignPackageEditMode.ItemsAdd)
-				== ForeignPackageEditMode.ItemsAdd);
+			return !IsSchemaCreatedInForeignPackage || ((foreignPackageEditMode & ForeignPackageEditMode.AllowAddChild)
+				== ForeignPackageEditMode.AllowAddChild);
 		}
 
 		#endregion

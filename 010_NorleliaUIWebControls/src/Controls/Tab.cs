@@ -27,7 +27,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[InstanceOf(ClassName = "Norlelia.Tab")]
 	[DesignModeClass(UsageType = DesignModeUsageType.ServerClientSchemaCode)]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.ServerClientSchemaCode,
-		Group = "Appearance", DefValue = "", ForeignPackageEditMode = ForeignPackageEditMode.Read)]
+		Group = "Appearance", DefValue = "", ForeignPackageEditMode = ForeignPackageEditMode.ReadOnly)]
 	[DesignModeProperty(Name = "Image", UsageType = DesignModeUsageType.ServerClientSchemaCode, Editor = "xtype=controlimageedit;dataProvider=controlimagedataprovider",
 		ValuesProvider = "ControlImageProvider", Position = 5, Group = "Appearance",
 		FormatType = DesignModePropertyScriptFormatType.ServerScriptCode, ClientScriptFormat = "{0}.setImage({1});")]

@@ -20,7 +20,7 @@ namespace Norlelia.UI.WebControls.Controls
 		Position = 1,
 		UsageType = Norlelia.Core.DesignModeUsageType.Normal,
 		FormatType = Norlelia.Core.DesignModePropertyScriptFormatType.String,
-		ForeignPackageEditMode = Core.ForeignPackageEditMode.Read)]
+		ForeignPackageEditMode = Core.ForeignPackageEditMode.Inactive)]
 	[Norlelia.Core.DesignModeProperty(Name = "HelpContextId", UsageType = Core.DesignModeUsageType.ForRuntime)]
 
 	[Norlelia.Core.DesignModeClass(UsageType = Core.DesignModeUsageType.Advanced)]

@@ -22,7 +22,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeGroup(Name = "Behaviour", Position = 5)]
 	[DesignModeGroup(Name = "Documentation", Position = 6)]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server,
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+		ForeignPackageEditMode = ForeignPackageEditMode.Localizable)]
 	[DesignModeProperty(Name = "CaptionColor", UsageType = DesignModeUsageType.Client)]
 	[DesignModeProperty(Name = "CaptionPosition", UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "CaptionVerticalAlign", UsageType = DesignModeUsageType.Client)]

@@ -237,7 +237,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[PageDesigner(typeof(ToolButtonControlPageDesigner))]
 	[DesignModeProperty(
 		Name = "Caption",
-		ForeignPackageEditMode = ForeignPackageEditMode.Edit,
+		ForeignPackageEditMode = ForeignPackageEditMode.Text,
 		UsageType = DesignModeUsageType.All)
 	]
 	public class ToolButton : ToolButtonBase

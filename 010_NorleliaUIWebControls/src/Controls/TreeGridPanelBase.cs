@@ -27,7 +27,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[PageDesigner(typeof(TreeGridToolsPageDesigner))]
 	[DesignModeProperty(Name = "Width", DefValue = "400")]
 	[DesignModeProperty(Name = "Height", DefValue = "200")]
-	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.Read)]
+	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.OnlyValues)]
 	[DesignModeProperty(Name = "FooterVisible", Position = 3, Group = "Appearance", ClientScriptFormat = "{0}.showFooter({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]
 	[DesignModeProperty(Name = "QuickFilterVisible", MetaPropertyName = "AX1", Position = 7, Group = "Appearance", ClientScriptFormat = "{0}.showQuickFilter({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]
 	[DesignModeProperty(Name = "ToolbarVisible", Position = 6, Group = "Appearance", ClientScriptFormat = "{0}.showToolbar({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]

@@ -24,7 +24,7 @@ namespace Norlelia.UI.WebControls.Controls {
 	[PageDesigner(typeof(PageSchemaBlankControlDesigner))]
 	[DesignModeClass(DefProperty = "Caption", UsageType = DesignModeUsageType.Client)]
 	[DesignModeProperty(Name = "Caption", FormatType = DesignModePropertyScriptFormatType.String,
-			UsageType = DesignModeUsageType.Server, Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Edit)]
+			UsageType = DesignModeUsageType.Server, Position = 2, ForeignPackageEditMode = ForeignPackageEditMode.Modify)]
 	[DesignModeProperty(Name = "DataSource", Position = 11, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "ColumnUId", Position = 12, UsageType = DesignModeUsageType.Server)]
 	[DesignModeProperty(Name = "Required", Position = 16, UsageType = DesignModeUsageType.Script)]
