@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Norlelia.Core.Configuration;
+using Norlelia.Core.Entities.Events;
 namespace Norlelia.Core
 {
 	/// <summary>

@@ -14,7 +14,6 @@ namespace Norlelia.Nui.ServiceModel
 	using Norlelia.Nui.ServiceModel.DataContract;
 	using Norlelia.Nui.ServiceModel.Extensions;
 	using DataValueType = Norlelia.Nui.ServiceModel.DataContract.DataValueType;
-	using EntitySchema = Norlelia.Core.Entities.EntitySchema;
 
 	public class BaseSysSettingsService
 	{

@@ -5,6 +5,7 @@ using Norlelia.Common;
 using Norlelia.Common.Json;
 using File = System.IO.File;
 using Norlelia.Core.Factories;
+using Norlelia.Common.Resources;
 namespace Norlelia.Core.Packages
 {
 	internal interface IAppInstaller

@@ -13,7 +13,6 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using Norlelia.Nui.ServiceModel.Extensions;
 	using ContractEmbeddedProcessSchema = Norlelia.Nui.ServiceModel.DataContract.ContractEmbeddedProcessSchema;
 	using EmbeddedProcessSchemaGenerator = Norlelia.Core.Process.EmbeddedProcessSchemaGenerator;
-	using EntitySchema = Norlelia.Core.Entities.EntitySchema;
 
 	/// <summary>
 	/// Provides methods for working with embedded process schema.

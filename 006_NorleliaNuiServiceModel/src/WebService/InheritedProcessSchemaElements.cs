@@ -8,7 +8,6 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Process;
 	using Norlelia.Nui.ServiceModel.DataContract;
-	using DataValueType = Norlelia.Core.DataValueType;
 
 	/// <summary>
 	/// Holds the inherited or overridden items of an embedded process schema while they are set
