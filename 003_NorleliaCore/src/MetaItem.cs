@@ -247,16 +247,12 @@ namespace Norlelia.Core
 		/// </summary>
 		public virtual void ReadMetaData(DataReader reader) {
 			_isSerializedFromMetaData = true;
-			// A reader of readable (designer) metadata maps the names by this item's class while it reads.
-			var designDataReader = reader as Process.ProcessSchemaDesignDataReader;
-			designDataReader?.BeginItem(this);
 			// Consumes entries until the reader reports an empty or null current name, which ends
 			// this item's block.
 			while (!string.IsNullOrEmpty(reader.CurrentName)) {
 				ApplyMetaDataValue(reader);
 				reader.Read();
 			}
-			designDataReader?.EndItem();
 			CompleteApplyingMetaDataValues();
 		}
 		

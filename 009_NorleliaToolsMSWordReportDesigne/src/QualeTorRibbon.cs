@@ -107,6 +107,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 			var tempPath = FileUtilities.GetUniqueFileName(Path.GetTempPath(), sysModuleReport.Caption, ".docx");
 
 			try {
+				// The default media stream: Mono's data service client takes no stream name ("File").
 				using (var response = сonnection.GetReadStream(sysModuleReport, new DataServiceRequestArgs())) {
 					using (var stream = File.Create(tempPath.ToString())) {
 						response.Stream.CopyTo(stream);

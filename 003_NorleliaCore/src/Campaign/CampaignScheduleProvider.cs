@@ -74,7 +74,7 @@ namespace Norlelia.Core.Campaign
 
 		/// <summary>
 		/// Takes the earliest fire time over all transition elements, and also the default period
-		/// when some sequence has no outgoing flow. With no transitions and no such sequence it
+		/// when some start event has no outgoing flow. With no transitions and no such start event it
 		/// returns DateTime.MaxValue.
 		/// </summary>
 		internal DateTime GetNextJobUtcFireTime(CampaignSchema schema, DateTime? previousFireTime) {

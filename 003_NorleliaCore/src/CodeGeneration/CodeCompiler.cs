@@ -71,6 +71,7 @@ namespace Norlelia.Core.CodeGeneration
 			Collection<string> sourceFiles, CodeCompilerReferenceCollection references, string assemblyPath, int warningLevel) {
 			// Warnings 0108 and 0114 (member hiding without "new" or "override") fail the build;
 			// other warnings do not.
+			// Mono's provider (Microsoft.CSharp): the Roslyn CodeDom provider starts bin\roslyn\csc.exe as a Windows program.
 			var codeProvider = new CSharpCodeProvider();
 			//Treat only selected compiler warnings as errors.
 			//Warning numbers https://msdn.microsoft.com/en-us/library/8c7akyht.aspx

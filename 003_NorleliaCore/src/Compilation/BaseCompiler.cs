@@ -545,6 +545,7 @@ namespace Norlelia.Core.Compilation {
 		#region Methods: Public
 
 		public CompilerResults CompileAssemblyFromFile(CompilerParameters parameters, params string[] fileNames) {
+			// Mono's provider: the Roslyn CodeDom provider starts bin\roslyn\csc.exe as a Windows program.
 			var csharpCodeProvider = new Microsoft.CSharp.CSharpCodeProvider();
 			return csharpCodeProvider.CompileAssemblyFromFile(parameters, fileNames);
 		}

@@ -2015,7 +2015,7 @@ namespace Norlelia.Core.DB
 		/// <returns>Объект администрируемый записями.</returns>
 		public EntitySchema GetAdministratedByRecordsSchema(EntitySchema sourceSchema) {
 			// Walks up through every DB inheritance link until it reaches a schema with
-			// inheritance None. That root is where record rights live.
+			// inheritance IndependentTable. That root is where record rights live.
 			return sourceSchema.DBInheritanceType != EntitySchemaDBInheritanceType.IndependentTable
 				? GetAdministratedByRecordsSchema(sourceSchema.ParentSchema) : sourceSchema;
 		}

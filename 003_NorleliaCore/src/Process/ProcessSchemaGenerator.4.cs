@@ -299,7 +299,7 @@ namespace Norlelia.Core.Process
 			body[body.Count - 1] += ",";
 			body.Add($"\tDataValueType = DataValueTypeManager.GetInstanceByName(" +
 				$"\"{parameter.DataValueType.Name}\"),");
-			// A user-input source value is left out of the initializer and keeps whatever the
+			// A source value of None is left out of the initializer and keeps whatever the
 			// constructor sets. Every other source is written out in full.
 			if (parameter.SourceValue.Source != ProcessSchemaParameterValueSource.None) {
 				body.Add("\tSourceValue = " + GeneratorUtilities.GenerateValue(parameter.SourceValue, null,
