@@ -46,6 +46,8 @@ namespace Norlelia.WebApp
 			CoreApiContainer.Bind<UserConnection>().ToMethod(context =>
 				HttpContext.Current?.Session?["UserConnection"] as UserConnection ?? appConnection.SystemUserConnection);
 			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
+			Norlelia.Core.Factories.ClassFactory.ReBind<Norlelia.Core.Process.IProcessDataContractFilterConverter,
+				Norlelia.Nui.ServiceModel.DataContract.ProcessDataContractFilterConverter>();
 			CoreApiContainer.Load(new CoreModule());
 		}
 

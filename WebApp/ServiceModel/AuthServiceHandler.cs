@@ -3,6 +3,7 @@ namespace Norlelia.WebApp.ServiceModel
 	using System;
 	using System.IO;
 	using System.Web;
+	using System.Web.Security;
 	using System.Web.SessionState;
 	using Newtonsoft.Json;
 	using Norlelia.Core;
@@ -28,15 +29,28 @@ namespace Norlelia.WebApp.ServiceModel
 
 		/// <summary>
 		/// Answers a login as the clients read it: a refused one with 401 and the response as body; a granted one
-		/// with the workspace path in Location and the user's culture in X-Norlelia-UserCulture.
+		/// with the workspace path in Location, the user's culture in X-Norlelia-UserCulture and the forms ticket
+		/// (user data: <see cref="AuthData"/>, which CultureUtilities reads back) that lets the user past the
+		/// services' sign-in (Web.config).
 		/// </summary>
 		private static LoginResponse AnswerLogin(HttpContext context, LoginResponse response) {
 			if (response.Code != (int)LoginResponseCode.Success) {
 				context.Response.StatusCode = 401;
+				// The refusal itself, not the forms sign-in redirect that a 401 gets otherwise.
+				context.Response.SuppressFormsAuthenticationRedirect = true;
 			} else {
 				var userConnection = (UserConnection)context.Session["UserConnection"];
 				context.Response.AddHeader("Location", "/0");
 				context.Response.AddHeader("X-Norlelia-UserCulture", userConnection.CurrentUser.Culture.Name);
+				var authData = new AuthData {
+					UserName = userConnection.CurrentUser.Name,
+					WorkspaceName = userConnection.Workspace.Name,
+					UserCulture = userConnection.CurrentUser.Culture
+				};
+				var ticket = new FormsAuthenticationTicket(1, authData.UserName, DateTime.Now,
+					DateTime.Now.AddMinutes(context.Session.Timeout), false, authData.ToString());
+				context.Response.Cookies.Add(new HttpCookie(FormsAuthentication.FormsCookieName,
+					FormsAuthentication.Encrypt(ticket)));
 			}
 			return response;
 		}

@@ -230,6 +230,17 @@ namespace Norlelia.Core.Process
 		/// </summary>
 		public virtual ProcessParameterValueProvider ParameterValueProvider { get; set; }
 
+		/// <summary>
+		/// Gives the values that the formulas and filters of the process read: its parameters and the columns of the
+		/// records that they name.
+		/// </summary>
+		public ProcessParameterValueProvider ValueProvider {
+			get {
+				InitMemoryParameterStore();
+				return ParameterValueProvider;
+			}
+		}
+
 		#endregion
 
 		#region Events: Public

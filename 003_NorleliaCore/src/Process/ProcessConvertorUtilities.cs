@@ -13,6 +13,11 @@ namespace Norlelia.Core.Process
 		/// Datacontract class "FilterGroup" format.
 		/// </summary>
 		public const string DataContractFilterGroupClassName = "\"className\":\"Norlelia.FilterGroup\"";
+
+		/// <summary>
+		/// Start of a saved filter that stands for "the activity is in a final status".
+		/// </summary>
+		public const string FinalActivityStatusFilterMarker = "FinalActivityStatusFilter";
 		#endregion
 		
 		#region Methods : Public

@@ -234,6 +234,24 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Returns the value of the column at <paramref name="columnMetaPath"/> of the record of the schema
+		/// <paramref name="entitySchemaUId"/> whose identifier the parameter at <paramref name="recordIdMapPath"/>
+		/// holds; null when the parameter holds no identifier or no such record exists.
+		/// </summary>
+		public object GetEntityColumnValue(Guid entitySchemaUId, string recordIdMapPath, string columnMetaPath) {
+			object recordId = GetParameterValue(FlowSchemaGeneratorUtilities.CreateProcessParameterMapInfo(
+				recordIdMapPath), false);
+			if (recordId == null) {
+				return null;
+			}
+			EntitySchema entitySchema = _userConnection.EntitySchemaManager.GetInstanceByUId(entitySchemaUId);
+			var query = new EntitySchemaQuery(entitySchema);
+			string columnName = query.AddColumn(entitySchema.GetSchemaColumnPathByMetaPath(columnMetaPath)).Name;
+			Entity entity = query.GetEntity(_userConnection, recordId);
+			return entity?.GetColumnValue(columnName);
+		}
+
+		/// <summary>
 		/// Creates an entity of the schema with the given identifier.
 		/// </summary>
 		public object CreateEntity(Guid entitySchemaUId) {

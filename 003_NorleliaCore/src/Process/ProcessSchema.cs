@@ -646,6 +646,22 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
+		/// Brings the parameter values to the current format (<see cref="ActualizeFormatData()"/>) and, when
+		/// <paramref name="convertLocalizableStringToParameter"/> is set, moves each localizable string of the schema
+		/// into a parameter of the localizable string type.
+		/// </summary>
+		public void ActualizeFormatData(bool convertLocalizableStringToParameter) {
+			ActualizeFormatData();
+			if (!convertLocalizableStringToParameter) {
+				return;
+			}
+			foreach (SchemaLocalizableString localizableString in LocalizableStrings.ToList()) {
+				Parameters.Add(new ProcessSchemaParameter(localizableString));
+				LocalizableStrings.Remove(localizableString);
+			}
+		}
+
+		/// <summary>
 		/// Creates an instance of the compiled class of the process from the workspace assembly.
 		/// </summary>
 		public virtual Process CreateProcess(UserConnection userConnection) {

@@ -4,10 +4,12 @@ namespace Norlelia.Core.Process
 
 	using System;
 	using System.Collections.Generic;
+	using System.Data;
 	using System.Linq;
 	using System.Reflection;
 	using Norlelia.Common;
 	using Norlelia.Core.CodeGeneration;
+	using Norlelia.Core.DB;
 
 	#endregion
 
@@ -277,6 +279,52 @@ namespace Norlelia.Core.Process
 			}
 			processSchema.IsActiveVersion = true;
 			ProcessVersionChanged?.Invoke(this, new ProcessSchemaEventArgs(processSchema));
+		}
+
+		/// <summary>
+		/// Returns the number of logged elements of the process whose log is <paramref name="sysProcessLogId"/>
+		/// (the rows of SysProcessElementLog whose SysProcessId is that log), by the UId of the element's schema.
+		/// </summary>
+		public Dictionary<Guid, int> GetProcessStatisticInfo(Guid sysProcessLogId, UserConnection userConnection) {
+			var select = (Select)new Select(userConnection)
+				.Column("SchemaElementUId")
+				.Column(Func.Count("Id")).As("ElementCount")
+				.From("SysProcessElementLog")
+				.Where("SysProcessId").IsEqual(Column.Parameter(sysProcessLogId))
+				.GroupBy("SchemaElementUId");
+			var statisticInfo = new Dictionary<Guid, int>();
+			using (DBExecutor dbExecutor = userConnection.EnsureDBConnection()) {
+				using (IDataReader reader = select.ExecuteReader(dbExecutor)) {
+					while (reader.Read()) {
+						statisticInfo[reader.GetColumnValue<Guid>("SchemaElementUId")] =
+							reader.GetColumnValue<int>("ElementCount");
+					}
+				}
+			}
+			return statisticInfo;
+		}
+
+		/// <summary>
+		/// Brings a schema that was not drawn in the SVG designer to the form that its sequence flows are written in:
+		/// the flows drawn as curves become auto polylines.
+		/// </summary>
+		public void ConvertProcessSchema(ProcessSchema processSchema) {
+			foreach (ProcessSchemaSequenceFlow flow in processSchema.FlowElements.OfType<ProcessSchemaSequenceFlow>()) {
+				if (flow.VisualType == ProcessSchemaSequenceFlowVisualType.Curve) {
+					flow.VisualType = ProcessSchemaSequenceFlowVisualType.AutoPolyline;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Makes the manually drawn polyline flows of the schema auto polylines that keep their bend points.
+		/// </summary>
+		public void ConvertPolylinePointPositions(ProcessSchema processSchema) {
+			foreach (ProcessSchemaSequenceFlow flow in processSchema.FlowElements.OfType<ProcessSchemaSequenceFlow>()) {
+				if (flow.VisualType == ProcessSchemaSequenceFlowVisualType.Polyline) {
+					flow.VisualType = ProcessSchemaSequenceFlowVisualType.AutoPolyline;
+				}
+			}
 		}
 
 		public override SchemaCodeGenerator<ProcessSchema> GetGenerator(UserConnection userConnection) {

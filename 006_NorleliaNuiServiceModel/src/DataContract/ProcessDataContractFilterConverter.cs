@@ -10,7 +10,6 @@ namespace Norlelia.Nui.ServiceModel.DataContract
     using Norlelia.Core.DcmProcess;
     using Norlelia.Core.Entities;
     using Norlelia.Core.Process;
-    using Norlelia.Core.Process.Entities;
     using Norlelia.Nui.ServiceModel.Extensions;
 
     /// <summary>

@@ -14,7 +14,6 @@ namespace Norlelia.Nui.ServiceModel.DataContract {
 	using Norlelia.Core.DcmProcess;
 	using Norlelia.Core.Entities;
 	using Norlelia.Core.Process;
-	using Norlelia.Core.Process.Entities;
 	using Norlelia.Nui.ServiceModel;
 	using Norlelia.Nui.ServiceModel.Extensions;
 

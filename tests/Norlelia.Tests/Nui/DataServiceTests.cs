@@ -26,11 +26,11 @@ namespace Norlelia.Tests.Nui
 			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
 		}
 
-		private static BaseExpression SchemaColumn(string path) {
+		internal static BaseExpression SchemaColumn(string path) {
 			return new BaseExpression { ExpressionType = EntitySchemaQueryExpressionType.SchemaColumn, ColumnPath = path };
 		}
 
-		private static SelectQuery CreateNameQuery(string rootSchemaName, Filter filter) {
+		internal static SelectQuery CreateNameQuery(string rootSchemaName, Filter filter) {
 			return new SelectQuery {
 				RootSchemaName = rootSchemaName,
 				Columns = new SelectQueryColumns {
@@ -52,7 +52,7 @@ namespace Norlelia.Tests.Nui
 		/// two contacts whose names start with a new tag (A created now, B three days ago), runs the action with the tag,
 		/// then removes them.
 		/// </summary>
-		private static void WithContacts(Action<string> action) {
+		internal static void WithContacts(Action<string> action) {
 			NuiApp.SetCurrentRequest();
 			UserConnection userConnection = NuiApp.UserConnection;
 			string tag = "UsrNuiData" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -150,6 +150,8 @@ namespace Norlelia.Tests.Nui
 		}
 
 		public override Uri Url => _url;
+		public override string Path => _url.AbsolutePath;
+		public override string HttpMethod => "POST";
 		public override Stream InputStream => _body;
 		public override NameValueCollection Headers => _headers;
 		public override NameValueCollection QueryString => _query;
