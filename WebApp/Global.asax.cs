@@ -16,17 +16,41 @@ namespace Norlelia.WebApp
 	public class Global : HttpApplication
 	{
 
+		#region Fields: Private
+
+		private static bool _isDependenciesInitialized;
+
+		#endregion
+
 		#region Methods: Protected
 
 		protected void Application_Start(object sender, EventArgs e) {
 			Configuration configuration = WebConfigurationManager.OpenWebConfiguration("~");
 			var sectionGroup = (AppConfigurationSectionGroup)configuration.GetSectionGroup("norlelia");
 			sectionGroup.RootConfiguration = configuration;
+			Application["AppConnection"] = Start(sectionGroup);
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		/// <summary>
+		/// Creates the application connection from the section group (its RootConfiguration set), reads its workspace
+		/// and binds the program's dependencies. The bindings are made once a process: a later start (the tests make
+		/// one on purpose) keeps those of the first.
+		/// </summary>
+		public static AppConnection Start(AppConfigurationSectionGroup sectionGroup) {
 			var appConnection = new AppConnection();
 			appConnection.Initialize(sectionGroup);
 			appConnection.InitializeWorkspace(ConfigurationManager.AppSettings["DefaultWorkspaceName"] ?? "Default",
-				() => InitializeDependencies(appConnection));
-			Application["AppConnection"] = appConnection;
+				() => {
+					if (!_isDependenciesInitialized) {
+						InitializeDependencies(appConnection);
+						_isDependenciesInitialized = true;
+					}
+				});
+			return appConnection;
 		}
 
 		#endregion

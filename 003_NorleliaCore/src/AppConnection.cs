@@ -1231,6 +1231,9 @@ namespace Norlelia.Core
 			System.Reflection.Assembly workspaceAsssembly = GetWorkspaceAssembly(workspace);
 			InitializeDependencies(workspace, dependenciesInitializer);
 			workspace.SchemaManagerProvider.Initialize(_appSettings.SchemaManagerProviderConfigurationSection);
+			// The system user connection logged in with the managers of the workspace built before this one was read
+			// (InitializeSystemUserConnection's, of no packages): it takes them anew from this workspace.
+			SystemUserConnection.RefreshSchemaManagersItems();
 			// This is built from the Workspace property; both public callers pass that same
 			// instance as the workspace argument.
 			workspace.ResourceStorage = new SchemaResourceStorage(Workspace);

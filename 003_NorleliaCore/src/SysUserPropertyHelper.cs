@@ -38,14 +38,6 @@ namespace Norlelia.Core
 
 		#region Methods: Private
 
-		private static Dictionary<string, string> ReadProperties(IDataReader reader) {
-			var properties = new Dictionary<string, string>();
-			while (reader.Read()) {
-				properties[reader.GetColumnValue<string>("Name")] = reader.GetColumnValue<string>("Value");
-			}
-			return properties;
-		}
-
 		private Guid GetPropertyId(Guid sysSchemaId, string propertyName) {
 			var select = (Select)new Select(UserConnection)
 				.Column("Id")
@@ -97,13 +89,11 @@ namespace Norlelia.Core
 				.And("SysPackage", "SysWorkspaceId").IsEqual(Column.Parameter(workspaceId));
 			var result = new Dictionary<Guid, Dictionary<string, string>>();
 			select.ExecuteReader(reader => {
-				while (reader.Read()) {
-					Guid schemaUId = reader.GetColumnValue<Guid>("SchemaUId");
-					if (!result.TryGetValue(schemaUId, out Dictionary<string, string> properties)) {
-						result[schemaUId] = properties = new Dictionary<string, string>();
-					}
-					properties[reader.GetColumnValue<string>("Name")] = reader.GetColumnValue<string>("Value");
+				Guid schemaUId = reader.GetColumnValue<Guid>("SchemaUId");
+				if (!result.TryGetValue(schemaUId, out Dictionary<string, string> properties)) {
+					result[schemaUId] = properties = new Dictionary<string, string>();
 				}
+				properties[reader.GetColumnValue<string>("Name")] = reader.GetColumnValue<string>("Value");
 			});
 			return result;
 		}
@@ -118,8 +108,9 @@ namespace Norlelia.Core
 				.Column("Value")
 				.From(TableName)
 				.Where("SysSchemaId").IsEqual(Column.Parameter(managerItem.Id));
-			Dictionary<string, string> result = null;
-			select.ExecuteReader(reader => result = ReadProperties(reader));
+			var result = new Dictionary<string, string>();
+			select.ExecuteReader(reader =>
+				result[reader.GetColumnValue<string>("Name")] = reader.GetColumnValue<string>("Value"));
 			return result;
 		}
 

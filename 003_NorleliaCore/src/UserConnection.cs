@@ -1557,6 +1557,11 @@ namespace Norlelia.Core
 			_entitySchemaManager = null;
 			_processSchemaManager = null;
 			_sourceCodeSchemaManager = null;
+			_systemEntitySchemaManager = null;
+			_dcmSchemaManager = null;
+			_processUserTaskSchemaManager = null;
+			_imageListSchemaManager = null;
+			_valueListSchemaManager = null;
 		}
 
 		#region Methods: Protected

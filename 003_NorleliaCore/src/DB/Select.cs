@@ -281,13 +281,15 @@ namespace Norlelia.Core.DB
 		}
 
 		/// <summary>
-		/// Выполняет запрос на собственном подключении и передает объект чтения данных действию.
+		/// Выполняет запрос на собственном подключении и передает объект чтения данных действию для каждой строки.
 		/// </summary>
-		/// <param name="readAction">Действие чтения; вызывается один раз.</param>
+		/// <param name="readAction">Действие чтения строки; вызывается один раз для каждой прочитанной строки.</param>
 		public void ExecuteReader(Action<IDataReader> readAction) {
 			using (DBExecutor dbExecutor = UserConnection.EnsureDBConnection()) {
 				using (IDataReader reader = ExecuteReader(dbExecutor)) {
-					readAction(reader);
+					while (reader.Read()) {
+						readAction(reader);
+					}
 				}
 			}
 		}

@@ -52,7 +52,7 @@ namespace Norlelia.Core.ImageAPI
 				.From(SchemaName)
 				.Where("Id").IsEqual(Column.Parameter(id));
 			bool exists = false;
-			select.ExecuteReader(dataReader => exists = dataReader.Read());
+			select.ExecuteReader(dataReader => exists = true);
 			return exists;
 		}
 
@@ -66,9 +66,6 @@ namespace Norlelia.Core.ImageAPI
 			string type = null;
 			bool found = false;
 			select.ExecuteReader(dataReader => {
-				if (!dataReader.Read()) {
-					return;
-				}
 				found = true;
 				data = dataReader.GetColumnValue<byte[]>("Data");
 				type = dataReader.GetColumnValue<string>("MimeType");

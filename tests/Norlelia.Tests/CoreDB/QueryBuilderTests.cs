@@ -2,10 +2,7 @@ namespace Norlelia.Tests.CoreDB
 {
 	using System;
 	using System.Collections.Generic;
-	using System.Configuration;
 	using System.Data;
-	using System.IO;
-	using System.Runtime.CompilerServices;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
 	using Npgsql;
@@ -19,28 +16,8 @@ namespace Norlelia.Tests.CoreDB
 	/// </summary>
 	public class QueryBuilderTests
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			return appConnection;
-		}
-
-		private static UserConnection Connection => _appConnection.Value.SystemUserConnection;
+		private static UserConnection Connection => TestApp.UserConnection;
 
 		private static void InsertAccount(Guid id, string name) {
 			new Insert(Connection).Into("Account")

@@ -16,7 +16,6 @@ namespace Norlelia.Tests.CoreSchemaManager
 	[Collection(CoreSchemasApp.DatabaseCollection)]
 	public class SchemaManagerTests : IDisposable
 	{
-		private readonly string _managerName = "TstValueListSchemaManager" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		private readonly Guid _firstPackageId = Guid.NewGuid();
 		private readonly Guid _firstPackageUId = Guid.NewGuid();
 		private readonly Guid _secondPackageId = Guid.NewGuid();
@@ -39,13 +38,12 @@ namespace Norlelia.Tests.CoreSchemaManager
 				.Execute();
 		}
 
-		private ValueListSchemaManager CreateManager() {
-			var manager = new ValueListSchemaManager();
-			manager.Initialize(UserConnection.Workspace.SchemaManagerProvider,
-				new SchemaManagerProviderConfigurationElement {
-					Name = _managerName,
-					ManagerType = typeof(ValueListSchemaManager)
-				});
+		/// <summary>
+		/// The program's value list schema manager, its items to be read anew from the database.
+		/// </summary>
+		private static ValueListSchemaManager CreateManager() {
+			ValueListSchemaManager manager = UserConnection.ValueListSchemaManager;
+			manager.Clear();
 			return manager;
 		}
 
@@ -58,10 +56,11 @@ namespace Norlelia.Tests.CoreSchemaManager
 		}
 
 		public void Dispose() {
-			(new Delete(UserConnection).From("SysSchema").Where("ManagerName").IsEqual(Column.Parameter(_managerName))
-				as Delete).Execute();
+			(new Delete(UserConnection).From("SysSchema").Where("SysPackageId").In(Column.Parameter(_firstPackageId),
+				Column.Parameter(_secondPackageId)) as Delete).Execute();
 			(new Delete(UserConnection).From("SysPackage").Where("Id").In(Column.Parameter(_firstPackageId),
 				Column.Parameter(_secondPackageId)) as Delete).Execute();
+			UserConnection.ValueListSchemaManager.Clear();
 		}
 
 		[Fact]

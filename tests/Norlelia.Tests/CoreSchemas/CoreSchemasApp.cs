@@ -1,49 +1,23 @@
 namespace Norlelia.Tests.CoreSchemas
 {
 	using System;
-	using System.Configuration;
 	using System.Globalization;
-	using System.IO;
-	using System.Runtime.CompilerServices;
 	using Norlelia.Core;
 	using Norlelia.Core.Culture;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.ResourceProviders;
 
 	/// <summary>
-	/// The application started from the start tests' configuration, and a schema with its package in the
+	/// The system user connection of the tests' start (<see cref="TestApp"/>), and a schema with its package in the
 	/// database for the resource tests (removed on dispose).
 	/// </summary>
 	internal sealed class CoreSchemasApp : IDisposable
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(() => StartApp(true));
 		internal const string WorkspaceName = "Default";
 		internal const string DatabaseCollection = "Core schemas database";
 		internal static readonly Guid GermanCultureId = new Guid("3f1a5c2e-7d4b-4e0a-9b61-2c8f0d5e7a13");
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		internal static AppConnection StartApp(bool initializeWorkspace) {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			if (initializeWorkspace) {
-				appConnection.InitializeWorkspace(WorkspaceName);
-			}
-			return appConnection;
-		}
-
-		internal static UserConnection UserConnection => _appConnection.Value.SystemUserConnection;
+		internal static UserConnection UserConnection => TestApp.UserConnection;
 
 		/// <summary>
 		/// Writer of schema resources (SysLocalizableValue) of the program.

@@ -9,12 +9,13 @@ namespace Norlelia.Tests.CoreSchemas
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.CodeGeneration;
+	using Norlelia.Core.DB;
 	using CodeCompiler = Norlelia.Core.CodeGeneration.CodeCompiler;
 	using Xunit;
 
 	/// <summary>
-	/// A source code schema generated to C# and compiled for real by <see cref="CodeCompiler"/>; a source with a
-	/// syntax error comes back as compiler errors.
+	/// A source code schema saved through the program's manager, generated to C# and compiled for real with its body
+	/// by <see cref="CodeCompiler"/>; a body with a syntax error comes back as compiler errors.
 	/// </summary>
 	[Collection(CoreSchemasApp.DatabaseCollection)]
 	public class SchemaCompilationTests
@@ -25,15 +26,52 @@ namespace Norlelia.Tests.CoreSchemas
 			return path;
 		}
 
-		private static CompilerResults Compile(string directory, string assemblyName, string source) {
-			string sourcePath = Path.Combine(directory, assemblyName + ".cs");
-			File.WriteAllText(sourcePath, source);
+		private static CompilerResults Compile(string directory, string assemblyName, string source,
+				params string[] moreSources) {
+			var sourcePaths = new Collection<string>();
+			foreach (string text in new[] { source }.Concat(moreSources)) {
+				string sourcePath = Path.Combine(directory, assemblyName + (sourcePaths.Count == 0 ? "" : "." + sourcePaths.Count)
+					+ ".cs");
+				File.WriteAllText(sourcePath, text);
+				sourcePaths.Add(sourcePath);
+			}
 			var references = new CodeCompilerReferenceCollection();
 			references.Add("System", typeof(Uri).Assembly.Location);
 			references.Add("Norlelia.Common", typeof(LocalizableString).Assembly.Location);
 			references.Add("Norlelia.Core", typeof(Schema).Assembly.Location);
 			return new CodeCompiler().CompileSourceFiles(new AssemblyName(assemblyName) { Version = new Version(1, 0, 0, 0) },
-				new Collection<string> { sourcePath }, references, Path.Combine(directory, assemblyName + ".dll"), 2);
+				sourcePaths, references, Path.Combine(directory, assemblyName + ".dll"), 2);
+		}
+
+		/// <summary>
+		/// Saves a source code schema with the body in a new package of the workspace through the program's manager
+		/// (UserConnection.SourceCodeSchemaManager), runs the action with the schema read back from the database (its
+		/// body read back too), then removes it.
+		/// </summary>
+		private static void WithSavedSourceCodeSchema(string name, string body, Action<SourceCodeSchema> action) {
+			UserConnection userConnection = CoreSchemasApp.UserConnection;
+			SourceCodeSchemaManager manager = userConnection.SourceCodeSchemaManager;
+			Guid packageId = Guid.NewGuid(), packageUId = Guid.NewGuid(), uid = Guid.NewGuid();
+			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(packageId))
+				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(name + "Package"))
+				.Set("SysWorkspaceId", Column.Parameter(userConnection.AppConnection.WorkspaceId)).Execute();
+			try {
+				var item = (ISchemaManagerItem<SourceCodeSchema>)manager.CreateSchema(name, null, userConnection, uid,
+					true);
+				item.PackageUId = packageUId;
+				item.Instance.Body = body;
+				Assert.True(manager.SaveSchema(item, userConnection, true, false));
+				manager.Clear();
+				action(manager.GetInstanceByUId(uid));
+			} finally {
+				new Delete(userConnection).From("SysSchemaContent").Where("SysSchemaId").In(new Select(userConnection)
+					.Column("Id").From("SysSchema").Where("SysPackageId").IsEqual(Column.Parameter(packageId)) as Select)
+					.Execute();
+				new Delete(userConnection).From("SysSchema").Where("SysPackageId").IsEqual(Column.Parameter(packageId))
+					.Execute();
+				new Delete(userConnection).From("SysPackage").Where("Id").IsEqual(Column.Parameter(packageId)).Execute();
+				manager.Clear();
+			}
 		}
 
 		private static string GenerateSchemaSource(SourceCodeSchema schema) {
@@ -57,26 +95,25 @@ namespace Norlelia.Tests.CoreSchemas
 		}
 
 		[Fact]
-		public void GeneratedSourceCodeSchemaCompilesToAnAssemblyWithTheSchemaClass() {
-			var schema = new SourceCodeSchema(new SourceCodeSchemaManager()) {
-				UId = Guid.NewGuid(),
-				Name = "UsrGreeting",
-				IsCoreSchema = true,
-				Body = "namespace Norlelia.Configuration { public static class UsrGreeting { public static string Say() { return \"hi\"; } } }"
-			};
-			string directory = CreateWorkingDirectory();
+		public void SavedSourceCodeSchemaCompilesToAnAssemblyWithTheSchemaClassAndItsBody() {
+			WithSavedSourceCodeSchema("UsrGreeting",
+				"namespace Norlelia.Configuration { public static class UsrGreeting { public static string Say() { return \"hi\"; } } }",
+				schema => {
+					CompilerResults results = Compile(CreateWorkingDirectory(), "UsrGreetingSchema",
+						GenerateSchemaSource(schema), schema.Body);
 
-			CompilerResults results = Compile(directory, "UsrGreetingSchema", GenerateSchemaSource(schema));
-
-			Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Output));
-			Assembly assembly = Assembly.LoadFrom(results.PathToAssembly);
-			Type schemaType = assembly.GetType("Norlelia.Configuration.UsrGreetingSchema", true);
-			Assert.True(typeof(SourceCodeSchema).IsAssignableFrom(schemaType));
+					Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Output));
+					Assembly assembly = Assembly.LoadFrom(results.PathToAssembly);
+					Type schemaType = assembly.GetType("Norlelia.Configuration.UsrGreetingSchema", true);
+					Assert.True(typeof(SourceCodeSchema).IsAssignableFrom(schemaType));
+					Assert.Equal("hi", assembly.GetType("Norlelia.Configuration.UsrGreeting", true).GetMethod("Say")
+						.Invoke(null, null));
+				});
 		}
 
 		[Fact]
 		public void CompiledWorkspaceAssemblyIsLoadedByInitializeWorkspace() {
-			var schema = new SourceCodeSchema(new SourceCodeSchemaManager()) {
+			var schema = new SourceCodeSchema(CoreSchemasApp.UserConnection.SourceCodeSchemaManager) {
 				UId = Guid.NewGuid(),
 				Name = "UsrWorkspaceCode",
 				IsCoreSchema = true,
@@ -87,9 +124,7 @@ namespace Norlelia.Tests.CoreSchemas
 			UserConnection userConnection = CoreSchemasApp.UserConnection;
 			SetWorkspaceAssemblyData(userConnection, File.ReadAllBytes(results.PathToAssembly));
 			try {
-				AppConnection appConnection = CoreSchemasApp.StartApp(false);
-
-				appConnection.InitializeWorkspace(CoreSchemasApp.WorkspaceName);
+				AppConnection appConnection = TestApp.StartAnother();
 
 				Assembly workspaceAssembly = appConnection.Workspace.WorkspaceAssembly;
 				Assert.NotNull(workspaceAssembly);
@@ -138,14 +173,15 @@ namespace Norlelia.Tests.CoreSchemas
 		}
 
 		[Fact]
-		public void SourceWithSyntaxErrorComesBackAsCompilerErrors() {
-			string directory = CreateWorkingDirectory();
+		public void SavedSourceCodeSchemaWithSyntaxErrorComesBackAsCompilerErrors() {
+			WithSavedSourceCodeSchema("UsrBroken",
+				"namespace Norlelia.Configuration { public class UsrBroken { int Get() { return 1 } } }",
+				schema => {
+					CompilerResults results = Compile(CreateWorkingDirectory(), "UsrBroken", schema.Body);
 
-			CompilerResults results = Compile(directory, "UsrBroken",
-				"namespace Norlelia.Configuration { public class UsrBroken { int Get() { return 1 } } }");
-
-			Assert.True(results.Errors.HasErrors);
-			Assert.Contains(results.Errors.Cast<CompilerError>(), error => error.FileName.EndsWith("UsrBroken.cs"));
+					Assert.True(results.Errors.HasErrors);
+					Assert.Contains(results.Errors.Cast<CompilerError>(), error => error.FileName.EndsWith("UsrBroken.cs"));
+				});
 		}
 	}
 }

@@ -1,9 +1,6 @@
 namespace Norlelia.Tests.CoreStart
 {
 	using System;
-	using System.Configuration;
-	using System.IO;
-	using System.Runtime.CompilerServices;
 	using System.Security;
 	using Norlelia.Common;
 	using Norlelia.Core;
@@ -17,28 +14,8 @@ namespace Norlelia.Tests.CoreStart
 	/// </summary>
 	public class CoreStartTests
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			return appConnection;
-		}
-
-		private static AppConnection App => _appConnection.Value;
+		private static AppConnection App => TestApp.AppConnection;
 
 		private static AuthData CreateAuthData(string userName) {
 			return new AuthData { UserName = userName, UserPassword = userName, UserType = UserType.General };
@@ -67,6 +44,25 @@ namespace Norlelia.Tests.CoreStart
 				Assert.Equal("Core start test", SysSettings.GetValue(userConnection, "Maintainer"));
 			} finally {
 				SysSettings.SetDefValue(userConnection, "Maintainer", oldValue);
+			}
+		}
+
+		[Fact]
+		public void SysSettingWithoutValueGetsItsFirstValue() {
+			UserConnection userConnection = App.SystemUserConnection;
+			string code = "UsrCoreStart" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Guid settingsId = Guid.NewGuid();
+			new Insert(userConnection).Into("SysSettings").Set("Id", Column.Parameter(settingsId))
+				.Set("Name", Column.Parameter(code)).Set("Code", Column.Parameter(code))
+				.Set("ValueTypeName", Column.Parameter("Text")).Execute();
+			try {
+				SysSettings.SetDefValue(userConnection, code, "first value");
+
+				Assert.Equal("first value", SysSettings.GetValue(userConnection, code));
+			} finally {
+				new Delete(userConnection).From("SysSettingsValue").Where("SysSettingsId")
+					.IsEqual(Column.Parameter(settingsId)).Execute();
+				new Delete(userConnection).From("SysSettings").Where("Id").IsEqual(Column.Parameter(settingsId)).Execute();
 			}
 		}
 

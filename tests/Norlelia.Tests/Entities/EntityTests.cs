@@ -1,10 +1,7 @@
 namespace Norlelia.Tests.Entities
 {
 	using System;
-	using System.Configuration;
-	using System.IO;
 	using System.Linq;
-	using System.Runtime.CompilerServices;
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.Configuration;
@@ -19,28 +16,8 @@ namespace Norlelia.Tests.Entities
 	public class EntityTests
 	{
 		private static readonly Guid ContactSchemaUId = new Guid("16BE3651-8FE2-4159-8DD0-A803D4683DD3");
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			return appConnection;
-		}
-
-		private static UserConnection UserConnection => _appConnection.Value.SystemUserConnection;
+		private static UserConnection UserConnection => TestApp.UserConnection;
 
 		private static EntitySchemaManager Manager => UserConnection.SystemEntitySchemaManager;
 

@@ -50,7 +50,9 @@ namespace Norlelia.Tests.Nui
 
 		[Fact]
 		public void CampaignWithWarningsOnlyStartsWhenWarningsAreAllowed() {
-			var schema = new CampaignSchema(new CampaignSchemaManager()) { UId = Guid.NewGuid(), Name = "UsrCampaign", IsValid = true };
+			var schema = new CampaignSchema((CampaignSchemaManager)NuiApp.UserConnection.GetSchemaManager("CampaignSchemaManager")) {
+				UId = Guid.NewGuid(), Name = "UsrCampaign", IsValid = true
+			};
 			schema.ValidationResults.Add(new ElementValidationInfo { Message = "No audience yet", IsWarning = true });
 
 			Assert.True(schema.IsSchemaValid(true));

@@ -19,13 +19,6 @@ namespace Norlelia.Tests.Nui
 	/// </summary>
 	public class DataServiceTests
 	{
-		static DataServiceTests() {
-			// The serializer of the rows; the program's start gives no binding of it yet (the class is internal to
-			// Norlelia.Core.ServiceModelContract).
-			CoreApiContainer.Unbind<IEntitySerializer>();
-			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
-		}
-
 		private static BaseExpression SchemaColumn(string path) {
 			return new BaseExpression { ExpressionType = EntitySchemaQueryExpressionType.SchemaColumn, ColumnPath = path };
 		}
@@ -48,40 +41,38 @@ namespace Norlelia.Tests.Nui
 		}
 
 		/// <summary>
-		/// Puts the platform's Contact schema into a new package of the workspace (its table is there: WebApp/db), adds
-		/// two contacts whose names start with a new tag (A created now, B three days ago), runs the action with the tag,
-		/// then removes them.
+		/// Adds two contacts as the entity jobs do, whose names start with a new tag (A created now, B three days ago),
+		/// puts the platform's Contact schema into a new package of the workspace (its table is there: WebApp/db), runs
+		/// the action with the tag, then removes them.
 		/// </summary>
 		private static void WithContacts(Action<string> action) {
 			NuiApp.SetCurrentRequest();
 			UserConnection userConnection = NuiApp.UserConnection;
 			string tag = "UsrNuiData" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			EntitySchemaManager manager = userConnection.EntitySchemaManager;
+			Guid packageUId = NuiApp.CreatePackage(tag + "Package");
 			var schema = new EntitySchema(userConnection.SystemEntitySchemaManager.GetInstanceByName("Contact")) {
 				UId = Guid.NewGuid()
 			};
-			// In the workspace of the manager: the managers are kept process-wide and another test's start may have left its own.
-			Guid packageUId = Guid.NewGuid();
-			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
-				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(tag + "Package"))
-				.Set("SysWorkspaceId", Column.Parameter(manager.Workspace?.Id ?? userConnection.AppConnection.WorkspaceId))
-				.Execute();
-			var item = (ISchemaManagerItem<EntitySchema>)manager.CreateSchema(schema.Name, null, userConnection, schema.UId,
-				false);
-			item.Instance = schema;
-			item.PackageUId = packageUId;
 			try {
-				Assert.True(manager.SaveSchema(item, userConnection, false, false));
 				foreach (string suffix in new[] { "A", "B" }) {
-					new Insert(userConnection).Into("Contact").Set("Id", Column.Parameter(Guid.NewGuid()))
-						.Set("Name", Column.Parameter(tag + suffix))
-						.Set("CreatedOn", Column.Parameter(suffix == "A" ? DateTime.Now : DateTime.Now.AddDays(-3))).Execute();
+					Entity contact = userConnection.SystemEntitySchemaManager.GetInstanceByName("Contact")
+						.CreateEntity(userConnection);
+					contact.SetDefColumnValues();
+					contact.SetColumnValue("Name", tag + suffix);
+					contact.SetColumnValue("CreatedOn", suffix == "A" ? DateTime.Now : DateTime.Now.AddDays(-3));
+					Assert.True(contact.Save());
 				}
+				EntitySchemaManager manager = userConnection.EntitySchemaManager;
+				var item = (ISchemaManagerItem<EntitySchema>)manager.CreateSchema(schema.Name, null, userConnection,
+					schema.UId, false);
+				item.Instance = schema;
+				item.PackageUId = packageUId;
+				Assert.True(manager.SaveSchema(item, userConnection, false, false));
 				action(tag);
 			} finally {
 				new Delete(userConnection).From("Contact").Where("Name").IsLike(Column.Parameter(tag + "%")).Execute();
 				NuiApp.RemoveSchema(schema.UId, packageUId);
-				manager.ClearItems(null, EventArgs.Empty);
+				userConnection.EntitySchemaManager.ClearItems(null, EventArgs.Empty);
 			}
 		}
 

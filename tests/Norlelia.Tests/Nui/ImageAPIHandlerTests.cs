@@ -20,9 +20,6 @@ namespace Norlelia.Tests.Nui
 			byte[] data = null;
 			string type = null, fileName = null;
 			select.ExecuteReader(reader => {
-				if (!reader.Read()) {
-					return;
-				}
 				data = reader.GetColumnValue<byte[]>("Data");
 				type = reader.GetColumnValue<string>("MimeType");
 				fileName = reader.GetColumnValue<string>("Name");

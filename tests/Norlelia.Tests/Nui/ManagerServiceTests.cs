@@ -63,8 +63,7 @@ namespace Norlelia.Tests.Nui
 			Guid packageUId = Guid.NewGuid();
 			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
 				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(name + "Package"))
-				.Set("SysWorkspaceId", Column.Parameter(userConnection.EntitySchemaManager.Workspace?.Id
-					?? userConnection.AppConnection.WorkspaceId)).Execute();
+				.Set("SysWorkspaceId", Column.Parameter(userConnection.AppConnection.WorkspaceId)).Execute();
 			Guid idUId = Guid.NewGuid(), nameUId = Guid.NewGuid(), schemaUId = Guid.NewGuid();
 			// The designer's request body, as the client sends it.
 			string json = "{\"uId\":\"" + schemaUId + "\",\"name\":\"" + name + "\",\"packageUId\":\"" + packageUId +

@@ -3,9 +3,7 @@ namespace Norlelia.Tests.Nui
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.Specialized;
-	using System.Configuration;
 	using System.IO;
-	using System.Runtime.CompilerServices;
 	using System.Text;
 	using System.Web;
 	using Norlelia.Core;
@@ -13,42 +11,12 @@ namespace Norlelia.Tests.Nui
 	using Norlelia.Core.Process;
 
 	/// <summary>
-	/// The start of the Nui tests: AppConnection from WebApp/Web.config and its "Default" workspace (as Global.asax does), the
-	/// HTTP context a handler sees, with the system user connection the start creates in the session.
+	/// The Nui tests' helpers over the tests' start (<see cref="TestApp"/>, the program's own): the HTTP context a handler
+	/// sees, with the system user connection the start creates in the session.
 	/// </summary>
 	internal static class NuiApp
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
-
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			appConnection.InitializeWorkspace("Default");
-			// Schema managers are kept in the process-wide workspace cache; one that another test's start made
-			// (before its workspace was read) would look for packages of an empty workspace, so this start makes its own.
-			foreach (string managerName in new[] { "EntitySchemaManager", "ProcessSchemaManager", "DcmSchemaManager",
-					"ProcessUserTaskSchemaManager", "ServiceSchemaManager", "CampaignSchemaManager" }) {
-				Norlelia.Core.Store.CacheStoreUtilities.ExpireGroup(
-					Norlelia.Core.Store.Store.Cache[Norlelia.Core.Store.CacheLevel.Workspace],
-					managerName + "CachingGroupKey");
-			}
-			return appConnection;
-		}
-
-		public static UserConnection UserConnection => _appConnection.Value.SystemUserConnection;
+		public static UserConnection UserConnection => TestApp.UserConnection;
 
 		/// <summary>
 		/// Saves a new user task schema in a new package of the workspace, as the designer does.
@@ -58,7 +26,7 @@ namespace Norlelia.Tests.Nui
 			Guid packageUId = Guid.NewGuid();
 			new Insert(UserConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
 				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(name + "Package"))
-				.Set("SysWorkspaceId", Column.Parameter(manager.Workspace?.Id ?? UserConnection.AppConnection.WorkspaceId))
+				.Set("SysWorkspaceId", Column.Parameter(UserConnection.AppConnection.WorkspaceId))
 				.Execute();
 			var schema = new ProcessUserTaskSchema(manager) { UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name };
 			var item = (ISchemaManagerItem<ProcessUserTaskSchema>)manager.CreateSchema(name, null, UserConnection,

@@ -3,11 +3,9 @@ namespace Norlelia.Tests.Packages
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
-	using System.Configuration;
 	using System.IO;
 	using System.IO.Compression;
 	using System.Linq;
-	using System.Runtime.CompilerServices;
 	using log4net.Appender;
 	using log4net.Layout;
 	using log4net.Repository.Hierarchy;
@@ -29,7 +27,6 @@ namespace Norlelia.Tests.Packages
 	/// </summary>
 	public class PackageDBTests : IDisposable
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
 		private readonly string _root = Path.Combine(Path.GetTempPath(), "norlelia-packages-" + Guid.NewGuid().ToString("N"));
 		private readonly string _suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
 
@@ -52,27 +49,7 @@ namespace Norlelia.Tests.Packages
 			}
 		}
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			appConnection.InitializeWorkspace("Default");
-			return appConnection;
-		}
-
-		private static AppConnection App => _appConnection.Value;
+		private static AppConnection App => TestApp.AppConnection;
 
 		/// <summary>
 		/// Install options without the steps that need the entity schemas and a compiler.
@@ -122,12 +99,10 @@ namespace Norlelia.Tests.Packages
 		}
 
 		public void Dispose() {
-			if (_appConnection.IsValueCreated) {
-				PackageDBStorage storage = LoadTestPackages();
-				List<Package> testPackages = FindTestPackages(storage);
-				testPackages.ForEach(package => package.State = PackageStorageObjectState.Deleted);
-				storage.Save(storage.GetPackageContentProvider());
-			}
+			PackageDBStorage storage = LoadTestPackages();
+			List<Package> testPackages = FindTestPackages(storage);
+			testPackages.ForEach(package => package.State = PackageStorageObjectState.Deleted);
+			storage.Save(storage.GetPackageContentProvider());
 			if (Directory.Exists(_root)) {
 				Directory.Delete(_root, true);
 			}

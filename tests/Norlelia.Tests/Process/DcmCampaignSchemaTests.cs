@@ -45,7 +45,8 @@ namespace Norlelia.Tests.Process
 
 		[Fact]
 		public void CampaignValidationNamesTheInvalidElements() {
-			var schema = new CampaignSchema(new CampaignSchemaManager()) {
+			var schema = new CampaignSchema(
+					(CampaignSchemaManager)CoreSchemas.CoreSchemasApp.UserConnection.GetSchemaManager("CampaignSchemaManager")) {
 				UId = Guid.NewGuid(), Name = "UsrCampaign", IsValid = true
 			};
 			schema.FlowElements.Add(new CampaignSchemaElement { UId = Guid.NewGuid(), Name = "Audience1", IsValid = true });

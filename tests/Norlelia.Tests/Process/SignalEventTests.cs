@@ -1,9 +1,6 @@
 namespace Norlelia.Tests.Process
 {
 	using System;
-	using System.Configuration;
-	using System.IO;
-	using System.Runtime.CompilerServices;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Process;
@@ -16,28 +13,8 @@ namespace Norlelia.Tests.Process
 	/// </summary>
 	public class SignalEventTests
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
 
-		private static UserConnection Connection => _appConnection.Value.SystemUserConnection;
-
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			return appConnection;
-		}
+		private static UserConnection Connection => TestApp.UserConnection;
 
 		private static Guid FindWaitingElementId(string signal) {
 			return new Select(Connection)

@@ -1,10 +1,8 @@
 namespace Norlelia.Tests.WebControls
 {
 	using System;
-	using System.Configuration;
 	using System.IO;
 	using System.Linq;
-	using System.Runtime.CompilerServices;
 	using System.Web;
 	using System.Web.SessionState;
 	using Norlelia.Core;
@@ -18,26 +16,6 @@ namespace Norlelia.Tests.WebControls
 	/// </summary>
 	public class SchemaDesignerTests
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
-
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			return appConnection;
-		}
 
 		private static void SetCurrentRequest() {
 			var context = new HttpContext(new HttpRequest(string.Empty, "http://127.0.0.1:8080/", string.Empty),
@@ -45,8 +23,8 @@ namespace Norlelia.Tests.WebControls
 			var session = new HttpSessionStateContainer(Guid.NewGuid().ToString("N"), new SessionStateItemCollection(),
 				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
 			SessionStateUtility.AddHttpSessionStateToContext(context, session);
-			context.Application["AppConnection"] = _appConnection.Value;
-			context.Session["UserConnection"] = _appConnection.Value.SystemUserConnection;
+			context.Application["AppConnection"] = TestApp.AppConnection;
+			context.Session["UserConnection"] = TestApp.UserConnection;
 			HttpContext.Current = context;
 		}
 
@@ -65,7 +43,7 @@ namespace Norlelia.Tests.WebControls
 		[Fact]
 		public void EntitySchemaDesignerAddsIndexNodeWithItsColumns() {
 			SetCurrentRequest();
-			var schema = new EntitySchema(_appConnection.Value.SystemUserConnection.SystemEntitySchemaManager
+			var schema = new EntitySchema(TestApp.UserConnection.SystemEntitySchemaManager
 				.GetInstanceByName("Contact"));
 			var index = new EntitySchemaIndex { UId = Guid.NewGuid(), Name = "IXContactName" };
 			schema.Indexes.Add(index);

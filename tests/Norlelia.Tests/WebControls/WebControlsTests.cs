@@ -1,10 +1,7 @@
 namespace Norlelia.Tests.WebControls
 {
 	using System;
-	using System.Configuration;
-	using System.IO;
 	using System.Linq;
-	using System.Runtime.CompilerServices;
 	using Newtonsoft.Json;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
@@ -22,28 +19,8 @@ namespace Norlelia.Tests.WebControls
 	/// </summary>
 	public class WebControlsTests
 	{
-		private static readonly Lazy<AppConnection> _appConnection = new Lazy<AppConnection>(StartApp);
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
-		private static AppConnection StartApp() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			return appConnection;
-		}
-
-		private static UserConnection UserConnection => _appConnection.Value.SystemUserConnection;
+		private static UserConnection UserConnection => TestApp.UserConnection;
 
 		private static Entity CreateContact(string name) {
 			Entity entity = UserConnection.SystemEntitySchemaManager.GetInstanceByName("Contact")

@@ -1,10 +1,8 @@
 namespace Norlelia.Tests.WebResources
 {
 	using System;
-	using System.Configuration;
 	using System.IO;
 	using System.Net;
-	using System.Runtime.CompilerServices;
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
 	using Xunit;
@@ -22,27 +20,11 @@ namespace Norlelia.Tests.WebResources
 		private static readonly Uri ServerUri =
 			new Uri(Environment.GetEnvironmentVariable("NORLELIA_TEST_URL") ?? "http://127.0.0.1:8080/");
 
-		private static string GetConfigPath([CallerFilePath] string sourcePath = null) {
-			return Path.Combine(Path.GetDirectoryName(sourcePath), "..", "..", "..", "WebApp", "Web.config");
-		}
-
 		/// <summary>
 		/// Saves the client unit schema the test requests, as a designer saves one, unless it is saved already.
 		/// </summary>
 		private static void EnsureClientUnitSchema() {
-			var fileMap = new ExeConfigurationFileMap { ExeConfigFilename = GetConfigPath() };
-			System.Configuration.Configuration configuration =
-				ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
-			string connectionString = Environment.GetEnvironmentVariable("NORLELIA_TEST_DB");
-			if (!string.IsNullOrEmpty(connectionString)) {
-				configuration.ConnectionStrings.ConnectionStrings["db"].ConnectionString = connectionString;
-			}
-			var sectionGroup = (AppConfigurationSectionGroup)configuration.SectionGroups["norlelia"];
-			sectionGroup.RootConfiguration = configuration;
-			var appConnection = new AppConnection();
-			appConnection.Initialize(sectionGroup);
-			appConnection.InitializeWorkspace("Default");
-			UserConnection userConnection = appConnection.SystemUserConnection;
+			UserConnection userConnection = TestApp.UserConnection;
 			var manager = (ClientUnitSchemaManager)userConnection.GetSchemaManager("ClientUnitSchemaManager");
 			if (manager.FindItemByName(SchemaName) != null) {
 				return;
@@ -50,7 +32,7 @@ namespace Norlelia.Tests.WebResources
 			Guid packageUId = Guid.NewGuid();
 			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
 				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(SchemaName + "Package"))
-				.Set("SysWorkspaceId", Column.Parameter(appConnection.WorkspaceId)).Execute();
+				.Set("SysWorkspaceId", Column.Parameter(userConnection.AppConnection.WorkspaceId)).Execute();
 			var schema = new ClientUnitSchema(manager) { UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = SchemaName,
 				Body = SchemaBody };
 			var item = (ISchemaManagerItem<ClientUnitSchema>)manager.CreateSchema(SchemaName, null, userConnection,
