@@ -5,7 +5,10 @@ namespace Norlelia.WebApp
 	using System.Web;
 	using System.Web.Configuration;
 	using Norlelia.Core;
+	using Norlelia.Core.Factories;
+	using Norlelia.Core.Process;
 	using Norlelia.Core.ServiceModelContract;
+	using Norlelia.Nui.ServiceModel.DataContract;
 
 	#region Class: Global
 
@@ -16,17 +19,41 @@ namespace Norlelia.WebApp
 	public class Global : HttpApplication
 	{
 
+		#region Fields: Private
+
+		private static bool _isDependenciesInitialized;
+
+		#endregion
+
 		#region Methods: Protected
 
 		protected void Application_Start(object sender, EventArgs e) {
 			Configuration configuration = WebConfigurationManager.OpenWebConfiguration("~");
 			var sectionGroup = (AppConfigurationSectionGroup)configuration.GetSectionGroup("norlelia");
 			sectionGroup.RootConfiguration = configuration;
+			Application["AppConnection"] = Start(sectionGroup);
+		}
+
+		#endregion
+
+		#region Methods: Public
+
+		/// <summary>
+		/// Creates the application connection from the section group (its RootConfiguration set), reads its workspace
+		/// and binds the program's dependencies. The bindings are made once a process: a later start (the tests make
+		/// one on purpose) keeps those of the first.
+		/// </summary>
+		public static AppConnection Start(AppConfigurationSectionGroup sectionGroup) {
 			var appConnection = new AppConnection();
 			appConnection.Initialize(sectionGroup);
 			appConnection.InitializeWorkspace(ConfigurationManager.AppSettings["DefaultWorkspaceName"] ?? "Default",
-				() => InitializeDependencies(appConnection));
-			Application["AppConnection"] = appConnection;
+				() => {
+					if (!_isDependenciesInitialized) {
+						InitializeDependencies(appConnection);
+						_isDependenciesInitialized = true;
+					}
+				});
+			return appConnection;
 		}
 
 		#endregion
@@ -36,7 +63,7 @@ namespace Norlelia.WebApp
 		/// <summary>
 		/// Binds what Core's module and the services resolve from the container: the application connection, its
 		/// system user connection, the user connection of the current session (the system one outside a session),
-		/// Core's module and the contract's entity serializer.
+		/// Core's module, the contract's entity serializer and the services' process condition converter.
 		/// </summary>
 		private static void InitializeDependencies(AppConnection appConnection) {
 			CoreApiContainer.Bind<AppConnection>().ToConstant(appConnection);
@@ -46,8 +73,7 @@ namespace Norlelia.WebApp
 			CoreApiContainer.Bind<UserConnection>().ToMethod(context =>
 				HttpContext.Current?.Session?["UserConnection"] as UserConnection ?? appConnection.SystemUserConnection);
 			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
-			Norlelia.Core.Factories.ClassFactory.ReBind<Norlelia.Core.Process.IProcessDataContractFilterConverter,
-				Norlelia.Nui.ServiceModel.DataContract.ProcessDataContractFilterConverter>();
+			ClassFactory.ReBind<IProcessDataContractFilterConverter, ProcessDataContractFilterConverter>();
 			CoreApiContainer.Load(new CoreModule());
 		}
 

@@ -9,7 +9,6 @@ namespace Norlelia.Tests.Nui
 	using Norlelia.Core.Configuration;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
-	using Norlelia.Core.Factories;
 	using Norlelia.Core.Process;
 	using Norlelia.Nui.ServiceModel.DataContract;
 	using Xunit;
@@ -25,8 +24,6 @@ namespace Norlelia.Tests.Nui
 	{
 		[Fact]
 		public void ConditionKeepsTheListenerOfARecordThatPassesItOnly() {
-			// The program's start binds the converter (Global.asax.cs); the test start does not run that binding.
-			ClassFactory.ReBind<IProcessDataContractFilterConverter, ProcessDataContractFilterConverter>();
 			UserConnection userConnection = NuiApp.UserConnection;
 			string name = "UsrStartCondition" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			var filters = new Filters {
