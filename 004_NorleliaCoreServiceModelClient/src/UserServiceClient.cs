@@ -71,7 +71,7 @@ namespace Norlelia.Core.ServiceModelClient
 					idx++;
 					continue;
 				}
-				if (results[idx].Code == OperationResultCode.Successfull) {
+				if (results[idx].Code == OperationResultCode.Success) {
 					foreach (EntityColumnValueItem sv in row.StreamColumnValues) {
 						var entityValue = new EntityStreamMessage {
 							EntitySchemaName = row.SchemaName,
@@ -87,7 +87,7 @@ namespace Norlelia.Core.ServiceModelClient
 						sv.StreamValue = null;
 						// A failed stream upload overwrites the row's result, so a saved record
 						// can still report failure.
-						if (res.Code != OperationResultCode.Successfull) {
+						if (res.Code != OperationResultCode.Success) {
 							results[idx].Code = res.Code;
 							results[idx].Description = res.Description;
 						}

@@ -13,6 +13,10 @@ namespace Norlelia.Core.ServiceModelContract
 		/// </summary>
 		Added = 0,
 		/// <summary>
+		/// The name that the app installer uses for <see cref="Added"/>.
+		/// </summary>
+		Success = Added,
+		/// <summary>
 		/// Represents active license already exists.
 		/// </summary>
 		ActiveLicAlreadyExists = 1,

@@ -132,6 +132,9 @@ namespace Norlelia.Core.ServiceModelContract
 		[EnumMember]
 		Successfull = 0,
 
+		// The name that UserServiceClient uses; not a member of the contract, so values still travel as Successfull.
+		Success = Successfull,
+
 		[EnumMember]
 		NoRightsForOperations,
 

@@ -126,6 +126,8 @@ namespace Norlelia.Core.Configuration
 		/// NotChanged is 0, so a freshly defaulted object counts as unchanged.
 		/// </summary>
 		NotChanged,
+		// The name that SysSettings uses, for the same state.
+		NotSet = NotChanged,
 		New,
 		Changed,
 		Deleted

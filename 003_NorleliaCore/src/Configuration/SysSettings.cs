@@ -224,7 +224,7 @@ namespace Norlelia.Core.Configuration
 				}
 				// Flags the entity so a save reaches the Updated handler. _isDefValueChanged tells
 				// that handler the default value needs writing.
-				if (StoringState == StoringObjectState.NotChanged) {
+				if (StoringState == StoringObjectState.NotSet) {
 					StoringState = StoringObjectState.Changed;
 				}
 				_isDefValueChanged = true;
@@ -236,7 +236,7 @@ namespace Norlelia.Core.Configuration
 		#region Methods: Private
 
 		private void OnReferenceSchemaListChanged(object sender, NotifyCollectionChangedEventArgs e) {
-			if (StoringState == StoringObjectState.NotChanged) {
+			if (StoringState == StoringObjectState.NotSet) {
 				StoringState = StoringObjectState.Changed;
 			}
 		}
@@ -324,7 +324,7 @@ namespace Norlelia.Core.Configuration
 			// column either way.
 			var oldValue = (object)null;
 			foreach (var columnValue in _settingsDefValue.GetChangedColumnValues()) {
-				if (columnValue.Column.UsageType != EntitySchemaColumnUsageType.General) {
+				if (columnValue.Column.UsageType != EntitySchemaColumnUsageType.Data) {
 					continue;
 				}
 				if (columnValue.Column.DataValueType.Name == "Binary") {

@@ -13,6 +13,12 @@ namespace Norlelia.Core.DB
 		Next,
 
 		/// <summary>
+		/// Reading downward: the rows after the pageable condition values, or from the start of the ordered rows
+		/// when there are none; the name that EntityDataSource uses for <see cref="Next"/>.
+		/// </summary>
+		Down = Next,
+
+		/// <summary>
 		/// The first page of the ordered rows; with <see cref="GoToPage"/>, the page that the pageable condition
 		/// values (the values of the last row read before) lead to.
 		/// </summary>

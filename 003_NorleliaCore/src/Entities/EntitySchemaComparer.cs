@@ -155,7 +155,7 @@ namespace Norlelia.Core.Entities
 				}
 				// Defaults are checked only when the schema defines one; the table default,
 				// formatted for the column, must round-trip to itself, ignoring case.
-				if (columnSchema.DefValue.Source != EntitySchemaColumnDefSource.None) {
+				if (columnSchema.DefValue.Source != DefaultValueSource.None) {
 					string columnDefaultValue = columnDbStructure.Item2;
 					if (!string.Equals(userConnection.DBEngine.GetColumnDefValue(columnSchema, columnDefaultValue),
 						columnDefaultValue, StringComparison.OrdinalIgnoreCase)) {

@@ -7,6 +7,8 @@ namespace Norlelia.Core.Entities
 	{
 		General,
 		RecordRight,
+		// The name that EntityDataSource uses, for the same kind.
+		RecordRights = RecordRight,
 		TrackChangesInDB,
 		Localization
 	}

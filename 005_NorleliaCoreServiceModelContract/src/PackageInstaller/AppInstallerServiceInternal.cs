@@ -148,7 +148,7 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 					&& getIdResult.ExistsOnMarketplace
 					&& !getIdResult.MarketplaceAppId.IsNullOrEmpty();
 			} catch (Exception e) {
-				var exceptionMessage = _securePathUtilities.RemoveLocalTempPath(e.ToString());
+				var exceptionMessage = _securePathUtilities.RemoveLocalPath(e.ToString());
 				LogWarn("AppInstallerService.Message.GetMarketplaceAppIdError", request.AppCode, request.AppFileName, exceptionMessage);
 			}
 			marketplaceAppId = getMarketplaceIdResultFetched ? getIdResult.MarketplaceAppId : null;
@@ -382,7 +382,7 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 				}
 				LogInfo("AppInstallerService.Message.AddingTrialLicense");
 				AddTrialLicenseResult result = webLicRequest.AddTrialLicense(licManager.CustomerId, appInfo.Code);
-				if (result == AddTrialLicenseResult.Added || result == AddTrialLicenseResult.ActiveLicAlreadyExists) {
+				if (result == AddTrialLicenseResult.Success || result == AddTrialLicenseResult.ActiveLicAlreadyExists) {
 					LogInfo("AppInstallerService.Message.TrialLicenseAdded");
 					LoadTrialLicense(licManager, webLicRequest);
 					return result;

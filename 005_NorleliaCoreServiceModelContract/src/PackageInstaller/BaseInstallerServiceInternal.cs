@@ -77,7 +77,7 @@ namespace Norlelia.Core.ServiceModelContract.PackageInstaller
 		private void LogError(Exception exception)
 		{
 			// Local paths are stripped from the exception text before it is written to the log.
-			string message = _securePathUtilities.RemoveLocalTempPath(exception.ToString());
+			string message = _securePathUtilities.RemoveLocalPath(exception.ToString());
 			Log.Error(message);
 		}
 

@@ -172,7 +172,7 @@ namespace Norlelia.UI.WebControls.Controls
 					// change tracking, or localization. Every query built from Schema then targets
 					// that derived schema.
 					switch (SchemaKind) {
-						case EntitySchemaKind.RecordRight:
+						case EntitySchemaKind.RecordRights:
 							_schema = UserConnection.DBSecurityEngine.GetRecordRightsSchema(_schema);
 							break;
 						case EntitySchemaKind.TrackChangesInDB:
@@ -515,7 +515,7 @@ namespace Norlelia.UI.WebControls.Controls
 			} else {
 				// With no request, the first page is read downward with no key values, so it
 				// begins at the start of the ordered set.
-				options.PageableDirection = PageableSelectDirection.First;
+				options.PageableDirection = PageableSelectDirection.Down;
 				options.PageableConditionValues = new Dictionary<string, object>();
 			}
 			return entitySchemaQuery.GetEntityCollection(UserConnection, options);
@@ -903,7 +903,7 @@ namespace Norlelia.UI.WebControls.Controls
 				case EntitySchemaKind.TrackChangesInDB :
                     workSchema = workSchema.GetTrackChangesInDBSchema();
 					break;
-				case EntitySchemaKind.RecordRight :
+				case EntitySchemaKind.RecordRights :
 					workSchema = UserConnection.DBSecurityEngine.GetRecordRightsSchema(_schema);
 					break;
 				case EntitySchemaKind.Localization :

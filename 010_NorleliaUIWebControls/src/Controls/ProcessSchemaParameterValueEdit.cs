@@ -292,11 +292,11 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			set {
 				ViewState["Required"] = value;
-				bool requiredValueContains = InvalidSources.Contains(ProcessSchemaParameterValueSource.ConstValue);
+				bool requiredValueContains = InvalidSources.Contains(ProcessSchemaParameterValueSource.Const);
 				if (value && !requiredValueContains) {
-					InvalidSources.Add(ProcessSchemaParameterValueSource.ConstValue);
+					InvalidSources.Add(ProcessSchemaParameterValueSource.Const);
 				} else if (!value && requiredValueContains) {
-					InvalidSources.Remove(ProcessSchemaParameterValueSource.ConstValue);
+					InvalidSources.Remove(ProcessSchemaParameterValueSource.Const);
 				}
 			}
 		}
