@@ -16,7 +16,7 @@ namespace Norlelia.Common
 		/// <summary>
 		/// Compresses <paramref name="data"/>.
 		/// </summary>
-		public byte[] Zip(byte[] data) {
+		public static byte[] Zip(byte[] data) {
 			using (var stream = new MemoryStream()) {
 				using (var zip = new GZipStream(stream, CompressionMode.Compress)) {
 					zip.Write(data, 0, data.Length);

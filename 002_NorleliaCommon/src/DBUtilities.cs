@@ -38,6 +38,13 @@ namespace Norlelia.Common
 		}
 
 		/// <summary>
+		/// Returns the value of the column <paramref name="columnName"/> of the current row; null for a database null.
+		/// </summary>
+		public static object GetColumnValue(this IDataReader dataReader, string columnName) {
+			return GetColumnValue<object>(dataReader, columnName);
+		}
+
+		/// <summary>
 		/// Returns the binary value of the column <paramref name="columnName"/> as a stream; null for
 		/// a database null.
 		/// </summary>

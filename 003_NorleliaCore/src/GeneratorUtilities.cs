@@ -643,6 +643,20 @@ namespace Norlelia.Core
 		}
 
 		/// <summary>
+		/// Generates string value for code, rendered as a value of <paramref name="type"/> when it is given.
+		/// Its callers name the arguments; the order keeps it apart from the overloads above.
+		/// </summary>
+		/// <param name="value">Value.</param>
+		/// <param name="tabLevel">Tab count.</param>
+		/// <param name="type">Value serialized type; null for the value's own type.</param>
+		/// <returns>Returns string value for code.</returns>
+		public static string GenerateValue(object value, int tabLevel = 0, Type type = null) {
+			return type == null
+				? GenerateValue(value, null, tabLevel)
+				: GenerateValue(value, null, type, tabLevel);
+		}
+
+		/// <summary>
 		/// Generates property string for code by value.
 		/// </summary>
 		/// <param name="metaItem">IMetaItem instance.</param>
@@ -915,7 +929,7 @@ namespace Norlelia.Core
 		public static string GetByteArrayStringForCodeGeneration(string source) {
 			// A null source is zipped as empty text, so the output is always a valid array
 			// initializer.
-			byte[] byteSource = new CompressionUtilities().Zip(Encoding.UTF8.GetBytes(source ?? string.Empty));
+			byte[] byteSource = CompressionUtilities.Zip(Encoding.UTF8.GetBytes(source ?? string.Empty));
 			return "new byte[] { " + byteSource.GetItemsString(",") + " }";
 		}
 		/// <summary>

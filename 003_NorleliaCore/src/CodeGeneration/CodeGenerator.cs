@@ -840,6 +840,19 @@ namespace Norlelia.Core.CodeGeneration
 				TokenVisibility = tokenVisibility;
 				FieldInitialValue = fieldInitialValue;
 			}
+
+			/// <summary>
+			/// Initializes a new instance of the <see cref="FieldToken"/> class. Its callers name the arguments; the
+			/// order keeps it apart from the constructors above.
+			/// </summary>
+			/// <param name="name">Token name.</param>
+			/// <param name="fieldType">Field type.</param>
+			/// <param name="value">Field initial value.</param>
+			/// <param name="visibility">Token visibility.</param>
+			public FieldToken(string name, string fieldType, string value = null,
+					GeneratorTokenVisibility visibility = GeneratorTokenVisibility.Private)
+					: this(name, fieldType, visibility, value) {
+			}
 			
 			#endregion
 

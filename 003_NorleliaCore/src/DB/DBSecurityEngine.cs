@@ -855,7 +855,7 @@ namespace Norlelia.Core.DB
 			using (DBExecutor dbExecutor = UserConnection.EnsureDBConnection()) {
 				using (IDataReader reader = select.ExecuteReader(dbExecutor)) {
 					while (reader.Read()) {
-						result = (Guid)typeGUID.GetValueForLoad(UserConnection, reader.GetColumnValue<object>("RecordId"));
+						result = (Guid)typeGUID.GetValueForLoad(UserConnection, reader.GetColumnValue("RecordId"));
 					}
 				}
 			}

@@ -51,7 +51,7 @@ namespace Norlelia.Core.DcmProcess
 		/// flow failed to start.
 		/// </summary>
 		private Process Run(BaseProcessSchema schema, Guid schemaElementUId, Guid entityId) {
-			ProcessComponentSet scope = _serviceProvider.CreateProcessComponentSet(UserConnection, schema);
+			Process scope = _serviceProvider.CreateProcessComponentSet(UserConnection, schema);
 			FlowEngine flowEngine = CreateFlowEngine();
 			try {
 				flowEngine.RunProcess(scope, schemaElementUId, entityId);

@@ -235,6 +235,17 @@ namespace Norlelia.Core.Process {
 		}
 
 		/// <summary>
+		/// Запускает по сигналу экземпляр процесса, созданный для движка (<see cref="ProcessComponentSet"/>).
+		/// </summary>
+		/// <param name="process"> Экземпляр процесса. </param>
+		/// <param name="startSignalUId"> Сигнал запуска. </param>
+		/// <param name="entityId"> Экземпляр контекстной записи. </param>
+		/// <returns> Дескриптор процесса при успешном старте. </returns>
+		public ProcessDescriptor RunProcess(Process process, Guid startSignalUId, Guid entityId) {
+			return RunProcess((ProcessComponentSet)process, startSignalUId, entityId);
+		}
+
+		/// <summary>
 		/// Запускает экземпляр процесса по сигналу.
 		/// </summary>
 		/// <param name="processComponentSet"> Схема процесса. </param>

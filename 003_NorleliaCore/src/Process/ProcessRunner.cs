@@ -53,7 +53,7 @@ namespace Norlelia.Core.Process
 		private void ExecuteStartSignal(Guid schemaElementUId, Process process, bool canUseFlowEngine, Guid entityId) {
 			if (canUseFlowEngine) {
 				FlowEngine flowEngine = CreateFlowEngine();
-				flowEngine.RunProcess((ProcessComponentSet)process, schemaElementUId, entityId);
+				flowEngine.RunProcess(process, schemaElementUId, entityId);
 			} else {
 				// Set before Execute so the process knows it was started by a signal.
 				process.IsProcessExecutedBySignal = true;

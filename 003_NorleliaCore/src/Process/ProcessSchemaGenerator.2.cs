@@ -83,7 +83,7 @@ namespace Norlelia.Core.Process
               switch (columnMapping.Value.Source)
               {
                 case ProcessSchemaParameterValueSource.ConstValue:
-                  valueItems.Add(string.Format("\t\t{{ \"{0}\", {1}}},", (object) columnMapping.ColumnMetaPath, (object) GeneratorUtilities.GenerateValue((object) columnMapping.Value.Value, null, schemaColumnByMetaPath.ValueType, 4)));
+                  valueItems.Add(string.Format("\t\t{{ \"{0}\", {1}}},", (object) columnMapping.ColumnMetaPath, (object) GeneratorUtilities.GenerateValue((object) columnMapping.Value.Value, type: schemaColumnByMetaPath.ValueType, tabLevel: 4)));
                   break;
                 case ProcessSchemaParameterValueSource.Mapping:
                   // A Mapping item is emitted as a call to its per-column Func field, so the value
@@ -130,7 +130,7 @@ namespace Norlelia.Core.Process
           {
             string.Format("{0} = value;", (object) fieldName)
           };
-          CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, alias, GeneratorTokenVisibility.Private, GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, null, parameter.DataValueType.ValueType, 4));
+          CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, alias, visibility: GeneratorTokenVisibility.Private, value: GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: parameter.DataValueType.ValueType, tabLevel: 4));
           publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, alias, isOverridden, new Collection<string>()
           {
             string.Format(format, (object) fieldName)
@@ -197,9 +197,9 @@ namespace Norlelia.Core.Process
         string fieldType = alias;
         CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
         {
-          "var val = UserConnection.SystemValueManager.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, null, typeof (Guid), 0) + ");",
+          "var val = UserConnection.SystemValueManager.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: typeof (Guid)) + ");",
           string.Format(format, (object) string.Format("({0})val", (object) alias))
-        }, new CodeGenerator.FieldToken(fieldName, fieldType, GeneratorTokenVisibility.Private));
+        }, new CodeGenerator.FieldToken(fieldName, fieldType, visibility: GeneratorTokenVisibility.Private));
         publicProperties.Add(propertyCollectionItem);
       }
       // A system setting is read by its code on every read and cast to the parameter type, the
@@ -209,9 +209,9 @@ namespace Norlelia.Core.Process
         string fieldType = alias;
         CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
         {
-          "var val = Norlelia.Core.Configuration.SysSettings.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, null, typeof (string), 0) + ");",
+          "var val = Norlelia.Core.Configuration.SysSettings.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: typeof (string)) + ");",
           string.Format(format, (object) string.Format("({0})val", (object) alias))
-        }, new CodeGenerator.FieldToken(fieldName, fieldType, GeneratorTokenVisibility.Private));
+        }, new CodeGenerator.FieldToken(fieldName, fieldType, visibility: GeneratorTokenVisibility.Private));
         publicProperties.Add(propertyCollectionItem);
       }
       // With no source, an inherited parameter gets nothing. A declared one gets an empty default
