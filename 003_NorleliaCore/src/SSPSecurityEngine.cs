@@ -15,6 +15,7 @@ namespace Norlelia.Core
     /// <summary>
     /// Provides means for functionality of operations via site or portal.
     /// </summary>
+    // DBSecurityEngine leaves the deny-rights condition abstract; the engine of the database gives it.
     public class SSPSecurityEngine : PostgreSqlSecurityEngine
     {
 
