@@ -1,6 +1,7 @@
 namespace Norlelia.Core.Factories
 {
 	using System;
+	using System.Collections.Generic;
 	using System.Linq;
 	using System.Reflection;
 	using Ninject;
@@ -18,6 +19,7 @@ namespace Norlelia.Core.Factories
 
 		private static readonly object _lock = new object();
 		private static IKernel _kernel;
+		private static readonly Dictionary<Type, Action<IKernel>> _bindings = new Dictionary<Type, Action<IKernel>>();
 
 		#endregion
 
@@ -43,18 +45,31 @@ namespace Norlelia.Core.Factories
 				.ToArray();
 		}
 
+		private static void AddBinding(Type type, Action<IKernel> binding) {
+			lock (_lock) {
+				_bindings[type] = binding;
+			}
+			binding(Kernel);
+		}
+
 		#endregion
 
 		#region Methods: Public
 
 		/// <summary>
-		/// Starts a new set of bindings and loads the binding modules that the workspace assembly declares.
+		/// Starts a new set of bindings: those made with Bind and ReBind, then the binding modules that the workspace
+		/// assembly declares.
 		/// </summary>
 		/// <param name="workspaceAssembly">Workspace assembly.</param>
 		public static void Initialize(Assembly workspaceAssembly) {
 			var kernel = new StandardKernel(new NinjectSettings {
 				InjectNonPublic = true
 			});
+			lock (_lock) {
+				foreach (Action<IKernel> binding in _bindings.Values) {
+					binding(kernel);
+				}
+			}
 			if (workspaceAssembly != null) {
 				INinjectModule[] modules = workspaceAssembly.GetTypes()
 					.Where(type => typeof(INinjectModule).IsAssignableFrom(type) && type.IsClass && !type.IsAbstract
@@ -72,14 +87,14 @@ namespace Norlelia.Core.Factories
 		/// Binds the type to the method that returns its instance.
 		/// </summary>
 		public static void Bind<T>(Func<T> method) {
-			Kernel.Rebind<T>().ToMethod(context => method());
+			AddBinding(typeof(T), kernel => kernel.Rebind<T>().ToMethod(context => method()));
 		}
 
 		/// <summary>
 		/// Binds the type to the implementation, replacing its former binding.
 		/// </summary>
 		public static void ReBind<T, TImplementation>() where TImplementation : T {
-			Kernel.Rebind<T>().To<TImplementation>();
+			AddBinding(typeof(T), kernel => kernel.Rebind<T>().To<TImplementation>());
 		}
 
 		/// <summary>
