@@ -329,6 +329,20 @@ namespace Norlelia.Core
 						continue;
 					}
 					FillProperty(property, type, onGetPropertyChildrenDescriptors, onGetExtendedDefValue);
+					// An item naming no member of the class has no value to show or write.
+					if (property.PropertyInfo == null) {
+						continue;
+					}
+					// A property whose class declares design mode events (a control's AjaxEvents) is no value of its
+					// own: its events are the events of the class.
+					if (property.ExtendedPropertyType != null && GetHierarchy(property.ExtendedPropertyType)
+							.Any(t => GetAttributes<DesignModeEventAttribute>(t).Length > 0)) {
+						foreach (DesignModeEventDescriptor eventDescriptor in ResolveClass(property.ExtendedPropertyType,
+								workspace, DesignModeItemKind.Event, usageType, null, null).Events) {
+							ReplaceOrAdd(events, eventDescriptor, e => e.Name == eventDescriptor.Name);
+						}
+						continue;
+					}
 					classDescriptor.Properties.Add(property);
 					if (property.InnerProperty) {
 						Type innerType = DesignModeClassDescriptor.GetItemType(property.ExtendedPropertyType);

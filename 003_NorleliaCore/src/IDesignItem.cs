@@ -70,7 +70,6 @@ namespace Norlelia.Core
 		ClientServer = General,
 		ClientOnly = General,
 		ServerOnly = General,
-		ServerCode = General,
 		ServerClientSchemaCode = General,
 		ServerClientDesignMode = General,
 		Serverless = General,
@@ -122,6 +121,9 @@ namespace Norlelia.Core
 		ForRuntime = NotVisible,
 		DesignerInternal = NotVisible,
 		AllowUndefined = None,
+		// The items that the server code keeps itself (PageControl's ID, UId, Controls, ...), like PageSchema's
+		// TopLevelControl, Controls and Parameters (None): no user edits them, no generated code sets them.
+		ServerCode = None,
 		
 	}
 	

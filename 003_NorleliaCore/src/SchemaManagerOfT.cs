@@ -1252,7 +1252,7 @@ namespace Norlelia.Core
 		/// Returns what the code generator needs to write the class of the schema of the SysSchema row
 		/// <paramref name="schemaId"/>.
 		/// </summary>
-		public SchemaCodeGeneratorResource<TSchema> GetSchemaCodeGeneratorResource(TSchema schema, Guid schemaId) {
+		public virtual SchemaCodeGeneratorResource<TSchema> GetSchemaCodeGeneratorResource(TSchema schema, Guid schemaId) {
 			TSchema parentSchema = schema.ParentSchema ?? DefSchema;
 			// The generated class derives from "{ParentFullName}Schema": the class of a core or default parent, the
 			// generated class of any other.

@@ -176,6 +176,19 @@ namespace Norlelia.UI.WebControls
 			}
 		}
 
+		/// <summary>
+		/// Returns what the code generator needs to write the class of the schema. The default page schema has no
+		/// name: its parent is named by the item name, for which <see cref="GetInstanceByName"/> answers it.
+		/// </summary>
+		public override SchemaCodeGeneratorResource<PageSchema> GetSchemaCodeGeneratorResource(PageSchema schema,
+				System.Guid schemaId) {
+			SchemaCodeGeneratorResource<PageSchema> resource = base.GetSchemaCodeGeneratorResource(schema, schemaId);
+			if (string.IsNullOrEmpty(resource.ParentName)) {
+				resource.ParentName = ItemName;
+			}
+			return resource;
+		}
+
 		public override IMetaDataSerializer GetMetaDataSerializer(UserConnection userConnection) {
 			return new ProcessJsonMetaDataSerializer(userConnection, new JsonDataWriterSettings());
 		}

@@ -2,6 +2,7 @@ namespace Norlelia.UI.WebControls.Controls
 {
 	#region Using Directives
 
+	using Norlelia.Core;
 	using Norlelia.UI.WebControls.Utilities.Json;
 	using Norlelia.UI.WebControls.Utilities.Json.Converters;
 
@@ -12,6 +13,7 @@ namespace Norlelia.UI.WebControls.Controls
 	/// <summary>
 	/// The events of the buttons: clicked.
 	/// </summary>
+	[DesignModeEvent(Name = "Click", Group = "General", Position = 1)]
 	public class ButtonAjaxEvents : ComponentBaseAjaxEvents
 	{
 		#region Fields: Private

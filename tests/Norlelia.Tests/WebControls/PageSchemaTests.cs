@@ -1,8 +1,14 @@
 namespace Norlelia.Tests.WebControls
 {
 	using System;
+	using System.IO;
+	using System.Linq;
 	using Norlelia.Common;
 	using Norlelia.Core;
+	using Norlelia.Core.CodeGeneration;
+	using Norlelia.Core.Configuration;
+	using Norlelia.Core.Entities;
+	using Norlelia.Core.Packages;
 	using Norlelia.Tests.Nui;
 	using Norlelia.UI.WebControls;
 	using Norlelia.UI.WebControls.Controls;
@@ -10,7 +16,7 @@ namespace Norlelia.Tests.WebControls
 
 	/// <summary>
 	/// A page schema through the program's PageSchemaManager and the control types that WebApp/Web.config configures:
-	/// saved and read back.
+	/// saved, read back and generated to its control class.
 	/// </summary>
 	public class PageSchemaTests
 	{
@@ -18,7 +24,7 @@ namespace Norlelia.Tests.WebControls
 			(PageSchemaManager)NuiApp.UserConnection.GetSchemaManager("PageSchemaManager");
 
 		[Fact]
-		public void SavedPageWithButtonAndTextEditIsReadBack() {
+		public void SavedPageWithButtonAndTextEditIsReadBackAndGenerated() {
 			PageSchemaManager manager = Manager;
 			string name = "UsrPage" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Guid packageUId = NuiApp.CreatePackage(name + "Package");
@@ -37,6 +43,15 @@ namespace Norlelia.Tests.WebControls
 				PageSchema read = manager.GetInstanceByName(name);
 				Assert.IsType<Button>(read.FindPageControlByName("SaveButton"));
 				Assert.IsType<TextEdit>(read.FindPageControlByName("NameEdit"));
+
+				EntityCollection sources = manager.GetSchemaSources(schema.UId, Guid.Empty, NuiApp.UserConnection,
+					out string error);
+				string code = SchemaCodeParser.Parse(NuiApp.UserConnection, new SchemaDescriptor(schema.UId, name),
+					new MemoryStream(sources.Cast<SysSchemaSource>().Single(source => source.Name == name + ".cs")
+						.GetBytesValue("Source")));
+				Assert.Contains("public class " + name + "Schema : Norlelia.UI.WebControls.PageSchema", code);
+				Assert.Contains("Controls.AddAt(0, CreateSaveButton());", code);
+				Assert.Contains("Controls.AddAt(1, CreateNameEdit());", code);
 			} finally {
 				NuiApp.RemoveSchema(schema.UId, packageUId);
 				manager.ClearItems(null, EventArgs.Empty);
