@@ -398,6 +398,7 @@ namespace Norlelia.Core
 
 		private static void WriteErrorOccurredWhileApplyingConditions(UserConnection userConnection, Entity entity,
 				string condition, Exception e) {
+			// The workspace holds the first-commit SchemaResourceStorage, an IResourceStorage; no first-commit file has a ManagerResourceStorage.
 			IResourceStorage resourceStorage = userConnection.Workspace?.ResourceStorage;
 			var resources = new LocalizableString(resourceStorage, ResourceManagerName,
 				"ProcessEngine.Exception.MatchCondition.ByEntityModifications");
@@ -832,7 +833,7 @@ namespace Norlelia.Core
 
 		private void SetActiveProcess(Process.Process process) {
 			if (ProcessSchemaManager.GetCanUseFlowEngine(UserConnection, process.BaseProcessSchema)) {
-				ProcessServiceProvider.FlowEngineStateService.SaveProcessComponentSet((ProcessComponentSet)process);
+				ProcessServiceProvider.FlowEngineStateService.SaveProcessComponentSet(process);
 			}
 			SetProcess(process);
 		}
@@ -1411,7 +1412,7 @@ namespace Norlelia.Core
 				EntityChangeType entityChangeType = EntityChangeType.Updated, Guid? workspaceId = null) {
 			EntitySchema verticalRootSchema = workspaceId == null
 				? EntitySchemaManager.FindInstanceByUId(entitySchemaUId)
-				: EntitySchemaManager.FindInstanceFromMetaData(entitySchemaUId, Guid.Empty, workspaceId.Value);
+				: EntitySchemaManager.FindInstanceFromMetaData(entitySchemaUId, Guid.Empty, workspaceId);
 			// With an unknown schema only the listener row is deleted, because the record's bit
 			// mask cannot be reached.
 			if (verticalRootSchema == null) {
@@ -1627,6 +1628,7 @@ namespace Norlelia.Core
 				processListeners.RemoveAt(i);
 				ProcessDescriptor descriptor;
 				try {
+					// The first-commit ProcessEngineStrategy.CompleteExecuting is a Func taking object[], no params.
 					descriptor = _processEngineStrategy.CompleteExecuting(userConnection, listener.Id, new object[] { entity });
 					descriptors.Add(descriptor);
 				} catch (Exception e) {
