@@ -171,7 +171,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var propertyUId = uid.ToString();
 			PropertyInfo property = Schema.GetType().GetProperty(propertyName);
 			DesignModePropertyDescriptor propertyDescriptor = DesignItemDescriptor.Properties.FindByName(propertyName);
-			var caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? property.Name :
+			var caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? property.Name :
 				!LocalizableString.IsNullOrEmpty(propertyDescriptor.Caption) ? propertyDescriptor.Caption.Value : property.Name;
 			entity.SetColumnValue("UId", propertyUId);
 			entity.SetColumnValue("Name", property.Name);
@@ -665,7 +665,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// </summary>
 		/// <param name="item">Пункт дизайнера.</param>
 		protected virtual string GetCaption(MetaItem item) {
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == StructureCaptionMode.Name) {
 				return item.Name;
 			}
 			var schemaLocalizableString = item as SchemaLocalizableString;
@@ -689,7 +689,7 @@ namespace Norlelia.UI.WebControls.Controls
 		}
 
 		protected virtual string GetCaption(ClientUnitSchema schema) {
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == StructureCaptionMode.Name) {
 				return schema.Name;
 			}
 			return string.IsNullOrEmpty(schema.Caption.Value) ? schema.Name : schema.Caption.Value;

@@ -103,7 +103,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// </summary>
 		private string GetCaption(MetaItem item) {
 			String name = ReflectionUtilities.GetPropertyValue(item, "Name") as string;
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == StructureCaptionMode.Name) {
 				return name;
 			}
 			PropertyInfo property = item.GetType().GetProperty("Caption");
@@ -116,7 +116,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		private Entity GetNodeRow(string nodeUId, string nodeCaption, string nodeName, string nodeType, string nodeParentId) {
 			var result = SchemaDataSource.CreateRow(true);
-			var caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? nodeName : nodeCaption;
+			var caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? nodeName : nodeCaption;
 			result.SetColumnValue("UId", nodeUId);
 			result.SetColumnValue("Caption", caption);
 			result.SetColumnValue("Name", nodeName);
@@ -210,7 +210,7 @@ namespace Norlelia.UI.WebControls.Controls
 			PropertyInfo property = Schema.GetType().GetProperty(propertyName);
 			DesignModePropertyDescriptor propertyDescriptor = DesignItemDescriptor.Properties.FindByName(propertyName);
 			Guid uId = MetaUtilities.GetObjectPropertyUId(Schema, propertyName);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name
 				? property.Name
 				: (!LocalizableString.IsNullOrEmpty(propertyDescriptor.Caption)
 					? propertyDescriptor.Caption.Value

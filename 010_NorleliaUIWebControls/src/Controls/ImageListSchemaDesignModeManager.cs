@@ -304,14 +304,14 @@ namespace Norlelia.UI.WebControls.Controls
 		}
 
 		protected virtual string GetCaption(ImageListSchemaItem item) {
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == CaptionMode.Name) {
 				return item.Name;
 			}
 			return string.IsNullOrEmpty(item.Caption.Value) ? item.Name : item.Caption.Value;
 		}
 
 		protected virtual string GetCaption(ImageListSchema schema) {
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == CaptionMode.Name) {
 				return schema.Name;
 			}
 			return string.IsNullOrEmpty(schema.Caption.Value) ? schema.Name : schema.Caption.Value;

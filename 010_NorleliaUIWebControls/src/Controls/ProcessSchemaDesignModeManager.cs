@@ -219,7 +219,7 @@ namespace Norlelia.UI.WebControls.Controls
 			entity.SetColumnValue("Name", baseElement.Name);
 			// Name mode always shows Name. Otherwise Caption is shown, falling back to Name when
 			// Caption is null or whitespace. The same rule repeats for each row kind below.
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? baseElement.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? baseElement.Name :
 					baseElement.Caption == null || string.IsNullOrWhiteSpace(baseElement.Caption.Value) ?
 					baseElement.Name : baseElement.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -246,7 +246,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", parameter.UId);
 			entity.SetColumnValue("Name", parameter.Name);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? parameter.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? parameter.Name :
 					parameter.Caption == null || string.IsNullOrWhiteSpace(parameter.Caption.Value) ?
 					parameter.Name : parameter.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -275,7 +275,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", method.UId);
 			entity.SetColumnValue("Name", method.Name);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? method.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? method.Name :
 					method.Caption == null || string.IsNullOrWhiteSpace(method.Caption.Value) ? method.Name :
 					method.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -293,7 +293,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", methodArgument.UId);
 			entity.SetColumnValue("Name", methodArgument.Name);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? methodArgument.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? methodArgument.Name :
 					methodArgument.Caption == null || string.IsNullOrWhiteSpace(methodArgument.Caption.Value) ?
 					methodArgument.Name : methodArgument.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -306,7 +306,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", localizableString.UId);
 			entity.SetColumnValue("Name", localizableString.Name);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? localizableString.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? localizableString.Name :
 					localizableString.Caption == null || string.IsNullOrWhiteSpace(localizableString.Caption.Value) ?
 					localizableString.Name : localizableString.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
@@ -328,7 +328,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceLinks(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", LinkGroupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Links" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Links" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.LinksCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -342,7 +342,7 @@ namespace Norlelia.UI.WebControls.Controls
 					dataSourceItem.SetColumnValue("Name", item.Name);
 					// Flow captions here do not check for a null Caption, unlike
 					// CreateSchemaDataSourceRow.
-					caption = (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ||
+					caption = (Settings.StructureCaptionMode == StructureCaptionMode.Name ||
 							string.IsNullOrWhiteSpace(item.Caption.Value)) ? item.Name : item.Caption.Value;
 					dataSourceItem.SetColumnValue("Caption", caption);
 					dataSourceItem.SetColumnValue("TypeName", item.GetType().Name);
@@ -357,7 +357,7 @@ namespace Norlelia.UI.WebControls.Controls
 					Entity dataSourceItem = CreateSchemaDataSourceRow(item);
 					dataSourceItem.SetColumnValue("UId", item.UId);
 					dataSourceItem.SetColumnValue("Name", item.Name);
-					caption = (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) ?
+					caption = (Settings.StructureCaptionMode == StructureCaptionMode.Name) ?
 							item.Name : item.Caption.Value;
 					dataSourceItem.SetColumnValue("Caption", caption);
 					dataSourceItem.SetColumnValue("TypeName", item.GetType().Name);
@@ -370,7 +370,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceParameters(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", ParameterGroupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Parameters" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Parameters" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.ParametersCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -391,7 +391,7 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			var entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", ExecutionContextsGroupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "ExecutionContexts" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "ExecutionContexts" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.ExecutionContextsGroupCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -426,7 +426,7 @@ namespace Norlelia.UI.WebControls.Controls
 				entity.SetColumnValue("MappingMetaPath", currentMappingMetaPath);
 			}
 			entity.SetColumnValue("UId", groupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Parameters" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Parameters" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.ParametersCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -438,7 +438,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceMethods(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", MethodGroupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Methods" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Methods" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.MethodsCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -455,7 +455,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceLocalizableStrings(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", LocalizableStringsGroupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "LocalizableStrings" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "LocalizableStrings" :
 					new LocalizableString("Norlelia.UI.WebControls",
 					"ProcessSchemaDesignModeManager.LocalizableStringsCaption").Value;
 			entity.SetColumnValue("Caption", caption);
@@ -472,7 +472,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private void InitializeSchemaDataSourceUsings(ProcessSchema schema) {
 			Entity entity = SchemaDataSource.CreateRow();
 			entity.SetColumnValue("UId", UsingsGroupId);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? "Usings" :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? "Usings" :
 					new LocalizableString("Norlelia.Core", "Schema.Usings.Caption").Value;
 			entity.SetColumnValue("Caption", caption);
 			entity.SetColumnValue("TypeName", typeof(SchemaUsingCollection).Name);
@@ -539,7 +539,7 @@ namespace Norlelia.UI.WebControls.Controls
 			entity.SetColumnValue("UId", Schema.UId);
 			entity.SetColumnValue("Name", Schema.Name);
 			entity.SetColumnValue("TypeName", Schema.GetType().Name);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? Schema.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? Schema.Name :
 					Schema.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
 			entity.SetColumnValue("ContainerId", null);
@@ -2275,7 +2275,7 @@ namespace Norlelia.UI.WebControls.Controls
 			entity.SetColumnValue("UId", schema.UId);
 			entity.SetColumnValue("Name", schema.Name);
 			entity.SetColumnValue("TypeName", schema.GetType().Name);
-			string caption = Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name ? schema.Name :
+			string caption = Settings.StructureCaptionMode == StructureCaptionMode.Name ? schema.Name :
 					schema.Caption.Value;
 			entity.SetColumnValue("Caption", caption);
 			entity.SetColumnValue("ContainerId", containerUId);

@@ -888,7 +888,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			PropertyInfo property = Schema.GetType().GetProperty(propertyName);
 			DesignModePropertyDescriptor designModePropertyDescriptor = DesignItemDescriptor.Properties.FindByName(propertyName);
 			string caption;
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == StructureCaptionModes.Name) {
 				caption = property.Name;
 			} else {
 				caption = (!LocalizableString.IsNullOrEmpty(designModePropertyDescriptor.Caption) ? designModePropertyDescriptor.Caption.Value : property.Name);
@@ -993,7 +993,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		}
 
 		protected virtual string GetCaption(MetaItem item) {
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == StructureCaptionModes.Name) {
 				return item.Name;
 			}
 			var schemaLocalizableString = item as SchemaLocalizableString;
@@ -1022,7 +1022,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		}
 
 		protected virtual string GetCaption(ProcessUserTaskSchema schema) {
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == StructureCaptionModes.Name) {
 				return schema.Name;
 			}
 			if (string.IsNullOrEmpty(schema.Caption.Value)) {

@@ -105,7 +105,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var uIdAsString = uId.ToString();
 			var prop = Schema.GetType().GetProperty(propertyName);
 			var propDescriptor = DesignItemDescriptor.Properties.FindByName(propertyName);
-			string caption = (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name)
+			string caption = (Settings.StructureCaptionMode == SchemaStructureCaptionMode.Name)
 				? prop.Name
 				: !LocalizableString.IsNullOrEmpty(propDescriptor.Caption) 
 					? propDescriptor.Caption.Value
@@ -426,7 +426,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		protected virtual string GetCaption(MetaItem item)
 		{
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == SchemaStructureCaptionMode.Name) {
 				return item.Name;
 			}
 			var localizableString = item as SchemaLocalizableString;
@@ -453,7 +453,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		protected virtual string GetCaption(SourceCodeSchema schema)
 		{
-			if (Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if (Settings.StructureCaptionMode == SchemaStructureCaptionMode.Name) {
 				return schema.Name;
 			}
 

@@ -73,7 +73,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		private string GetCaption(MetaItem item) {
 			object nameObject = ReflectionUtilities.GetPropertyValue(item, "Name");
 			string caption = nameObject == null ? null : nameObject.ToString();
-			if(Settings.StructureCaptionMode == DesigneModeManagerStructureCaptionMode.Name) {
+			if(Settings.StructureCaptionMode == TreeItemCaptionDisplayMode.ItemName) {
 				return caption;
 			}
 			PropertyInfo captionProp = item.GetType().GetProperty("Caption");
