@@ -234,7 +234,7 @@ namespace Norlelia.UI.WebControls.Controls
 				// The lowercase key is the client-side event name; EventName on the converter
 				// carries the server-side name.
 				writer.WriteValue("beforecontrolmove", converter, BeforeControlMove,
-					configOwner: ConfigOwner);
+					ConfigOwner: ConfigOwner);
 			}
 			if (!ControlMove.IsDefault) {
 				ControlMove.ArgumentList.AddRange(new[] {
@@ -243,7 +243,7 @@ namespace Norlelia.UI.WebControls.Controls
 					EventName = "ControlMove"
 				};
 				writer.WriteValue("controlmove", converter, ControlMove,
-					configOwner: ConfigOwner);
+					ConfigOwner: ConfigOwner);
 			}
 			// The second argument is the dropped data rather than a control id, matching
 			// ListenerArgument 1 on ItemsDrop.
@@ -254,7 +254,7 @@ namespace Norlelia.UI.WebControls.Controls
 					EventName = "ItemsDrop"
 				};
 				writer.WriteValue("itemsdrop", converter, ItemsDrop,
-					configOwner: ConfigOwner);
+					ConfigOwner: ConfigOwner);
 			}
 			if (!BeforeControlSelect.IsDefault) {
 				// Select hooks take only the two arguments declared on their properties.
@@ -263,7 +263,7 @@ namespace Norlelia.UI.WebControls.Controls
 					EventName = "BeforeControlSelect"
 				};
 				writer.WriteValue("beforecontrolselect", converter, BeforeControlSelect,
-					configOwner: ConfigOwner);
+					ConfigOwner: ConfigOwner);
 			}
 			if (!ControlSelect.IsDefault) {
 				ControlSelect.ArgumentList.AddRange(new[] { "controlLayoutId", "controlId" });
@@ -271,7 +271,7 @@ namespace Norlelia.UI.WebControls.Controls
 					EventName = "ControlSelect"
 				};
 				writer.WriteValue("controlselect", converter, ControlSelect,
-					configOwner: ConfigOwner);
+					ConfigOwner: ConfigOwner);
 			}
 		}
 

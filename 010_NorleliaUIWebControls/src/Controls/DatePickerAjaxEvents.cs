@@ -144,7 +144,7 @@ namespace Norlelia.UI.WebControls.Controls
 					};
 					
 					writer.WriteValue("blur", jsonConverter, Blur,
-						configOwner: ConfigOwner);
+						ownerObj: ConfigOwner);
 				}
 				if (!Focus.IsDefault)
 				{
@@ -155,7 +155,7 @@ namespace Norlelia.UI.WebControls.Controls
 					};
 					
 					writer.WriteValue("focus", jsonConverter, Focus,
-						configOwner: ConfigOwner);
+						ownerObj: ConfigOwner);
 				}
 				if (!Change.IsDefault)
 				{
@@ -167,7 +167,7 @@ namespace Norlelia.UI.WebControls.Controls
 					};
 					
 					writer.WriteValue("change", jsonConverter, Change, 
-						configOwner: ConfigOwner);
+						ownerObj: ConfigOwner);
 				}
 		}
 		#endregion

@@ -35,6 +35,7 @@ namespace Norlelia.UI.WebControls.Utilities.Json
 
 		#region Methods: Private
 
+		// Public: first-commit controls outside this class call it.
 		public void WriteValue(string name, JsonConverter converter, object value) {
 			// The name "-" writes the value with no property name, so a converter can emit a bare
 			// value or its own property.
@@ -242,15 +243,53 @@ namespace Norlelia.UI.WebControls.Utilities.Json
 		}
 
 		public void WriteValue(string name, ExtendedJsonConverter converter, object value, 
-			object defValue = null, IManualConfigSerialization configOwner = null) {
+			object defValue, IManualConfigSerialization owner) {
 			if (value == null || value.Equals(defValue)) {
 				return;
 			}
 			// Name and owner are set on the converter before writing, because the converter writes
 			// the property name itself and may skip it.
 			converter.PropertyName = name;
-			converter.Owner = configOwner;
+			converter.Owner = owner;
 			converter.WriteJson(JsonWriter, value, null);
+		}
+
+		/// <summary>
+		/// Records a value through the converter that is given its owner. Its callers name the owner argument.
+		/// </summary>
+		/// <param name="name">Value name.</param>
+		/// <param name="converter">Converter.</param>
+		/// <param name="value">Value.</param>
+		/// <param name="configOwner">Owner of the configuration.</param>
+		public void WriteValue(string name, ExtendedJsonConverter converter, object value,
+				IManualConfigSerialization configOwner) {
+			WriteValue(name, converter, value, null, configOwner);
+		}
+
+		/// <summary>
+		/// Records an event through the converter that is given its owner. Its callers name the owner argument; the
+		/// type of the event keeps it apart from the overloads above.
+		/// </summary>
+		/// <param name="name">Value name.</param>
+		/// <param name="converter">Converter.</param>
+		/// <param name="value">Event.</param>
+		/// <param name="ConfigOwner">Owner of the configuration.</param>
+		public void WriteValue(string name, ExtendedJsonConverter converter, ComponentAjaxEvent value,
+				IManualConfigSerialization ConfigOwner) {
+			WriteValue(name, converter, value, null, ConfigOwner);
+		}
+
+		/// <summary>
+		/// Records an event through the event converter that is given its owner. Its callers name the owner
+		/// argument; the type of the converter keeps it apart from the overloads above.
+		/// </summary>
+		/// <param name="name">Value name.</param>
+		/// <param name="converter">Converter.</param>
+		/// <param name="value">Event.</param>
+		/// <param name="ownerObj">Owner of the configuration.</param>
+		public void WriteValue(string name, AjaxEventJsonConverter converter, ComponentAjaxEvent value,
+				IManualConfigSerialization ownerObj) {
+			WriteValue(name, converter, value, null, ownerObj);
 		}
 
 		public void WriteRaw(string rawJson) {
