@@ -12,7 +12,7 @@ namespace Norlelia.Core
 	/// Manager of the data value types. Its items are the data value types that the core declares: every
 	/// non-abstract <see cref="DataValueType"/> class with a constructor that takes the manager.
 	/// </summary>
-	public class DataValueTypeManager : Manager<ManagerItem<DataValueType>, DataValueType>
+	public class DataValueTypeManager : Manager<DataValueTypeManagerItem, DataValueType>
 	{
 		#region Methods: Private
 
@@ -50,7 +50,7 @@ namespace Norlelia.Core
 		#region Methods: Protected
 
 		protected override IManagerItemCollection<IManagerItem> CreateItemCollection() {
-			var items = new ManagerItemCollection<ManagerItem<DataValueType>>();
+			var items = new ManagerItemCollection<DataValueTypeManagerItem>();
 			var types = GetLoadableTypes(typeof(DataValueType).Assembly)
 				.Where(type => type.IsClass && !type.IsAbstract && typeof(DataValueType).IsAssignableFrom(type)
 					&& type.GetConstructor(new[] { typeof(DataValueTypeManager) }) != null)
@@ -62,7 +62,7 @@ namespace Norlelia.Core
 				if (isRegistered || string.IsNullOrEmpty(dataValueType.Name)) {
 					continue;
 				}
-				var item = new ManagerItem<DataValueType> {
+				var item = new DataValueTypeManagerItem {
 					UId = dataValueType.UId,
 					RealUId = dataValueType.UId,
 					Name = dataValueType.Name,
@@ -76,11 +76,11 @@ namespace Norlelia.Core
 			return items;
 		}
 
-		protected override DataValueType InitializeInstance(ManagerItem<DataValueType> item) {
+		protected override DataValueType InitializeInstance(DataValueTypeManagerItem item) {
 			return item.Instance;
 		}
 
-		protected override DataValueType InitializeSafeInstance(ManagerItem<DataValueType> item) {
+		protected override DataValueType InitializeSafeInstance(DataValueTypeManagerItem item) {
 			return item.Instance;
 		}
 
@@ -93,7 +93,7 @@ namespace Norlelia.Core
 		/// </summary>
 		/// <exception cref="ItemNotFoundException">No data value type of this class.</exception>
 		public DataValueType GetDataValueTypeByType(Type type) {
-			ManagerItem<DataValueType> item = GetItems(managerItem => managerItem.Instance.GetType() == type)
+			DataValueTypeManagerItem item = GetItems(managerItem => managerItem.Instance.GetType() == type)
 				.FirstOrDefault();
 			if (item == null) {
 				throw new ItemNotFoundException(new LocalizableString("Norlelia.Core",

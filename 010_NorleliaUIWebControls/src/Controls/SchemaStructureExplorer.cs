@@ -483,7 +483,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		private void AddProcessSchemaParametrizedElements(ProcessSchema processSchema, Guid schemaUId, Guid containerUId,
 				bool isEmbeddedEventsProcessSchema, string managerName, string metaPath) {
 			bool hasParameterizedParameters = false;
-			Guid entityDataValueType = (processSchema.DataValueTypeManager.
+			Guid entityDataValueType = ((DataValueType)processSchema.DataValueTypeManager.
 				GetItemByName("EntityDataValueType")).UId;
 			foreach (IParametrizedProcessSchemaElement parametrizedItem in processSchema.GetParametrizedElements()) {
 				if (parametrizedItem.UId.Equals(IgnoredSchemaElementUId)) {

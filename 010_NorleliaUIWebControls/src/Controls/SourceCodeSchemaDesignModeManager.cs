@@ -349,7 +349,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var dataValueTypeManager = (DataValueTypeManager)UserConnection.AppManagerProvider.GetManager("DataValueTypeManager");
 			var structureColumn = new DataSourceStructureColumn {
 				Name = "ParentId",
-				DataValueType = ((Manager<ManagerItem<DataValueType>, DataValueType>)dataValueTypeManager).GetInstanceByName("Guid"),
+				DataValueType = ((Manager<DataValueTypeManagerItem, DataValueType>)dataValueTypeManager).GetInstanceByName("Guid"),
 				Caption = "Родитель",
 				IsVisible = false
 			};
@@ -546,7 +546,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var structureColumn = new DataSourceStructureColumn {
 				Name = "UId",
 				ValueColumnName = "UId",
-				DataValueType = ((Manager<ManagerItem<DataValueType>, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
+				DataValueType = ((Manager<DataValueTypeManagerItem, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
 				Caption =
 					new LocalizableString("Norlelia.WebApp.SourceCodeSchemaDesigner",
 						"SourceCodeLog.SourceCodeLogGrid.UId.Caption"),
@@ -556,7 +556,7 @@ namespace Norlelia.UI.WebControls.Controls
 			structureColumn = new DataSourceStructureColumn {
 				Name = "Position",
 				ValueColumnName = "Position",
-				DataValueType = ((Manager<ManagerItem<DataValueType>, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
+				DataValueType = ((Manager<DataValueTypeManagerItem, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
 				Width = 10,
 				Caption =
 					new LocalizableString("Norlelia.WebApp.SourceCodeSchemaDesigner",
@@ -566,7 +566,7 @@ namespace Norlelia.UI.WebControls.Controls
 			structureColumn = new DataSourceStructureColumn {
 				Name = "Code",
 				ValueColumnName = "Code",
-				DataValueType = ((Manager<ManagerItem<DataValueType>, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
+				DataValueType = ((Manager<DataValueTypeManagerItem, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
 				Caption =
 					new LocalizableString("Norlelia.WebApp.SourceCodeSchemaDesigner",
 						"SourceCodeLog.SourceCodeLogGrid.Code.Caption")
@@ -575,7 +575,7 @@ namespace Norlelia.UI.WebControls.Controls
 			structureColumn = new DataSourceStructureColumn {
 				Name = "Description",
 				ValueColumnName = "Description",
-				DataValueType = ((Manager<ManagerItem<DataValueType>, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
+				DataValueType = ((Manager<DataValueTypeManagerItem, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
 				Caption =
 					new LocalizableString("Norlelia.WebApp.SourceCodeSchemaDesigner",
 						"SourceCodeLog.SourceCodeLogGrid.Description.Caption")
@@ -584,7 +584,7 @@ namespace Norlelia.UI.WebControls.Controls
 			structureColumn = new DataSourceStructureColumn {
 				Name = "Type",
 				ValueColumnName = "Type",
-				DataValueType = ((Manager<ManagerItem<DataValueType>, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
+				DataValueType = ((Manager<DataValueTypeManagerItem, DataValueType>)dataValueTypeManager).GetInstanceByName("Text"),
 				Width = 10,
 				Caption =
 					new LocalizableString("Norlelia.WebApp.SourceCodeSchemaDesigner",
