@@ -945,8 +945,9 @@ namespace Norlelia.UI.WebControls.Controls {
 
 		private EntitySchema GetSchemaBySchemaKind(EntitySchema schema, EntitySchemaKind schemaKind) {
 			switch (schemaKind) {
-				case EntitySchemaKind.RecordRight:
+				case EntitySchemaKind.RecordRights:
 					return UserConnection.DBSecurityEngine.GetRecordRightsSchema((EntitySchema)schema);
+				// The first-commit EntitySchemaKind has no Audit: its change-tracking kind is TrackChangesInDB.
 				case EntitySchemaKind.TrackChangesInDB:
 					return schema.GetTrackChangesInDBSchema();
 				case EntitySchemaKind.Localization:
