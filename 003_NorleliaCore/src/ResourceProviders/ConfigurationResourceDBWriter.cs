@@ -100,6 +100,7 @@ namespace Norlelia.Core.ResourceProviders {
 				.Set("SysSchemaId", new QueryParameter(SchemaIdParameter, null, GuidValueType))
 				.Set("SysCultureId", new QueryParameter(CultureIdParameter, null, GuidValueType))
 				.Set("Key", new QueryParameter(KeyParameter, null, MediumTextValueType))
+				// The column is boolean in PostgreSQL, which takes no 1 for it.
 				.Set("IsChanged", Column.Const(true))
 				.Set("ResourceType", new QueryParameter(ResourceTypeParameter, null, IntegerValueType));
 		}

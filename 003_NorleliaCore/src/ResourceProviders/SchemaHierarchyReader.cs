@@ -122,6 +122,7 @@ namespace Norlelia.Core.ResourceProviders {
 				.InnerJoin("SysPackage").WithHints(new NoLockHint()).As("WorkspacePackage")
 				.On("WorkspacePackage", "Id").IsEqual("ParentSchema", "SysPackageId")
 				.And("WorkspacePackage", "SysWorkspaceId").IsEqual(WorkspaceIdParameter)
+				// ExtendParent is boolean in PostgreSQL, which compares it with no 0.
 				.Where("ParentSchema", "ExtendParent").IsEqual(Column.Const(false)) as Select;
 
 			// Parents mode follows ParentId upward from the starting rows.
