@@ -788,7 +788,7 @@ namespace Norlelia.Core
 					writer.WriteValue("UId", rootSchema.UId, Guid.Empty);
 					writer.WriteValue("ManagerName", rootSchema.ManagerName, string.Empty);
 					writer.WriteValue("Name", rootSchema.Name, string.Empty);
-					writer.WriteValue("Caption", (string)rootSchema.Caption, string.Empty);
+					writer.WriteValue("Caption", rootSchema.Caption, string.Empty);
 					var parent = new SysSchema(systemUserConnection);
 					// ParentUId is written only when a parent record exists. Without it, import
 					// keeps Guid.Empty.
@@ -798,7 +798,7 @@ namespace Norlelia.Core
 					writer.WriteValue("ExtendParent", rootSchema.ExtendParent, false);
 					writer.WriteValue("DenyExtending", rootSchema.DenyExtending, false);
 					writer.WriteValue("IncludeDependenciesSource", rootSchema.IncludeDependenciesSource, false);
-					writer.WriteValue("Description", (string)rootSchema.Description, string.Empty);
+					writer.WriteValue("Description", rootSchema.Description, string.Empty);
 					if (rootSchema.ManagerName == "ClientUnitSchemaManager") {
 						var types = new[] { SchemaContentType.Less, SchemaContentType.Js };
 						InnerWriteContentFromReader(systemUserConnection, rootSchema, writer, types);

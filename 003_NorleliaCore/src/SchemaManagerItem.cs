@@ -647,7 +647,7 @@ namespace Norlelia.Core
 			Invalidate();
 			// Schemas in foreign packages get only the user override; the schema itself is saved
 			// only for own packages.
-			if (!WorkspaceUtilities.GetIsPackageForeignByUId(userConnection, PackageUId)) {
+			if (!userConnection.GetIsPackageForeignByUId(PackageUId)) {
 				var schemaManagerItem = (ISchemaManagerItem<TSchemaManagerSchema>)CloneShallow();
 				// The schema is reread from metadata so the saved copy starts from stored state,
 				// not the dropped cache.

@@ -2,8 +2,6 @@
 
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Ribbon;
-using Norlelia.Tools.MSWordReportDesigner.Authorization;
-using Norlelia.Tools.MSWordReportDesigner.Common;
 
 #endregion
 
@@ -126,23 +124,6 @@ namespace Norlelia.Tools.MSWordReportDesigner
 			QualeTorGroup.PerformLayout();
 			ResumeLayout(false);
 		}
-
-		#endregion
-
-		#region Fields: Private
-
-		private const string _customPropertyName = "QualeTorTemplateId";
-		private System.ComponentModel.IContainer components = null;
-		private Logger _logger;
-
-		internal ServiceModelConnection ServiceModelConnection;
-		internal RibbonTab QualeTorTab;
-		internal RibbonGroup QualeTorGroup;
-		internal RibbonButton AuthorizatonButton;
-		internal RibbonButton ExitButton;
-		internal RibbonButton SelectTemplateButton;
-		internal RibbonButton SaveAndUploadButton;
-		internal RibbonToggleButton TemplateFieldsButton;
 
 		#endregion
 	}

@@ -88,24 +88,24 @@ namespace Norlelia.Core.Configuration
 		/// <summary>
 		/// Caption of the schema.
 		/// </summary>
-		public LocalizableString Caption {
+		public string Caption {
 			get {
 				return GetTypedColumnValue<string>("Caption");
 			}
 			set {
-				SetColumnValue("Caption", (string)value);
+				SetColumnValue("Caption", value);
 			}
 		}
 
 		/// <summary>
 		/// Description of the schema.
 		/// </summary>
-		public LocalizableString Description {
+		public string Description {
 			get {
 				return GetTypedColumnValue<string>("Description");
 			}
 			set {
-				SetColumnValue("Description", (string)value);
+				SetColumnValue("Description", value);
 			}
 		}
 

@@ -48,7 +48,7 @@ namespace Norlelia.Core.Packages
 				.Where("SysPackage", "SysWorkspaceId").IsEqual(Column.Parameter(_appInfo.WorkspaceId));
 			// Records are passed to the action while the reader is still open, so the action must
 			// not need the reader to be finished first.
-			_queryExecutor.ExecuteReader((Select)packageSelect, reader => {
+			_queryExecutor.ExecuteReader(packageSelect, reader => {
 				while (reader.Read()) {
 					var name = reader.GetColumnValue<string>("Name");
 					var id = reader.GetColumnValue<Guid>("Id");

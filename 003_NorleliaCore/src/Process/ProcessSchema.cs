@@ -69,6 +69,9 @@ namespace Norlelia.Core.Process
 			ChangedMethods = new Dictionary<Guid, ChangedSchemaMethod>();
 		}
 
+		public ProcessSchema(ISchemaManager schemaManager) : this((ProcessSchemaManager)schemaManager) {
+		}
+
 		public ProcessSchema(ProcessSchema source) : base(source) {
 			_processSchemaManager = source._processSchemaManager;
 			_enabled = source._enabled;

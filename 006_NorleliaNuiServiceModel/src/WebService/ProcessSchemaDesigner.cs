@@ -58,7 +58,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 			// for validation never alters the cached manager item.
 			ISchemaManagerItem<ProcessSchema> existingItem = (ISchemaManagerItem<ProcessSchema>)((ISchemaManagerItem<ProcessSchema>)existingManagerItem).CloneShallow();
 			existingItem.Descriptor = new SchemaManagerItemDescriptor();
-			existingItem.Instance = new ProcessSchema((ProcessSchemaManager)SchemaManager);
+			existingItem.Instance = new ProcessSchema(SchemaManager);
 			return existingItem;
 		}
 	#endregion
