@@ -264,7 +264,7 @@ namespace Norlelia.Core.DesignMode
 				// A null or empty content still leaves an empty file, because the file is created
 				// before this check.
 				if (!StreamUtilities.IsNullOrEmpty(contentStream)) { 
-					contentStream.CopyTo(fileStream);
+					ServiceStack.Text.StreamExtensions.WriteTo(contentStream, fileStream);
 				}
 			}
 		}
@@ -391,7 +391,7 @@ namespace Norlelia.Core.DesignMode
 			CreateSchemaDirectory(schemaTargetPath);
 			var filePath = Path.Combine(schemaTargetPath, MetaDataFileName);
 			using (var fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write)) {
-				metaData.CopyTo(fileStream);
+				ServiceStack.Text.StreamExtensions.WriteTo(metaData, fileStream);
 			}
 		}
 
