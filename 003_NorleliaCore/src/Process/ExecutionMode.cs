@@ -21,6 +21,9 @@ namespace Norlelia.Core.Process
 		// The name ProcessValidationResult uses for Compile.
 		Compilable = Compile,
 
+		// The name ProcessSchemaDesignModeManager uses for Compile.
+		Script = Compile,
+
 	}
 
 	#endregion

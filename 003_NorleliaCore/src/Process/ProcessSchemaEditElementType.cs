@@ -37,7 +37,12 @@ namespace Norlelia.Core.Process
 		/// <summary>
 		/// Parameter process element type.
 		/// </summary>
-		Parameter
+		Parameter,
+
+		// The names ProcessSchemaDesignModeManager uses for FlowNode and SequenceFlow.
+		Node = FlowNode,
+
+		Link = SequenceFlow
 	}
 
 	#endregion

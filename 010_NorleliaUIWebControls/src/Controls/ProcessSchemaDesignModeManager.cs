@@ -926,7 +926,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var changedMethods = GetChangedMethods(UserConnection);
 			processSchema.ChangedMethods = changedMethods;
 			ProcessValidationResult validationResult = interpretationValidator.Validate(processSchema);
-			bool isInterpretable = validationResult.ExecutionMode != ExecutionMode.Compile;
+			bool isInterpretable = validationResult.ExecutionMode != ExecutionMode.Script;
 			processSchema.IsInterpretable = isInterpretable;
 		}
 
@@ -1282,10 +1282,10 @@ namespace Norlelia.UI.WebControls.Controls
 				return ProcessSchemaEditElementType.Container;
 			}
 			if (element is ProcessSchemaFlowNode) {
-				return ProcessSchemaEditElementType.FlowNode;
+				return ProcessSchemaEditElementType.Node;
 			}
 			if (element is ProcessSchemaSequenceFlow) {
-				return ProcessSchemaEditElementType.SequenceFlow;
+				return ProcessSchemaEditElementType.Link;
 			}
 			if (element is ProcessSchemaLaneSet) {
 				return ProcessSchemaEditElementType.Container;
