@@ -4,6 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Norlelia.Common;
+// No type of these parts lives in Norlelia.Common.TextLocalization or Norlelia.Common.Tools (first-commit usings).
 using Norlelia.Core;
 using System.Threading;
 using Norlelia.Core.ServiceModelContract;
@@ -59,6 +60,7 @@ namespace Norlelia.Tools.Common
 			get { return _cultureInfoes ?? (_cultureInfoes = new List<System.Globalization.CultureInfo>()); }
 		}
 
+		// ServerList, here and below: the first-commit class is Norlelia.Tools.Common's, not Norlelia.Common's.
 		private ServerList ServerSettingsList {
 			get { return _serverSettingsList ?? (_serverSettingsList = ServerList.FromConfig()); }
 		}

@@ -9,6 +9,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
     using System.Windows.Forms;
     using Authorization;
     using Common;
+    // The first-commit Waiting lives in QualeTorServiceReference.
     using QualeTorServiceReference;
     using Norlelia.Common;
 

@@ -209,6 +209,7 @@ namespace Norlelia.Core.Campaign
 			if (!flowElements.Any()) {
 				return resultElement;
 			}
+			// Not "flowElement": the method declares that name below (CS0136).
 			foreach (var element in flowElements) {
 				flowSchema.Add(element);
 			}
@@ -258,6 +259,7 @@ namespace Norlelia.Core.Campaign
 			if (!flowElements.Any()) {
 				return;
 			}
+			// Not "flowElement": the method declares that name below (CS0136).
 			foreach (var element in flowElements) {
 				flowSchema.Add(element);
 			}

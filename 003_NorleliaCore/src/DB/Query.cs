@@ -273,6 +273,7 @@ namespace Norlelia.Core.DB
 			if (conditionStack != null) {
 				// Walks the source stack so that the copy has an open block to append And/Or
 				// conditions to.
+				// Not "condition": the method declares that name below (CS0136).
 				foreach (QueryCondition stackCondition in conditionStack) {
 					ConditionStack.Push(stackCondition);
 				}

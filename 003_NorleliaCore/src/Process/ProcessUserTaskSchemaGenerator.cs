@@ -329,6 +329,7 @@ namespace Norlelia.Core.Process
 						var propertyFormulaType = "Func<" + propertyTypeAlias + ">";
 						var propertyFormulaField = new CodeGenerator.FieldToken(fieldName,
 							propertyFormulaType, GeneratorTokenVisibility.Private);
+						// Not "propertyFormulaItem": the ConstValue case declares that name in a nested block (CS0136).
 						var propertyScriptItem = new CodeGenerator.PropertyCollectionItem(
 							propertyName,
 							propertyScriptTypeAlias,

@@ -13,6 +13,7 @@ using Newtonsoft.Json.Linq;
 using Norlelia.Common;
 using Norlelia.Common.Json;
 using Norlelia.Core;
+// No type of these parts lives in Norlelia.Core.Collections or Norlelia.Core.Entities.Events (first-commit usings).
 using Norlelia.Core.Configuration;
 using Norlelia.Core.Entities;
 using Norlelia.Core.Process;
@@ -626,6 +627,7 @@ namespace Norlelia.UI.WebControls.Controls
 									// Method arguments are searched before localizable strings.
 									// Base elements are the last resort, and an unknown id ends
 									// the selection without a response.
+									// (object): ?? finds no type common to SchemaMethodArgument and SchemaLocalizableString.
 									item = (object)FindSchemaMethodArgumentByUId(id) ?? ((ISchema)schema).LocalizableStrings.FindByUId(id);
 								}
 								if (item == null) {
