@@ -182,6 +182,10 @@ namespace Norlelia.Core
 					descriptor.DefValue = defValue;
 				}
 			}
+			// A value that the attribute gives no default for defaults to that of its type.
+			if (descriptor.DefValue == null && descriptor.ExtendedPropertyType.IsValueType) {
+				descriptor.DefValue = Activator.CreateInstance(descriptor.ExtendedPropertyType);
+			}
 			if (onGetPropertyChildrenDescriptors != null) {
 				onGetPropertyChildrenDescriptors(descriptor.ExtendedPropertyType, descriptor);
 			}

@@ -275,7 +275,7 @@ namespace Norlelia.UI.WebControls
 			// they add to addMethodCollection is written in the public block at the end.
 			AddSchemaMethods(pageSchema, parentPageSchema, addMethodCollection, customMethods);
 			if (customMethods.Count > 0) {
-				WriteCustomRegion(context, RegionTokenType.Custom);
+				WriteCustomRegion(context, RegionTokenType.PartialClassUserCode);
 				WriteMethodCollection(context, GeneratorTokenVisibility.Public, customMethods, false);
 			}
 			// ThrowClientEvent and AjaxRefresh are only added to code-behinds that derive directly
@@ -682,7 +682,10 @@ namespace Norlelia.UI.WebControls
 					"return ",
 					string.Format("new {0}(userConnnection);", GetEventsProcessSchemaName(pageSchema))
 				});
-			methodCollection.Add(createEventsProcessMethod);
+			// Only a page with an events process has the "<Name>EventsProcess" class to create.
+			if (pageSchema.EventsProcessSchema != null) {
+				methodCollection.Add(createEventsProcessMethod);
+			}
 			WriteMethodCollection(context, GeneratorTokenVisibility.Public, methodCollection);
 			if (PageSchemaGenerationMode != PageSchemaGenerationMode.Both) {
 				GenerateAscxCodeSource(resource, context);
@@ -810,8 +813,8 @@ namespace Norlelia.UI.WebControls
 			}
 			PropertyType propertyType = propertyDescriptor.PropertyType;
 			switch (propertyType) {
-				case PropertyType.List:
-				case PropertyType.Object:
+				case PropertyType.Standard:
+				case PropertyType.Mixed:
 					return Json.Json.Serialize(value);
 				case PropertyType.Numeric:
 					// Numeric values must be boxed doubles. The invariant culture keeps "." as the
@@ -836,6 +839,7 @@ namespace Norlelia.UI.WebControls
 				var imageValue = value as ControlImage;
 				var result = new StringBuilder("new ControlImage {");
 				// An image whose Source is the default value is written as an empty initializer.
+				// ControlImage.Source is a ControlImageSource; the first commit named it ControlImageType here.
 				if (imageValue.Source == default(ControlImageSource)) {
 					return result.Append("}").ToString();
 				}

@@ -59,6 +59,8 @@ namespace Norlelia.Core.CodeGeneration
 		Properties,
 		Methods,
 		Enum,
-		Custom
+		Custom,
+		// The region of the user's methods in a page's code-behind (PageSchemaGenerator).
+		PartialClassUserCode
 	}
 }

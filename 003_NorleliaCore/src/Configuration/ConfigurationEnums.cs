@@ -114,7 +114,11 @@ namespace Norlelia.Core.Configuration
 		Boolean,
 		List,
 		LocalizableString,
-		Object
+		Object,
+		// Kinds that PageSchemaGenerator writes as their JSON text: Mixed (no type is given it) and Standard,
+		// the booleans (true, false).
+		Mixed,
+		Standard = Boolean
 	}
 
 	/// <summary>

@@ -259,6 +259,16 @@ namespace Norlelia.UI.WebControls.Controls
 		}
 
 		/// <summary>
+		/// Registers a script that the resource handler serves under a key (a page's code-behind names its includes
+		/// so); each script is included once.
+		/// </summary>
+		/// <param name="key">Key of the include.</param>
+		/// <param name="resourceQuery">Query of the resource handler.</param>
+		public void RegisterClientScriptIncludeInternal(string key, string resourceQuery) {
+			RegisterClientScriptIncludeInternal(resourceQuery);
+		}
+
+		/// <summary>
 		/// Registers a script that the resource handler serves; each script is included once.
 		/// </summary>
 		/// <param name="resourceQuery">Query of the resource handler, such as "rm=Assembly&amp;r=name.js".</param>

@@ -1,8 +1,11 @@
 namespace Norlelia.Tests.WebControls
 {
 	using System;
+	using System.CodeDom.Compiler;
+	using System.Collections.ObjectModel;
 	using System.IO;
 	using System.Linq;
+	using System.Reflection;
 	using Norlelia.Common;
 	using Norlelia.Core;
 	using Norlelia.Core.CodeGeneration;
@@ -13,10 +16,11 @@ namespace Norlelia.Tests.WebControls
 	using Norlelia.UI.WebControls;
 	using Norlelia.UI.WebControls.Controls;
 	using Xunit;
+	using CodeCompiler = Norlelia.Core.CodeGeneration.CodeCompiler;
 
 	/// <summary>
 	/// A page schema through the program's PageSchemaManager and the control types that WebApp/Web.config configures:
-	/// saved, read back and generated to its control class.
+	/// saved, read back and generated to its control class, which CodeCompiler compiles.
 	/// </summary>
 	public class PageSchemaTests
 	{
@@ -24,7 +28,7 @@ namespace Norlelia.Tests.WebControls
 			(PageSchemaManager)NuiApp.UserConnection.GetSchemaManager("PageSchemaManager");
 
 		[Fact]
-		public void SavedPageWithButtonAndTextEditIsReadBackAndGenerated() {
+		public void SavedPageWithButtonAndTextEditIsReadBackGeneratedAndCompiled() {
 			PageSchemaManager manager = Manager;
 			string name = "UsrPage" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Guid packageUId = NuiApp.CreatePackage(name + "Package");
@@ -52,6 +56,16 @@ namespace Norlelia.Tests.WebControls
 				Assert.Contains("public class " + name + "Schema : Norlelia.UI.WebControls.PageSchema", code);
 				Assert.Contains("Controls.AddAt(0, CreateSaveButton());", code);
 				Assert.Contains("Controls.AddAt(1, CreateNameEdit());", code);
+				string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), name)).FullName,
+					name + ".cs");
+				File.WriteAllText(path, code);
+				var references = new CodeCompilerReferenceCollection(AppDomain.CurrentDomain.GetAssemblies()
+					.Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).GroupBy(a => a.GetName().Name)
+					.Select(g => new CodeCompilerReference(g.First().Location)));
+				CompilerResults results = new CodeCompiler().CompileSourceFiles(
+					new AssemblyName(name) { Version = new Version(1, 0, 0, 0) }, new Collection<string> { path },
+					references, Path.ChangeExtension(path, ".dll"), 1);
+				Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
 			} finally {
 				NuiApp.RemoveSchema(schema.UId, packageUId);
 				manager.ClearItems(null, EventArgs.Empty);
