@@ -1,6 +1,8 @@
 namespace Norlelia.Core
 {
 	using System;
+	using System.ComponentModel;
+	using System.Drawing;
 	using System.Reflection;
 	using Norlelia.Common;
 	using Norlelia.Core.Configuration;
@@ -92,6 +94,12 @@ namespace Norlelia.Core
 			}
 			ExtendedPropertyType = propertyInfo.PropertyType;
 			PropertyType = GetPropertyType(propertyInfo.PropertyType);
+			if (ExtendedPropertyType == typeof(Color) && DefValue is string) {
+				// An attribute gives a colour's default as text; the descriptor keeps the colour, which
+				// the callers' default value handlers read (PageSchemaControlType casts it to Color).
+				DefValue = TypeDescriptor.GetProperties(propertyInfo.DeclaringType)[propertyInfo.Name].Converter
+					.ConvertFromInvariantString((string)DefValue);
+			}
 			if (!propertyInfo.CanWrite) {
 				IsReadOnly = true;
 			}
