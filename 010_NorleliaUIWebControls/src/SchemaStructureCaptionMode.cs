@@ -9,8 +9,6 @@ namespace Norlelia.UI.WebControls
 	public static class SchemaStructureCaptionMode
 	{
 		public const DesigneModeManagerStructureCaptionMode Name = DesigneModeManagerStructureCaptionMode.Name;
-		public const DesigneModeManagerStructureCaptionMode Caption = DesigneModeManagerStructureCaptionMode.Caption;
-		public const DesigneModeManagerStructureCaptionMode ID = DesigneModeManagerStructureCaptionMode.ID;
 	}
 
 	#endregion

@@ -10,7 +10,6 @@ namespace Norlelia.UI.WebControls
 	{
 		public const DesigneModeManagerStructureCaptionMode Name = DesigneModeManagerStructureCaptionMode.Name;
 		public const DesigneModeManagerStructureCaptionMode Caption = DesigneModeManagerStructureCaptionMode.Caption;
-		public const DesigneModeManagerStructureCaptionMode ID = DesigneModeManagerStructureCaptionMode.ID;
 	}
 
 	#endregion
