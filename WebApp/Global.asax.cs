@@ -39,9 +39,10 @@ namespace Norlelia.WebApp
 		#region Methods: Public
 
 		/// <summary>
-		/// Creates the application connection from the section group (its RootConfiguration set), reads its workspace
-		/// and binds the program's dependencies. The bindings are made once a process: a later start (the tests make
-		/// one on purpose) keeps those of the first.
+		/// Creates the application connection from the section group (its RootConfiguration set), reads its workspace,
+		/// binds the program's dependencies and starts the process services (their user connection: the session's, else
+		/// the system one). The bindings are made once a process: a later start (the tests make
+		/// one on purpose) keeps those of the first, and so do the process services.
 		/// </summary>
 		public static AppConnection Start(AppConfigurationSectionGroup sectionGroup) {
 			var appConnection = new AppConnection();
@@ -53,12 +54,21 @@ namespace Norlelia.WebApp
 						_isDependenciesInitialized = true;
 					}
 				});
+			ProcessServiceProvider.GetInstance().StartServices(userInfo => GetUserConnection(appConnection));
 			return appConnection;
 		}
 
 		#endregion
 
 		#region Methods: Private
+
+		/// <summary>
+		/// The user connection of the current session, the system one outside a session.
+		/// </summary>
+		private static UserConnection GetUserConnection(AppConnection appConnection) {
+			return HttpContext.Current?.Session?["UserConnection"] as UserConnection ??
+				appConnection.SystemUserConnection;
+		}
 
 		/// <summary>
 		/// Binds what Core's module and the services resolve from the container: the application connection, its
@@ -70,8 +80,7 @@ namespace Norlelia.WebApp
 			CoreApiContainer.Bind<IAppInfo>().ToConstant(appConnection);
 			CoreApiContainer.Bind<SystemUserConnection>().ToMethod(
 				context => (SystemUserConnection)appConnection.SystemUserConnection);
-			CoreApiContainer.Bind<UserConnection>().ToMethod(context =>
-				HttpContext.Current?.Session?["UserConnection"] as UserConnection ?? appConnection.SystemUserConnection);
+			CoreApiContainer.Bind<UserConnection>().ToMethod(context => GetUserConnection(appConnection));
 			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
 			ClassFactory.ReBind<IProcessDataContractFilterConverter, ProcessDataContractFilterConverter>();
 			CoreApiContainer.Load(new CoreModule());
