@@ -2,8 +2,9 @@
 // creates the add-in, raises its start, hands it a document, shows its ribbon and clicks the ribbon's
 // authorization button, which opens the login form.
 //   WordAddInExample.exe [-autoExit] [-login <server address> <user> <password>]
-// With -autoExit each form that opens is printed and cancelled. With -login the program at the address is put in the
-// add-in's server list and the login form is filled in and sent once, as a user would; a message box is printed.
+// With -autoExit each form that opens is printed and cancelled, and disposed at the end, owned forms first. With -login
+// the program at the address is put in the add-in's server list and the login form is filled in and sent once, as a
+// user would; a message box is printed.
 namespace WordAddInExample
 {
 	using System;
@@ -18,6 +19,7 @@ namespace WordAddInExample
 	public static class Program
 	{
 		private static string[] _login;
+		private static readonly System.Collections.Generic.List<Form> _shownForms = new System.Collections.Generic.List<Form>();
 
 		[STAThread]
 		public static int Main(string[] args) {
@@ -56,6 +58,11 @@ namespace WordAddInExample
 			authorizationButton.PerformClick();
 			Console.WriteLine("Signed in: {0}", addIn.ReportConnection != null);
 			addIn.OnShutdown();
+			// The add-in keeps its login form and Mono's message box is owned by it; neither is disposed, and the
+			// finalizer, disposing the owner after its fonts, throws. Owned forms are disposed first.
+			foreach (Form form in Enumerable.Reverse(_shownForms)) {
+				form.Dispose();
+			}
 			return 0;
 		}
 
@@ -68,6 +75,9 @@ namespace WordAddInExample
 				foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Reverse().ToList()) {
 					if (!form.Visible) {
 						continue;
+					}
+					if (!_shownForms.Contains(form)) {
+						_shownForms.Add(form);
 					}
 					Console.WriteLine("Shown: {0} \"{1}\" {2}", form.GetType().Name, form.Text, form.GetType()
 						.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form));

@@ -8,7 +8,8 @@ namespace Norlelia.Tests.Tools
 
 	/// <summary>
 	/// The Word add-in example (examples/WordAddInExample, built with the solution) signs in through the add-in's login
-	/// form against the running program (WebApp/start.sh; NORLELIA_TEST_URL), whose database holds no licence.
+	/// form against the running program (WebApp/start.sh; NORLELIA_TEST_URL), whose database holds no licence,
+	/// and ends with 0 (no form left to the finalizer).
 	/// Runs under Xvfb (DISPLAY).
 	/// </summary>
 	public class WordAddInLoginTests
@@ -31,9 +32,11 @@ namespace Norlelia.Tests.Tools
 			};
 			start.EnvironmentVariables["HOME"] = home;
 			string output;
+			int exitCode;
 			using (Process process = Process.Start(start)) {
 				output = process.StandardOutput.ReadToEnd();
 				process.WaitForExit();
+				exitCode = process.ExitCode;
 			}
 			if (Directory.Exists(home)) {
 				Directory.Delete(home, true);
@@ -41,6 +44,7 @@ namespace Norlelia.Tests.Tools
 			Assert.Contains("Workspaces: Default", output);
 			Assert.Contains("Shown: MessageBoxForm \"LoginFault.Caption\" LoginFault.Description", output);
 			Assert.Contains("Signed in: False", output);
+			Assert.Equal(0, exitCode);
 		}
 	}
 }
