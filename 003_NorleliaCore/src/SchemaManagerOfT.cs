@@ -1108,6 +1108,8 @@ namespace Norlelia.Core
 			ISchemaManagerItem<TSchema> item = CreateItem();
 			TSchema schema = CreateSchemaObject();
 			schema.UId = uid;
+			// The content of the schema is saved against the schema of its real UId (ItemDescriptor.GetFromSchema).
+			schema.RealUId = uid;
 			schema.Name = name;
 			if (baseSchema != null) {
 				schema.ParentSchemaUId = baseSchema.UId;

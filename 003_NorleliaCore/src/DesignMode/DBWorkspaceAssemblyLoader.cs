@@ -2,6 +2,7 @@ namespace Norlelia.Core.DesignMode {
 
 	using System;
 	using System.Collections.Generic;
+	using System.IO;
 	using System.Reflection;
 	using Norlelia.Common;
 	using Norlelia.Core;
@@ -17,19 +18,22 @@ namespace Norlelia.Core.DesignMode {
 			// assembly image in memory.
 			byte[] assemblyData = workspace.GetBytesValue("AssemblyData");
 			Assembly assembly = null;
+			// Mono has no Assembly.LoadModule(name, bytes) and reads modules from the files beside their assembly: the
+			// assembly and its modules are written to a folder of their own and the assembly is loaded from there.
+			string folder = Path.Combine(Path.GetTempPath(), "norlelia-workspace-" + Guid.NewGuid().ToString("N"));
 			if (assemblyData != null) {
-				assembly = Assembly.Load(assemblyData);
-			}
-			workspace.WorkspaceAssembly = assembly;
-			if (assembly != null) {
+				Directory.CreateDirectory(folder);
+				File.WriteAllBytes(Path.Combine(folder, "Workspace.dll"), assemblyData);
 				// Modules are loaded only into a loaded assembly; with no stored data the
 				// workspace assembly is set to null.
 				using (IFileStorageTransaction transaction = fileStorage.BeginTransaction()) {
 					foreach (KeyValuePair<string,byte[]> module in transaction.Get()) {
-						assembly.LoadModule(string.Concat(module.Key, ".netmodule"), module.Value);
+						File.WriteAllBytes(Path.Combine(folder, string.Concat(module.Key, ".netmodule")), module.Value);
 					}
 				}
+				assembly = Assembly.LoadFile(Path.Combine(folder, "Workspace.dll"));
 			}
+			workspace.WorkspaceAssembly = assembly;
 			workspace.SetBytesValue("AssemblyData", null);
 			return assembly;
 		}

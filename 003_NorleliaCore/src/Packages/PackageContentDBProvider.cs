@@ -8,6 +8,8 @@ namespace Norlelia.Core.Packages
 	using Norlelia.Common;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.DesignMode;
+	using Norlelia.Core.Entities;
+	using Norlelia.Core.Process;
 
 	#region Class: PackageContentDBProvider
 
@@ -129,7 +131,8 @@ namespace Norlelia.Core.Packages
 		}
 
 		/// <summary>
-		/// C# sources of the package schemas: schema name and source text.
+		/// C# sources of the package schemas: schema name and source text; the bodies of its source code schemas and
+		/// the classes that the manager generates for its process schemas (source name with its extension).
 		/// </summary>
 		public virtual IEnumerable<KeyValuePair<string, string>> GetSchemasSources(Package package) {
 			var result = new List<KeyValuePair<string, string>>();
@@ -149,6 +152,18 @@ namespace Norlelia.Core.Packages
 					result.Add(new KeyValuePair<string, string>(schemaName, Encoding.UTF8.GetString(content)));
 				}
 			});
+			ProcessSchemaManager processSchemaManager = SystemUserConnection.ProcessSchemaManager;
+			foreach (SchemaDescriptor schema in package.Schemas) {
+				if (schema.ManagerName != processSchemaManager.Name) {
+					continue;
+				}
+				EntityCollection sources = processSchemaManager.GetSchemaSources(schema.UId, Guid.Empty,
+					SystemUserConnection, out string errorMessage);
+				foreach (Entity source in sources) {
+					result.Add(new KeyValuePair<string, string>(source.GetTypedColumnValue<string>("Name"),
+						Encoding.UTF8.GetString(source.GetBytesValue("Source"))));
+				}
+			}
 			return result;
 		}
 

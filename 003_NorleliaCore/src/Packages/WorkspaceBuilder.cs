@@ -10,6 +10,7 @@ namespace Norlelia.Core.Packages
 	using Norlelia.Common.IO;
 	using Norlelia.Core.Compilation;
 	using Norlelia.Core.Configuration;
+	using Norlelia.Core.DB;
 	using Norlelia.Core.Packages.FileStorage;
 	using Norlelia.IO;
 
@@ -170,7 +171,9 @@ namespace Norlelia.Core.Packages
 		#region Methods: Public
 
 		/// <summary>
-		/// Builds the workspace; returns the errors and warnings of the compilation.
+		/// Builds the workspace; returns the errors and warnings of the compilation. A successful build stores what
+		/// the program loads at its next start (DBWorkspaceAssemblyLoader): the assembly in SysWorkspace.AssemblyData
+		/// and exactly its modules in the file storage; a failed one leaves both as they were.
 		/// </summary>
 		public CompilerErrorCollection Build() {
 			var errors = new CompilerErrorCollection();
@@ -180,16 +183,32 @@ namespace Norlelia.Core.Packages
 			InitializeContent(moduleDescriptors);
 			bool result;
 			using (IFileStorageTransaction transaction = _fileStorage.BeginTransaction()) {
+				List<string> storedModules = transaction.Get().Select(module => module.Key).ToList();
 				var compiler = new BaseCompiler(transaction, WorkingDir) {
 					IncludeDebugInformation = IncludeDebugInformation,
 					WarningLevel = WarningLevel
 				};
+				// The sources are compiled against the assemblies the program runs with, the workspace assembly
+				// that an earlier build loaded excepted.
+				string assemblyName = Path.GetFileNameWithoutExtension(compiler.ConfigurationAssembly.AssemblyPath);
+				compiler.CoreLibraries = AppDomain.CurrentDomain.GetAssemblies()
+					.Where(assembly => !assembly.IsDynamic && !string.IsNullOrEmpty(assembly.Location))
+					.GroupBy(assembly => assembly.GetName().Name).Where(group => group.Key != assemblyName)
+					.Select(group => group.First().Location).ToList();
 				compiler.ModuleCompilationFinish += (sender, args) => {
 					if (args.Results != null) {
 						errors.AddRange(args.Results.Errors);
 					}
 				};
 				result = compiler.Build(GetBuildSteps(moduleDescriptors), out string assemblyPath, out IList<string> modules);
+				if (result) {
+					byte[] assemblyData = File.Exists(assemblyPath) ? File.ReadAllBytes(assemblyPath) : null;
+					new Update(AppConnection.SystemUserConnection, "SysWorkspace")
+						.Set("AssemblyData", Column.Parameter(assemblyData, "Binary"))
+						.Where("Id").IsEqual(Column.Parameter(AppConnection.Workspace.Id))
+						.Execute();
+				}
+				transaction.Keep(result ? moduleDescriptors.Select(module => module.Hash) : storedModules);
 			}
 			OnWorkspaceBuildFinish(result);
 			return errors;

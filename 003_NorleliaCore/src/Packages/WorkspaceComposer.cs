@@ -7,8 +7,9 @@ namespace Norlelia.Core.Packages
 	#region Class: WorkspaceComposer
 
 	/// <summary>
-	/// Makes the modules of a workspace build: one module a package, depending on the modules of the
-	/// packages it depends on, in the order of the package dependencies.
+	/// Makes the modules of a workspace build: one module a package that holds C# sources, depending on the modules
+	/// of the packages it depends on (through packages without sources, which make no module), in the order of the
+	/// package dependencies.
 	/// </summary>
 	internal class WorkspaceComposer : IWorkspaceComposer
 	{
@@ -16,20 +17,22 @@ namespace Norlelia.Core.Packages
 		#region Methods: Public
 
 		public IEnumerable<ModuleDescriptor> Compose(PackageStorage storage) {
-			var modules = new Dictionary<Package, ModuleDescriptor>();
+			var modules = new Dictionary<Package, List<ModuleDescriptor>>();
+			IPackageContentProvider contentProvider = storage.GetPackageContentProvider();
 			List<Package> packages = storage.Packages.ToList();
 			foreach (Package package in packages.OrderByTopology().Reverse()) {
+				List<ModuleDescriptor> dependencyModules = package.DependsOn.Where(modules.ContainsKey)
+					.SelectMany(dependency => modules[dependency]).Distinct().ToList();
+				if (!contentProvider.GetSchemasSources(package).Any()) {
+					modules[package] = dependencyModules;
+					continue;
+				}
 				var module = new ModuleDescriptor(package.Name) { NeedBuild = true };
 				module.AddPackage(package);
-				foreach (Package dependency in package.DependsOn) {
-					ModuleDescriptor dependencyModule;
-					if (modules.TryGetValue(dependency, out dependencyModule)) {
-						module.AddDependency(dependencyModule);
-					}
-				}
-				modules[package] = module;
+				dependencyModules.ForEach(module.AddDependency);
+				modules[package] = new List<ModuleDescriptor> { module };
 			}
-			return modules.Values.ToList();
+			return modules.Values.SelectMany(packageModules => packageModules).Distinct().ToList();
 		}
 
 		#endregion

@@ -91,9 +91,10 @@ namespace Norlelia.Core.Process
 		#region Properties: Public
 
 		/// <summary>
-		/// Identifier of the schema the class of the process was made for.
+		/// Identifier of the schema the class of the process was made for. Internal: the generated class of a process
+		/// declares its own, which a member it sees would make it hide (CS0114, an error in the workspace build).
 		/// </summary>
-		public virtual Guid InternalSchemaUId {
+		internal virtual Guid InternalSchemaUId {
 			get {
 				return SchemaUId;
 			}

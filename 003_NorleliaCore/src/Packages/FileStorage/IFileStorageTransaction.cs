@@ -24,6 +24,11 @@ namespace Norlelia.Core.Packages.FileStorage
 		/// All files of the storage by key.
 		/// </summary>
 		IEnumerable<KeyValuePair<string, byte[]>> Get();
+
+		/// <summary>
+		/// Removes the files stored under keys other than those given.
+		/// </summary>
+		void Keep(IEnumerable<string> keys);
 	}
 
 	#endregion

@@ -3,6 +3,7 @@ namespace Norlelia.Core.Packages.FileStorage
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
+	using System.Linq;
 	using Norlelia.Common;
 	using Norlelia.Core.DB;
 
@@ -41,6 +42,12 @@ namespace Norlelia.Core.Packages.FileStorage
 				return _storage.LoadAll();
 			}
 
+			public void Keep(IEnumerable<string> keys) {
+				foreach (KeyValuePair<string, byte[]> module in _storage.LoadAll().Where(module => !keys.Contains(module.Key))) {
+					_storage.Remove(module.Key);
+				}
+			}
+
 			public void Dispose() {
 			}
 		}
@@ -74,11 +81,15 @@ namespace Norlelia.Core.Packages.FileStorage
 
 		#region Methods: Private
 
-		private void Save(string hash, byte[] data) {
+		private void Remove(string hash) {
 			new Delete(_userConnection).From("SysWorkspaceModule")
 				.Where("SysWorkspaceId").IsEqual(Column.Parameter(WorkspaceId))
 				.And("Hash").IsEqual(Column.Parameter(hash))
 				.Execute();
+		}
+
+		private void Save(string hash, byte[] data) {
+			Remove(hash);
 			new Insert(_userConnection).Into("SysWorkspaceModule")
 				.Set("Id", Column.Parameter(Guid.NewGuid()))
 				.Set("SysWorkspaceId", Column.Parameter(WorkspaceId))
