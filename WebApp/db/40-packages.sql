@@ -52,7 +52,8 @@ CREATE TABLE IF NOT EXISTS "SysSchema" (
 	"MetaData" bytea NULL,
 	"Checksum" varchar(250) NOT NULL DEFAULT '',
 	"IsChanged" boolean NOT NULL DEFAULT false,
-	"IsLocked" boolean NOT NULL DEFAULT false
+	"IsLocked" boolean NOT NULL DEFAULT false,
+	"ClientContentModifiedOn" timestamp NULL
 );
 
 CREATE TABLE IF NOT EXISTS "SysSchemaContent" (

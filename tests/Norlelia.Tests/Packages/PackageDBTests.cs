@@ -1,7 +1,6 @@
 namespace Norlelia.Tests.Packages
 {
 	using System;
-	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
 	using System.IO;
 	using System.IO.Compression;
@@ -30,41 +29,24 @@ namespace Norlelia.Tests.Packages
 		private readonly string _root = Path.Combine(Path.GetTempPath(), "norlelia-packages-" + Guid.NewGuid().ToString("N"));
 		private readonly string _suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-		/// <summary>
-		/// No client bundles and no compiled workspace in these tests: both steps do nothing.
-		/// </summary>
-		private class NoCombinedSchemaGenerator : ICombinedSchemaGenerator
-		{
-			public void RegenerateIncludeDependencySources(bool needRefresh = false) {
-			}
-
-			public void RegenerateCombinedSchemaDescriptors() {
-			}
-		}
-
-		private class NoWorkspaceBuilder : IWorkspaceBuilder
-		{
-			public CompilerErrorCollection Build() {
-				return new CompilerErrorCollection();
-			}
-		}
-
 		private static AppConnection App => TestApp.AppConnection;
 
 		/// <summary>
-		/// Install options without the steps that need the entity schemas and a compiler.
+		/// The default install options; the data step is off: the test packages' data rows are not written in the
+		/// package data format (their entity schema has no columns).
 		/// </summary>
 		private static PackageInstallOptions CreateInstallOptions() {
 			PackageInstallOptions options = PackageInstallOptions.Default;
 			options.InstallPackageData = false;
-			options.IncludeDependencySources = false;
-			options.RegenerateSchemaSources = false;
 			return options;
 		}
 
+		/// <summary>
+		/// The program's package operations, with its bindings (CoreApiContainer).
+		/// </summary>
 		private static PackageDBOperations CreateDBOperations() {
-			return new PackageDBOperations(App, new NoCombinedSchemaGenerator(), new SchemaManagerProvider(App),
-				new NoWorkspaceBuilder());
+			return new PackageDBOperations(App, CoreApiContainer.Resolve<ICombinedSchemaGenerator>(),
+				CoreApiContainer.Resolve<ISchemaManagerProvider>(), CoreApiContainer.Resolve<IWorkspaceBuilder>());
 		}
 
 		private static SystemPackageManager CreateSystemPackageManager() {
@@ -99,6 +81,7 @@ namespace Norlelia.Tests.Packages
 		}
 
 		public void Dispose() {
+			WorkspaceBuildPackage.ClearBuild();
 			PackageDBStorage storage = LoadTestPackages();
 			List<Package> testPackages = FindTestPackages(storage);
 			testPackages.ForEach(package => package.State = PackageStorageObjectState.Deleted);
