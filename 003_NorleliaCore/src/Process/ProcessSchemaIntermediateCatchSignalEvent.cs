@@ -39,6 +39,8 @@ namespace Norlelia.Core.Process
 
 		private Collection<string> _entityChangedColumns;
 
+		private readonly Guid _recordIdParameterUId = Guid.Parse("4D1B6F6E-2E0B-4C55-9A4B-8F1E5C0B7A21");
+
 		#endregion
 
 		#region Constructors: Public
@@ -139,6 +141,14 @@ namespace Norlelia.Core.Process
 		#endregion
 
 		#region Methods: Protected
+
+		protected override void InitializeSchemaParameters(ProcessSchemaParameterCollection parameters) {
+			base.InitializeSchemaParameters(parameters);
+			ProcessSchemaParameter recordIdParameter = AddParameterIfNotExists(parameters, _recordIdParameterUId,
+				RecordIdParameterName, DataValueType.GuidDataValueTypeUId);
+			recordIdParameter.Caption = GetCaptionRecordIdParameter();
+			recordIdParameter.IsResult = true;
+		}
 
 		protected override void ApplyMetaDataValue(DataReader reader) {
 			base.ApplyMetaDataValue(reader);

@@ -10,9 +10,8 @@ namespace Norlelia.Tests.Nui
 	using Xunit;
 
 	/// <summary>
-	/// DcmSchemaManagerService in-process with the system user connection: the case designer reads a case schema,
-	/// disables and removes it. (Saving a schema back validates it by generating its flow, which needs the user task
-	/// schemas of the base package that this database does not hold.)
+	/// DcmSchemaManagerService in-process with the system user connection: the case designer reads a case schema of
+	/// Contact, saves it back (the save validates it by generating its flow), disables and removes it.
 	/// </summary>
 	public class DcmSchemaManagerServiceTests
 	{
@@ -21,10 +20,12 @@ namespace Norlelia.Tests.Nui
 			public override UserConnection UserConnection => NuiApp.UserConnection;
 		}
 
-		private static DcmSchema SaveCaseSchema(string name, Guid packageUId) {
+		internal static DcmSchema SaveCaseSchema(string name, Guid packageUId, bool enabled = true) {
 			DcmSchemaManager manager = NuiApp.UserConnection.DcmSchemaManager;
 			var schema = new DcmSchema(manager) {
-				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name, StageColumnUId = Guid.NewGuid()
+				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name, StageColumnUId = Guid.NewGuid(),
+				EntitySchemaUId = NuiApp.UserConnection.SystemEntitySchemaManager.GetInstanceByName("Contact").UId,
+				Enabled = enabled
 			};
 			foreach (string stageName in new[] { "New", "InWork", "Done" }) {
 				schema.Stages.Add(new DcmSchemaStage { UId = Guid.NewGuid(), Name = stageName });
@@ -40,7 +41,7 @@ namespace Norlelia.Tests.Nui
 		}
 
 		[Fact]
-		public void CaseDesignerReadsDisablesAndRemovesCaseSchema() {
+		public void CaseDesignerReadsSavesDisablesAndRemovesCaseSchema() {
 			NuiApp.SetCurrentRequest();
 			string name = "UsrNuiCase" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Guid packageUId = NuiApp.CreatePackage(name + "Package");
@@ -51,6 +52,13 @@ namespace Norlelia.Tests.Nui
 				SchemaResponse<ContractDcmSchema> read = service.Post(new DcmSchemaRequest { UId = schema.UId });
 				Assert.True(read.Success, read.ErrorInfo?.Message);
 				Assert.Contains("InWork", read.Schema.MetaData);
+
+				read.Schema.Resources = null;
+				DcmSchemaResponse saved = service.Post(read.Schema);
+				Assert.True(saved.Success, saved.ErrorInfo?.Message + saved.ErrorInfo?.StackTrace);
+				manager.ClearItems(null, EventArgs.Empty);
+				Assert.Equal(new[] { "New", "InWork", "Done" },
+					manager.FindInstanceFromMetaData(schema.UId).Stages.Select(stage => stage.Name));
 
 				SchemaDesignerResponse disabled = service.Post(new SetEnabledDcmSchemaRequest {
 					Items = new List<string> { schema.UId.ToString() }, Enabled = false
