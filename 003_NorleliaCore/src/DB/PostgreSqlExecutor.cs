@@ -97,6 +97,10 @@ namespace Norlelia.Core.DB
 			object value = GetParameterDBValue(parameter);
 			var stream = value as Stream;
 			if (stream != null) {
+				// The value is the whole stream, also one just written (PersistentStoreDBProvider's serialized value).
+				if (stream.CanSeek) {
+					stream.Position = 0;
+				}
 				value = stream.ReadAllBytes();
 			}
 			if (value is Enum) {

@@ -585,6 +585,7 @@ namespace Norlelia.Core.Process
 		public virtual void InitializeFlowElementProperties(ProcessFlowElement flowElement) {
 			flowElement.Owner = this;
 			flowElement.UserConnection = UserConnection;
+			flowElement.UseFlowEngineMode = UseFlowEngineMode;
 			ActualizeProcessElement(flowElement);
 		}
 

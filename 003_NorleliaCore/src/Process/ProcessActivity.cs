@@ -111,9 +111,28 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
-		/// Writes the result values of the activity into the parameters of its process.
+		/// Writes the result values of the activity into the parameters of its process: each parameter of its schema
+		/// element that a property of the same name holds goes to the store of its interpreted process, at the
+		/// parameter's path (e.g. the record id of a start signal, which the formulas of the flow read).
 		/// </summary>
-		protected virtual void WriteProcessParameters() { }
+		protected virtual void WriteProcessParameters() {
+			var owner = Owner as ProcessComponentSet;
+			var schemaElement = owner?.BaseProcessSchema.BaseElements.FindByUId(SchemaElementUId)
+				as IParametrizedProcessSchemaElement;
+			if (schemaElement == null) {
+				return;
+			}
+			foreach (ProcessSchemaParameter parameter in schemaElement.ForceGetParameters()) {
+				object value = GetType().GetProperty(parameter.Name)?.GetValue(this);
+				string path = FlowSchemaGeneratorUtilities.GetProcessParameterPath(parameter.UId, SchemaElementUId);
+				switch (value) {
+					case Guid guidValue: owner.ParameterStore.SetParameterValue(owner.UId, path, guidValue); break;
+					case string stringValue: owner.ParameterStore.SetParameterValue(owner.UId, path, stringValue); break;
+					case int intValue: owner.ParameterStore.SetParameterValue(owner.UId, path, intValue); break;
+					case bool boolValue: owner.ParameterStore.SetParameterValue(owner.UId, path, boolValue); break;
+				}
+			}
+		}
 
 		#endregion
 

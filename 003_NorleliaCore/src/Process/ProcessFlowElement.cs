@@ -382,10 +382,9 @@ namespace Norlelia.Core.Process
 			var settings = new JsonDataWriterSettings {
 				WriteDefValues = false
 			};
+			// The writer starts the root object itself (AutoStartObject) and closes it on dispose.
 			using (var writer = new JsonDataWriter(settings, new StringWriter(sb))) {
-				writer.WriteStartObject();
 				WritePropertiesData(writer, writeFlowElements);
-				writer.WriteFinishObject();
 			}
 			return sb.ToString();
 		}

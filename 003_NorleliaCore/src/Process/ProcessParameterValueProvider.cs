@@ -196,13 +196,14 @@ namespace Norlelia.Core.Process
 
 		/// <summary>
 		/// Works out a formula: its parameter macros are replaced with the parameter values and its
-		/// system macros with code, then the script engine evaluates it.
+		/// system macros with code (which calls this provider as ValueProvider), then the script engine evaluates it.
 		/// </summary>
 		public object EvalExpression(string expression, Type resultType) {
 			var variables = new Dictionary<string, Tuple<object, Type>>();
 			string code = PrepareExpression(expression, variables, true);
 			using (IScriptSession session = ScriptEngine.CreateSession()) {
 				session.SetVariable("UserConnection", _userConnection, typeof(UserConnection));
+				session.SetVariable("ValueProvider", this, typeof(ProcessParameterValueProvider));
 				foreach (KeyValuePair<string, Tuple<object, Type>> variable in variables) {
 					session.SetVariable(variable.Key, variable.Value.Item1, variable.Value.Item2);
 				}
@@ -226,6 +227,7 @@ namespace Norlelia.Core.Process
 			string code = PrepareExpression(expression, variables, false);
 			using (IScriptSession session = ScriptEngine.CreateSession()) {
 				session.SetVariable("UserConnection", _userConnection, typeof(UserConnection));
+				session.SetVariable("ValueProvider", this, typeof(ProcessParameterValueProvider));
 				foreach (KeyValuePair<string, Tuple<object, Type>> variable in variables) {
 					session.SetVariable(variable.Key, variable.Value.Item1, variable.Value.Item2);
 				}
@@ -248,7 +250,9 @@ namespace Norlelia.Core.Process
 			var query = new EntitySchemaQuery(entitySchema);
 			string columnName = query.AddColumn(entitySchema.GetSchemaColumnPathByMetaPath(columnMetaPath)).Name;
 			Entity entity = query.GetEntity(_userConnection, recordId);
-			return entity?.GetColumnValue(columnName);
+			// An empty column gives the default of its type: the formulas cast the value to it.
+			Type valueType = entitySchema.GetSchemaColumnByMetaPath(columnMetaPath).ValueType;
+			return entity?.GetColumnValue(columnName) ?? (valueType.IsValueType ? Activator.CreateInstance(valueType) : null);
 		}
 
 		/// <summary>

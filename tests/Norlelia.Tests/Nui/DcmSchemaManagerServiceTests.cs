@@ -20,12 +20,15 @@ namespace Norlelia.Tests.Nui
 			public override UserConnection UserConnection => NuiApp.UserConnection;
 		}
 
-		internal static DcmSchema SaveCaseSchema(string name, Guid packageUId, bool enabled = true) {
+		/// <summary>
+		/// Saves a case schema of the entity schema (its stage column: Account) with three stages, as the designer does.
+		/// </summary>
+		internal static DcmSchema SaveCaseSchema(string name, Guid packageUId, Norlelia.Core.Entities.EntitySchema entitySchema,
+				bool enabled = true) {
 			DcmSchemaManager manager = NuiApp.UserConnection.DcmSchemaManager;
 			var schema = new DcmSchema(manager) {
-				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name, StageColumnUId = Guid.NewGuid(),
-				EntitySchemaUId = NuiApp.UserConnection.SystemEntitySchemaManager.GetInstanceByName("Contact").UId,
-				Enabled = enabled
+				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name, EntitySchemaUId = entitySchema.UId,
+				StageColumnUId = entitySchema.Columns.GetByName("Account").UId, Enabled = enabled
 			};
 			foreach (string stageName in new[] { "New", "InWork", "Done" }) {
 				schema.Stages.Add(new DcmSchemaStage { UId = Guid.NewGuid(), Name = stageName });
@@ -45,7 +48,8 @@ namespace Norlelia.Tests.Nui
 			NuiApp.SetCurrentRequest();
 			string name = "UsrNuiCase" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			Guid packageUId = NuiApp.CreatePackage(name + "Package");
-			DcmSchema schema = SaveCaseSchema(name, packageUId);
+			DcmSchema schema = SaveCaseSchema(name, packageUId,
+				NuiApp.UserConnection.SystemEntitySchemaManager.GetInstanceByName("Contact"));
 			DcmSchemaManager manager = NuiApp.UserConnection.DcmSchemaManager;
 			var service = new Service();
 			try {

@@ -4,13 +4,17 @@ namespace Norlelia.Tests.Process
 	using System.IO;
 	using System.Linq;
 	using Norlelia.Common;
+	using Norlelia.Core;
+	using Norlelia.Core.DB;
+	using Norlelia.Core.Process;
 	using Norlelia.Core.Campaign;
 	using Norlelia.Core.DcmProcess;
 	using Xunit;
 
 	/// <summary>
-	/// A case (DCM) schema read back from its metadata keeps its stages, and a campaign schema's validation names
-	/// its invalid elements.
+	/// A case (DCM) schema read back from its metadata keeps its stages, a case of Contact runs for a contact
+	/// (ProcessEngine.RunDcmProcess) unless its schema is disabled, and a campaign schema's validation names its
+	/// invalid elements.
 	/// </summary>
 	[Collection(CoreSchemas.CoreSchemasApp.DatabaseCollection)]
 	public class DcmCampaignSchemaTests
@@ -41,6 +45,54 @@ namespace Norlelia.Tests.Process
 			Assert.False(loaded.Enabled);
 			Assert.False(new DcmSchemaElementTransition().Validate());
 			Assert.True(new DcmSchemaElementTransition { ElementUId = Guid.NewGuid() }.Validate());
+		}
+
+		/// <summary>
+		/// Counts the rows that the process engine's store (SysPrcPersistentStore) holds under the key.
+		/// </summary>
+		private static int CountStoredRows(string key) {
+			return new Select(TestApp.UserConnection).Column(Func.Count(Column.Asterisk())).From("SysPrcPersistentStore")
+				.Where("Key").IsEqual(Column.Parameter(key)).ExecuteScalar<int>();
+		}
+
+		/// <summary>
+		/// Saves a case schema of Contact (the workspace's, see DataServiceTests.WithContacts) and runs the action with
+		/// it, read back by its manager, and a new contact.
+		/// </summary>
+		private static void RunCase(bool enabled, Action<DcmSchema, Guid> run) {
+			Nui.DataServiceTests.WithContacts(tag => {
+				UserConnection userConnection = TestApp.UserConnection;
+				Guid packageUId = Nui.NuiApp.CreatePackage(tag + "CasePackage");
+				DcmSchema saved = Nui.DcmSchemaManagerServiceTests.SaveCaseSchema(tag + "Case", packageUId,
+					userConnection.EntitySchemaManager.GetInstanceByName("Contact"), enabled);
+				Guid contactId = new Select(userConnection).Column("Id").From("Contact")
+					.Where("Name").IsEqual(Column.Parameter(tag + "A")).ExecuteScalar<Guid>();
+				try {
+					run(userConnection.DcmSchemaManager.GetInstanceByUId(saved.UId), contactId);
+				} finally {
+					Nui.NuiApp.RemoveSchema(saved.UId, packageUId);
+					userConnection.DcmSchemaManager.ClearItems(null, EventArgs.Empty);
+				}
+			});
+		}
+
+		[Fact]
+		public void CaseRunsForARecordOfItsEntity() {
+			RunCase(true, (schema, contactId) => {
+				Process process = TestApp.UserConnection.ProcessEngine.RunDcmProcess(contactId, schema);
+				Assert.Equal(schema.UId, process.SchemaUId);
+				Assert.Equal(ProcessStatus.Running, process.Status);
+				Assert.Equal(1, CountStoredRows("processComponentSet_data:" + process.UId));
+			});
+		}
+
+		[Fact]
+		public void DisabledCaseIsRefusedAndStartsNoProcess() {
+			RunCase(false, (schema, contactId) => {
+				Assert.Throws<ProcessRunBySignalException>(
+					() => TestApp.UserConnection.ProcessEngine.RunDcmProcess(contactId, schema));
+				Assert.Equal(0, CountStoredRows("flowSchema:" + schema.Id));
+			});
 		}
 
 		[Fact]
