@@ -23,8 +23,8 @@ namespace Norlelia.Tests.Nui
 		/// <summary>
 		/// Saves a case schema of the entity schema (its stage column: Account) with three stages, as the designer does.
 		/// </summary>
-		internal static DcmSchema SaveCaseSchema(string name, Guid packageUId, Norlelia.Core.Entities.EntitySchema entitySchema,
-				bool enabled = true) {
+		internal static DcmSchema SaveCaseSchema(string name, Guid packageUId,
+				Norlelia.Core.Entities.EntitySchema entitySchema, bool enabled = true) {
 			DcmSchemaManager manager = NuiApp.UserConnection.DcmSchemaManager;
 			var schema = new DcmSchema(manager) {
 				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name, EntitySchemaUId = entitySchema.UId,
