@@ -73,7 +73,8 @@ namespace Norlelia.WebApp
 		/// <summary>
 		/// Binds what Core's module and the services resolve from the container: the application connection, its
 		/// system user connection, the user connection of the current session (the system one outside a session),
-		/// Core's module, the contract's entity serializer and the services' process condition converter.
+		/// Core's module, the contract's entity serializer, the services' process condition converter and Core's script
+		/// session (the formulas and conditions of processes).
 		/// </summary>
 		private static void InitializeDependencies(AppConnection appConnection) {
 			CoreApiContainer.Bind<AppConnection>().ToConstant(appConnection);
@@ -83,6 +84,7 @@ namespace Norlelia.WebApp
 			CoreApiContainer.Bind<UserConnection>().ToMethod(context => GetUserConnection(appConnection));
 			CoreApiContainer.Bind<IEntitySerializer>().To<EntitySerializer>();
 			ClassFactory.ReBind<IProcessDataContractFilterConverter, ProcessDataContractFilterConverter>();
+			ClassFactory.ReBind<IScriptSession, ScriptSession>();
 			CoreApiContainer.Load(new CoreModule());
 		}
 

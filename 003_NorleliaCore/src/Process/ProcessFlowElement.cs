@@ -382,10 +382,9 @@ namespace Norlelia.Core.Process
 			var settings = new JsonDataWriterSettings {
 				WriteDefValues = false
 			};
+			// The writer opens the object itself and closes it when disposed.
 			using (var writer = new JsonDataWriter(settings, new StringWriter(sb))) {
-				writer.WriteStartObject();
 				WritePropertiesData(writer, writeFlowElements);
-				writer.WriteFinishObject();
 			}
 			return sb.ToString();
 		}

@@ -101,6 +101,19 @@ namespace Norlelia.Core.Process
 			writer.WriteValue(ResultParameterMetaPathMetaIndex, ResultParameterMetaPath, string.Empty);
 		}
 
+		/// <summary>
+		/// The parameters of the task, its Body the formula: a script that the process works out, where a script
+		/// task's body is constant code.
+		/// </summary>
+		public override ProcessSchemaParameterCollection ForceGetParameters() {
+			ProcessSchemaParameterCollection parameters = base.ForceGetParameters();
+			ProcessSchemaParameterValue body = parameters.FindByName(BodyParameterName).SourceValue;
+			if (body.Source == ProcessSchemaParameterValueSource.Const) {
+				body.Source = ProcessSchemaParameterValueSource.Script;
+			}
+			return parameters;
+		}
+
 		public override object Clone() {
 			return new ProcessSchemaFormulaTask(this);
 		}
