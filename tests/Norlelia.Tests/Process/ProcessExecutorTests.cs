@@ -5,14 +5,15 @@ namespace Norlelia.Tests.Process
 	using System.Linq;
 	using Norlelia.Common;
 	using Norlelia.Core;
-	using Norlelia.Core.DB;
 	using Norlelia.Core.Process;
+	using Norlelia.Tests.Packages;
 	using Xunit;
 
 	/// <summary>
-	/// A process saved into a package of the workspace is run by its name through the process engine of the program
-	/// (<see cref="ProcessEngine.ProcessExecutor"/>): its exclusive gateway takes the branch that the parameter given
-	/// selects, on the flow engine that the program's start begins.
+	/// A process saved into a package of the workspace and built by the designers' compile is run by its name through
+	/// the process engine of the next start (<see cref="ProcessEngine.ProcessExecutor"/>): its exclusive gateway takes
+	/// the branch that the parameter given selects, on the flow engine that the program's start begins and as the
+	/// built class.
 	/// </summary>
 	[Collection(CoreSchemas.CoreSchemasApp.DatabaseCollection)]
 	public class ProcessExecutorTests
@@ -38,12 +39,13 @@ namespace Norlelia.Tests.Process
 		}
 
 		/// <summary>
-		/// Start, an exclusive gateway on the parameter Amount, a formula on each branch (Big when Amount > 5, Small
-		/// otherwise), an end; saved by the process schema manager into a new package of the workspace.
+		/// Start, an exclusive gateway on the parameter Amount, a formula on each branch (Big: Amount * 2 when Amount > 5,
+		/// Small: Amount * 3 otherwise), an end; interpretable, as the designer marks a process of these elements.
 		/// </summary>
-		internal static ProcessSchema SaveBranchProcess(UserConnection userConnection, Guid packageUId) {
-			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
-			var schema = new ProcessSchema(manager) { UId = Guid.NewGuid(), Id = Guid.NewGuid(), IsInterpretable = true };
+		private static ProcessSchema CreateBranchProcess(UserConnection userConnection) {
+			var schema = new ProcessSchema(userConnection.ProcessSchemaManager) {
+				UId = Guid.NewGuid(), Id = Guid.NewGuid(), IsInterpretable = true
+			};
 			schema.Name = "UsrBranchRun" + schema.UId.ToString("N").Substring(0, 8);
 			DataValueType integer = userConnection.DataValueTypeManager.GetInstanceByName("Integer");
 			var amount = new ProcessSchemaParameter(schema) { UId = Guid.NewGuid(), Name = "Amount", DataValueType = integer };
@@ -59,20 +61,11 @@ namespace Norlelia.Tests.Process
 			Link(schema, start, gateway);
 			foreach (string branch in new[] { "Big", "Small" }) {
 				var formula = Add(schema, new ProcessSchemaFormulaTask(schema) {
-					ResultParameterMetaPath = amount.UId.ToString(), Body = amountMacro + " * 2"
+					ResultParameterMetaPath = amount.UId.ToString(), Body = amountMacro + (branch == "Big" ? " * 2" : " * 3")
 				}, branch, lane.UId);
 				Link(schema, gateway, formula, amountMacro + (branch == "Big" ? " > 5" : " <= 5"));
 				Link(schema, formula, end);
 			}
-			new Insert(userConnection).Into("SysPackage").Set("Id", Column.Parameter(Guid.NewGuid()))
-				.Set("UId", Column.Parameter(packageUId)).Set("Name", Column.Parameter(schema.Name + "Package"))
-				.Set("SysWorkspaceId", Column.Parameter(userConnection.AppConnection.WorkspaceId)).Execute();
-			var item = (ISchemaManagerItem<ProcessSchema>)manager.CreateSchema(schema.Name, null, userConnection,
-				schema.UId, false);
-			item.Instance = schema;
-			schema.ManagerItem = item;
-			item.PackageUId = packageUId;
-			Assert.True(manager.SaveSchema(item, userConnection, false, false));
 			return schema;
 		}
 
@@ -86,15 +79,28 @@ namespace Norlelia.Tests.Process
 				.Single(element => element.IsExecuted && (element.Name == "Big" || element.Name == "Small")).Name;
 		}
 
+		private static int RunCompiled(UserConnection userConnection, string name, int amount) {
+			return userConnection.ProcessEngine.ProcessExecutor.Execute<int>(name, "Amount",
+				new Dictionary<string, string> { ["Amount"] = amount.ToString() });
+		}
+
 		[Fact]
-		public void SavedProcessRunsByNameTakingTheBranchOfTheParameter() {
-			UserConnection userConnection = TestApp.UserConnection;
-			ProcessSchema schema = SaveBranchProcess(userConnection, Guid.NewGuid());
-			Assert.Equal("Big", RunBranch(userConnection, schema.Name, 7));
-			Assert.Equal("Small", RunBranch(userConnection, schema.Name, 5));
-			var error = Assert.Throws<ItemNotFoundException>(() =>
-				userConnection.ProcessEngine.ProcessExecutor.Execute("UsrNoSuchProcess"));
-			Assert.Contains("ProcessSchemaNotFoundBy.Name", error.Message);
+		public void BuiltProcessRunsByNameTakingTheBranchOfTheParameter() {
+			ProcessSchema schema = CreateBranchProcess(TestApp.UserConnection);
+			using (new WorkspaceBuildPackage("namespace Norlelia.Configuration { public class UsrRunHelper { } }", schema)) {
+				var response = WorkspaceBuildPackage.Build();
+				Assert.True(response.Success, response.ErrorInfo?.Message);
+				UserConnection userConnection = TestApp.StartAnother().SystemUserConnection;
+				Assert.Equal("Big", RunBranch(userConnection, schema.Name, 7));
+				Assert.Equal("Small", RunBranch(userConnection, schema.Name, 5));
+				// Forced to compile, the same process runs as the built class of the workspace assembly.
+				userConnection.ProcessSchemaManager.GetInstanceByName(schema.Name).UseForceCompile = true;
+				Assert.Equal(14, RunCompiled(userConnection, schema.Name, 7));
+				Assert.Equal(15, RunCompiled(userConnection, schema.Name, 5));
+				var error = Assert.Throws<ItemNotFoundException>(() =>
+					userConnection.ProcessEngine.ProcessExecutor.Execute("UsrNoSuchProcess"));
+				Assert.Contains("ProcessSchemaNotFoundBy.Name", error.Message);
+			}
 		}
 	}
 }
