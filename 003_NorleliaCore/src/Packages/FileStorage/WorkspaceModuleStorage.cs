@@ -58,6 +58,11 @@ namespace Norlelia.Core.Packages.FileStorage
 
 		private readonly UserConnection _userConnection;
 
+		/// <summary>
+		/// The compiler stores the modules of a build step from parallel tasks; they share one connection.
+		/// </summary>
+		private readonly object _lock = new object();
+
 		#endregion
 
 		#region Constructors: Public
@@ -89,13 +94,15 @@ namespace Norlelia.Core.Packages.FileStorage
 		}
 
 		private void Save(string hash, byte[] data) {
-			Remove(hash);
-			new Insert(_userConnection).Into("SysWorkspaceModule")
-				.Set("Id", Column.Parameter(Guid.NewGuid()))
-				.Set("SysWorkspaceId", Column.Parameter(WorkspaceId))
-				.Set("Hash", Column.Parameter(hash))
-				.Set("Data", Column.Parameter(data))
-				.Execute();
+			lock (_lock) {
+				Remove(hash);
+				new Insert(_userConnection).Into("SysWorkspaceModule")
+					.Set("Id", Column.Parameter(Guid.NewGuid()))
+					.Set("SysWorkspaceId", Column.Parameter(WorkspaceId))
+					.Set("Hash", Column.Parameter(hash))
+					.Set("Data", Column.Parameter(data))
+					.Execute();
+			}
 		}
 
 		private byte[] Load(string hash) {
@@ -105,8 +112,10 @@ namespace Norlelia.Core.Packages.FileStorage
 				.From("SysWorkspaceModule")
 				.Where("SysWorkspaceId").IsEqual(Column.Parameter(WorkspaceId))
 				.And("Hash").IsEqual(Column.Parameter(hash));
-			PackageDBStorageUtilities.ReadRows(_userConnection, select,
-				reader => result = PackageDBStorageUtilities.GetValue<byte[]>(reader, "Data"));
+			lock (_lock) {
+				PackageDBStorageUtilities.ReadRows(_userConnection, select,
+					reader => result = PackageDBStorageUtilities.GetValue<byte[]>(reader, "Data"));
+			}
 			return result;
 		}
 
