@@ -882,8 +882,9 @@ namespace Norlelia.Core.Packages
 		}
 
 		/// <summary>
-		/// Writes the changed packages into the database, then runs their SQL scripts and installs
-		/// their data as <see cref="PackageInstallOptions"/> ask. False when any item failed.
+		/// Writes the changed packages into the database, then updates the tables of their entity
+		/// schemas, runs their SQL scripts and installs their data as <see cref="PackageInstallOptions"/>
+		/// ask. False when any item failed.
 		/// </summary>
 		public override bool Save(IPackageContentProvider packageContentProvider) {
 			ValidateUtilities.CheckArgumentNull(packageContentProvider, "packageContentProvider");
@@ -902,6 +903,13 @@ namespace Norlelia.Core.Packages
 			});
 			List<Package> installedPackages = changedPackages.Where(package => !package.IsDeleted).ToList();
 			PackageInstallOptions options = PackageInstallOptions;
+			if (installedPackages.Any(package => package.Schemas.Any(schema => schema.IsChanged))) {
+				// The install steps read the entity schemas just saved.
+				UserConnection.EntitySchemaManager.RefreshItems();
+			}
+			if (options.UpdateDBStructure) {
+				InstallUtilities.InstallSchemaDBStructure(installedPackages);
+			}
 			if (options.InstallSqlScripts) {
 				InstallUtilities.InstallSqlScripts(installedPackages, packageContentProvider);
 			}

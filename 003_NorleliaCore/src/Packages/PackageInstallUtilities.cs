@@ -11,8 +11,8 @@ namespace Norlelia.Core.Packages
 	#region Class: PackageInstallUtilities
 
 	/// <summary>
-	/// Installs the content of saved packages into the workspace: runs their SQL scripts and writes
-	/// their data into the tables of the entity schemas.
+	/// Installs the content of saved packages into the workspace: updates the tables of their entity
+	/// schemas, runs their SQL scripts and writes their data into those tables.
 	/// </summary>
 	/// <remarks>
 	/// Each step and each item is reported through the events; a failing item raises
@@ -166,6 +166,29 @@ namespace Norlelia.Core.Packages
 		#endregion
 
 		#region Methods: Public
+
+		/// <summary>
+		/// Brings the tables of the changed entity schemas of the packages in line with the schemas
+		/// (<see cref="DbStructureInstaller"/>).
+		/// </summary>
+		public void InstallSchemaDBStructure(IEnumerable<Package> packages) {
+			List<SchemaDescriptor> schemas = packages.SelectMany(package => package.Schemas)
+				.Where(schema => schema.IsChanged && !schema.IsDeleted && schema.ManagerName == "EntitySchemaManager")
+				.ToList();
+			if (schemas.Count == 0) {
+				return;
+			}
+			OnInstallStart(PackageInstallOperationType.SchemaDBStructure);
+			var installer = new DbStructureInstaller(_userConnection);
+			foreach (SchemaDescriptor schema in schemas) {
+				try {
+					installer.InstallSchemas(new[] { schema.UId }, false, default(ActionsConfig));
+					OnInstallSuccess(PackageInstallOperationType.SchemaDBStructure, schema);
+				} catch (Exception exception) {
+					OnInstallError(PackageInstallOperationType.SchemaDBStructure, schema, exception);
+				}
+			}
+		}
 
 		/// <summary>
 		/// Runs the SQL scripts of the packages for the database engine in use, each after the scripts

@@ -11,6 +11,7 @@ namespace Norlelia.Tests.Packages
 	using Norlelia.Common.IO;
 	using Norlelia.Core;
 	using Norlelia.Core.Compilation;
+	using Norlelia.Core.DB;
 	using Norlelia.Core.Packages;
 	using Norlelia.Core.Packages.Backup;
 	using Norlelia.Core.Packages.Composer;
@@ -22,7 +23,8 @@ namespace Norlelia.Tests.Packages
 	/// Packages in the workspace database (WebApp/db/40-packages.sql) through the system user connection that the
 	/// start creates (WebApp/Web.config): saved from the database storage to a folder and to zip
 	/// archives and read back, installed from an uploaded zip the way the package installer service does, backed up
-	/// and restored. Package names carry a unique suffix; the packages are removed afterwards.
+	/// and restored. Package names carry a unique suffix; the packages and the table of their entity schema are
+	/// removed afterwards.
 	/// </summary>
 	public class PackageDBTests : IDisposable
 	{
@@ -31,15 +33,7 @@ namespace Norlelia.Tests.Packages
 
 		private static AppConnection App => TestApp.AppConnection;
 
-		/// <summary>
-		/// The default install options; the data step is off: the test packages' data rows are not written in the
-		/// package data format (their entity schema has no columns).
-		/// </summary>
-		private static PackageInstallOptions CreateInstallOptions() {
-			PackageInstallOptions options = PackageInstallOptions.Default;
-			options.InstallPackageData = false;
-			return options;
-		}
+		private static PackageInstallOptions CreateInstallOptions() => PackageInstallOptions.Default;
 
 		/// <summary>
 		/// The program's package operations, with its bindings (CoreApiContainer).
@@ -86,6 +80,7 @@ namespace Norlelia.Tests.Packages
 			List<Package> testPackages = FindTestPackages(storage);
 			testPackages.ForEach(package => package.State = PackageStorageObjectState.Deleted);
 			storage.Save(storage.GetPackageContentProvider());
+			new CustomQuery(TestApp.UserConnection, "DROP TABLE IF EXISTS \"TstAccount\"").Execute();
 			if (Directory.Exists(_root)) {
 				Directory.Delete(_root, true);
 			}
@@ -120,7 +115,7 @@ namespace Norlelia.Tests.Packages
 				Assert.Same(schema, data.Schema);
 				IPackageContentProvider provider = packageC.PackageContentProvider
 					?? new PackageContentFileProvider(folderPath);
-				Assert.Equal("[{\"Name\":\"Row1\"}]", PackageTestContent.ReadText(provider.GetPackageSchemaData(packageC, data)));
+				Assert.Contains("\"Row1\"", PackageTestContent.ReadText(provider.GetPackageSchemaData(packageC, data)));
 				Assert.Contains("TstAccount", PackageTestContent.ReadText(provider.GetSchemaMetaData(packageC, schema)));
 			}
 		}
@@ -150,6 +145,8 @@ namespace Norlelia.Tests.Packages
 				Package installed = FindTestPackages(LoadTestPackages()).Single(package => package.UId == content.PackageC.UId);
 				Assert.Equal("TstAccount", installed.Schemas.Single().Name);
 				Assert.Equal("TstAccountData", installed.PackageData.Single().Name);
+				Assert.Equal("Row1", ((Select)new Select(TestApp.UserConnection).Column("Name").From("TstAccount")
+					.Where("Id").IsEqual(Column.Parameter(content.RowId))).ExecuteScalar<string>());
 				string brokenPackagePath = Path.Combine(_root, "broken", "TstBroken" + _suffix);
 				Directory.CreateDirectory(brokenPackagePath);
 				File.WriteAllText(Path.Combine(brokenPackagePath, "descriptor.json"), "{\"Descriptor\": {\"UId\": ");

@@ -74,9 +74,9 @@ namespace Norlelia.Tests.Packages
 			PackageSchemaDataDescriptor data = packageC.PackageData.Single();
 			Assert.Same(schema, data.Schema);
 			Assert.Equal(SysPackageSchemaDataInstallType.FirstInstall, data.InstallType);
-			Assert.True(data.Columns.Single().IsKey);
+			Assert.True(data.Columns.First().IsKey);
 			IPackageContentProvider provider = packageC.PackageContentProvider;
-			Assert.Equal("[{\"Name\":\"Row1\"}]", PackageTestContent.ReadText(provider.GetPackageSchemaData(packageC, data)));
+			Assert.Contains("\"Row1\"", PackageTestContent.ReadText(provider.GetPackageSchemaData(packageC, data)));
 			Assert.Contains("class TstAccount", PackageTestContent.ReadText(provider.GetSchemaCs(packageC, schema)));
 			Assert.Equal("select 1;", PackageTestContent.ReadText(provider.GetSqlScript(packageA, packageA.SqlScripts.Single())));
 		}

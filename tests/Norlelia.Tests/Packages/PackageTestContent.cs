@@ -5,6 +5,7 @@ namespace Norlelia.Tests.Packages
 	using System.IO;
 	using System.Text;
 	using Norlelia.Common;
+	using Norlelia.Core;
 	using Norlelia.Core.Packages;
 
 	/// <summary>
@@ -30,14 +31,23 @@ namespace Norlelia.Tests.Packages
 			Data = new PackageSchemaDataDescriptor(Guid.NewGuid(), "TstAccountData") {
 				Schema = BaseSchema, InstallType = SysPackageSchemaDataInstallType.FirstInstall
 			};
-			Data.AddColumn(new PackageSchemaDataColumnDescriptor(Guid.NewGuid(), true) { ColumnName = "Name" });
+			Guid idUId = Guid.NewGuid(), nameUId = Guid.NewGuid();
+			Data.AddColumn(new PackageSchemaDataColumnDescriptor(idUId, true) { ColumnName = "Id" });
+			Data.AddColumn(new PackageSchemaDataColumnDescriptor(nameUId, false) { ColumnName = "Name" });
 			PackageC.AddPackageSchemaData(Data);
 			PackageA.AddSqlScript(new SqlScriptDescriptor(Guid.NewGuid(), "TstScript") {
 				InstallType = SysPackageSqlScriptInstallType.AfterPackage
 			});
-			_files[PackageC.Name + "/TstAccount/meta"] = "{\"MetaData\":{\"Name\":\"TstAccount\"}}";
+			// The entity schema as its manager reads it (UId, A2: name, S2: data value type) and its data as
+			// PackageSchemaDataUtilities reads it: one row of column UIds and values.
+			_files[PackageC.Name + "/TstAccount/meta"] = ("{'MetaData':{'Schema':{'ManagerName':'EntitySchemaManager'," +
+				$"'UId':'{BaseSchema.UId}','A2':'TstAccount','Columns':[" +
+				$"{{'UId':'{idUId}','A2':'Id','S2':'{DataValueType.GuidDataValueTypeUId}'}}," +
+				$"{{'UId':'{nameUId}','A2':'Name','S2':'{DataValueType.ShortTextDataValueTypeUId}'}}]," +
+				$"'PrimaryColumnUId':'{idUId}','PrimaryDisplayColumnUId':'{nameUId}'}}}}}}").Replace('\'', '"');
 			_files[PackageC.Name + "/TstAccount/cs"] = "namespace Tst { public class TstAccount { } }";
-			_files[PackageC.Name + "/TstAccountData/data"] = "[{\"Name\":\"Row1\"}]";
+			_files[PackageC.Name + "/TstAccountData/data"] = ($"{{'PackageData':[{{'Row':[{{'SchemaColumnUId':'{idUId}'," +
+				$"'Value':'{RowId}'}},{{'SchemaColumnUId':'{nameUId}','Value':'Row1'}}]}}]}}").Replace('\'', '"');
 			_files[PackageA.Name + "/TstScript/sql"] = "select 1;";
 			foreach (Package package in Packages) {
 				package.PackageContentProvider = this;
@@ -53,6 +63,8 @@ namespace Norlelia.Tests.Packages
 		public SchemaDescriptor BaseSchema { get; }
 
 		public PackageSchemaDataDescriptor Data { get; }
+
+		public Guid RowId { get; } = Guid.NewGuid();
 
 		public IEnumerable<Package> Packages => new[] { PackageA, PackageB, PackageC };
 
