@@ -25,9 +25,13 @@ namespace Norlelia.Common {
 				return _source[key];
 			}
 			set {
-				// The indexer setter goes through Add, so assigning to an existing key throws
-				// instead of replacing it, and unsupported types are rejected.
-				Add(key, value);
+				// The indexer setter replaces an existing key, and unsupported types are rejected
+				// as in Add.
+				var type = value?.GetType() ?? typeof(string);
+				if (!IsTypeSupported(type)) {
+					throw new UnsupportedTypeException(type.AssemblyQualifiedName);
+				}
+				_source[key] = value;
 			}
 		}
 
