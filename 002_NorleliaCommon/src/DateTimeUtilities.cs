@@ -307,16 +307,16 @@ namespace Norlelia.Common
 
 		/// <summary>
 		/// Milliseconds are counted from 1970-01-01 shifted by the offset, followed by the offset
-		/// as "+hhmm". For example, an offset of -5:30 gives "-05-30", because both parts carry the
-		/// sign.
+		/// as "+hhmm". For example, an offset of -5:30 gives "-0530", with one sign for the whole
+		/// offset.
 		/// </summary>
 		public static string ToJsonFormat(this DateTime source, TimeSpan utcOffset)
 		{
 			DateTime oneTimeOffsetDate = (new DateTime(1970, 1, 1)) + utcOffset;
 			TimeSpan sinceMidnightUtc = source - oneTimeOffsetDate;
 			string timespanToJson = sinceMidnightUtc.TotalMilliseconds.ToString(CultureInfo.InvariantCulture);
-			return "Date(" + timespanToJson + utcOffset.Hours.ToString("+00;-00") +
-				utcOffset.Minutes.ToString("00") + ")";
+			return "Date(" + timespanToJson + (utcOffset < TimeSpan.Zero ? "-" : "+") +
+				Math.Abs(utcOffset.Hours).ToString("00") + Math.Abs(utcOffset.Minutes).ToString("00") + ")";
 		}
 
 		public static int GetQuarter(this DateTime source)
