@@ -500,10 +500,10 @@ namespace Norlelia.Common {
 		/// <param name="filePath">Путь к файлу.</param>
 		public static void CreateDirectoryByFilePath(string filePath) {
 			ValidateUtilities.CheckArgumentNullOrEmpty(filePath, "filePath");
-			// GetDirectoryName returns null for a root path or a bare file name, and
-			// Directory.Exists(null) is false.
+			// GetDirectoryName returns null for a root path and an empty string for a bare file
+			// name; in both cases there is no directory to create.
 			string dirPath = Path.GetDirectoryName(filePath);
-			if (!Directory.Exists(dirPath)) {
+			if (!string.IsNullOrEmpty(dirPath) && !Directory.Exists(dirPath)) {
 				Directory.CreateDirectory(dirPath);
 			}
 		}
