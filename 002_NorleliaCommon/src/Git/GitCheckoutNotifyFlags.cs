@@ -3,6 +3,7 @@ namespace Norlelia.Common.Git
     /// <summary>
     /// Kinds of checkout notifications that need to occur.
     /// </summary>
+    [System.Flags]
     public enum GitCheckoutNotifyFlags
     {
         /// <summary>
@@ -10,31 +11,31 @@ namespace Norlelia.Common.Git
         /// and use force options to determine which side to favor when
         /// a "conflict" is encountered.
         /// </summary>
-        None,
+        None = 0,
 
         /// <summary>
         /// Return conflict notifications.
         /// </summary>
-        Conflict,
+        Conflict = (1 << 0),
 
         /// <summary>
         /// Return dirty notifications
         /// </summary>
-        Dirty,
+        Dirty = (1 << 1),
 
         /// <summary>
         /// Return notification when checkout updates a file from the git object database.
         /// </summary>
-        Updated,
+        Updated = (1 << 2),
 
         /// <summary>
         /// Return notification when untracked files are encountered during checkout.
         /// </summary>
-        Untracked,
+        Untracked = (1 << 3),
 
         /// <summary>
         /// Return notification when ignored files are encountered during checkout.
         /// </summary>
-        Ignored,
+        Ignored = (1 << 4),
     }
 }
