@@ -30,6 +30,6 @@ namespace Norlelia.Common.Git
         ///   Iterate through the repository contents in reverse
         ///   order.
         /// </summary>
-        Reverse = 3,
+        Reverse = 4,
     }
 }
