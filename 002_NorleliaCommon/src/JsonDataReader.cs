@@ -66,7 +66,7 @@ namespace Norlelia.Common
 		private static JsonSerializerSettings CreateJsonSerializerSettings() {
 			return new JsonSerializerSettings() {
 				TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple,
-				TypeNameHandling = TypeNameHandling.All
+				TypeNameHandling = TypeNameHandling.None
 			};
 		}
 
@@ -360,7 +360,10 @@ namespace Norlelia.Common
 				}
 				ReadOut();
 			} else {
+				// With no type given by the caller, the type names that JsonDataWriter writes
+				// into the value name the object to create.
 				JsonSerializerSettings jsonSettings = CreateJsonSerializerSettings();
+				jsonSettings.TypeNameHandling = TypeNameHandling.All;
 				result = Json.Json.DeserializeObject(CurrentValue.ToString(), jsonSettings);
 			}
 			return result;
