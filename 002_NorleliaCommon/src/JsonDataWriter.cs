@@ -76,7 +76,9 @@ namespace Norlelia.Common
 
 		public override void Close() {
 			if (_jsonWriter != null) {
-				_jsonWriter.WriteEndObject();
+				if (_jsonWriter.WriteState == WriteState.Object) {
+					_jsonWriter.WriteEndObject();
+				}
 				_jsonWriter.Flush();
 			}
 		}
@@ -348,6 +350,10 @@ namespace Norlelia.Common
 				throw new ArgumentNullOrEmptyException("name");
 			}
 			_jsonWriter.WritePropertyName(name);
+			if (value == null) {
+				_jsonWriter.WriteValue("null");
+				return;
+			}
 			if (value.GetType().IsEnum) {
 				var converter = new EnumSerializableValueJsonConverter();
 				converter.WriteJson(_jsonWriter, value, null);
