@@ -67,7 +67,7 @@ namespace Norlelia.Common
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context) {
 			foreach (var key in _dictionary.Keys) {
-				info.AddValue(key, _dictionary[key], typeof(string));
+				info.AddValue(key, _dictionary[key]);
 			}
 		}
 
