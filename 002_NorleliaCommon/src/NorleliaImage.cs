@@ -183,9 +183,9 @@ namespace Norlelia.Common
 			// Byte input is always decoded as a raster image here; SVG bytes are not recognized by
 			// this path.
 			if (destinationType == typeof(NorleliaImage) && value is byte[]) {
-				using (var imageStream = new MemoryStream((byte[])value)) {
-					return new NorleliaImage(Image.FromStream(imageStream));
-				}
+				// The stream stays open for the lifetime of the image, as GDI+ reads from it lazily.
+				var imageStream = new MemoryStream((byte[])value);
+				return new NorleliaImage(Image.FromStream(imageStream));
 			}
 			throw new NotImplementedException();
 		}
