@@ -97,11 +97,13 @@ namespace Norlelia.Core
 				if (len == 9) {
 					authData.UserStateHash = arr[len - count];
 				}
-				int timeZoneOffset;
-				if (!int.TryParse(arr[3], out timeZoneOffset)) {
-					return null;
+				if (!string.IsNullOrEmpty(arr[3])) {
+					int timeZoneOffset;
+					if (!int.TryParse(arr[3], out timeZoneOffset)) {
+						return null;
+					}
+					authData.TimeZoneOffset = timeZoneOffset;
 				}
-				authData.TimeZoneOffset = timeZoneOffset;
 				bool staySignedIn;
 				if (!bool.TryParse(arr[5], out staySignedIn)) {
 					return null;

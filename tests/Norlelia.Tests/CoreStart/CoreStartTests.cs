@@ -1,6 +1,7 @@
 namespace Norlelia.Tests.CoreStart
 {
 	using System;
+	using System.Globalization;
 	using System.Security;
 	using Norlelia.Common;
 	using Norlelia.Core;
@@ -80,6 +81,21 @@ namespace Norlelia.Tests.CoreStart
 			Assert.Throws<SecurityException>(() => UserConnectionFactory.CreateUserConnection(App,
 				CreateAuthData("NoSuchUser" + Guid.NewGuid().ToString("N")), Guid.NewGuid().ToString(), "127.0.0.1",
 				"xunit"));
+		}
+
+		[Fact]
+		public void AuthDataWithoutTimeZoneOffsetIsReadBackFromItsString() {
+			var authData = new AuthData {
+				UserName = "Supervisor", WorkspaceName = "Default", UserCulture = new CultureInfo("en-US")
+			};
+
+			AuthData readBack = AuthData.FromString(authData.ToString());
+
+			Assert.NotNull(readBack);
+			Assert.Equal("Supervisor", readBack.UserName);
+			Assert.Equal("Default", readBack.WorkspaceName);
+			Assert.Equal("en-US", readBack.UserCulture.Name);
+			Assert.Null(readBack.TimeZoneOffset);
 		}
 
 		[Fact]
