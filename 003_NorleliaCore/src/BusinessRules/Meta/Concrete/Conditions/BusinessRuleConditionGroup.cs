@@ -21,8 +21,11 @@ namespace Norlelia.Core.BusinessRules.Meta.Concrete.Conditions
 
 		protected BusinessRuleConditionGroup(BusinessRuleConditionGroup source) : base(source)
 		{
-			// Only LogicalOperation is copied; Items is left null on the clone.
+			// LogicalOperation is copied and each item is cloned into a new list.
 			LogicalOperation = source.LogicalOperation;
+			if (source.Items != null) {
+				Items = source.Items.ConvertAll(item => (BaseBusinessRuleCondition)item.Clone());
+			}
 		}
 
 		#endregion
