@@ -31,12 +31,19 @@ namespace Norlelia.Core.Campaign
 			get => _currentSchemaElements ??= new FlowElementCollection(Schema) { ParentMetaSchema = Schema };
 		}
 		private FlowElementCollection _currentSchemaElements;
+		private readonly List<Action> _dependencyRestorers = new List<Action>();
 
 		#endregion
 
 		#region Methods: Private
 		
+		private void RestoreDependencies() {
+			_dependencyRestorers.ForEach(restore => restore());
+			_dependencyRestorers.Clear();
+		}
+
 		private void FillCurrentSchemaElements(DateTime currentFireTime) {
+			RestoreDependencies();
 			var currentTimeTransitions = GetCurrentTransitions(currentFireTime);
 			var currentSchemaElements = GetCurrentSchemaElements(currentTimeTransitions);
 			var requiredElements = GetRequiredElements();
@@ -64,7 +71,7 @@ namespace Norlelia.Core.Campaign
 				return;
 			}
 			// The element objects come from the schema itself, so removing links here changes the
-			// shared schema elements, not copies.
+			// shared schema elements, not copies, until RestoreDependencies puts them back.
 			foreach (var item in preperedList) {
 				var incomings = item.Incomings
 					.Where(x => preperedList.All(y => y.UId != x.UId))
@@ -72,6 +79,14 @@ namespace Norlelia.Core.Campaign
 				var outgoings = item.Outgoings
 					.Where(x => preperedList.All(y => y.UId != x.UId))
 					.ToList();
+				var originalIncomings = item.Incomings.ToList();
+				var originalOutgoings = item.Outgoings.ToList();
+				_dependencyRestorers.Add(() => {
+					item.Incomings.RemoveRange(item.Incomings.ToList());
+					originalIncomings.ForEach(x => item.Incomings.Add(x));
+					item.Outgoings.RemoveRange(item.Outgoings.ToList());
+					originalOutgoings.ForEach(x => item.Outgoings.Add(x));
+				});
 				
 				item.Incomings.RemoveRange(incomings);
 				item.Outgoings.RemoveRange(outgoings);
@@ -336,6 +351,7 @@ namespace Norlelia.Core.Campaign
 			AppendPostTransitions(flowSchema, previousElement);
 			AppendAllElementsAfterTransitions(flowSchema);
 			AppendTerminateSignal(flowSchema);
+			RestoreDependencies();
 			return flowSchema;
 		}
 
