@@ -406,7 +406,7 @@ namespace Norlelia.Core.Campaign
 			base.InitializeLocalizableValues(resourceManagerName, resourceGroupName);
 			// A null or empty group name gives an empty prefix, so the group becomes
 			// "BaseElements"; "Grp" gives "Grp.BaseElements".
-			string resourceNamePrefix = (resourceGroupName + ".").TrimEnd('.');
+			string resourceNamePrefix = (resourceGroupName + ".").TrimStart('.');
 			var processElementsGroupName = resourceNamePrefix + "BaseElements";
 			FlowElements.ForEach(item => item.InitializeLocalizableValues(Storage, resourceManagerName,
 				processElementsGroupName + "." + item.Name));
