@@ -87,11 +87,14 @@ namespace Norlelia.Core
 		public ClientUnitSchemaParameter(ClientUnitSchemaParameter source)
 			: base(source)
 		{
-			// The copy gets the type identifier and manager, but not the reference identifier,
-			// caption or result flag.
+			// The copy gets the type identifier and manager, the reference identifier,
+			// its own copy of the caption and the result flag.
 			ParentMetaSchema = source.ParentMetaSchema;
 			DataValueTypeUId = source.DataValueTypeUId;
 			DataValueTypeManager = source.DataValueTypeManager;
+			ReferenceSchemaUId = source.ReferenceSchemaUId;
+			Caption = source.Caption == null ? null : new LocalizableString(source.Caption);
+			IsResult = source.IsResult;
 		}
 
 		#endregion
