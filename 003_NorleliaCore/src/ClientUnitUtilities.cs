@@ -266,12 +266,11 @@ namespace Norlelia.Core
 				var sb = new StringBuilder();
 				var decorator = new CoreClientUnitSchemaDecorator(userConnection.AppConnection, cultureName);
 				foreach (ClientUnitSchema cSchema in schemas) {
-					// DecorateSource runs even for the root schema; only the output for
-					// dependencies is used.
+					// DecorateSource runs for every schema, the root included, and its output is
+					// used.
 					string processedSchemaBody = decorator.DecorateSource(cSchema, schema);
-					// The root schema keeps its raw body; only its dependencies get decorated
-					// source.
-					string actualSchemaBody = ReferenceEquals(cSchema, schema) ? cSchema.Body : processedSchemaBody;
+					// The root schema and its dependencies all get decorated source.
+					string actualSchemaBody = processedSchemaBody;
 					DecorateSchemaSourceForCombination(sb, cSchema.Name, actualSchemaBody);
 				}
 				result.Add(cultureId, sb.ToString());
