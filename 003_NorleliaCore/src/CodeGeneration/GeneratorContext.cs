@@ -150,7 +150,7 @@ namespace Norlelia.Core.CodeGeneration
 				if (!OpenedTokens[0].IsContainerToken){
 					CloseFirstOpenedToken();
 				}
-				if (OpenedTokens[0].TokenType == token.TokenType) {
+				if (OpenedTokens.Count > 0 && OpenedTokens[0].TokenType == token.TokenType) {
 					var regionToken = OpenedTokens[0] as RegionToken;
 					// Two sibling regions close the earlier one, except a custom region, which
 					// stays open around what follows.
