@@ -267,11 +267,17 @@ namespace Norlelia.Core.Compilation {
 			foreach (Task<string> task in _tasksForBuildingAndDownloadingModules[stepIndex]) {
 				// Tasks are awaited in list order, so modules are added to the configuration
 				// assembly in step order regardless of which task finishes first.
-				task.Wait();
+				try {
+					task.Wait();
+				} catch (AggregateException) when (task.IsCanceled) {
+				}
 				// On cancellation, the source fetch tasks are awaited before throwing so none is
 				// still running when Build returns.
 				if (_cancellationToken.IsCancellationRequested) {
-					Task.WaitAll(TasksForGettingSources.ToArray());
+					try {
+						Task.WaitAll(TasksForGettingSources.ToArray());
+					} catch (AggregateException e) when (e.InnerExceptions.All(ex => ex is TaskCanceledException)) {
+					}
 				}
 				_cancellationToken.ThrowIfCancellationRequested();
 				string path = task.Result;
