@@ -22,11 +22,11 @@ namespace Norlelia.Core.Configuration
 		{
 			get
 			{
-				return GetTypedColumnValue<System.Guid>("SysSchema");
+				return GetTypedColumnValue<System.Guid>("SysSchemaId");
 			}
 			set
 			{
-				SetColumnValue("SysSchema", value);
+				SetColumnValue("SysSchemaId", value);
 				// Drops the cached entity so the next SysSchema read loads the one for the new id.
 				_sysSchema = null;
 			}
