@@ -44,6 +44,11 @@ namespace Norlelia.Core.Configuration
 
 		public SysSettings(SysSettings source)
 			: base(source) {
+			_settingsDefValue = new SysSettingsValue(source._settingsDefValue);
+			_sysSettingsReferenceSchema = EntitySchemaManager.GetInstanceByName("SysSettingsReferenceSchema");
+			Loaded += LoadDefValue;
+			Inserted += InsertSettingsDefInfo;
+			Updated += UpdateDefValue;
 		}
 
 		#endregion
@@ -313,7 +318,7 @@ namespace Norlelia.Core.Configuration
 		private void UpdateDefValue(object sender, EntityAfterEventArgs e) {
 			// Reference schemas are rewritten on every update, even when the default value did not
 			// change.
-			if (HasReferenceSchemaList) {
+			if (_referenceSchemaList != null) {
 				SaveReferenceSchemaList(true);
 			}
 			if (!_isDefValueChanged) {
@@ -330,7 +335,7 @@ namespace Norlelia.Core.Configuration
 				if (columnValue.Column.DataValueType.Name == "Binary") {
 					break;
 				}
-				oldValue = columnValue.Value;
+				oldValue = _settingsDefValue.GetTypedOldColumnValue<object>(columnValue.Column.Name);
 				break;
 			}
 			_settingsDefValue.Save();
