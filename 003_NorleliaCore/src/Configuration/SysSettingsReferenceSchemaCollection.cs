@@ -17,6 +17,8 @@ namespace Norlelia.Core.Configuration
 		}
 
 		public SysSettingsReferenceSchemaCollection(SysSettingsReferenceSchemaCollection source) {
+			_userConnection = source._userConnection;
+			_parentSysSettings = source._parentSysSettings;
 			foreach (var newSysSettingsReferenceSchema in source) {
 				Add(newSysSettingsReferenceSchema);
 			}
