@@ -45,11 +45,11 @@ namespace Norlelia.Core.DB
 		}
 
 		/// <summary>
-		/// The clone shares the source's collection; adding to one changes the other's arguments.
+		/// The clone gets its own collection holding copies of the source's arguments.
 		/// </summary>
 		public CustomQueryFunction(CustomQueryFunction source) {
 			FunctionName = source.FunctionName;
-			Expressions = source.Expressions;
+			Expressions = new QueryColumnExpressionCollection(source.Expressions);
 		}
 
 		#endregion
