@@ -1976,6 +1976,7 @@ namespace Norlelia.Core.DB
 			if (adminUnitCollection != null && adminUnitCollection.TryGetValue(userGuid, out result)) {
 				return result;
 			}
+			result = new Collection<Guid>();
 			IDBReadableCommand dbCommand = UserConnection.DBEngine.GetAdminUnitListQuery(userGuid);
 			using (DBExecutor dbExecutor = UserConnection.EnsureDBConnection()) {
 				using (IDataReader reader = dbCommand.ExecuteReader(dbExecutor)) {
@@ -3671,13 +3672,11 @@ namespace Norlelia.Core.DB
 			if ((SchemaRecordRightLevels.CanChangeDeleteRight & rightLevel).Equals(SchemaRecordRightLevels.CanChangeDeleteRight)) {
 				deletingRightLevel = EntitySchemaRecordRightLevel.AllowAndGrant;
 			}
-			// An existing row is matched without Operation. That one Id then receives three
-			// updates in turn, and the last one, Delete, is what remains.
+			// Each operation has its own row, found or inserted (and logged) per operation.
 			if (!recordId.Equals(Guid.Empty)) {
-				ExecuteUpdateRecordDefRights(recordId, EntitySchemaRecordRightOperation.Read, readingRightLevel);
-				ExecuteUpdateRecordDefRights(recordId, EntitySchemaRecordRightOperation.Edit, appendingRightLevel);
-				ExecuteUpdateRecordDefRights(recordId, EntitySchemaRecordRightOperation.Delete, deletingRightLevel);
-				OperationLogger.Instance.LogEntitySchemaRecordDefRightEdit(UserConnection, recordId);
+				SetEntitySchemaRecordDefRightLevel(authorId, granteeId, schemaName, EntitySchemaRecordRightOperation.Read, readingRightLevel, useDenyRecordRights);
+				SetEntitySchemaRecordDefRightLevel(authorId, granteeId, schemaName, EntitySchemaRecordRightOperation.Edit, appendingRightLevel, useDenyRecordRights);
+				recordId = SetEntitySchemaRecordDefRightLevel(authorId, granteeId, schemaName, EntitySchemaRecordRightOperation.Delete, deletingRightLevel, useDenyRecordRights);
 			} else {
 				QueryParameter nowParameter = new QueryParameter("now", DateTime.Now, "DateTime");
 				QueryParameter currentUserIdParameter = new QueryParameter("currentUserId", _currentUserId);
@@ -3694,6 +3693,7 @@ namespace Norlelia.Core.DB
 						.Set("Position", Column.Parameter(0))
 						.Set("Operation", new QueryParameter("Operation", null))
 						.Set("RightLevel", new QueryParameter("RightLevel", null));
+				insert.InitializeParameters();
 				// One Insert object is reused three times. ExecuteInsertRecordDefRights sets a
 				// fresh Id and the operation values on each call, and the Id of the Delete row is
 				// returned.
@@ -3854,10 +3854,9 @@ namespace Norlelia.Core.DB
 				deletingRightLevel = EntitySchemaRecordRightLevel.AllowAndGrant;
 			}
 			if (!recordId.Equals(Guid.Empty)) {
-				ExecuteUpdateRecordDefRights(recordId, EntitySchemaRecordRightOperation.Read, readingRightLevel);
-				ExecuteUpdateRecordDefRights(recordId, EntitySchemaRecordRightOperation.Edit, appendingRightLevel);
-				ExecuteUpdateRecordDefRights(recordId, EntitySchemaRecordRightOperation.Delete, deletingRightLevel);
-				OperationLogger.Instance.LogEntitySchemaRecordDefRightEdit(UserConnection, recordId);
+				SetEntitySchemaRecordDefRightLevel(authorId, granteeId, schemaUId, EntitySchemaRecordRightOperation.Read, readingRightLevel, useDenyRecordRights);
+				SetEntitySchemaRecordDefRightLevel(authorId, granteeId, schemaUId, EntitySchemaRecordRightOperation.Edit, appendingRightLevel, useDenyRecordRights);
+				recordId = SetEntitySchemaRecordDefRightLevel(authorId, granteeId, schemaUId, EntitySchemaRecordRightOperation.Delete, deletingRightLevel, useDenyRecordRights);
 			} else {
 				QueryParameter nowParameter = new QueryParameter("now", DateTime.Now, "DateTime");
 				QueryParameter currentUserIdParameter = new QueryParameter("currentUserId", _currentUserId);
@@ -3874,6 +3873,7 @@ namespace Norlelia.Core.DB
 						.Set("Position", Column.Parameter(0))
 						.Set("Operation", new QueryParameter("Operation", null))
 						.Set("RightLevel", new QueryParameter("RightLevel", null));
+				insert.InitializeParameters();
 				ExecuteInsertRecordDefRights(EntitySchemaRecordRightOperation.Read, readingRightLevel, insert, useDenyRecordRights);
 				ExecuteInsertRecordDefRights(EntitySchemaRecordRightOperation.Edit, appendingRightLevel, insert, useDenyRecordRights);
 				recordId = ExecuteInsertRecordDefRights(EntitySchemaRecordRightOperation.Delete, deletingRightLevel, insert, useDenyRecordRights);
