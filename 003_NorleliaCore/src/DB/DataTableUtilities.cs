@@ -97,9 +97,12 @@ namespace Norlelia.Core.DB
 					}
 					foreach (DataRow row in source.Rows) {
 						// A relation column still has its alias column at this point, so the
-						// conversion writes through the path name if there is one, and otherwise
-						// through the alias.
-						string columnName = column.ValueExpression.Path ?? column.ValueExpression.QueryColumnAlias;
+						// conversion writes through the alias, whose values are copied to the path
+						// later. Other columns are written through the path name if there is one,
+						// and otherwise through the alias.
+						string columnName = isRelationColumn
+							? column.ValueExpression.QueryColumnAlias
+							: column.ValueExpression.Path ?? column.ValueExpression.QueryColumnAlias;
 						// Columns loaded from a reader may come back read-only, and the write
 						// below would fail on them.
 						if (source.Columns[columnName].ReadOnly) {
