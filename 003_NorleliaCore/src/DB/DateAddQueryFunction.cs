@@ -76,10 +76,9 @@ namespace Norlelia.Core.DB
 			get {
 				return _number;
 			}
-			// The constant is rebuilt only when the value changes. Setting 0 on a new object keeps
-			// NumberExpression null, because _number already starts at 0.
+			// The constant is rebuilt when the value changes or when NumberExpression is not set yet.
 			set {
-				if (_number != value) {
+				if (_number != value || NumberExpression == null) {
 					_number = value;
 					NumberExpression = Column.Const(value);
 				}
