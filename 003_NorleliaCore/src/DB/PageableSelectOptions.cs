@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Norlelia.Common;
 
@@ -220,9 +221,10 @@ namespace Norlelia.Core.DB {
 			// An allocated but empty source collection counts as absent here, so the copy gets no
 			// collection.
 			if (source.HasOrderByItemsConditions) {
-				// Collection<T> built from an IList<T> wraps that list rather than copying it. The
-				// copy and the source therefore share the same condition list.
-				_orderByItemsConditions = new Collection<PageableSelectCondition>(source._orderByItemsConditions);
+				// The list is copied first, so the copy and the source each hold their own condition
+				// list.
+				_orderByItemsConditions = new Collection<PageableSelectCondition>(
+					new List<PageableSelectCondition>(source._orderByItemsConditions));
 			}
 		}
 
