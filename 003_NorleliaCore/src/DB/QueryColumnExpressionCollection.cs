@@ -28,13 +28,13 @@ namespace Norlelia.Core.DB
 		#region Methods: Private
 
 		/// <summary>
-		/// Uniqueness is checked against each item's SourceColumnAlias with an ordinal,
-		/// case-sensitive comparison.
+		/// Uniqueness is checked against each item's output name (its Alias, else its
+		/// SourceColumnAlias) with an ordinal, case-sensitive comparison.
 		/// </summary>
 		private bool IsNotUniqueQueryColumnAlias(string queryColumnAlias)
 		{
 			foreach (QueryColumnExpression expression in this) {
-				if (string.CompareOrdinal(queryColumnAlias, expression.SourceColumnAlias) == 0) {
+				if (string.CompareOrdinal(queryColumnAlias, expression.Alias ?? expression.SourceColumnAlias) == 0) {
 					return true;
 				}
 			}
