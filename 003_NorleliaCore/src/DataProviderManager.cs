@@ -85,7 +85,8 @@ namespace Norlelia.Core
 				UId = uId,
 				RealUId = uId,
 				Name = name,
-				TypeName = typeName
+				TypeName = typeName,
+				DataProviderManager = this
 			});
 		}
 		#endregion
