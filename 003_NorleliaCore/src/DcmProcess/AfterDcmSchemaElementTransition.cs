@@ -102,8 +102,10 @@ namespace Norlelia.Core.DcmProcess
 			}
 			var sourceElement = SourceElement;
 			var targetElement = TargetElement;
-			// Source and target must share the same container. A UId that matches no element makes
-			// this line throw on null.
+			if (sourceElement == null || targetElement == null) {
+				return false;
+			}
+			// Source and target must share the same container.
 			return sourceElement.ContainerUId.Equals(targetElement.ContainerUId);
 		}
 
