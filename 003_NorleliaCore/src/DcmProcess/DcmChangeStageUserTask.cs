@@ -48,9 +48,12 @@ namespace Norlelia.Core.DcmProcess
 		/// <param name="stageId">Status ID.</param>
 		/// <returns>True if there are uncompleted required elements in the phase; in all other cases - false.</returns>
 		private bool HasStageRequiredElements(Guid stageId) {
-			// When no stage has this record ID, Find returns null and that null is passed on to
-			// the required-elements lookup.
+			// When no stage has this record ID, Find returns null and there are no required
+			// elements to check.
 			DcmSchemaStage stage = DcmSchema.Stages.Find(item => item.StageRecordId == stageId);
+			if (stage == null) {
+				return false;
+			}
 			IEnumerable<string> elements = DcmEntityUtilities.GetRequiredUncompletedElements(stage, Owner);
 			// True as soon as one required element of the stage is still running, in error or
 			// inactive in the owning process.
