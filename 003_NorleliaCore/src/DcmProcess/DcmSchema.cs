@@ -485,10 +485,12 @@ namespace Norlelia.Core.DcmProcess
 
 		public override void InitializeLocalizableValues(string resourceManagerName, string resourceGroupName) {
 			base.InitializeLocalizableValues(resourceManagerName, resourceGroupName);
-			// Appending and trimming a dot turns a null or empty group into an empty prefix, e.g.
-			// "Grp" gives "GrpStages" and null gives "Stages".
-			string stagesGroupName = (resourceGroupName + ".").TrimEnd('.') + StagesPropertyName;
-			string parametersGroupName = (resourceGroupName + ".").TrimEnd('.') + "Parameters";
+			// A null or empty group gives an empty prefix, e.g.
+			// "Grp" gives "Grp.Stages" and null gives "Stages".
+			string stagesGroupName = Norlelia.Common.StringUtilities.ConcatIfNotEmpty(resourceGroupName,
+				StagesPropertyName, ".");
+			string parametersGroupName = Norlelia.Common.StringUtilities.ConcatIfNotEmpty(resourceGroupName,
+				"Parameters", ".");
 			Norlelia.Common.CollectionUtilities.ForEach(Stages, stage =>
 				stage.InitializeLocalizableValues(Storage, resourceManagerName, stagesGroupName + "." + stage.Name));
 			Norlelia.Common.CollectionUtilities.ForEach(Parameters, parameter =>
