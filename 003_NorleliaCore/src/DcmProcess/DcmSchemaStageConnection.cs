@@ -63,10 +63,9 @@ namespace Norlelia.Core.DcmProcess
 		/// <param name="reader">Object containing meta-information for <see cref="DcmSchemaStageConnection"/> class.</param>
 		protected override void ApplyMetaDataValue(DataReader reader) {
 			base.ApplyMetaDataValue(reader);
-			// Reads every remaining property until the reader reports an empty name, so one call
-			// takes in the whole object. A Source or Target value that is not a valid Guid string
-			// makes the Guid constructor throw.
-			while (reader.CurrentName != string.Empty) {
+			// Reads only the current property; the caller advances the reader. A Source or Target
+			// value that is not a valid Guid string makes the Guid constructor throw.
+			if (reader.CurrentName != string.Empty) {
 				if (reader.CurrentName == SourcePropertyName) {
 					string stringValue = reader.GetStringValue();
 					Source = new Guid(stringValue);
@@ -74,7 +73,6 @@ namespace Norlelia.Core.DcmProcess
 					string stringValue = reader.GetStringValue();
 					Target = new Guid(stringValue);
 				}
-				reader.Read();
 			}
 		}
 

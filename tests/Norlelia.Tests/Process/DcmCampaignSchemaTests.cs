@@ -47,6 +47,38 @@ namespace Norlelia.Tests.Process
 			Assert.True(new DcmSchemaElementTransition { ElementUId = Guid.NewGuid() }.Validate());
 		}
 
+		[Fact]
+		public void DcmSchemaReadFromItsMetadataKeepsItsStageConnections() {
+			var schema = new DcmSchema(CoreSchemas.CoreSchemasApp.UserConnection.DcmSchemaManager) {
+				UId = Guid.NewGuid(), Name = "UsrCaseSchema", StageColumnUId = Guid.NewGuid()
+			};
+			var stages = new[] { "New", "InWork", "Done" }
+				.Select(name => new DcmSchemaStage { UId = Guid.NewGuid(), Name = name }).ToArray();
+			foreach (DcmSchemaStage stage in stages) {
+				schema.Stages.Add(stage);
+			}
+			for (int i = 1; i < stages.Length; i++) {
+				schema.StageConnections.Connections.Add(new DcmSchemaStageConnection {
+					UId = Guid.NewGuid(), Name = "Connection" + i, Source = stages[i - 1].UId, Target = stages[i].UId
+				});
+			}
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Schema");
+				schema.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var loaded = new DcmSchema(CoreSchemas.CoreSchemasApp.UserConnection.DcmSchemaManager);
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				loaded.ReadMetaData(dataReader);
+			}
+			Assert.Equal(schema.StageConnections.Connections.Select(c => c.Name + c.UId + c.Source + c.Target),
+				loaded.StageConnections.Connections.Select(c => c.Name + c.UId + c.Source + c.Target));
+			Assert.Equal(schema.StageColumnUId, loaded.StageColumnUId);
+		}
+
 		/// <summary>
 		/// Counts the rows that the process engine's store (SysPrcPersistentStore) holds under the key.
 		/// </summary>
