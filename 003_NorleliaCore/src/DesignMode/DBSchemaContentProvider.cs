@@ -94,6 +94,7 @@ namespace Norlelia.Core.DesignMode
 					dbExecutor.CommitTransaction();
 				} catch {
 					dbExecutor.RollbackTransaction();
+					throw;
 				}
 			}
 		}
@@ -193,6 +194,7 @@ namespace Norlelia.Core.DesignMode
 					dbExecutor.CommitTransaction();
 				} catch {
 					dbExecutor.RollbackTransaction();
+					throw;
 				}
 			}
 		}
@@ -236,6 +238,7 @@ namespace Norlelia.Core.DesignMode
 					dbExecutor.CommitTransaction();
 				} catch {
 					dbExecutor.RollbackTransaction();
+					throw;
 				}
 			}
 		}
