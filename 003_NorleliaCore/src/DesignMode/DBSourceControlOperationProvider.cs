@@ -41,6 +41,7 @@ namespace Norlelia.Core.DesignMode
 			// The working copy is cleared before changes are computed, so the comparison uses only
 			// content written from the database.
 			ClearWorkingCopy(package, svnSaveType);
+			UploadAndSavePackageToWorkingCopy(package);
 			return GetPackageStorageChangeCollection(package);
 		}
 
