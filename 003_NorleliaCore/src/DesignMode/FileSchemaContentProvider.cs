@@ -47,6 +47,7 @@ namespace Norlelia.Core.DesignMode
 		private IDirectory _directoryWrapper;
 		private JsonDataWriterSettings _dataWriterSettings;
 		private IFile _fileWrapper;
+		private readonly List<string> _pendingOldDirectoryPaths = new List<string>();
 
 		#endregion
 
@@ -292,6 +293,9 @@ namespace Norlelia.Core.DesignMode
 			if (_directoryWrapper.Exists(oldDirectoryPath)) {
 				_directoryWrapper.Delete(oldDirectoryPath, true);
 			}
+			if (TargetFolderPath != PackageCopyPath) {
+				_pendingOldDirectoryPaths.Add(oldDirectoryPath.Replace(TargetFolderPath, PackageCopyPath));
+			}
 		}
 
 		private bool GetLessFileExists(ItemDescriptor schema) {
@@ -424,10 +428,13 @@ namespace Norlelia.Core.DesignMode
 		}
 
 		/// <summary>
-		/// Deletes whatever TargetFolderPath is at the time; outside a transaction that is the
-		/// package copy folder itself.
+		/// Deletes the staging folder of a transaction left open; the package copy folder itself, and the
+		/// folder given to the path constructor (no transaction there), are kept.
 		/// </summary>
 		public void Dispose() {
+			if (_appConnection == null || TargetFolderPath == PackageCopyPath) {
+				return;
+			}
 			DeleteDirectory(TargetFolderPath);
 		}
 
@@ -446,12 +453,21 @@ namespace Norlelia.Core.DesignMode
 		/// folder is removed.
 		/// </summary>
 		public void CommitTransaction() {
+			foreach (string oldDirectoryPath in _pendingOldDirectoryPaths) {
+				if (_directoryWrapper.Exists(oldDirectoryPath)) {
+					_directoryWrapper.Delete(oldDirectoryPath, true);
+				}
+			}
+			_pendingOldDirectoryPaths.Clear();
 			MoveDirectory(TargetFolderPath, PackageCopyPath);
 			DeleteDirectory(TargetFolderPath);
+			TargetFolderPath = PackageCopyPath;
 		}
 
 		public void RollbackTransaction() {
+			_pendingOldDirectoryPaths.Clear();
 			DeleteDirectory(TargetFolderPath);
+			TargetFolderPath = PackageCopyPath;
 		}
 
 		#endregion

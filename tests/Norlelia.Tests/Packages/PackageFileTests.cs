@@ -4,7 +4,9 @@ namespace Norlelia.Tests.Packages
 	using System.Collections.Generic;
 	using System.IO;
 	using System.Linq;
+	using System.Text;
 	using Norlelia.Common;
+	using Norlelia.Core.DesignMode;
 	using Norlelia.Core.Packages;
 	using Norlelia.Core.Packages.Composer;
 	using Norlelia.Core.Packages.Operations;
@@ -105,6 +107,20 @@ namespace Norlelia.Tests.Packages
 				}
 			}
 			Assert.Throws<InvalidDataException>(() => Norlelia.Core.Packages.CompressionUtilities.UnzipDirectory(archivePath, false));
+		}
+
+		[Fact]
+		public void SchemaFileSavedIntoPackageFolderOutlivesItsProvider() {
+			var provider = new FileSchemaContentProvider(_root);
+			var schema = new ItemDescriptor { Name = "TstPage", PackageName = "TstPkgA" };
+			using (var content = new MemoryStream(Encoding.UTF8.GetBytes("define(\"TstPage\", [], function() {});"))) {
+				provider.SaveJs(schema, content);
+			}
+
+			provider.Dispose();
+
+			string filePath = Path.Combine(_root, "TstPkgA", "Schemas", "TstPage", "TstPage.js");
+			Assert.Equal("define(\"TstPage\", [], function() {});", File.ReadAllText(filePath));
 		}
 
 		[Fact]
