@@ -147,12 +147,13 @@ namespace Norlelia.Core.DesignMode
 		/// <param name="schemaId">Identifier of the schema resource parent element.</param>
 		public static ItemDescriptor GetFromSchemaDescriptor(SchemaDescriptor schema, string packageName, Guid schemaId) {
 			ValidateUtilities.CheckArgumentNull(schema, "schema");
-			// The schema id is checked as not empty but is not stored in the descriptor.
+			// The schema id is checked as not empty and is stored as the parent element identifier.
 			ValidateUtilities.CheckArgumentEmpty(schemaId, "schemaId");
 			return new ItemDescriptor {
 				Name = schema.Name,
 				PackageName = packageName,
-				UId = schema.UId
+				UId = schema.UId,
+				PackageId = schemaId
 			};
 		}
 
