@@ -21,8 +21,12 @@ namespace Norlelia.Core.Entities
 		}
 
 		protected override Expression VisitMember(MemberExpression node) {
+			int depth = _columnParts.Count;
 			_columnParts.Push(node);
 			Visit(node.Expression);
+			while (_columnParts.Count > depth) {
+				_columnParts.Pop();
+			}
 			return node;
 		}
 
