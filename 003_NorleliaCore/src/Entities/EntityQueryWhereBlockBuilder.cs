@@ -44,10 +44,15 @@ namespace Norlelia.Core.Entities {
 
 			#region Fields: Private
 
+			[ThreadStatic]
 			private static string _tableName;
+			[ThreadStatic]
 			private static string _columnName;
+			[ThreadStatic]
 			private static string _primaryColumnName;
+			[ThreadStatic]
 			private static string _refColumnName;
+			[ThreadStatic]
 			private static string _refPrimaryColumnName;
 
 			/// <summary>
@@ -414,9 +419,11 @@ namespace Norlelia.Core.Entities {
 			var filterExpression = node.Arguments[1];
 			_currentRootSchema = RootVisitor.EntitySchemaQuery.RootSchema;
 			IEntitySchemaQueryFilterItem filterItem = CreateFilter(filterExpression);
-			// A top-level group is merged into the query's own Filters, taking over its operator
-			// and negation, so no extra nesting is added. A single filter is added as it is.
-			if (filterItem is EntitySchemaQueryFilterCollection) {
+			// A top-level And group without negation is merged into the query's own Filters, so
+			// no extra nesting is added. Any other group or a single filter is added as it is.
+			if (filterItem is EntitySchemaQueryFilterCollection
+				&& ((EntitySchemaQueryFilterCollection) filterItem).LogicalOperation == LogicalOperationStrict.And
+				&& !((EntitySchemaQueryFilterCollection) filterItem).IsNot) {
 				var filterCollection = (EntitySchemaQueryFilterCollection) filterItem;
 				RootVisitor.EntitySchemaQuery.Filters.LogicalOperation = filterCollection.LogicalOperation;
 				RootVisitor.EntitySchemaQuery.Filters.IsNot = filterCollection.IsNot;
