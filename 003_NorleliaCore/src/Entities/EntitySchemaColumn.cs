@@ -198,6 +198,7 @@ namespace Norlelia.Core.Entities
 			IsDBReadOnly = source.IsDBReadOnly;
 			IsValueCloneable = source.IsValueCloneable;
 			IsIndexed = source.IsIndexed;
+			IsTrackChangesInDB = source.IsTrackChangesInDB;
 			ReferenceValueListSchemaUId = source.ReferenceValueListSchemaUId;
 			ReferenceEnumType = source.ReferenceEnumType;
 			ReferenceSchemaUId = source.ReferenceSchemaUId;
@@ -739,9 +740,10 @@ namespace Norlelia.Core.Entities
 				case ReferenceEnumTypePropertyName:
 					string typeName = reader.GetStringValue();
 					if(!string.IsNullOrEmpty(typeName)) {
-						// A type name that cannot be resolved leaves null, because Type.GetType
-						// without throwOnError returns null.
-						ReferenceEnumType = Type.GetType(typeName);
+						// A type name that cannot be resolved, even in the loaded assemblies, leaves
+						// null, because Type.GetType without throwOnError returns null.
+						ReferenceEnumType = Type.GetType(typeName) ?? AppDomain.CurrentDomain.GetAssemblies()
+							.Select(assembly => assembly.GetType(typeName)).FirstOrDefault(type => type != null);
 					}
 					break;
 				case IsWeakReferencePropertyName:
@@ -837,8 +839,8 @@ namespace Norlelia.Core.Entities
 			writer.WriteValue(IsMultiLineTextPropertyName, IsMultiLineText, false);
 			writer.WriteValue(IsLocalizablePropertyName, IsLocalizable, false);
 			if(ReferenceEnumType != null) {
-				// FullName is stored without the assembly name, so on reading Type.GetType finds
-				// only types it can resolve from that name.
+				// FullName is stored without the assembly name, so on reading the loaded assemblies
+				// are searched when Type.GetType cannot resolve that name.
 				writer.WriteValue(ReferenceEnumTypePropertyName, ReferenceEnumType.FullName, string.Empty);
 			}
 			writer.WriteValue(IsWeakReferencePropertyName, IsWeakReference, false);
