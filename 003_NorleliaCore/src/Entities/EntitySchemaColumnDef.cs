@@ -131,7 +131,7 @@ namespace Norlelia.Core.Entities {
 				// For a value-list column, a stored item identifier is swapped on first read for
 				// the item's integer value. Later reads return that integer.
 				if(IsConstantValue) {
-					Guid valueListSchemaUId = ParentColumn.ReferenceValueListSchemaUId;
+					Guid valueListSchemaUId = ReferenceValueListSchemaUId;
 					if((IsValueListDataValueType && !valueListSchemaUId.Equals(Guid.Empty))
 						&& _valueSource != null && StringUtilities.IsValidGuid(_valueSource.ToString())) {
 						_valueSource = GetValueListItemValue(valueListSchemaUId, new Guid(_valueSource.ToString()));
