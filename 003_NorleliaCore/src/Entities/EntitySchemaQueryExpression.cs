@@ -181,6 +181,7 @@ namespace Norlelia.Core.Entities {
 			if (source.Function != null) {
 				Function = (EntitySchemaQueryFunction)source.Function.Clone();
 			}
+			ParameterValueForcedType = source.ParameterValueForcedType;
 			ParameterValue = source.ParameterValue;
 			if (source.SubQuery != null) {
 				SubQuery = (EntitySchemaQuery)source.SubQuery.Clone();
