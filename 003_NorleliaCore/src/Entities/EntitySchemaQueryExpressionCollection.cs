@@ -957,11 +957,15 @@ namespace Norlelia.Core.Entities {
 			if (ValueExpression != null) {
 				ValueExpression.AddUsingJoinedExpressions(expressions);
 			}
-			// The display, image-free joins are only collected for lookup columns. The schema
-			// identifier expression is included only when a display expression exists.
+			// The display, image and schema identifier joins are only collected for lookup columns.
+			// The image and schema identifier expressions are included only when a display
+			// expression exists.
 			if (IsLookup) {
 				if (DisplayExpression != null) {
 					DisplayExpression.AddUsingJoinedExpressions(expressions);
+					if (PrimaryImageExpression != null) {
+						PrimaryImageExpression.AddUsingJoinedExpressions(expressions);
+					}
 					if (SourceSchemaUIdExpression != null) {
 						SourceSchemaUIdExpression.AddUsingJoinedExpressions(expressions);
 					}
@@ -984,7 +988,7 @@ namespace Norlelia.Core.Entities {
 			// its default.
 			writer.WriteValue(IsLookupPropertyName, IsLookup, false);
 			writer.WriteValue(IsVisiblePropertyName, IsVisible, true);
-			writer.WriteValue(IsAlwaysSelectPropertyName, IsAlwaysSelect, true);
+			writer.WriteValue(IsAlwaysSelectPropertyName, IsAlwaysSelect, false);
 			writer.WriteValue(OrderDirectionPropertyName, OrderDirection, OrderDirection.None);
 			writer.WriteValue(OrderPositionPropertyName, OrderPosition, 0);
 			writer.WriteValue(SummaryTypePropertyName, SummaryType, AggregationType.None);
