@@ -104,9 +104,13 @@ namespace Norlelia.Core.Entities
 		/// </summary>
 		/// <param name="source">The <see cref="EntitySchemaQueryFilterCollection"/> object to copy.</param>
 		public EntitySchemaQueryFilterCollection(EntitySchemaQueryFilterCollection source) {
-			// The copy gets the same parent query, but Name, IsEnabled, IsNot and LogicalOperation
-			// are not copied, so a clone starts with defaults for those.
+			// The copy gets the same parent query, Name, IsEnabled, IsNot and LogicalOperation
+			// as the source.
 			ParentQuery = source.ParentQuery;
+			Name = source.Name;
+			IsEnabled = source.IsEnabled;
+			IsNot = source.IsNot;
+			LogicalOperation = source.LogicalOperation;
 			foreach (IEntitySchemaQueryFilterItem item in source) {
 				// Every item must implement ICloneable or this cast throws; each item is
 				// deep-copied, so changes to the clone leave the source items untouched.
@@ -308,11 +312,11 @@ namespace Norlelia.Core.Entities
 			if (string.IsNullOrEmpty(name)) {
 				throw new ArgumentNullOrEmptyException("name");
 			}
-			// The loop casts every item to EntitySchemaQueryFilter, so a nested group met before
-			// the match throws InvalidCastException. An item with a null Name also throws on
-			// Equals.
-			foreach (EntitySchemaQueryFilter item in this) {
-				if (item.Name.Equals(name)) {
+			// Items that are not single filters, such as nested groups, are skipped; unnamed
+			// items never match.
+			foreach (IEntitySchemaQueryFilterItem filterItem in this) {
+				EntitySchemaQueryFilter item = filterItem as EntitySchemaQueryFilter;
+				if (item != null && name.Equals(item.Name)) {
 					return item;
 				}
 			}

@@ -86,6 +86,28 @@ namespace Norlelia.Tests.Entities
 		}
 
 		[Fact]
+		public void ClonedQueryKeepsOrFilterGroup() {
+			string suffix = " " + Guid.NewGuid();
+			Entity alice = CreateEntity("Contact", "Alice" + suffix);
+			Entity bob = CreateEntity("Contact", "Bob" + suffix);
+			try {
+				var esq = new EntitySchemaQuery(Manager, "Contact") { UseAdminRights = false };
+				esq.AddColumn("Name").OrderByAsc();
+				esq.Filters.Add(new EntitySchemaQueryFilterCollection(esq, LogicalOperationStrict.Or,
+					esq.CreateFilterWithParameters(FilterComparisonType.Equal, "Name", "Alice" + suffix),
+					esq.CreateFilterWithParameters(FilterComparisonType.Equal, "Name", "Bob" + suffix)));
+
+				var clone = (EntitySchemaQuery)esq.Clone();
+
+				Assert.Equal(new[] { "Alice" + suffix, "Bob" + suffix }, clone.GetEntityCollection(UserConnection)
+					.Select(entity => entity.GetTypedColumnValue<string>("Name")));
+			} finally {
+				alice.Delete();
+				bob.Delete();
+			}
+		}
+
+		[Fact]
 		public void QueryWithUnknownColumnPathFailsWithItemNotFound() {
 			var esq = new EntitySchemaQuery(Manager, "Contact");
 
