@@ -39,6 +39,7 @@ namespace Norlelia.Core.Entities
 		public EntitySchemaColumnCollection(EntitySchemaColumnCollection source) {
 			// The parent is set before any column is added, so InsertItem links each copied column
 			// to this same schema.
+			_entitySchema = source._entitySchema;
 			ParentMetaSchema = source.ParentMetaSchema;
 			foreach (EntitySchemaColumn column in source) {
 				// Each column is copied rather than shared, so the new collection's columns can
