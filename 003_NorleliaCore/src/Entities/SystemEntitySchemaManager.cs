@@ -47,10 +47,10 @@ namespace Norlelia.Core.Entities
 			// the UIds of schemas it references. The UIds are the schemas' fixed identities, so
 			// changing one makes it a different schema. Guid parsing ignores letter case and
 			// optional braces, so "{1BAB9DCF-...}", "{1bab9dcf-...}" and "1BAB9DCF-..." below all
-			// name the same schema. The list does not put parents first: SysBaseEntity names
-			// Contact's UId as its parent, yet Contact is registered later on. A parent or
+			// name the same schema. The list does not put parents first: SysSettingsFolder names
+			// SysBaseFolder's UId as its parent, yet SysBaseFolder is registered later on. A parent or
 			// reference therefore does not have to be registered before the schema that uses it.
-			AddCoreSchema(new Guid("{1BAB9DCF-17D5-49F8-9536-8E0064F1DCE0}"), "SysBaseEntity", new Guid("{16BE3651-8FE2-4159-8DD0-A803D4683DD3}"));
+			AddCoreSchema(new Guid("{1BAB9DCF-17D5-49F8-9536-8E0064F1DCE0}"), "SysBaseEntity");
 			AddCoreSchema(new Guid("{DD293514-679A-43a5-B682-34F087AF1178}"), "SysBaseLookup", new Guid("{1BAB9DCF-17D5-49F8-9536-8E0064F1DCE0}"));
 			AddCoreSchema(new Guid("{AA3CC352-3095-43C9-ACE8-6301F50A0A80}"), "SysLookup", new Guid("{1BAB9DCF-17D5-49F8-9536-8E0064F1DCE0}"));
 			AddCoreSchema(new Guid("{25D7C1AB-1DE0-4501-B402-02E0E5A72D6E}"), "Account", new Guid("{DD293514-679A-43a5-B682-34F087AF1178}"));
