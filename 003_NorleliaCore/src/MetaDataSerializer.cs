@@ -91,6 +91,8 @@ namespace Norlelia.Core
 						// Leaves the current Schema object, then reads on to the next sibling.
 						reader.ReadOut();
 						result = reader.Read();
+					} else {
+						result = reader.Read();
 					}
 				}
 			}
