@@ -111,7 +111,9 @@ namespace Norlelia.Core
 					item.ModifiedInSchemaUId = ParentMetaSchema.UId;
 				}
 			}
-			_columnsCacheByUId.Remove(oldItem.UId);
+			if (this.All(x => x.UId != oldItem.UId)) {
+				_columnsCacheByUId.Remove(oldItem.UId);
+			}
 			_columnsCacheByUId.Add(item.UId, item);
 		}
 

@@ -1,5 +1,6 @@
 namespace Norlelia.Core
 {
+	using System.Linq;
 	using Norlelia.Common;
 
 	/// <summary>
@@ -37,11 +38,13 @@ namespace Norlelia.Core
 		protected override void SetItem(int index, T item)
 		{
 			// The old name is read before the slot is replaced, so the cache entry under the
-			// previous name can be dropped.
+			// previous name can be dropped unless another item still has that name.
 			string oldItemName = this[index].Name;
-			_columnsCacheByName.Remove(oldItemName);
-			_columnsCacheByName.Add(item.Name, item);
 			base.SetItem(index, item);
+			if (this.All(x => x.Name != oldItemName)) {
+				_columnsCacheByName.Remove(oldItemName);
+			}
+			_columnsCacheByName.Add(item.Name, item);
 		}
 
 		public override T FindByName(string name)

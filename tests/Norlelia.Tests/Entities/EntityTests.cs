@@ -128,6 +128,21 @@ namespace Norlelia.Tests.Entities
 		}
 
 		[Fact]
+		public void SchemaColumnMovedUpLeavesBothColumnsFoundByUIdAndByName() {
+			var schema = new EntitySchema(Manager.GetInstanceByName("Contact"));
+			EntitySchemaColumn first = schema.Columns[0];
+			EntitySchemaColumn second = schema.Columns[1];
+
+			Assert.True(schema.Columns.MoveUp(second));
+
+			Assert.Same(second, schema.Columns[0]);
+			Assert.Same(first, schema.Columns.FindByUId(first.UId));
+			Assert.Same(second, schema.Columns.FindByUId(second.UId));
+			Assert.Same(first, schema.Columns.FindByName(first.Name));
+			Assert.Same(second, schema.Columns.FindByName(second.Name));
+		}
+
+		[Fact]
 		public void UpdateOfUnchangedEntityWritesNothingAndChangedValueKeepsOldValue() {
 			var account = (Account)CreateEntity("Account", "Unchanged " + Guid.NewGuid());
 			try {
