@@ -46,10 +46,9 @@ namespace Norlelia.Core.OperationLog {
 				const string ownerIdParamName = "OwnerId";
 				const string clientIpParamName = "ClientIP";
 				const string descriptionParamName = "Description";
-				// The insert is built once, with the connection, user and time of the first event;
-				// later events only change the parameter values, so CreatedOn, CreatedById,
-				// ModifiedOn and ModifiedById keep the first event's values.
-				if (_insert == null) {
+				// The insert is built for each event, with that event's connection, user and time,
+				// so CreatedOn, CreatedById, ModifiedOn and ModifiedById reflect the current event.
+				{
 					_insert = new Insert(userConnection)
 							.Into("SysOperationAudit")
 							.Set("Date", new QueryParameter(dateParamName, null, "DateTime"))
@@ -71,8 +70,7 @@ namespace Norlelia.Core.OperationLog {
 				insertParameters.GetByName(resultCodeParamName).Value = message.Result.ToString();
 				insertParameters.GetByName(clientIpParamName).Value = message.ClientIP;
 				insertParameters.GetByName(descriptionParamName).Value = message.Message;
-				// OwnerId is set only when the message has a non-empty owner, so an empty owner
-				// leaves the value from the previous event in place.
+				// OwnerId is set only when the message has a non-empty owner; otherwise it stays null.
 				if (!Norlelia.Common.GuidUtilities.IsEmpty(message.OwnerId)) {
 					insertParameters.GetByName(ownerIdParamName).Value = message.OwnerId;
 				}
