@@ -164,6 +164,25 @@ namespace Norlelia.Tests.Packages
 		}
 
 		[Fact]
+		public void PackageSetZipWithFolderEntryIsExtracted() {
+			// A zip of a folder tree, as zip tools make it, holds an entry for the folder itself.
+			Directory.CreateDirectory(_root);
+			string uploadPath = Path.Combine(_root, "Folders.zip");
+			using (ZipArchive archive = ZipFile.Open(uploadPath, ZipArchiveMode.Create)) {
+				archive.CreateEntry("Packages/");
+				using (var writer = new StreamWriter(archive.CreateEntry("Packages/TstA" + _suffix + ".gz").Open())) {
+					writer.Write("package");
+				}
+			}
+			string unzipPath = Path.Combine(_root, "unzip");
+
+			new DefaultPackageExtractor(IOFactory.Instance.GetDirectoryWrapper(), IOFactory.Instance.GetFileWrapper())
+				.Extract(uploadPath, unzipPath);
+
+			Assert.Equal(new[] { "TstA" + _suffix + ".gz" }, Directory.GetFiles(unzipPath).Select(Path.GetFileName));
+		}
+
+		[Fact]
 		public void PackageChangedByInstallIsRestoredFromBackup() {
 			var content = new PackageTestContent(_suffix);
 			SaveToDB(content);

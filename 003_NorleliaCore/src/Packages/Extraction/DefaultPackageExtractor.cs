@@ -79,7 +79,11 @@ namespace Norlelia.Core.Packages.Extraction
 		/// </summary>
 		private void UnzipToDestination(string archiveFilePath, string extractPath) {
 			using (ZipArchive archive = ZipFile.Open(archiveFilePath, ZipArchiveMode.Read)) {
-				archive.Entries.ForEach(entry => entry.ExtractToFile(IO.Path.Combine(extractPath, entry.Name)));
+				archive.Entries.ForEach(entry => {
+					if (!string.IsNullOrEmpty(entry.Name)) {
+						entry.ExtractToFile(IO.Path.Combine(extractPath, entry.Name));
+					}
+				});
 			}
 		}
 
