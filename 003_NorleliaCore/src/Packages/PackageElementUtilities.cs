@@ -241,22 +241,22 @@ namespace Norlelia.Core.Packages
 			// The lock is taken before the name is validated, so an element with an invalid or
 			// duplicate name may still end up locked while nothing is saved.
 			if (!TryLockElementBeforeSave(schemaDataId, PackageStorageObjectType.Data)
-				|| !GetIsSchemaDataNameCorrect(schemaDataName, schemaDataDescriptor.UId, packageId)) {
+				|| !GetIsSchemaDataNameCorrect(schemaDataName, schemaDataDescriptor.UId, GetPackageUIdById(packageId))) {
 				// An empty identifier signals failure to the caller; later steps that receive it
 				// work on no existing record.
 				return Guid.Empty;
 			}
 			var sysPackageSchemaData = new Core.Configuration.SysPackageSchemaData(_userConnection);
-			// The record is created only when not found; package, schema and a fresh UId are
+			// The record is created only when not found; package, schema and UId are
 			// assigned just in that case, so an existing record keeps its own.
 			if (!sysPackageSchemaData.FetchFromDB(schemaDataId, true)) {
 				Guid schemaId = WorkspaceUtilities.GetSchemaIdByUId(schemaDataDescriptor.Schema.UId, _userConnection);
 				sysPackageSchemaData.SetDefColumnValues();
 				sysPackageSchemaData.SetColumnValue("SysPackageId", packageId);
 				sysPackageSchemaData.SetColumnValue("SysSchemaId", schemaId);
-				// A new random UId is used here rather than the descriptor's UId, so the saved
-				// record's UId can differ from the one the caller supplied.
-				sysPackageSchemaData.SetColumnValue("UId", Guid.NewGuid());
+				// The descriptor's UId is used when given; otherwise a new random UId is assigned.
+				sysPackageSchemaData.SetColumnValue("UId", GuidUtilities.IsEmpty(schemaDataDescriptor.UId)
+					? Guid.NewGuid() : schemaDataDescriptor.UId);
 			}
 			sysPackageSchemaData.SetColumnValue("Name", schemaDataName);
 			sysPackageSchemaData.SetColumnValue("InstallType", schemaDataDescriptor.InstallType);
@@ -843,9 +843,11 @@ namespace Norlelia.Core.Packages
 				UId = uId
 			};
 
-			// The columns and data below are still written when this returns an empty id; LoadData
-			// then finds no record and returns, but columns are stored with an empty data id.
+			// When this returns an empty id, no columns or data are written.
 			Guid sysSchemaDataId = SavePackageSchemaDataInfo(schemaDataDescriptor, packageId);
+			if (GuidUtilities.IsEmpty(sysSchemaDataId)) {
+				return sysSchemaDataId;
+			}
 			EntityCollection collection = query.GetEntityCollection(_userConnection);
 			EntitySchema schema = collection.Schema;
 			Collection<Guid> columns = GetColumnUIds(query, schema);
@@ -862,7 +864,7 @@ namespace Norlelia.Core.Packages
 		public Guid SavePackageSchemaData(string schemaDataName, Guid packageId, EntitySchemaQuery query,
 				string serializedFilters, IEnumerable<string> forceUpdateColumns) {
 			Guid sysSchemaDataId = SavePackageSchemaData(schemaDataName, packageId, query, serializedFilters);
-			if (forceUpdateColumns == null) {
+			if (forceUpdateColumns == null || GuidUtilities.IsEmpty(sysSchemaDataId)) {
 				return sysSchemaDataId;
 			}
 			EntitySchema schema = query.RootSchema;
