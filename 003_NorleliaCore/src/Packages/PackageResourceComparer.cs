@@ -51,13 +51,14 @@ namespace Norlelia.Core.Packages
 		}
 
 		private bool AreResourceItemsEqual(SysLocalizableValue sourceValue, SysLocalizableValue targetValue) {
-			// The type is taken from the source value only, and any type other than these three
+			// The type is taken from the source value only, and any type other than these four
 			// throws.
 			switch (sourceValue.ResourceType) {
 				case LocalizableResourceType.Value:
 					return sourceValue.Value == targetValue.Value;
 				case LocalizableResourceType.Image:
 				case LocalizableResourceType.App:
+				case LocalizableResourceType.SvgImage:
 					return CompareStreams(sourceValue.ImageData, targetValue.ImageData);
 				default:
 					throw new NotSupportedException();
