@@ -479,37 +479,37 @@ namespace Norlelia.Core.Packages
 				GenerateConflictedObjects(conflictPaths, packageNames, schemaNames);
 			}
 			PackageStorageChangeCollection currentChangeResults = new PackageStorageChangeCollection();
-			// These handlers are added to the storage's own events and are never removed, so every
-			// later call to Save runs them again and still writes into earlier change collections.
-			PackageSaving += (sender, args) => {
+			// These handlers are added to the storage's own events only for the duration of this
+			// call and are removed once the abstract save has finished.
+			EventHandler<PackageStoragePackageSavingEventArgs> onPackageSaving = (sender, args) => {
 				if (packageNames.Contains(args.Package.Name)) {
 					// The state is set before the change is recorded, so the entry carries Forced.
 					args.Package.State = PackageStorageObjectState.Forced;
 				}
 				currentChangeResults.AddChange(args.Package);
 			};
-			PackageSaved += (sender, args) => {
+			EventHandler<PackageStoragePackageSavingEventArgs> onPackageSaved = (sender, args) => {
 				currentChangeResults.AddChange(args.Package);
 			};
-			SchemaSaving += (sender, args) => {
+			EventHandler<PackageStorageSchemaSavingEventArgs> onSchemaSaving = (sender, args) => {
 				if (schemaNames.Contains(args.Schema.Name)) {
 					args.Schema.State = PackageStorageObjectState.Forced;
 				}
 				currentChangeResults.AddChange(args.Schema);
 			};
-			SchemaSaved += (sender, args) => {
+			EventHandler<PackageStorageSchemaSavingEventArgs> onSchemaSaved = (sender, args) => {
 				currentChangeResults.AddChange(args.Schema);
 			};
-			AssemblySaved += (sender, args) => {
+			EventHandler<PackageStorageAssemblySavedEventArgs> onAssemblySaved = (sender, args) => {
 				currentChangeResults.AddChange(args.Assembly);
 			};
-			SqlScriptSaved += (sender, args) => {
+			EventHandler<PackageSqlScriptSavedEventArgs> onSqlScriptSaved = (sender, args) => {
 				currentChangeResults.AddChange(args.SqlScript);
 			};
-			SchemaDataSaved += (sender, args) => {
+			EventHandler<PackageSchemaDataSavedEventArgs> onSchemaDataSaved = (sender, args) => {
 				currentChangeResults.AddChange(args.SchemaData);
 			};
-			ResourceSaved += (sender, args) => {
+			EventHandler<PackageStorageResourceSavingEventArgs> onResourceSaved = (sender, args) => {
 				Package package = args.Package;
 				// Resource changes are attached under the package entry; that entry is created
 				// here if no earlier event added it.
@@ -519,7 +519,27 @@ namespace Norlelia.Core.Packages
 			};
 			// The abstract save raises the events above; changeResults is filled only through
 			// those handlers.
-			bool result = Save(packageContentProvider);
+			PackageSaving += onPackageSaving;
+			PackageSaved += onPackageSaved;
+			SchemaSaving += onSchemaSaving;
+			SchemaSaved += onSchemaSaved;
+			AssemblySaved += onAssemblySaved;
+			SqlScriptSaved += onSqlScriptSaved;
+			SchemaDataSaved += onSchemaDataSaved;
+			ResourceSaved += onResourceSaved;
+			bool result;
+			try {
+				result = Save(packageContentProvider);
+			} finally {
+				PackageSaving -= onPackageSaving;
+				PackageSaved -= onPackageSaved;
+				SchemaSaving -= onSchemaSaving;
+				SchemaSaved -= onSchemaSaved;
+				AssemblySaved -= onAssemblySaved;
+				SqlScriptSaved -= onSqlScriptSaved;
+				SchemaDataSaved -= onSchemaDataSaved;
+				ResourceSaved -= onResourceSaved;
+			}
 			changeResults = currentChangeResults;
 			LogInfoOperationEnd();
 			return result;
