@@ -214,12 +214,12 @@ namespace Norlelia.Core.Packages {
       if (svnException is SvnFileSystemException && svnErrorCode == SvnErrorCode.SVN_ERR_FS_NOT_FOUND &&
           svnException.Targets != null) {
         var uriaTarget = svnException.Targets as SvnUriTarget;
-        // When Targets is not an SvnUriTarget, it is cast straight to Uri. Any other target type
-        // makes this cast throw InvalidCastException.
-        var target = uriaTarget != null ? uriaTarget.Uri : (Uri)svnException.Targets;
+        // When Targets is not an SvnUriTarget, it is read as a Uri. Any other target type yields
+        // no target and skips this mapping.
+        var target = uriaTarget != null ? uriaTarget.Uri : svnException.Targets as Uri;
         // Only a not-found on the root URI of the running operation becomes the "root path not
         // found" message. A missing child path falls through to the out-of-date mapping below.
-        if (target.OriginalString.EqualsIgnoreCase(_currentSourceUri)) {
+        if (target != null && target.OriginalString.EqualsIgnoreCase(_currentSourceUri)) {
           throw CreateSourceControlOperationException<SourceControlOperationException>(
               SvnRootPathNotFoundExceptionMessage, svnException);
           }
@@ -304,12 +304,13 @@ namespace Norlelia.Core.Packages {
     /// <summary>
     /// T must expose a public (string, Exception) constructor, because Activator calls it with
     /// those two arguments. RootCause is dereferenced without a null check, and local paths are
-    /// stripped from both messages before they are wrapped.
+    /// stripped from both messages, when security utilities are set, before they are wrapped.
     /// </summary>
     private T CreateSourceControlOperationException<T>(string message, SvnException svnException)
         where T : SourceControlOperationException {
-      var innerMessage = _securityUtilities.RemoveLocalPath(svnException.Message);
-      var rootCauseMwssage = _securityUtilities.RemoveLocalPath(svnException.RootCause.Message);
+      var innerMessage = _securityUtilities?.RemoveLocalPath(svnException.Message) ?? svnException.Message;
+      var rootCauseMwssage = _securityUtilities?.RemoveLocalPath(svnException.RootCause.Message) ??
+        svnException.RootCause.Message;
       var innerException = new Exception(innerMessage);
       var exception = (T)Activator.CreateInstance(typeof(T), message, innerException);
       exception.RootCause = new Exception(rootCauseMwssage);
@@ -781,7 +782,7 @@ namespace Norlelia.Core.Packages {
             "PackageSvnStorage.Exception.CommitError"),
           workingCopyPath);
       _log.Error(errorMessage);
-      errorMessage = _securityUtilities.RemoveLocalPath(errorMessage);
+      errorMessage = _securityUtilities?.RemoveLocalPath(errorMessage) ?? errorMessage;
       throw new SourceControlOperationException(errorMessage);
     }
 
@@ -974,7 +975,7 @@ namespace Norlelia.Core.Packages {
             _log.Error(string.Format(new LocalizableString(ResourceManagerName,
               "PackageSvnStorage.Exception.UpdateToRevisionError"), updateRevisionNumber));
             var message = GetSvnUpdateOperationFalseException(workingCopyPath, updateRevisionNumber);
-            message = _securityUtilities.RemoveLocalPath(message);
+            message = _securityUtilities?.RemoveLocalPath(message) ?? message;
             throw new SourceControlOperationException(message);
           }
         } catch {
