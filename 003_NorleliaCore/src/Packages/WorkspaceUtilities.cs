@@ -84,8 +84,10 @@ namespace Norlelia.Core.Packages
 			// The package is resolved from the first element only, so every UId passed must belong
 			// to the same package; an empty sequence passes Guid.Empty.
 			SysPackage package = GetPackageByElementUId(userConnection, changedElementUIds.FirstOrDefault(), elementsType);
-			// Checkout packages are left untouched and yield an empty change collection.
-			if (package.InstallType == SysPackageInstallType.Checkout) {
+			// Packages not bound to source control (neither checked out nor SourceControl) are left
+			// untouched and yield an empty change collection.
+			if (package.InstallType != SysPackageInstallType.Checkout
+				&& package.InstallType != SysPackageInstallType.SourceControl) {
 				return new PackageStorageChangeCollection();
 			}
 			ISourceControlAuthManager sourceControlAuthManager = SourceControlUtilities.CreateSourceControlAuthManager(userConnection);
