@@ -203,9 +203,13 @@ namespace Norlelia.Core
 		/// </summary>
 		/// <param name="groupKey">Ключ группы сохраняемых данных.</param>
 		public void RemoveGroup(string groupKey) {
+			IDictionary<string, object> groupValues = _dataStoreProvider.GetGroup(groupKey);
 			_dataStoreProvider.RemoveGroup(groupKey);
-			// Only the group's own path is removed from the cache. Entries cached under the
-			// group's individual keys stay in the cache.
+			// The group's own path and the entries cached under the group's individual keys are
+			// removed from the cache.
+			foreach (var item in groupValues) {
+				_cacheStore.Remove(GetKeyFullPath(groupKey, item.Key));
+			}
 			_cacheStore.Remove(GetKeyFullPath(groupKey, null));
 		}
 
