@@ -213,11 +213,13 @@ namespace Norlelia.Core.Process
 				var entitySchemaColumnName = entitySchemaColumn.ColumnValueName;
 				processParameter.SubParameterMetaPathSet.Add(entitySchemaColumnName, subParameterMetaPath);
 				var parameterMapInfo = FlowSchemaGeneratorUtilities.CreateProcessParameterMapInfo(mapPath);
-				var ownerSchemaElement = GetParametrizedProcessSchemaElement(parameterMapInfo.SchemaElementUId);
+				var ownerSchemaElementName = parameterMapInfo.SchemaElementUId.IsEmpty()
+					? string.Empty
+					: GetParametrizedProcessSchemaElement(parameterMapInfo.SchemaElementUId).Name;
 				// The name joins the owning element name, the parameter name and the column value
 				// name with no separator, so it is unique only if those joins do not collide.
 				var subProcessParameter = new ProcessParameterInfo {
-					Name = ownerSchemaElement.Name + schemaParameter.Name + entitySchemaColumnName,
+					Name = ownerSchemaElementName + schemaParameter.Name + entitySchemaColumnName,
 					Source = ProcessSchemaParameterValueSource.None,
 					DataValueTypeUId = entitySchemaColumn.DataValueTypeUId
 				};
