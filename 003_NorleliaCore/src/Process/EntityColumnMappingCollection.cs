@@ -144,7 +144,7 @@ namespace Norlelia.Core.Process
 				string itemLocDisplayValue = itemParameterValue.DisplayValue;
 				// The value and display value are cleared on the item's own parameter value object
 				// before serializing, so parameterValue holds only the app independent part; the
-				// cleared fields are not restored afterwards.
+				// cleared fields are restored afterwards.
 				itemParameterValue.Value = string.Empty;
 				itemParameterValue.DisplayValue = string.Empty;
 				string appIndependendValue = JsonConvert.SerializeObject(itemParameterValue,
@@ -153,6 +153,8 @@ namespace Norlelia.Core.Process
 						TypeNameHandling = TypeNameHandling.All,
 						TypeNameAssemblyFormat = FormatterAssemblyStyle.Simple
 					});
+				itemParameterValue.Value = itemLocValue;
+				itemParameterValue.DisplayValue = itemLocDisplayValue;
 				// Formula values are never marked localizable; other values are only when their
 				// data value type is found and is localizable text.
 				bool isLocalizableValue = !itemParameterValue.IsFormula;
