@@ -769,8 +769,8 @@ namespace Norlelia.Core.Process
 		}
 
 		/// <summary>
-		/// Removes the path set before its entries. Each key is dropped from the first typed cache
-		/// that holds it, since the setters cache a key in one store per type.
+		/// Removes the path set before its entries. Each key is dropped from every typed cache,
+		/// since a path set with values of several types is cached in each of their stores.
 		/// </summary>
 		public void RemoveParameterValues(Guid processUId) {
 			var paths = GetProcessParameterPathes(processUId);
@@ -783,9 +783,7 @@ namespace Norlelia.Core.Process
 				string key = GetAbsoluteProcessParameterKey(processUId, path);
 				_persistentStore.Remove(key, processUId);
 				foreach (var store in _parameterValuesLocalStores) {
-					if (store.Remove(key)) {
-						break;
-					}
+					store.Remove(key);
 				}
 			}
 		}
