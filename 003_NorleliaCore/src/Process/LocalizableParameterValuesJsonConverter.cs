@@ -151,6 +151,10 @@ namespace Norlelia.Core.Process
 			// Stays null, and null is returned, if "ItemUId" is not the first property found.
 			// Properties before it are skipped.
 			LocalizableParameterValues parameterValues = null;
+			if (reader.TokenType == JsonToken.Null)
+			{
+				return null;
+			}
 			while (reader.Read())
 			{
 				switch (reader.TokenType)
