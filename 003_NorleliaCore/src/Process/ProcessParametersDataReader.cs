@@ -698,11 +698,10 @@ namespace Norlelia.Core.Process
 				return result;
 			}
 			string stringValue;
-			// A time macro only rewrites the current value and then returns the parameter name,
-			// not a converted value.
+			// A time macro rewrites the current value, which is then converted to the requested type.
 			if (TryParseTimeValue(_currentStringValue, out stringValue)) {
 				_currentStringValue = stringValue;
-				return _currentName;
+				return _currentStringValue.ValueAsType(valueType);
 			}
 			return _currentStringValue.ValueAsType(valueType);
 		}
