@@ -131,7 +131,7 @@ namespace Norlelia.Core.Process
             string.Format("{0} = value;", (object) fieldName)
           };
           CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, alias, visibility: GeneratorTokenVisibility.Private, value: GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: parameter.DataValueType.ValueType, tabLevel: 4));
-          publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, alias, isOverridden, new Collection<string>()
+          publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
           {
             string.Format(format, (object) fieldName)
           }, additionalBodyOfSetter, fieldToken));
