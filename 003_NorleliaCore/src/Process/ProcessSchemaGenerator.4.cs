@@ -523,10 +523,10 @@ namespace Norlelia.Core.Process
 				if (laneSet.IsInherited || (laneSet.ParentLane == null)) {
 					continue;
 				}
-				// The generated lines invoke schema{Name}() as a method, while lane sets and lanes
-				// are declared above as local variables with the same names.
+				// The generated lines refer to the lane sets and lanes declared above as local
+				// variables named schema{Name}.
 				initializeBaseElementsMethodBody.Add($"schema{laneSet.Name}." +
-					$"ParentLane = schema{laneSet.ParentLane.Name}();");
+					$"ParentLane = schema{laneSet.ParentLane.Name};");
 			}
 			foreach (var laneSet in processSchema.LaneSets) {
 				if (laneSet.IsInherited) {
@@ -537,7 +537,7 @@ namespace Norlelia.Core.Process
 						continue;
 					}
 					initializeBaseElementsMethodBody.Add($"schema{lane.Name}." +
-						$"ChildLaneSet = schema{lane.ChildLaneSet.Name}();");
+						$"ChildLaneSet = schema{lane.ChildLaneSet.Name};");
 				}
 			}
 			// Sequence flows are added only after all nodes exist, and always to the schema's own

@@ -190,5 +190,47 @@ namespace Norlelia.Tests.Process
 			Assert.Equal("BigEnd", Run(3));
 			Assert.Equal("SmallEnd", Run(2));
 		}
+
+		[Fact]
+		public void SchemaWithALaneSetInsideALaneIsGeneratedAndCompiled() {
+			UserConnection userConnection = CoreSchemas.CoreSchemasApp.UserConnection;
+			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
+			ProcessSchema schema = BuildSchema();
+			schema.Name = "UsrLanesProcess" + schema.UId.ToString("N").Substring(0, 8);
+			schema.Parameters.Add(new ProcessSchemaParameter(schema) {
+				UId = AmountParameterUId, Name = "Amount",
+				DataValueType = userConnection.DataValueTypeManager.GetInstanceByName("Integer")
+			});
+			var formula = (ProcessSchemaFormulaTask)schema.FlowElements.Single(e => e.Name == "Formula1");
+			formula.ResultParameterMetaPath = AmountParameterUId.ToString();
+			formula.Body = AmountMacro + " * 2";
+			var laneSet = new ProcessSchemaLaneSet(schema) { UId = Guid.NewGuid(), Name = "LaneSet1" };
+			var lane = new ProcessSchemaLane(schema) { UId = Guid.NewGuid(), Name = "Lane1" };
+			var innerLaneSet = new ProcessSchemaLaneSet(schema) { UId = Guid.NewGuid(), Name = "LaneSet2", ParentLane = lane };
+			var innerLane = new ProcessSchemaLane(schema) { UId = Guid.NewGuid(), Name = "Lane2" };
+			lane.ChildLaneSet = innerLaneSet;
+			schema.LaneSets.Add(laneSet);
+			laneSet.Lanes.Add(lane);
+			schema.LaneSets.Add(innerLaneSet);
+			innerLaneSet.Lanes.Add(innerLane);
+			foreach (ProcessSchemaFlowNode node in schema.FlowElements.OfType<ProcessSchemaFlowNode>()) {
+				node.ContainerUId = innerLane.UId;
+			}
+			EntityCollection sources = manager.GetProcessSchemaGenerator(userConnection)
+				.GenerateSources(manager.GetSchemaCodeGeneratorResource(schema, schema.Id));
+			string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), schema.Name)).FullName;
+			var files = new Collection<string>();
+			foreach (SysSchemaSource source in sources) {
+				files.Add(Path.Combine(directory, source.Name));
+				File.WriteAllBytes(files.Last(), source.GetBytesValue("Source"));
+			}
+			var references = new CodeCompilerReferenceCollection(AppDomain.CurrentDomain.GetAssemblies()
+				.Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).GroupBy(a => a.GetName().Name)
+				.Select(g => new CodeCompilerReference(g.First().Location)));
+			CompilerResults results = new Norlelia.Core.CodeGeneration.CodeCompiler().CompileSourceFiles(
+				new AssemblyName(schema.Name) { Version = new Version(1, 0, 0, 0) }, files, references,
+				Path.Combine(directory, schema.Name + ".dll"), 1);
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+		}
 	}
 }
