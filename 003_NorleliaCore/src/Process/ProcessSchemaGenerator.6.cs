@@ -182,7 +182,7 @@ namespace Norlelia.Core.Process {
 				string parameterName = flowElementName + parameter.Name;
 				// Types that serialize themselves are checked first, so they never reach the
 				// Object or plain serializable branches.
-				if (parameter.DataValueType.ValueType.IsSubclassOf(typeof(IMetaDataSerializable))) {
+				if (typeof(IProcessDataSerializable).IsAssignableFrom(parameter.DataValueType.ValueType)) {
 					writeParameters = new Collection<string> {
 						string.Format("{0}.WritePropertiesData(writer);", parameterName)
 					};
