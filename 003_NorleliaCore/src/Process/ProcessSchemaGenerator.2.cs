@@ -74,7 +74,7 @@ namespace Norlelia.Core.Process
             // Each mapping item goes to one of two dictionaries. Const and Mapping items go into
             // the object dictionary, EntityMapping items into the string dictionary, and items
             // with any other source are dropped.
-            foreach (EntityColumnMappingItem columnMapping in EntityColumnMappingCollection.DeserializeValue(parameter.SourceValue))
+            foreach (EntityColumnMappingItem columnMapping in EntityColumnMappingCollection.DeserializeValue(parameter.SourceValue) ?? new EntityColumnMappingCollection())
             {
               // The column is resolved from the item's meta path. Its name builds the per-column
               // field name, and its type guides how the constant is rendered.

@@ -520,6 +520,9 @@ namespace Norlelia.Core.Process
 			}
 			if (parameter.SourceValue.Source == ProcessSchemaParameterValueSource.ConstValue) {
 				EntityColumnMappingCollection mappings = EntityColumnMappingCollection.DeserializeValue(parameter.SourceValue);
+				if (mappings == null) {
+					return;
+				}
 				foreach (EntityColumnMappingItem item in mappings) {
 					EntitySchemaColumn column = item.GetSchemaColumnByMetaPath(UserConnection, parameter.ProcessSchema);
 					string fieldName = GenerateEntityColumnMappingFieldName(parameter.Name, column.Name);
