@@ -448,7 +448,7 @@ namespace Norlelia.Core.Process
 				if (laneSet.IsInherited || (laneSet.ParentLane == null)) {
 					continue;
 				}
-				initializeBaseElementsBody.Add(string.Format("schema{0}.ParentLane = schema{1}();",
+				initializeBaseElementsBody.Add(string.Format("schema{0}.ParentLane = schema{1};",
 						laneSet.Name, laneSet.ParentLane.Name));
 			}
 			foreach (ProcessSchemaLaneSet laneSet in processSchema.LaneSets) {
@@ -459,7 +459,7 @@ namespace Norlelia.Core.Process
 					if (lane.ChildLaneSet == null) {
 						continue;
 					}
-					initializeBaseElementsBody.Add(string.Format("schema{0}.ChildLaneSet = schema{1}();",
+					initializeBaseElementsBody.Add(string.Format("schema{0}.ChildLaneSet = schema{1};",
 							lane.Name, lane.ChildLaneSet.Name));
 				}
 			}
