@@ -539,9 +539,9 @@ namespace Norlelia.Core.Process
 			info.AddValue("DataValueTypeUId", dataValueTypeUId);
 			info.AddValue("ReferenceSchemaUId", ReferenceSchemaUId);
 			info.AddValue("DisplayValue", DisplayValue);
-			// Only the parameter values list type is written as a collection, while
-			// deserialization reads a collection for every complex localizable type.
-			if (dataValueTypeUId == DataValueType.LocalizableParameterValuesListDataValueTypeUId) {
+			// Every complex localizable type is written as a collection, matching what
+			// deserialization reads.
+			if (DataValueType.GetIsComplexLocalizableValueType(dataValueTypeUId)) {
 				info.AddValue("LocalizableCollectionValue", LocalizableCollectionValue);
 			} else {
 				info.AddValue("MetaDataValue", MetaDataValue);
