@@ -59,6 +59,7 @@ namespace Norlelia.Core.Process
 			: base(source) {
 			Initialize();
 			Body = source.Body;
+			UseFlowEngineScriptVersion = source.UseFlowEngineScriptVersion;
 		}
 
 		public ProcessSchemaScriptTask(ProcessSchema processSchema)
