@@ -108,7 +108,8 @@ namespace Norlelia.Core.Process
 			CurveCenterPosition = source.CurveCenterPosition;
 			// A new collection is built so the copy and the source do not share one list of bend
 			// points.
-			_polylinePointPositions = new Collection<Point>(source.PolylinePointPositions);
+			_polylinePointPositions = new Collection<Point>(
+				new System.Collections.Generic.List<Point>(source.PolylinePointPositions));
 			Initialize();
 		}
 
