@@ -100,7 +100,7 @@ namespace Norlelia.Core.Process
 			base.WriteMetaData(writer);
 			// Written through the same constant that ApplyMetaDataValue matches on, so the key
 			// round-trips.
-			writer.WriteValue(IsInterruptingPropertyName, IsInterrupting, true);
+			writer.WriteValue(IsInterruptingPropertyName, IsInterrupting, false);
 		}
 
 		/// <summary>

@@ -122,6 +122,25 @@ namespace Norlelia.Tests.Process
 		}
 
 		[Fact]
+		public void InterruptingStartEventReadFromItsMetadataStaysInterrupting() {
+			ProcessSchema schema = BuildSchema();
+			((ProcessSchemaStartEvent)schema.FlowElements.Single(e => e.Name == "Start1")).IsInterrupting = true;
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Schema");
+				schema.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				loaded.ReadMetaData(dataReader);
+			}
+			Assert.True(((ProcessSchemaStartEvent)loaded.FlowElements.Single(e => e.Name == "Start1")).IsInterrupting);
+		}
+
+		[Fact]
 		public void InvalidFormulaIsReportedAndValidFormulaPasses() {
 			ScriptEngine.ReplaceCreateSessionDelegate = () => new ScriptSession();
 			var provider = new ProcessParameterValueProvider(null, Guid.NewGuid(), null, new ProcessParameterMemoryStore());
