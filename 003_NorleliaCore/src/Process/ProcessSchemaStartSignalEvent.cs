@@ -97,9 +97,9 @@ namespace Norlelia.Core.Process
 			// values.
 			LocalizableEntityFilters = new LocalizableString(source.LocalizableEntityFilters);
 			EntityFilters = source.EntityFilters;
-			// The changed-column collection is shared by reference with the source, so editing it
-			// on either instance affects both.
-			EntityChangedColumns = source.EntityChangedColumns;
+			// The changed-column collection is copied from the source, so editing it on one
+			// instance does not affect the other.
+			EntityChangedColumns = new Collection<string>(new List<string>(source.EntityChangedColumns));
 			Initialize();
 		}
 
