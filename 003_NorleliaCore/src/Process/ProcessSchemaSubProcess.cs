@@ -94,6 +94,7 @@ namespace Norlelia.Core.Process
 			// parameters rather than sharing the source's loaded schema.
 			SchemaUId = source.SchemaUId;
 			TriggeredByEvent = source.TriggeredByEvent;
+			UseLastSchemaVersion = source.UseLastSchemaVersion;
 			// A source that never touched FlowElements or Artifacts has null fields; copying only
 			// when set keeps the copy lazy in the same way.
 			if (source._flowElements != null) {
