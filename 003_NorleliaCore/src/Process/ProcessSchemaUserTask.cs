@@ -274,6 +274,9 @@ namespace Norlelia.Core.Process
 					// image cache.
 					_schemaUId = reader.GetGuidValue();
 					break;
+				case TaskSchemaManagerNamePropertyName:
+					TaskSchemaManagerName = reader.GetStringValue();
+					break;
 				case AfterActivitySaveScriptPropertyName:
 					AfterActivitySaveScript = reader.GetStringValue();
 					break;
