@@ -98,15 +98,18 @@ namespace Norlelia.Core.Process
                 _sourceCodeActualizationLocker.WaitOne();
                 _actualizationRunningThreadId = Thread.CurrentThread.ManagedThreadId;
             }
-            // Marks this schema done so nested calls do not regenerate it again.
-            _schemaWithActualSourceCodeIds.Add(schema.Id);
-            TryActualizeOwnerSources(schema, managerItem, connection);
-            // Only the outermost call, whose schema is the first id added, clears the state and
-            // releases the lock, e.g. nested calls for owners B and C return without releasing it.
-            if (schema.Id == _schemaWithActualSourceCodeIds.FirstOrDefault()) {
-                _schemaWithActualSourceCodeIds.Clear();
-                _actualizationRunningThreadId = Int32.MinValue;
-                _sourceCodeActualizationLocker.Set();
+            try {
+                // Marks this schema done so nested calls do not regenerate it again.
+                _schemaWithActualSourceCodeIds.Add(schema.Id);
+                TryActualizeOwnerSources(schema, managerItem, connection);
+            } finally {
+                // Only the outermost call, whose schema is the first id added, clears the state and
+                // releases the lock, e.g. nested calls for owners B and C return without releasing it.
+                if (schema.Id == _schemaWithActualSourceCodeIds.FirstOrDefault()) {
+                    _schemaWithActualSourceCodeIds.Clear();
+                    _actualizationRunningThreadId = Int32.MinValue;
+                    _sourceCodeActualizationLocker.Set();
+                }
             }
         }
     }
