@@ -83,7 +83,7 @@ namespace Norlelia.Core.Process
 			// Disposing the writer before reading the builder makes sure all output has been
 			// flushed.
 			using (var jdw = new JsonDataWriter(settings, new StringWriter(sb))) {
-				WritePropertiesData(jdw);
+				WritePropertiesData(jdw, writeFlowElements);
 			}
 			return sb.ToString();
 		}
