@@ -442,10 +442,16 @@ namespace Norlelia.Core.Process
 		}
 		private void WriteSchemaCreateParametersMethods(GeneratorContext context, SchemaCodeGeneratorResource<ProcessUserTaskSchema> resource,
 			ProcessUserTaskSchema processTaskSchema, Collection<CodeGenerator.MethodCollectionItem> protectedMethods) {
-			foreach (var currentParameter in processTaskSchema.Parameters) {
-				// Lookup by the same name returns the first parameter with that name; while names
-				// are unique this is currentParameter itself.
-				var resultParameter = processTaskSchema.Parameters.FindByName(currentParameter.Name);
+			var parentProcessTaskSchema = processTaskSchema.ParentSchema as ProcessUserTaskSchema;
+			foreach (var resultParameter in processTaskSchema.Parameters) {
+				// Each inherited parameter is compared with the parameter of the same name in the
+				// parent schema.
+				var currentParameter = parentProcessTaskSchema == null || !resultParameter.IsInherited
+					? null
+					: parentProcessTaskSchema.Parameters.FindByName(resultParameter.Name);
+				if (currentParameter == null) {
+					continue;
+				}
 				var resultParameterDataValueType = (DataValueType)resultParameter.DataValueType;
 				var currentParameterDataValueType = (DataValueType)currentParameter.DataValueType;
 				var resultDataValueTypeProperties = resultParameterDataValueType.GetType().GetProperties();
