@@ -47,9 +47,12 @@ namespace Norlelia.Core.Process {
 		#region Methods: Private
 
 		private void InitializeFlowEngine() {
-			// The other item's field is read only when a message arrives, so both instances must
-			// be created before any message is sent.
+			// The other item's field is read only when a message arrives, and is created then
+			// if it does not exist yet.
 			_flowEngineInstance = new QueueEmulatorItem((TaskServiceQueueItem message) => {
+				if (_taskExecutorInstance == null) {
+					InitializeTaskExecutorTask();
+				}
 				_taskExecutorInstance.InvokeMessage(message);
 			});
 		}
