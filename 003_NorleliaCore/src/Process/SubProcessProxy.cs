@@ -1088,9 +1088,15 @@ namespace Norlelia.Core.Process
 				initAction(realProcessInstance);
 			}
 			
-			// Full process state is reloaded only for processes stored in the database.
+			// Full process state is reloaded from the database, or into a fresh memory parameter
+			// store for processes kept in memory.
 			if (SerializeToDB)
 			{
+				ReadPropertiesData();
+			}
+			else
+			{
+				Instance.InitMemoryParameterStore();
 				ReadPropertiesData();
 			}
 		}
