@@ -809,11 +809,10 @@ namespace Norlelia.Core
 			if (commonData == null) {
 				return false;
 			}
-			// An entry whose properties string is empty counts as found without building a process
-			// object.
-			if (commonData.TryGetValue(PropertiesDataPropertyName, out string properties)
-					&& StringUtilities.IsNullOrEmpty(properties)) {
-				return true;
+			// An entry whose properties string is empty or missing counts as not found.
+			if (!commonData.TryGetValue(PropertiesDataPropertyName, out string properties)
+					|| StringUtilities.IsNullOrEmpty(properties)) {
+				return false;
 			}
 			using (var reader = new JsonDataReader(new StringReader(properties))) {
 				// The schema UId and manager name stored alongside the properties pick the schema
@@ -1395,10 +1394,12 @@ namespace Norlelia.Core
 				return;
 			}
 			try {
-				// The column is overwritten with the single change-type bit rather than OR-ed. If
+				// The change-type bit is OR-ed into the column's current value. If
 				// the save fails, the listener row written just above is deleted again before the
 				// exception is rethrown, so row and mask stay consistent.
-				entity.SetColumnValue(ProcessListenersColumnName, ConvertToString(entityChangeType));
+				int processListeners = entity.GetTypedColumnValue<int>(ProcessListenersColumnName)
+					| (int)entityChangeType;
+				entity.SetColumnValue(ProcessListenersColumnName, processListeners);
 				entity.UseAdminRights = false;
 				entity.Save(false, true);
 			} catch {
