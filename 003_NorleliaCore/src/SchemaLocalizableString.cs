@@ -62,6 +62,7 @@ namespace Norlelia.Core
 			// hold the source's references.
 			Value = new LocalizableString(source.Value);
 			Caption = new LocalizableString(source.Caption);
+			IsOverride = source.IsOverride;
 		}
 
 		public SchemaLocalizableString(Guid uid, string name) {
