@@ -321,6 +321,7 @@ namespace Norlelia.Core
 			} else {
 				ReferenceSchemaUId = source.ReferenceSchemaUId;
 			}
+			ReferenceValueListSchemaUId = source.ReferenceValueListSchemaUId;
 			Caption = new LocalizableString(source.Caption);
 			Description = new LocalizableString(source.Description);
 			// The flag is copied first, and the setters below then set the value and its UId; with
