@@ -1085,7 +1085,10 @@ namespace Norlelia.Core
 			using (DBExecutor dbExecutor = EnsureDBConnection()) {
 				using (IDataReader dataReader = select.ExecuteReader(dbExecutor)) {
 					if (!dataReader.Read()) {
-						SetCurrentUserLoggedInValue(false);
+						new Update(this, SysAdminUnitTableName)
+							.Set("LoggedIn", new QueryParameter(false))
+							.Where("Id").IsEqual(new QueryParameter(userId))
+							.Execute();
 					}
 				}
 			}
@@ -1837,12 +1840,12 @@ namespace Norlelia.Core
 
 		public void Login(string userName, string userPassword, string solutionName, TimeZoneInfo timeZone,
 				bool logSessionStart = true) {
-			InitializeCurrentUser(userName, timeZone, null, null, logSessionStart);
 			var validateResult = SysAdminUnit.ValidateAdminUnitNamePassword(this, ref userName, userPassword);
 			if (validateResult != ValidateResultType.Ok) {
 				throw new SecurityException(new LocalizableString(
 					"Norlelia.Core", "UserConnection.Exception.Failed.LoginForUser"));
 			}
+			InitializeCurrentUser(userName, timeZone, null, null, logSessionStart);
 		}
 
 		public void TerminateUserSession(string sessionId, Guid userId) {
@@ -1865,7 +1868,12 @@ namespace Norlelia.Core
 				return;
 			}
 			if (IsSessionStateModeInProc) {
-				TerminateSessionInProc(SessionId);
+				var sessionSelect = new Select(this)
+					.Column("SessionId").From("SysUserSession")
+					.Where("SysUserId").IsEqual(new QueryParameter(userId))
+					.And("SessionEndDate").IsNull() as Select;
+				sessionSelect.ExecuteReader(dataReader =>
+					TerminateSessionInProc(dataReader.GetColumnValue<string>("SessionId")));
 			}
 			Update update = new Update(this, "SysUserSession")
 				.Set("SessionEndDate", new QueryParameter(DateTime.UtcNow))
