@@ -69,13 +69,18 @@ namespace Norlelia.Core
 				isAnyIPRange = true;
 				byte[] beginIPAdressBytes = beginIPAdress.GetAddressBytes();
 				byte[] endIPAdressBytes = endIPAdress.GetAddressBytes();
-				bool isCurrentIPInCurrentRange = true;
-				for (int index = 0; index < endIPAdressBytes.Length; index++) {
-					if (userIPAddressBytes[index] < beginIPAdressBytes[index] ||
-						userIPAddressBytes[index] > endIPAdressBytes[index]) {
+				bool isCurrentIPInCurrentRange = userIPAddressBytes.Length == beginIPAdressBytes.Length &&
+					userIPAddressBytes.Length == endIPAdressBytes.Length;
+				bool isAboveBegin = false;
+				bool isBelowEnd = false;
+				for (int index = 0; isCurrentIPInCurrentRange && index < endIPAdressBytes.Length; index++) {
+					if ((!isAboveBegin && userIPAddressBytes[index] < beginIPAdressBytes[index]) ||
+						(!isBelowEnd && userIPAddressBytes[index] > endIPAdressBytes[index])) {
 						isCurrentIPInCurrentRange = false;
 						break;
 					}
+					isAboveBegin |= userIPAddressBytes[index] > beginIPAdressBytes[index];
+					isBelowEnd |= userIPAddressBytes[index] < endIPAdressBytes[index];
 				}
 				// Matching any one range is enough to allow the login.
 				isCurrentIPInRange |= isCurrentIPInCurrentRange;
