@@ -295,6 +295,7 @@ namespace Norlelia.Core
 			base.WriteMetaData(writer);
 			// The third argument is the default for the value; AutoValues defaults to true and
 			// Flags to false, which matches InitializeProperties.
+			writer.WriteValue(ParentSchemaUIdPropertyName, ParentSchemaUId, Guid.Empty);
 			writer.WriteValue(AutoValuesPropertyName, AutoValues, true);
 			writer.WriteValue(FlagsPropertyName, Flags, false);
 			writer.WriteStartCollection(ItemsPropertyName);
