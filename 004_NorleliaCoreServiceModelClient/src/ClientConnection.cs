@@ -98,12 +98,14 @@ namespace Norlelia.Core.ServiceModelClient
 			return UserServiceName + "HttpEndPoint";
 		}
 
-		private void LoginInternal()
+		private bool LoginInternal()
 		{
 			_authService.Cookie = null;
 			_authService.WorkspacePath = null;
-			// The Login result is ignored; a failed login still goes on to build the channel.
-			_authService.Login(new AuthToken() { UserName = _userName, UserPassword = _userPassword, WorkspaceName = _workspaceName, TimeZoneOffset = 0 });
+			// A failed login does not go on to build the channel.
+			if (!_authService.Login(new AuthToken() { UserName = _userName, UserPassword = _userPassword, WorkspaceName = _workspaceName, TimeZoneOffset = 0 })) {
+				return false;
+			}
 			EndpointAddress endPointAddress = GetServiceEndPoint();
 			string endPointName = UserServiceEndPointName();
 			Binding binding = GetUserServiceBinding(endPointName, endPointAddress);
@@ -114,6 +116,7 @@ namespace Norlelia.Core.ServiceModelClient
 				_userService = new UserServiceClient(binding, endPointAddress, _authService.Cookie);
 			}
 			_userService.Open();
+			return true;
 		}
 
 		private void InsureConnection()
@@ -160,9 +163,8 @@ namespace Norlelia.Core.ServiceModelClient
 			_userName = userName;
 			_userPassword = userPassword;
 			_workspaceName = workspaceName;
-			// Always returns true; a failure surfaces only as an exception.
-			LoginInternal();
-			return true;
+			// Returns false when no session was obtained; other failures surface as exceptions.
+			return LoginInternal();
 		}
 
 		/// <summary>Закрывает соединение с WCF-сервисом.</summary>

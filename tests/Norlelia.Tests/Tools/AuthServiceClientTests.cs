@@ -82,6 +82,16 @@ namespace Norlelia.Tests.Tools
 		}
 
 		[Fact]
+		public void ConnectionLoginThatGetsNoSessionIsFalse() {
+			Uri serverUri;
+			using (HttpListener listener = StartListener(out serverUri)) {
+				ServeOnce(listener, response => response.Headers.Add("X-Norlelia-UserCulture", "en-US"));
+				var connection = new ClientConnection();
+				Assert.False(connection.Login(serverUri, "Supervisor", "pw", "Default"));
+			}
+		}
+
+		[Fact]
 		public void GetWorkspacesReadsTheJsonArray() {
 			Uri serverUri;
 			using (HttpListener listener = StartListener(out serverUri)) {
