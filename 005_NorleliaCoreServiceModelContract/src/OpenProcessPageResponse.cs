@@ -20,7 +20,7 @@ namespace Norlelia.Core.ServiceModelContract
 		/// List of process execution data. Empty if corresponding page in the process was not found.
 		/// </summary>
 		[DataMember(Name = "executionData")]
-		public List<JsonRaw> ExecutionData { get; }
+		public List<JsonRaw> ExecutionData { get; private set; }
 
 		/// <summary>
 		/// Data of testing execution.
