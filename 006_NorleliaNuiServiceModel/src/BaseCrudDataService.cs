@@ -589,10 +589,10 @@ namespace Norlelia.Nui.ServiceModel
 				WrapInTransactionIf(isTransactional, () => {
 					foreach (BaseQuery query in batch.Queries) {
 						try {
-							// No continue here, so a SelectLocalizationQuery that is also a
-							// SelectQuery may be handled by both this branch and the localization
-							// branch below; keep the order in mind when changing these checks.
-							if (query is SelectQuery selectQuery) {
+							// SelectLocalizationQuery is excluded here so it reaches its own
+							// branch below and only one response is added for it; keep the order
+							// in mind when changing these checks.
+							if (query is SelectQuery selectQuery && !(query is SelectLocalizationQuery)) {
 								queryResponses.Add(InternalPost(selectQuery));
 							}
 
@@ -663,7 +663,7 @@ namespace Norlelia.Nui.ServiceModel
 				await WrapInTransactionIfAsync(isTransactional, async () => {
 					foreach (BaseQuery query in batch.Queries) {
 						try {
-							if (query is SelectQuery selectQuery) {
+							if (query is SelectQuery selectQuery && !(query is SelectLocalizationQuery)) {
 								queryResponses.Add(await InternalPostAsync(selectQuery));
 							}
 
