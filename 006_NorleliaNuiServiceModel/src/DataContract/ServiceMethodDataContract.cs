@@ -255,7 +255,7 @@ namespace Norlelia.Nui.ServiceModel.DataContract
 		/// Both sides carry only Source and Value, so the two operators are exact inverses.
 		/// </summary>
 		public static implicit operator ParameterValueDataContract(ServiceParameterValue value) =>
-			new ParameterValueDataContract {
+			value == null ? null : new ParameterValueDataContract {
 				Source = value.Source,
 				Value = value.Value
 			};

@@ -65,6 +65,16 @@ namespace Norlelia.Tests.Nui
 		}
 
 		[Fact]
+		public void ParameterWithoutDefaultValueIsSentWithoutOne() {
+			ParameterDataContract parameter = new ServiceParameter {
+				UId = Guid.NewGuid(), Name = "city", DataValueTypeName = "Text"
+			};
+
+			Assert.Equal("city", parameter.Name);
+			Assert.Null(parameter.DefaultValue);
+		}
+
+		[Fact]
 		public void OAuthSettingsWithApplicationIdThatIsNoGuidKeepAnEmptyId() {
 			var contract = Newtonsoft.Json.JsonConvert.DeserializeObject<ServiceDataContract>(
 				GetRequestJson(Guid.NewGuid(), "UsrNuiOAuth", Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(),
