@@ -39,7 +39,7 @@ namespace Norlelia.Nui.ServiceModel.ServiceBase
 					_healthCheckDbOptionName,
 					_healthCheckConfigurationAssemblyOptionName
 				};
-				_includedHealthCheckOptions = new HashSet<string>(value.Where(x => correctValues.Contains(x)));
+				_includedHealthCheckOptions = new HashSet<string>(value.Where(x => correctValues.Any(c => c.EqualsIgnoreCase(x))));
 			}
 		}
 
