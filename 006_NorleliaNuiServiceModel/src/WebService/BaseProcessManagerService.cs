@@ -124,7 +124,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 			// The null-conditional on the next line covers a design item whose instance is not a
 			// BaseProcessSchema.
 			var processSchema = UserConnection.ProcessSchemaManager.DesignItem(UserConnection, schemaUId).SafeInstance as BaseProcessSchema;
-			var userTask = processSchema?.BaseElements.GetByUId(userTaskUId) as IParametrizedProcessSchemaElement;
+			var userTask = processSchema?.BaseElements.FirstOrDefault(e => e.UId == userTaskUId) as IParametrizedProcessSchemaElement;
 			if (userTask != null) {
 				foreach (ProcessSchemaParameter parameter in userTask.Parameters.Where(p => p.IsLazy)) {
 					var serializeSettings = new JsonSerializerSettings {
