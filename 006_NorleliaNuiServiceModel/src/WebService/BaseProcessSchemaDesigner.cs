@@ -212,9 +212,8 @@ namespace Norlelia.Nui.ServiceModel.WebService
 			response.IsInterpretable = processValidationResult.IsInterpretable;
 			response.HasErrors = isInValid;
 			schemaItem.IsInterpretable = processValidationResult.IsInterpretable;
-			// Validity can only drop here: a schema already marked invalid stays invalid even when
-			// this check passes.
-			schemaItem.IsValid = schemaItem.IsValid && !isInValid;
+			// Validity follows the result of this check.
+			schemaItem.IsValid = !isInValid;
 		}
 
 		protected void ApplyResources(ContractBaseProcessSchema<TSchema> contractSchema, TSchema schema) {

@@ -20,10 +20,12 @@ namespace Norlelia.Tests.Nui
 			public override UserConnection UserConnection => NuiApp.UserConnection;
 		}
 
-		private static ProcessSchema SaveProcessSchema(string name, Guid packageUId) {
+		private static ProcessSchema SaveProcessSchema(string name, Guid packageUId, bool isValid = true) {
 			UserConnection userConnection = NuiApp.UserConnection;
 			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
-			var schema = new ProcessSchema(manager) { UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name };
+			var schema = new ProcessSchema(manager) {
+				UId = Guid.NewGuid(), Id = Guid.NewGuid(), Name = name, IsValid = isValid
+			};
 			var start = new ProcessSchemaStartEvent(schema) { UId = Guid.NewGuid(), Name = "Start1" };
 			var end = new ProcessSchemaTerminateEvent(schema) { UId = Guid.NewGuid(), Name = "End1" };
 			schema.FlowElements.Add(start);
@@ -88,6 +90,31 @@ namespace Norlelia.Tests.Nui
 				new Delete(userConnection).From("SysProcessElementLog").Where("SysProcessId")
 					.IsEqual(Column.Parameter(logId)).Execute();
 				new Delete(userConnection).From("SysProcessLog").Where("Id").IsEqual(Column.Parameter(logId)).Execute();
+				NuiApp.RemoveSchema(schema.UId, packageUId);
+				manager.ClearItems(null, EventArgs.Empty);
+			}
+		}
+
+		[Fact]
+		public void ProcessSavedWithoutErrorsIsValidAgain() {
+			NuiApp.SetCurrentRequest();
+			ProcessSchemaManager manager = NuiApp.UserConnection.ProcessSchemaManager;
+			string name = "UsrNuiValid" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Guid packageUId = NuiApp.CreatePackage(name + "Package");
+			ProcessSchema schema = SaveProcessSchema(name, packageUId, isValid: false);
+			var service = new Service();
+			try {
+				Assert.False(manager.GetInstanceByUId(schema.UId).IsValid);
+				SchemaResponse<ContractProcessSchema> read = service.Post(new ProcessSchemaRequest { UId = schema.UId });
+				read.Schema.Resources = null;
+
+				ProcessSchemaResponse saved = service.Post(read.Schema);
+
+				Assert.True(saved.Success, saved.ErrorInfo?.Message);
+				Assert.False(saved.HasErrors);
+				manager.ClearItems(null, EventArgs.Empty);
+				Assert.True(manager.GetInstanceByUId(schema.UId).IsValid);
+			} finally {
 				NuiApp.RemoveSchema(schema.UId, packageUId);
 				manager.ClearItems(null, EventArgs.Empty);
 			}
