@@ -323,6 +323,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 		/// <param name="query"> The structure with query type and column values. </param>
 		/// <returns> Updated row count. </returns>
 		public BaseResponse Post(UpdateQuery query) {
+			CheckSchemaAccess(query.RootSchemaName);
 			int entitiesAffected = 0;
 			var nextPrcElReady = false;
 			var esq = InitializeEntitySchemaQuery(query);
@@ -348,6 +349,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 		/// <param name="query"> The structure with query type and column values. </param>
 		/// <returns> Deleted row count. </returns>
 		public BaseResponse Post(DeleteQuery query) {
+			CheckSchemaAccess(query.RootSchemaName);
 			int entitiesAffected = 0;
 			bool nextPrcElReady = false;
 			using (var dbExecutor = UserConnection.EnsureDBConnection()) {
