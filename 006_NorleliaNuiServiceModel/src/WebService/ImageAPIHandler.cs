@@ -3,6 +3,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 	using System;
 	using System.IO;
 	using System.Net;
+	using System.Net.Sockets;
 	using System.Text.RegularExpressions;
 	using System.Web;
 	using System.Web.SessionState;
@@ -20,6 +21,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 
 		private const string ContentTypeJson = "application/json";
 		private const string ContentTypeText = "text/plain";
+		private const int MaxImageRedirects = 50;
 
 		#endregion
 
@@ -74,6 +76,48 @@ namespace Norlelia.Nui.ServiceModel.WebService
 				chunkInfo = request.Headers[HeaderContentRange];
 			}
 			return _regexRangeFistChunk.IsMatch(chunkInfo);
+		}
+
+		private static bool GetIsInternalAddress(IPAddress address) {
+			if (address.IsIPv4MappedToIPv6) {
+				address = address.MapToIPv4();
+			}
+			if (IPAddress.IsLoopback(address) || address.Equals(IPAddress.Any) || address.Equals(IPAddress.IPv6Any)
+					|| address.IsIPv6LinkLocal || address.IsIPv6SiteLocal || address.IsIPv6Multicast) {
+				return true;
+			}
+			byte[] bytes = address.GetAddressBytes();
+			if (address.AddressFamily == AddressFamily.InterNetwork) {
+				return bytes[0] == 0 || bytes[0] == 10 || bytes[0] == 127 || bytes[0] >= 224
+					|| (bytes[0] == 169 && bytes[1] == 254)
+					|| (bytes[0] == 172 && bytes[1] >= 16 && bytes[1] <= 31)
+					|| (bytes[0] == 192 && bytes[1] == 168)
+					|| (bytes[0] == 100 && bytes[1] >= 64 && bytes[1] <= 127);
+			}
+			return (bytes[0] & 0xFE) == 0xFC;
+		}
+
+		private static bool GetIsAllowedImageUrl(string dataUrl) {
+			Uri uri;
+			if (!Uri.TryCreate(dataUrl, UriKind.Absolute, out uri)
+					|| (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)) {
+				return false;
+			}
+			IPAddress[] addresses;
+			try {
+				addresses = Dns.GetHostAddresses(uri.DnsSafeHost);
+			} catch (Exception) {
+				return false;
+			}
+			if (addresses.Length == 0) {
+				return false;
+			}
+			foreach (IPAddress address in addresses) {
+				if (GetIsInternalAddress(address)) {
+					return false;
+				}
+			}
+			return true;
 		}
 
 		private void WriteResponse(HttpContextBase context) {
@@ -153,7 +197,27 @@ namespace Norlelia.Nui.ServiceModel.WebService
 			var imageInfo = Json.Deserialize<System.Collections.Generic.Dictionary<string, string>>(jsonData);
 			string dataUrl = imageInfo["dataUrl"];
 			var imageId = new Guid(imageInfo["imageId"]);
-			using (WebResponse webresponse = GetImageHttpWebRequest(dataUrl).GetResponse()) {
+			string imageUrl = dataUrl;
+			HttpWebResponse webresponse = null;
+			// Redirects are followed here one at a time, so that every address they lead to is
+			// checked before it is requested.
+			for (int redirectCount = 0; webresponse == null; redirectCount++) {
+				if (redirectCount > MaxImageRedirects || !GetIsAllowedImageUrl(imageUrl)) {
+					context.Response.StatusCode = 400;
+					context.Response.End();
+					return;
+				}
+				HttpWebRequest imageRequest = GetImageHttpWebRequest(imageUrl);
+				imageRequest.AllowAutoRedirect = false;
+				webresponse = (HttpWebResponse)imageRequest.GetResponse();
+				string location = webresponse.Headers[HttpResponseHeader.Location];
+				if ((int)webresponse.StatusCode / 100 == 3 && !string.IsNullOrEmpty(location)) {
+					imageUrl = new Uri(new Uri(imageUrl), location).AbsoluteUri;
+					webresponse.Close();
+					webresponse = null;
+				}
+			}
+			using (webresponse) {
 				using (Stream responseStream = webresponse.GetResponseStream()) {
 					using (var ms = new MemoryStream()) {
 						responseStream.CopyTo(ms);
