@@ -153,6 +153,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 				try {
 					response.LazyProperties = GetUserTaskLazyPropertiesValues(request.UserTaskUId,
 						request.ProcessSchemaUId);
+					response.Success = true;
 					return response;
 				} catch (Exception e) {
 					response.Success = false;

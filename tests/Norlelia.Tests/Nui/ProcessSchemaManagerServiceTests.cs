@@ -121,6 +121,29 @@ namespace Norlelia.Tests.Nui
 		}
 
 		[Fact]
+		public void LazyPropertiesOfAnElementWithoutThemAreAnEmptySuccess() {
+			NuiApp.SetCurrentRequest();
+			string name = "UsrNuiLazy" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Guid packageUId = NuiApp.CreatePackage(name + "Package");
+			ProcessSchema schema = SaveProcessSchema(name, packageUId);
+			try {
+				Guid startUId = schema.FlowElements.Single(element => element.Name == "Start1").UId;
+				foreach (Guid userTaskUId in new[] { startUId, Guid.NewGuid() }) {
+					GetLazyPropertiesResponse response = new Service().Post(new GetLazyPropertiesRequest {
+						ProcessSchemaUId = schema.UId,
+						UserTaskUId = userTaskUId
+					});
+
+					Assert.True(response.Success, response.ErrorInfo?.Message);
+					Assert.Empty(response.LazyProperties);
+				}
+			} finally {
+				NuiApp.RemoveSchema(schema.UId, packageUId);
+				NuiApp.UserConnection.ProcessSchemaManager.ClearItems(null, EventArgs.Empty);
+			}
+		}
+
+		[Fact]
 		public void UnknownProcessSchemaIsNotFound() {
 			NuiApp.SetCurrentRequest();
 
