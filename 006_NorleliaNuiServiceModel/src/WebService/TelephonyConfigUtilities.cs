@@ -23,8 +23,8 @@ namespace Norlelia.Nui.ServiceModel.WebService
 			using (DBExecutor dbExecutor = userConnection.EnsureDBConnection()) {
 				using (var selectReader = select.ExecuteReader(dbExecutor)) {
 					if (selectReader.Read()) {
-						return selectReader.GetString(selectReader
-							.GetOrdinal("ConnectionParams"));
+						int ordinal = selectReader.GetOrdinal("ConnectionParams");
+						return selectReader.IsDBNull(ordinal) ? string.Empty : selectReader.GetString(ordinal);
 					}
 				}
 			}
