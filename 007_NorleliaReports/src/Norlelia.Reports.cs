@@ -374,8 +374,7 @@ namespace Norlelia.Reports
         protected override void GenerateCodeInternal(System.IO.TextWriter writer, string codeNamespaceName, string rootClassName)
         {
             // The serialization manager is disposed and component sites restored in finally even
-            // when generation fails; any exception is swallowed, so a failure leaves the writer
-            // with partial or no output instead of throwing.
+            // when generation fails; any exception is rethrown to the caller.
             SCodeDomDesignerSerializationManager manager = new SCodeDomDesignerSerializationManager(new SDesignerHost(this.rootComponent));
             try
             {
@@ -409,6 +408,7 @@ namespace Norlelia.Reports
             }
             catch
             {
+                throw;
             }
             finally
             {
