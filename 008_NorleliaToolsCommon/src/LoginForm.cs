@@ -242,6 +242,7 @@ namespace Norlelia.Tools.Common
 			}
 			// Changing servers invalidates the workspace choice; the list is emptied and
 			// ValidateForm then disables login until a new workspace is picked.
+			_workspaceListIsLoaded = false;
 			WorkspacesEdit.SelectedItem = null;
 			WorkspacesEdit.Properties.Items.Clear();			
 			ValidateForm();
