@@ -64,10 +64,10 @@ namespace Norlelia.Tools.Common
 
 		private void SetColumnNodesChecked(TreeListNode tableNode, DataTable table) {
 			foreach (TreeListNode node in tableNode.Nodes) {
-				// Assumes every direct child of a table node is a column item; a link child of
-				// another type would fail this cast.
-				var schemaColumn = (EntitySchemaColumnItem)node.Tag;
-				if (table.Columns.Contains(schemaColumn.Name)) {
+				// Only direct children that are column items are matched here; a link child of
+				// another type is skipped.
+				var schemaColumn = node.Tag as EntitySchemaColumnItem;
+				if (schemaColumn != null && table.Columns.Contains(schemaColumn.Name)) {
 					node.CheckState = CheckState.Checked;
 				}
 			}
