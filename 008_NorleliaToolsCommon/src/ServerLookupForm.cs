@@ -125,9 +125,9 @@ namespace Norlelia.Tools.Common
 		private void RemoveServerButton_Click(object sender, EventArgs e) {
 			var selectedRows = ServerGridView.GetSelectedRows();
 			if (selectedRows != null && selectedRows.Length == 1) {
-				// The selected row handle is used directly as the list index, so grid rows must
-				// stay in list order.
-				ServerSettingsList.RemoveAt(selectedRows[0]);
+				// The selected row handle is mapped to its list index, so grid rows may be in any
+				// order.
+				ServerSettingsList.RemoveAt(ServerGridView.GetDataSourceRowIndex(selectedRows[0]));
 				ServerListChanged();
 			}
 		}
@@ -162,7 +162,7 @@ namespace Norlelia.Tools.Common
 			if (selectedRows != null && selectedRows.Length == 1) {
 				// The entry is edited in place, so a confirmed edit changes the list object before
 				// the list is saved.
-				EditServer(ServerSettingsList[selectedRows[0]]);
+				EditServer(ServerSettingsList[ServerGridView.GetDataSourceRowIndex(selectedRows[0])]);
 			}
 		}
 		

@@ -336,6 +336,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 		}
 
 		/// <summary>
+		/// The index in the data source of the item at the row handle, or -1 when there is no such row.
+		/// </summary>
+		public int GetDataSourceRowIndex(int rowHandle) {
+			object row = GetRow(rowHandle);
+			return row == null ? -1 : GridControl.DataList.IndexOf(row);
+		}
+
+		/// <summary>
 		/// Handles of the selected rows; without a selection, the focused row.
 		/// </summary>
 		public int[] GetSelectedRows() {
