@@ -402,11 +402,9 @@ namespace Norlelia.Tools.Common
 				if (!relationExists) {
 					DataColumn parentColumn = ForceGetDataColumn(referenceEntitySchema.PrimaryColumn);
 					DataColumn childColumn = ForceGetDataColumn(entitySchemaColumn);
-					// The arguments are named childColumn and parentColumn but are passed in the
-					// order of Relations.Add(name, parent, child), so the lookup column is the
-					// parent side and the referenced primary column is the child side.
-					// SetColumnNodesChecked reads relation.ChildTable accordingly.
-					DataSet.Relations.Add(relationName, childColumn, parentColumn);
+					// The referenced primary column is the parent side and the lookup column is the
+					// child side. SetColumnNodesChecked picks the referenced table accordingly.
+					DataSet.Relations.Add(relationName, parentColumn, childColumn);
 				}
 			}
 
@@ -484,6 +482,17 @@ namespace Norlelia.Tools.Common
 			return string.Format("{0}.{1}", manager.FindEntitySchemaDataItem(entitySchemaColumn.ParentItemUId).Name, entitySchemaColumn.Name);
 		}
 
+		private static bool HasAncestorColumn(TreeListNode node, EntitySchemaColumnItem column)
+		{
+			for (var parent = node.ParentNode; parent != null; parent = parent.ParentNode) {
+				var item = parent.Tag as EntitySchemaColumnItem;
+				if (item != null && item.UId.Equals(column.UId)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>
 		/// Добавляет в дерево узлы с таблицей и отмечает выбранные колонки.
 		/// </summary>
@@ -527,14 +536,14 @@ namespace Norlelia.Tools.Common
 						relationName = GetRelationName(column, EntitySchemaDataItemManager);
 						// Child nodes are expanded only when the saved relation exists; a ticked
 						// lookup column without a relation stays collapsed.
-						if (table.DataSet.Relations.Contains(relationName)) {
+						if (table.DataSet.Relations.Contains(relationName) && !HasAncestorColumn(columnNode, column)) {
 							relation = table.DataSet.Relations[relationName];
 							AddSubNodes(columnNode);
 							if (column.IsLookupType) {
-								// ChildTable here is the referenced schema's table because of the
-								// argument order in AddTableRelation. The recursion goes down one
-								// level for each saved relation.
-								SetColumnNodesChecked(columnNode, relation.ChildTable);
+								// The referenced schema's table is the side of the relation other
+								// than this table. The recursion goes down one level for each saved
+								// relation.
+								SetColumnNodesChecked(columnNode, relation.ChildTable == table ? relation.ParentTable : relation.ChildTable);
 							}
 							columnNode.Expanded = true;
 						}

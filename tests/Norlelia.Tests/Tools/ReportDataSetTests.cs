@@ -91,5 +91,40 @@ namespace Norlelia.Tests.Tools
 			treeList.Nodes[0].Nodes[0].CheckState = CheckState.Checked;
 			Assert.Throws<NullReferenceException>(() => helper.GenerateDataSet());
 		}
+
+		[Fact]
+		public void ContactsSharingAnAccountLoadThroughTheLookupRelation() {
+			var account = new EntitySchemaItem { UId = Guid.NewGuid(), Name = "Account", Caption = "Account" };
+			account.PrimaryColumn = Column(account, "Id", typeof(Guid));
+			Column(account, "Name", typeof(string));
+			var contact = new EntitySchemaItem { UId = Guid.NewGuid(), Name = "Contact", Caption = "Contact" };
+			contact.PrimaryColumn = Column(contact, "Id", typeof(Guid));
+			EntitySchemaColumnItem accountColumn = Column(contact, "Account", typeof(Guid));
+			accountColumn.IsLookupType = true;
+			accountColumn.ReferenceSchemaUId = account.UId;
+			var manager = new EntitySchemaDataItemManager(new TestConnection());
+			manager.Items.Add(account.UId, account);
+			manager.Items.Add(contact.UId, contact);
+			var treeList = new TreeList();
+			treeList.Columns.AddRange(new[] {
+				new TreeListColumn { FieldName = "Caption" }, new TreeListColumn { FieldName = "Name" },
+				new TreeListColumn { FieldName = "UIdTreeListColumn" }
+			});
+			var helper = new RelationBasedTreeListHelper(treeList, new ImageCollection(), manager);
+			helper.AddTreeListRootNode(contact);
+			TreeListNode root = treeList.Nodes[0];
+			helper.AddSubNodes(root);
+			TreeListNode accountNode = root.Nodes[1];
+			helper.AddSubNodes(accountNode);
+			root.CheckState = CheckState.Checked;
+			accountNode.CheckState = CheckState.Checked;
+			accountNode.Nodes[1].CheckState = CheckState.Checked;
+			DataSet dataSet = helper.GenerateDataSet();
+			Guid accountId = Guid.NewGuid();
+			dataSet.Tables["Account"].Rows.Add(accountId, "Our company");
+			dataSet.Tables["Contact"].Rows.Add(Guid.NewGuid(), accountId);
+			dataSet.Tables["Contact"].Rows.Add(Guid.NewGuid(), accountId);
+			Assert.Equal(2, dataSet.Tables["Account"].Rows[0].GetChildRows("Contact.Account").Length);
+		}
 	}
 }
