@@ -196,8 +196,8 @@ namespace Norlelia.Tools.MSWordReportDesigner.Authorization
             DesignServiceClient = new WordReportingDesignServiceClient(loggerAdapter)
             {
                 AuthCookieName = server.AuthCookieName,
-                CsrfCookieName = "BPMCSRF",
-                CsrfHeaderName = "BPMCSRF"
+                CsrfCookieName = server.CsrfCookieName,
+                CsrfHeaderName = server.CsrfHeaderName
             };
             bool isInitialized = false;
             try {
