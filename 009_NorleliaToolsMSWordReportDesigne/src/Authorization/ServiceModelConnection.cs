@@ -91,8 +91,8 @@ namespace Norlelia.Tools.MSWordReportDesigner.Authorization
 		}
 
 		/// <summary>
-		/// Only connection-related exception types get a dialog here. Any other exception reaching
-		/// this handler produces nothing.
+		/// Connection-related exception types get a specific dialog here. Any other exception reaching
+		/// this handler is logged and its message is shown.
 		/// </summary>
 		private void ApplicationThreadException(object sender, ThreadExceptionEventArgs e) {
 			if (e.Exception is EndpointNotFoundException || e.Exception is WebException) {
@@ -109,6 +109,13 @@ namespace Norlelia.Tools.MSWordReportDesigner.Authorization
 				);
 			} else if (e.Exception is DataServiceClientException) {
 				MessageBox.Show(new LocalizableString("Norlelia.Tools.MSWordReportDesigner", "UnknownConnectionErrorMessage"),
+					new LocalizableString("Norlelia.Tools.MSWordReportDesigner", "ErrorMessage.Caption"),
+					MessageBoxButtons.OK,
+					MessageBoxIcon.Error
+				);
+			} else {
+				Logger.ErrorLog(e.Exception.Message, e.Exception.ToString());
+				MessageBox.Show(e.Exception.Message,
 					new LocalizableString("Norlelia.Tools.MSWordReportDesigner", "ErrorMessage.Caption"),
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Error
@@ -183,6 +190,8 @@ namespace Norlelia.Tools.MSWordReportDesigner.Authorization
 				if (ex.Response != null) {
 					if (((HttpWebResponse)ex.Response).StatusCode == HttpStatusCode.Unauthorized) {
 						_errorMessage = new LocalizableString("Norlelia.Tools.MSWordReportDesigner", "LoginFault.Description");
+					} else {
+						_errorMessage = ex.Message;
 					}
 				} else {
 					if (ex.InnerException is SocketException) {
