@@ -1,3 +1,4 @@
+using System.Security;
 using System.Security.Principal;
 using System.Diagnostics;
 
@@ -13,9 +14,13 @@ namespace Norlelia.Tools.MSWordReportDesigner.Common
 
 		public void Log(EventLogEntryType level, string message, string description = "") {
 			// Creating an event source needs administrative rights, so the first log call under an
-			// ordinary user may throw.
-			if (!EventLog.SourceExists(_logSource)) {
-				EventLog.CreateEventSource(_logSource, _logName);
+			// ordinary user may be unable to write and is skipped.
+			try {
+				if (!EventLog.SourceExists(_logSource)) {
+					EventLog.CreateEventSource(_logSource, _logName);
+				}
+			} catch (SecurityException) {
+				return;
 			}
 
 			if (!string.IsNullOrEmpty(description)) {
