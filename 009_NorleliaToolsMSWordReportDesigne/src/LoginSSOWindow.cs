@@ -24,7 +24,6 @@ namespace Norlelia.Tools.MSWordReportDesigner
 
         private readonly Uri _loginUri;
         private readonly IReadOnlyCollection<Uri> _successRedirectUris;
-        private readonly string _cookieOrigin;
         /// <summary>
         /// Set before the first await in the navigation handler, so a second completed navigation
         /// cannot capture twice. It is cleared again when collection fails, so a later navigation
@@ -49,7 +48,6 @@ namespace Norlelia.Tools.MSWordReportDesigner
                 throw new ArgumentException("At least one redirect URI must be provided", nameof(successRedirectUris));
             }
             _successRedirectUris = uris;
-            _cookieOrigin = _loginUri.GetLeftPart(UriPartial.Path);
             InitializeComponent();
         }
 
@@ -142,7 +140,10 @@ namespace Norlelia.Tools.MSWordReportDesigner
             }
 
             _resultCaptured = true;
-            var webCookies = await WebView.CoreWebView2.CookieManager.GetCookiesAsync(_cookieOrigin);
+            // All profile cookies are read and then limited to the sign-in host, so cookies scoped
+            // to other paths on that host are included.
+            var webCookies = (await WebView.CoreWebView2.CookieManager.GetCookiesAsync(null))
+                .Where(IsLoginHostCookie).ToList();
             // ConvertCookies is lazy, so it is enumerated once here. The list feeds the jar, the
             // header and the result.
             var cookies = ConvertCookies(webCookies).ToList();
@@ -213,6 +214,19 @@ namespace Norlelia.Tools.MSWordReportDesigner
 
                 yield return clientCookie;
             }
+        }
+
+        private bool IsLoginHostCookie(CoreWebView2Cookie cookie)
+        {
+            if (cookie == null || string.IsNullOrEmpty(cookie.Domain))
+            {
+                return false;
+            }
+
+            var domain = cookie.Domain.TrimStart('.');
+            var host = _loginUri.Host;
+            return string.Equals(host, domain, StringComparison.OrdinalIgnoreCase) ||
+                   host.EndsWith("." + domain, StringComparison.OrdinalIgnoreCase);
         }
 
         private void ShowCookieCollectionError()
