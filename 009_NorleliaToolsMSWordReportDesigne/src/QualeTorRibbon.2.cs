@@ -222,7 +222,10 @@ namespace Norlelia.Tools.MSWordReportDesigner
 					// The downloaded copy opens as a new document and becomes active. The FullName
 					// read below is therefore the temp copy's path, so the Id, caption and custom
 					// property bind to it.
-					await OpenSysModuleReportTemplate(reportSettings);
+					if (!await OpenSysModuleReportTemplate(reportSettings))
+					{
+						return;
+					}
 					#region Сохранение Id текущего шаблона
 					Dictionary<string, Template> openDocuments = Globals.ThisAddIn.OpenDocuments;
 					Document currentDocument = Globals.ThisAddIn.Application.ActiveDocument;
@@ -367,7 +370,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 			// shifted indexes are never visited.
 			for (int i = 0; i < customTaskPanes.Count; i++)
 			{
-				if (((Window)customTaskPanes[i].Window).Document.FullName == activeDocumentPath)
+				if (customTaskPanes[i].Window != null && ((Window)customTaskPanes[i].Window).Document.FullName == activeDocumentPath)
 				{
 					string activeTemplateName = string.Format(new LocalizableString("Norlelia.Tools.MSWordReportDesigner",
 							"CustomTaskPanel.Caption").ToString(),
@@ -461,6 +464,15 @@ namespace Norlelia.Tools.MSWordReportDesigner
 					if (form.ShowDialog() == DialogResult.OK)
 					{
 						reportSettings = await Globals.ThisAddIn.CreatioConnection.GetReportSettings(form.TemplateId);
+						if (reportSettings == null)
+						{
+							MessageBox.Show(new LocalizableString("Norlelia.Tools.MSWordReportDesigner",
+								"QualeTorRibbon.InvalidLoadTemplate"),
+								new LocalizableString("Norlelia.Tools.MSWordReportDesigner",
+								"InformationMessage.Caption"),
+								MessageBoxButtons.OK, MessageBoxIcon.Error);
+							return;
+						}
 					}
 					else
 					{

@@ -100,7 +100,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 			documentContent.GoTo(WdFindWrap.wdFindContinue);
 		}
 
-		private void OpenSysModuleReportTemplate(SysModuleReport sysModuleReport) {
+		private bool OpenSysModuleReportTemplate(SysModuleReport sysModuleReport) {
 			ReportConnection сonnection = Globals.ThisAddIn.ReportConnection;
 
 			// A unique name in the temp folder keeps two templates with the same caption from
@@ -119,15 +119,19 @@ namespace Norlelia.Tools.MSWordReportDesigner
 				// Opens the downloaded copy as a new document; later saves write to this temp
 				// file, not to the server, until Save and Upload is used.
 				Globals.ThisAddIn.Application.Documents.Open(tempPath);
+				return true;
 			}
 			catch (UnauthorizedAccessException exception) {
 				Logger.ErrorLog(Localize("UnauthorizedAccessException"), exception.Message);
+				return false;
 			}
 			catch (DirectoryNotFoundException exception) {
 				Logger.ErrorLog(Localize("DirectoryNotFoundException"), exception.Message);
+				return false;
 			}
 			catch (IOException exception) {
 				Logger.ErrorLog(Localize("IOException"), exception.Message);
+				return false;
 			}
 		}
 
@@ -140,8 +144,8 @@ namespace Norlelia.Tools.MSWordReportDesigner
 				var sysModuleModel =
 					Globals.ThisAddIn.ReportConnection.SysModuleReportCollection.
 						FirstOrDefault(c => c.Id == form.TemplateId);
-				if (sysModuleModel != null) {
-					OpenSysModuleReportTemplate(sysModuleModel);
+				if (sysModuleModel != null && !OpenSysModuleReportTemplate(sysModuleModel)) {
+					return;
 				}
 
 				Dictionary<string, Template> openDocuments = Globals.ThisAddIn.OpenDocuments;
