@@ -264,7 +264,8 @@ namespace Norlelia.Tools.MSWordReportDesigner
 
 			// Removes only the first pane matching the active document and its template caption.
 			for (int panelIndex = 0; panelIndex < customTaskPanes.Count; panelIndex++) {
-				if (((Window)customTaskPanes[panelIndex].Window).Document.FullName != documentName) {
+				if (customTaskPanes[panelIndex].Window == null ||
+						((Window)customTaskPanes[panelIndex].Window).Document.FullName != documentName) {
 					continue;
 				}
 
