@@ -295,6 +295,9 @@ namespace Norlelia.Tools.MSWordReportDesigner {
 				}
 			}
 
+			if (fieldsTexts.Count == 0) {
+				return;
+			}
 			object missing = Missing.Value;
 			bool applyVersionFeatures = Globals.ThisAddIn.ApplyVersionFeatures;
 			if (applyVersionFeatures) {
