@@ -90,12 +90,14 @@ namespace Norlelia.Tools.MSWordReportDesigner {
 			this.ServerGridControl.Columns.Add(nameColumn);
 			this.ServerGridControl.Columns.Add(addressColumn);
 			string selectedServerName = this.ServiceModelConnection.User.ServerName;
+			this.ServerListChanged();
 			for (int index = 0; index < this.ServerSettingsList.Count; index ++) {
-				// The grid is bound to the list only when the user's remembered server name
-				// matches an entry; otherwise it stays unbound until a later list change rebinds
-				// it.
+				// The row of the user's remembered server name, if any, is made current and
+				// selected.
 				if (this.ServerSettingsList[index].Name.Equals(selectedServerName)) {
-					this.ServerListChanged();
+					this.ServerGridControl.ClearSelection();
+					this.ServerGridControl.CurrentCell = this.ServerGridControl.Rows[index].Cells[0];
+					this.ServerGridControl.Rows[index].Selected = true;
 					break;
 				}
 			}
