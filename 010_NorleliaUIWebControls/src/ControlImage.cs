@@ -246,6 +246,9 @@ namespace Norlelia.UI.WebControls
 			if (source.SchemaUId != _defaultSchemaUId) {
 				SchemaUId = source.SchemaUId;
 			}
+			if (source.CurSchemaUId != _defaultCurSchemaUId) {
+				CurSchemaUId = source.CurSchemaUId;
+			}
 			if (source.ItemUId != _defaultItemUId) {
 				ItemUId = source.ItemUId;
 			}
