@@ -280,6 +280,16 @@ namespace Norlelia.UI.WebControls
 			if (newValue["url"] != null) {
 				result.Url = ((JValue) newValue["url"]).Value.ToString();
 			}
+			if (newValue["curSchemaUId"] != null) {
+				newPropValue = ((JValue) newValue["curSchemaUId"]).Value.ToString();
+				if (!string.IsNullOrEmpty(newPropValue)) {
+					result.CurSchemaUId = new Guid(newPropValue);
+				}
+			}
+			// Read last, because the setters above clear the hash.
+			if (newValue["imageHash"] != null) {
+				result.ImageHash = ((JValue) newValue["imageHash"]).Value.ToString();
+			}
 			return result;
 		}
 

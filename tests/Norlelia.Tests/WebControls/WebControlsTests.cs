@@ -98,5 +98,18 @@ namespace Norlelia.Tests.WebControls
 			Assert.Contains("controlId: \"save\"", events);
 			Assert.Contains("isServerEvent: true", events);
 		}
+
+		[Fact]
+		public void ControlImageKeepsItsSettingsThroughTheDesignerValue() {
+			Guid curSchemaUId = Guid.NewGuid();
+			var image = new ControlImage { Source = ControlImageSource.Url, Url = "logo.png", CurSchemaUId = curSchemaUId,
+				ImageHash = "1a2b3c" };
+			var provider = new ControlImageProvider();
+			provider.SerializeValue(null, null, typeof(ControlImage), image, out object value, out string displayValue);
+			var read = (ControlImage)provider.DeserializeValue(null, null, typeof(ControlImage), (string)value);
+			Assert.Equal("logo.png", read.Url);
+			Assert.Equal(curSchemaUId, read.CurSchemaUId);
+			Assert.Equal("1a2b3c", read.ImageHash);
+		}
 	}
 }
