@@ -62,7 +62,7 @@ namespace Norlelia.UI.WebControls.Controls
 				CloseResult = source.CloseResult;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ButtonAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ButtonAjaxEvents(source._ajaxEvents);
 			}
 		}
 

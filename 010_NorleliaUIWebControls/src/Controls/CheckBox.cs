@@ -108,7 +108,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public CheckBox(CheckBox source)
 			: base(source) {
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new CheckBoxAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new CheckBoxAjaxEvents(source._ajaxEvents);
 			}
 		}
 

@@ -103,7 +103,7 @@ namespace Norlelia.UI.WebControls.Controls
 				DisplayMode = source.DisplayMode;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new TextEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new TextEditAjaxEvents(source._ajaxEvents);
 			}
 		}
 

@@ -73,7 +73,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// the source.
 			if (source._ajaxEvents != null)
 			{
-				_ajaxEvents = new ComboBoxEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ComboBoxEditAjaxEvents(source._ajaxEvents);
 			}
 		}
 

@@ -52,6 +52,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// creates them lazily on first access.
 			if (source._ajaxEvents != null) {
 				_ajaxEvents = new DatePickerAjaxEvents(source._ajaxEvents);
+				_ajaxEvents.InitOwners(this);
 			}
 		}
 

@@ -116,7 +116,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// The Ajax events are deep-copied only if the source ever created them. Otherwise the
 			// copy creates its own lazily.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new CompositeLayoutControlAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new CompositeLayoutControlAjaxEvents(source._ajaxEvents);
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		public DimensionEdit(DimensionEdit source) : base(source) {
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new CompositeLayoutControlAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new CompositeLayoutControlAjaxEvents(source._ajaxEvents);
 			}
 		}
 

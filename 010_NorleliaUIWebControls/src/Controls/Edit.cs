@@ -147,7 +147,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			if (source._ajaxEvents != null) {
 				// A separate events object is built from the source's rather than sharing the
 				// reference.
-				_ajaxEvents = new TextEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new TextEditAjaxEvents(source._ajaxEvents);
 			}
 			if (source.ValueAlign != _defaultValueAlign) {
 				ValueAlign = source.ValueAlign;

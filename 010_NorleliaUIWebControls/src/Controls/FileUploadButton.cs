@@ -71,7 +71,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// The events are copied only if the source ever created them, so a clone does not
 			// materialize an empty events object.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new FileUploadButtonAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new FileUploadButtonAjaxEvents(source._ajaxEvents);
 			}
 			// Only a non-default value is written, which keeps ViewState free of an entry that
 			// would equal the fallback anyway.

@@ -277,7 +277,7 @@ namespace Norlelia.UI.WebControls.Controls
             // events do not affect the other's. When the source never created its events, the copy
             // leaves them to be created lazily.
             if (source._ajaxEvents != null) {
-                _ajaxEvents = new HtmlEditAjaxEvents(source._ajaxEvents);
+                AjaxEvents = new HtmlEditAjaxEvents(source._ajaxEvents);
             }
         }
 

@@ -183,7 +183,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			// Ajax events are copied only when the source has created them. Otherwise the
 			// AjaxEvents getter creates them later.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new LayoutControlAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new LayoutControlAjaxEvents(source._ajaxEvents);
 			}
 			// Reading source.Image creates an empty image in the source's ViewState if it had
 			// none. The copy always gets its own ControlImage, whether or not one was set.

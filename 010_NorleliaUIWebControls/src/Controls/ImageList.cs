@@ -625,7 +625,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public ImageList(ImageList source)
 			: base(source) {
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ImageListAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ImageListAjaxEvents(source._ajaxEvents);
 			}
 			// Only list identity and inheritance values are copied; the items are cloned one by
 			// one below, after Clear empties any existing list.

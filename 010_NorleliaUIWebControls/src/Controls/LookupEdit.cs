@@ -371,7 +371,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			if (source._ajaxEvents != null) {
 				// The Ajax event container is copied rather than shared, so handlers added to the
 				// clone do not reach the source.
-				_ajaxEvents = new LookupEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new LookupEditAjaxEvents(source._ajaxEvents);
 			}
 			if (source.MultiSelectMode != _defaultMultiSelectMode) {
 				MultiSelectMode = source.MultiSelectMode;

@@ -113,7 +113,7 @@ namespace Norlelia.UI.WebControls.Controls
 				CollapseMode = source.CollapseMode;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new MenuPanelAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new MenuPanelAjaxEvents(source._ajaxEvents);
 			}
 		}
 		#endregion

@@ -323,7 +323,7 @@ namespace Norlelia.UI.WebControls.Controls
 				Edges = source.Edges;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new MessagePanelAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new MessagePanelAjaxEvents(source._ajaxEvents);
 			}
 		}
 		#endregion

@@ -121,7 +121,7 @@ namespace Norlelia.UI.WebControls.Controls {
 				ActiveTabId = source.ActiveTabId;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new MultiLevelTabsAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new MultiLevelTabsAjaxEvents(source._ajaxEvents);
 			}
 		}
 

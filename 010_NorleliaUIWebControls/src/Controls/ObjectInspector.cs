@@ -170,6 +170,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// its own lazily through AjaxEvents.
 			if (source._ajaxEvents != null) {
 				_ajaxEvents = new ObjectInspectorAjaxEvents(source._ajaxEvents);
+				_ajaxEvents.InitOwners(this);
 			}
 		}
 
@@ -216,8 +217,8 @@ namespace Norlelia.UI.WebControls.Controls
 		[Description("Server-side Ajax EventHandlers")]
 		public ObjectInspectorAjaxEvents AjaxEvents {
 			get {
-				// InitOwners runs only on first creation. Events copied in the copy constructor
-				// skip it.
+				// InitOwners runs on first creation here, and in the copy constructor for copied
+				// events.
 				if (_ajaxEvents == null) {
 					_ajaxEvents = new ObjectInspectorAjaxEvents(this);
 					_ajaxEvents.InitOwners(this);

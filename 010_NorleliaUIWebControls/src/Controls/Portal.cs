@@ -31,6 +31,7 @@ namespace Norlelia.UI.WebControls.Controls
 			if (source._ajaxEvents != null)
 			{
 				_ajaxEvents = new PortalAjaxEvents(source._ajaxEvents);
+				_ajaxEvents.InitOwners(this);
 			}
 		}
 

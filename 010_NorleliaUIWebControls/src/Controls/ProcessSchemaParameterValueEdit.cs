@@ -235,7 +235,7 @@ namespace Norlelia.UI.WebControls.Controls
 			_defaultDataValueTypeUId = new Guid("{84ED6865-9692-4c98-AAED-4D15B96A95C2}");
 			DataValueTypeUId = source.DataValueTypeUId;
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ProcessSchemaParameterValueEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ProcessSchemaParameterValueEditAjaxEvents(source._ajaxEvents);
 			}
 		}
 

@@ -88,7 +88,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// <param name="source">Экземпляр класса <see cref="ScheduleEdit"/>, содержащий исходные параметры для копирования.</param>
 		public ScheduleEdit(ScheduleEdit source) : base(source) {
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ScheduleEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ScheduleEditAjaxEvents(source._ajaxEvents);
 			}
 			// The data source id is copied only when it differs from the default, so an unset
 			// value stays out of ViewState.

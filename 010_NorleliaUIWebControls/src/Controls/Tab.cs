@@ -149,6 +149,7 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			if (source._ajaxEvents != null) {
 				_ajaxEvents = new TabAjaxEvents(source._ajaxEvents);
+				_ajaxEvents.InitOwners(this);
 			}
 		}
 

@@ -205,7 +205,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// This reads the field rather than the property, because the AjaxEvents getter would
 			// create an empty events object on the source.
 			if (source._ajaxEvents != null) {
-			    _ajaxEvents = new TabHeaderAjaxEvents(source._ajaxEvents);
+			    AjaxEvents = new TabHeaderAjaxEvents(source._ajaxEvents);
 			}
 			// Only values that differ from the defaults are stored, so the copy's ViewState stays
 			// empty for default settings. A source with tabs and no stored index reports 0, and

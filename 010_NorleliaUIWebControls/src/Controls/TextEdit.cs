@@ -104,7 +104,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// The events are deep-copied rather than shared, so editing the clone's events leaves
 			// the source unchanged.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new TextEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new TextEditAjaxEvents(source._ajaxEvents);
 			}
 			if (source.IsSecureValue != _defaultIsSecureValue) {
 				IsSecureValue = source.IsSecureValue;

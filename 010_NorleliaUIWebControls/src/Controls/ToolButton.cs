@@ -262,7 +262,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// </summary>
 		public ToolButton(ToolButton source) : base(source) {
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ToolButtonAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ToolButtonAjaxEvents(source._ajaxEvents);
 			}
 		}
 		#endregion

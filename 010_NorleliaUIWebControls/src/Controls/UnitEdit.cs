@@ -69,7 +69,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			// The copy gets its own events object built from the source's, rather than the
 			// source's instance. A null source leaves it null for the getter to create later.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new CompositeLayoutControlAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new CompositeLayoutControlAjaxEvents(source._ajaxEvents);
 			}
 		}
 

@@ -111,5 +111,16 @@ namespace Norlelia.Tests.WebControls
 			Assert.Equal(curSchemaUId, read.CurSchemaUId);
 			Assert.Equal("1a2b3c", read.ImageHash);
 		}
+
+		[Fact]
+		public void CopiedCheckBoxWritesItsOwnIdForItsProcessEvent() {
+			var checkBox = new CheckBox { ID = "agree" };
+			checkBox.AjaxEvents.Check.IsProcessEventHandler = true;
+			var copy = (CheckBox)checkBox.Clone();
+			copy.ID = "agreeCopy";
+			string events = copy.AjaxEvents.GetClientConfig();
+			Assert.Contains("controlId: \"agreeCopy\"", events);
+			Assert.DoesNotContain("controlId: \"agree\"", events);
+		}
 	}
 }
