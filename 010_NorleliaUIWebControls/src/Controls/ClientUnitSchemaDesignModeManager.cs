@@ -144,7 +144,7 @@ namespace Norlelia.UI.WebControls.Controls
 					index = itemsCollection.Count - 1;
 					parentItem = (MetaItem) itemsCollection[index];
 				}
-				index = itemsCollection.IndexOf((T) parentItem);
+				index = itemsCollection.IndexOf(selectedItem);
 			} else {
 				index = itemsCollection.IndexOf(selectedItem);
 			}
@@ -800,8 +800,14 @@ namespace Norlelia.UI.WebControls.Controls
 					itemIndex = collection.IndexOf(parameter);
 					itemsCount = collection.Count;
 				});
-			if (position > itemsCount) {
-				position = itemsCount;
+			ApplyIfObjectIsAppropriate(selectedItem, Schema.Images,
+				(image, collection) =>
+				{
+					itemIndex = collection.IndexOf(image);
+					itemsCount = collection.Count;
+				});
+			if (position >= itemsCount) {
+				position = Math.Max(itemsCount - 1, 0);
 			}
 			var arguments = new SchemaChangedEventArgs { Cause = SchemaChangeCause.ItemsMove };
 			arguments.Items.Add(selectedItem);
@@ -818,11 +824,14 @@ namespace Norlelia.UI.WebControls.Controls
 					(message, col) => { position = col.Count; });
 				ApplyIfObjectIsAppropriate(selectedItem, Schema.Parameters,
 					(parameter, col) => { position = col.Count; });
+				ApplyIfObjectIsAppropriate(selectedItem, Schema.Images,
+					(image, col) => { position = col.Count; });
 			}			
 			ApplyIfObjectIsAppropriate(selectedItem, Schema.LocalizableStrings, (ls, col) => { col.Insert(position, ls); });
 			ApplyIfObjectIsAppropriate(selectedItem, Schema.Dependencies, (dep, col) => { col.Insert(position, dep); });
 			ApplyIfObjectIsAppropriate(selectedItem, Schema.Messages, (message, col) => { col.Insert(position, message); });
 			ApplyIfObjectIsAppropriate(selectedItem, Schema.Parameters, (p, col) => { col.Insert(position, p); });
+			ApplyIfObjectIsAppropriate(selectedItem, Schema.Images, (image, col) => { col.Insert(position, image); });
 
 			Entity entity = SchemaDataSource.Rows.Find("UId", selectedItem.UId);
 			var itemClientId = entity.GetColumnValue("ClientId").ToString();

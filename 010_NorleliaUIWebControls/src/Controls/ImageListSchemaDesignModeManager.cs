@@ -357,8 +357,8 @@ namespace Norlelia.UI.WebControls.Controls
 		}
 
 		public void MoveImageListSchemaItem(Guid parentUId, Guid itemUId, Guid targetItemUId, int position) {
-			if (position > Schema.Items.Count) {
-				position = Schema.Items.Count;
+			if (position >= Schema.Items.Count) {
+				position = Schema.Items.Count - 1;
 			}
 			ImageListSchemaItem moveItem = Schema.FindItemByUId(itemUId);
 			int currentPosition = Schema.Items.IndexOf(moveItem);
