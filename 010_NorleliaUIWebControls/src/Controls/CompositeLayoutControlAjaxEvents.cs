@@ -71,6 +71,11 @@ namespace Norlelia.UI.WebControls.Controls
                 _blur = new ComponentAjaxEvent(source.Blur);
                 _blur.ParentAjaxEvents = this;
             }
+            if (source._dblClick != null)
+            {
+                _dblClick = new ComponentAjaxEvent(source.DblClick);
+                _dblClick.ParentAjaxEvents = this;
+            }
         }
 
 		#endregion
