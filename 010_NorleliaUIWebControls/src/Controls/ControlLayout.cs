@@ -63,7 +63,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// The copy gets its own collection, so changes to the clone's events never reach the
 			// source.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ControlLayoutAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ControlLayoutAjaxEvents(source._ajaxEvents);
 			}
 		}
 		#endregion
