@@ -57,6 +57,11 @@ namespace Norlelia.UI.WebControls.Controls
 		/// created stay null here and are created on first access.
 		/// </summary>
 		public ControlLayoutAjaxEvents(ControlLayoutAjaxEvents source) : base(source) {
+			if (source._beforeControlMove != null) {
+				_beforeControlMove = new ComponentAjaxEvent(source.BeforeControlMove);
+				_beforeControlMove.ParentAjaxEvents = this;
+			}
+
 			if (source._controlMove != null) {
 				_controlMove = new ComponentAjaxEvent(source.ControlMove);
 				_controlMove.ParentAjaxEvents = this;
@@ -65,6 +70,11 @@ namespace Norlelia.UI.WebControls.Controls
 			if (source._itemsDrop != null) {
 				_itemsDrop = new ComponentAjaxEvent(source.ItemsDrop);
 				_itemsDrop.ParentAjaxEvents = this;
+			}
+
+			if (source._beforeControlSelect != null) {
+				_beforeControlSelect = new ComponentAjaxEvent(source.BeforeControlSelect);
+				_beforeControlSelect.ParentAjaxEvents = this;
 			}
 
 			if (source._controlSelect != null) {
