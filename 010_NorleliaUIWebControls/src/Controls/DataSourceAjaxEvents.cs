@@ -1427,7 +1427,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var jsonConverter = new AjaxEventJsonConverter {
 					EventName = "RowLoaded"
 				};
-				writer.WriteValue("rowrloaded", jsonConverter, RowLoaded, null, ConfigOwner);
+				writer.WriteValue("rowloaded", jsonConverter, RowLoaded, null, ConfigOwner);
 			}
 
 			if (!BeforeRowMove.IsDefault) {
