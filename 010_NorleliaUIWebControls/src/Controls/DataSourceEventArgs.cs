@@ -56,10 +56,9 @@ namespace Norlelia.UI.WebControls.Controls
 		{
 			get
 			{
-				// Every caller gets this same instance, and all its properties, including Cancel
-				// and IsHandled, stay settable. A value set on Empty by one handler is seen by
-				// every later caller that reads Empty.
-				return _empty;
+				// Every caller gets a new instance in the same empty state, so a value set on it
+				// by one handler, including Cancel and IsHandled, is not seen by later callers.
+				return new DataSourceEventArgs();
 			}
 		}
 
