@@ -719,7 +719,7 @@ namespace Norlelia.UI.WebControls.Controls
 				throw new InvalidObjectStateException();
 			}
 			DataSourceStructureColumn column = CreateColumn(owner.Schema, schemaColumnMetaPath);
-			QuickViewColumns.Add(column);
+			AddQuickViewColumn(column);
 			return column;
 		}
 
