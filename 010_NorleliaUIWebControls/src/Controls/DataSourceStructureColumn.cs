@@ -254,9 +254,9 @@ namespace Norlelia.UI.WebControls.Controls
 			// getter's lazy initialisation is not triggered on the source.
 			var caption = source._caption;
 			// The copy gets its own LocalizableString built from the source caption. ViewState
-			// receives the source's caption object itself.
+			// receives that same copy.
 			_caption = new LocalizableString(caption);
-			ViewState["Caption"] = caption;
+			ViewState["Caption"] = _caption;
 			CreatedInSchemaUId = source.CreatedInSchemaUId;
 			ModifiedInSchemaUId = source.ModifiedInSchemaUId;
 			ParentSchema = source.ParentSchema;
