@@ -485,10 +485,10 @@ namespace Norlelia.UI.WebControls.Controls
 			" a string error message if invalid.")]
 		public virtual string TimeValidator {
 			get {
-				return (string)ViewState["Validator"] ?? string.Empty;
+				return (string)ViewState["TimeValidator"] ?? string.Empty;
 			}
 			set {
-				ViewState["Validator"] = value;
+				ViewState["TimeValidator"] = value;
 			}
 		}
 
@@ -726,7 +726,7 @@ namespace Norlelia.UI.WebControls.Controls
 			writer.WriteValue("dateFormat", new NetToPHPDateFormatStringJsonConverter(), DateFormat, string.Empty);
 			writer.WriteValue("timeFormat", new NetToPHPDateFormatStringJsonConverter(), TimeFormat, string.Empty);
 			writer.WriteValueToLower("kind", Kind, _defaultKind);
-			((DataWriter)writer).WriteValue("timeAltFormats", TimeAltFormats, string.Empty);
+			((DataWriter)writer).WriteValue("timeAltFormats", TimeAltFormatsProxy, string.Empty);
 			writer.WriteValue("disabledDates", new StringArrayJsonConverter(), DisabledDates, null);
 			((DataWriter)writer).WriteValue("disabledDatesText", DisabledDatesText, string.Empty);
 			writer.WriteValue("disabledDays", new IntArrayJsonConverter(), DisabledDays, null);
