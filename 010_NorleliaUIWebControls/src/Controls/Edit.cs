@@ -531,8 +531,9 @@ namespace Norlelia.UI.WebControls.Controls {
 			}
 			decimal number;
 			try {
-				// Parsed with the current culture, so under de-DE "1,5" reads as 1.5.
-				number = decimal.Parse(value, CultureInfo.CurrentCulture);
+				// Parsed with the invariant culture, matching the Text getter, so "1.5" reads as 1.5
+				// whatever the page culture.
+				number = decimal.Parse(value, CultureInfo.InvariantCulture);
 			} catch (Exception e) {
 				// Any parse failure, including overflow beyond the decimal range, becomes an
 				// InvalidCastException. It carries only the original message, not the original
@@ -595,7 +596,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		}
 
 		public override void Clear() {
-			Number = MinValue;
+			Number = decimal.MinValue;
 		}
 
 		#region IPostBackEventHandler Members
@@ -787,8 +788,9 @@ namespace Norlelia.UI.WebControls.Controls {
 		public override bool IsNull {
 			get { 
 				// int.MinValue is the empty marker here, matching the fallback in Number, so
-				// -2147483648 cannot be held as a value.
-				return Number == int.MinValue;
+				// -2147483648 cannot be held as a value. The decimal.MinValue that empty input
+				// stores also reads as empty.
+				return Number == int.MinValue || Number == decimal.MinValue;
 			}
 		}
 

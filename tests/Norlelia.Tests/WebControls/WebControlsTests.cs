@@ -1,6 +1,7 @@
 namespace Norlelia.Tests.WebControls
 {
 	using System;
+	using System.Globalization;
 	using System.Linq;
 	using Newtonsoft.Json;
 	using Norlelia.Core;
@@ -121,6 +122,23 @@ namespace Norlelia.Tests.WebControls
 			string events = copy.AjaxEvents.GetClientConfig();
 			Assert.Contains("controlId: \"agreeCopy\"", events);
 			Assert.DoesNotContain("controlId: \"agree\"", events);
+		}
+
+		[Fact]
+		public void NumberEditReadsItsTextUnderAnyCultureAndEmptyAsEmpty() {
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try {
+				var amount = new NumberEdit { ID = "amount", Text = "1.5" };
+				Assert.Equal(1.5m, amount.Number);
+				Assert.Equal("1.5", amount.Text);
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
+			var count = new IntegerEdit { ID = "count", Text = "7" };
+			count.Text = string.Empty;
+			Assert.True(count.IsNull);
+			Assert.Equal(string.Empty, count.Text);
 		}
 	}
 }
