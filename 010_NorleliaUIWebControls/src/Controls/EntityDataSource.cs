@@ -239,6 +239,7 @@ namespace Norlelia.UI.WebControls.Controls
 					_isSchemaInitialized = false;
 					UpdateStructureColumnsBySchemaColumns();
 					IsLoadStructureScriptRegistered = false;
+					_oldSchemaUId = value;
 				} else {
 					_isSchemaInitialized = false;
 					IsLoadStructureScriptRegistered = false;
@@ -896,15 +897,14 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			DataSourceEventArgs args = new DataSourceEventArgs {Request = request};
 			OnPrepareFilters(args);
-            // The schema is loaded again by UId and the SchemaKind change is applied to it. For
-            // RecordRights, the cached _schema is used in place of the newly loaded one.
+            // The schema is loaded again by UId and the SchemaKind change is applied to it.
             EntitySchema workSchema = SchemaManager.GetInstanceByUId(SchemaUId);
 		    switch (SchemaKind) {
 				case EntitySchemaKind.TrackChangesInDB :
                     workSchema = workSchema.GetTrackChangesInDBSchema();
 					break;
 				case EntitySchemaKind.RecordRights :
-					workSchema = UserConnection.DBSecurityEngine.GetRecordRightsSchema(_schema);
+					workSchema = UserConnection.DBSecurityEngine.GetRecordRightsSchema(workSchema);
 					break;
 				case EntitySchemaKind.Localization :
 					workSchema = workSchema.GetLocalizationSchema();
