@@ -379,9 +379,12 @@ namespace Norlelia.UI.WebControls.Controls
 						}
 						int targetIndex = Schema.Columns.IndexOf(targetEntitySchemaColumn);
 						// Removal happens after the target index is taken, so for a target below
-						// the selected column its stored index is one too high and the Below shift
-						// lands just after the target.
+						// the selected column its stored index is lowered by one to match the
+						// shortened collection.
 						Schema.Columns.RemoveAt(selectedIndex);
+						if (targetIndex > selectedIndex) {
+							targetIndex--;
+						}
 						// The selected column was already removed, so the target index is shifted
 						// by one for Below only while it still fits; an index equal to Count
 						// appends at the end.
@@ -402,6 +405,9 @@ namespace Norlelia.UI.WebControls.Controls
 							(movePosition == ItemMovePosition.Above ? Schema.Indexes[selectedIndex - 1] : Schema.Indexes[selectedIndex + 1]);
 						int targetIndex = Schema.Indexes.IndexOf(targetEntitySchemaIndex);
 						Schema.Indexes.RemoveAt(selectedIndex);
+						if (targetIndex > selectedIndex) {
+							targetIndex--;
+						}
 						if (movePosition == ItemMovePosition.Below && targetIndex + 1 <= Schema.Indexes.Count) {
 							targetIndex++;
 						}
@@ -455,6 +461,9 @@ namespace Norlelia.UI.WebControls.Controls
 						// flag raised in the finally block.
 						itemCount = selectedEntitySchemaIndex.Columns.Count;
 						selectedEntitySchemaIndex.Columns.RemoveAt(selectedIndex);
+						if (isNormalMove && targetEntitySchemaIndex == selectedEntitySchemaIndex && targetIndex > selectedIndex) {
+							targetIndex--;
+						}
 						if (isNormalMove && movePosition == ItemMovePosition.Below && targetIndex + 1 <= targetEntitySchemaIndex.Columns.Count) {
 							targetIndex++;
 						}
@@ -797,8 +806,8 @@ namespace Norlelia.UI.WebControls.Controls
 			} else if (selectedItem is EntitySchema) {
 				object schemaPropertyValue = ReflectionUtilities.GetPropertyValue(Schema, property.Name);
 				// Schema properties not editable when inherited become read-only as soon as the
-				// value is not the same object as the descriptor default.
-				if (!property.AllowEditInherited && !ReferenceEquals(property.DefValue, schemaPropertyValue)) {
+				// value is not equal to the descriptor default.
+				if (!property.AllowEditInherited && !Equals(property.DefValue, schemaPropertyValue)) {
 					property.IsReadOnly = true;
 				}
 			} else if (selectedItem is EntitySchemaIndex && ((EntitySchemaIndex)selectedItem).IsInherited
