@@ -674,6 +674,9 @@ namespace Norlelia.UI.WebControls.Controls
 				case ToolbarVisiblePropertyName:
 					ToolbarVisible = reader.GetBoolValue();
 					break;
+				case AggregationEnablePropertyName:
+					AggregationEnable = reader.GetBoolValue();
+					break;
 				case DataSourceIdPropertyName:
 					DataSourceId = reader.GetStringValue();
 					break;
