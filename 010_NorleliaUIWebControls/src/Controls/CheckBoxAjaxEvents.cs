@@ -74,6 +74,7 @@ namespace Norlelia.UI.WebControls.Controls
 		}
 
 		protected override void CompleteApplyingMetaDataValues() {
+			base.CompleteApplyingMetaDataValues();
 			// Points a loaded event at this owner once all values are applied.
 			if (_check != null) {
 				_check.ParentAjaxEvents = this;

@@ -212,6 +212,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// once every value is applied.
 		/// </summary>
 		protected override void CompleteApplyingMetaDataValues() {
+			base.CompleteApplyingMetaDataValues();
 			if (_controlMove != null) {
 				_controlMove.ParentAjaxEvents = this;
 			}

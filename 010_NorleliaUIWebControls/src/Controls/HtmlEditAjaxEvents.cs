@@ -152,7 +152,8 @@ namespace Norlelia.UI.WebControls.Controls
 
 		///<inheritdoc />
 		protected override void CompleteApplyingMetaDataValues() {
-			// Re-links only the two editor events; the field events are not touched here.
+			// The base re-links the field events, then the two editor events are re-linked here.
+			base.CompleteApplyingMetaDataValues();
 			if (_imageLoaded != null) {
 				_imageLoaded.ParentAjaxEvents = this;
 			}

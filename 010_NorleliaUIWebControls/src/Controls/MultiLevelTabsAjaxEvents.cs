@@ -202,6 +202,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		/// <exclude/>
 		protected override void CompleteApplyingMetaDataValues() {
+			base.CompleteApplyingMetaDataValues();
 			// After metadata is applied, each handler that was read is bound to this instance
 			// again; events never read stay null.
 			if (_tabChange != null) {
