@@ -78,7 +78,7 @@ namespace Norlelia.UI.WebControls.Controls {
 				SourceUrl = source.SourceUrl;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new HtmlPageContainerAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new HtmlPageContainerAjaxEvents(source._ajaxEvents);
 			}
 		}
 
