@@ -634,7 +634,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Items.CreatedInSchemaUId = source.Items.CreatedInSchemaUId;
 			Items.ModifiedInSchemaUId = source.Items.ModifiedInSchemaUId;
 			Items.Clear();
-			Items.Owner = source.Items.Owner;
+			Items.Owner = this;
 			// ParentSchema is set before the items are added, so each cloned item receives it
 			// through Add.
 			Items.ParentSchema = source.ParentSchema;
