@@ -207,7 +207,7 @@ namespace Norlelia.UI.WebControls.Controls
 				DisplayStyle = source.DisplayStyle;
 			}
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new LabelAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new LabelAjaxEvents(source._ajaxEvents);
 			}
 		}
 
