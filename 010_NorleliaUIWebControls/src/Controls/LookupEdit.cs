@@ -483,8 +483,8 @@ namespace Norlelia.UI.WebControls.Controls {
 				UserConnection.SessionData[userContextUId] = eventArgs.ParametersValue;
 				ScriptManager.AddScript("{0}.onInternalPrepareLookupFilterResponse(null, '{1}');", ClientID, "lookup");
 			} else {
-				ScriptManager.AddScript("{0}.onInternalPrepareLookupFilterResponse('{1}');",
-					ClientID, Json.Serialize(filters, new ComboBoxEditFilterJsonConverter()));
+				ScriptManager.AddScript("{0}.onInternalPrepareLookupFilterResponse({1});",
+					ClientID, Json.Serialize(Json.Serialize(filters, new ComboBoxEditFilterJsonConverter())));
 			}
 		}
 
@@ -575,17 +575,19 @@ namespace Norlelia.UI.WebControls.Controls {
 								newValue = HttpUtility.HtmlDecode(newValue);
 								string[] pairs = newValue.Split('&');
 								for (int i = 0; i < pairs.Length; i++) {
-									string[] pair = pairs[i].Split('=');
+									string[] pair = pairs[i].Split(new[] { '=' }, 2);
+									if (pair.Length < 2) {
+										continue;
+									}
 									string key = pair[0];
 									string value = pair[1];
 									var json = new Collection<JsonConverter>() {
 											new DictionaryJsonConverter()
 									};
 									// Each posted value arrives HTML-encoded as
-									// "key=json&key=json"; Split('=') keeps only the text before
-									// the first '=' in the JSON part, so pair[1] holds the value
-									// only up to that character, and an entry with no '=' has no
-									// pair[1] and throws IndexOutOfRangeException.
+									// "key=json&key=json"; the split stops at the first '=', so
+									// pair[1] holds the whole JSON part, and an entry with no '='
+									// is skipped.
 									var deserealize = (Dictionary<string, object>)JsonConvert.DeserializeObject(value, typeof(Dictionary<string, object>), json.ToArray());
 									SelectedValues.Add(key, deserealize);
 								}
