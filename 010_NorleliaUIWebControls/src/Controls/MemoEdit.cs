@@ -87,6 +87,10 @@ namespace Norlelia.UI.WebControls.Controls
 			{
 				UseDefTools = source.UseDefTools;
 			}
+			if (source.PreventScrollbars)
+			{
+				PreventScrollbars = source.PreventScrollbars;
+			}
 			// Reads the field rather than the property so that copying never creates an empty
 			// event set on the source.
 			if (source._ajaxEvents != null)
