@@ -332,10 +332,11 @@ namespace Norlelia.UI.WebControls.Controls
 			if (_itemsUIds != null && _itemsUIds.Count > 0) {
 				Menu.Clear();
 				foreach (Guid itemUId in _itemsUIds) {
-					// A UId not found as a BaseMenuItem yields null, which is then added to the
-					// menu as is.
+					// A UId not found as a BaseMenuItem yields null, which is skipped.
 					var menuItem = FindPageControlByUId(itemUId) as BaseMenuItem;
-					Menu.Add(menuItem);
+					if (menuItem != null) {
+						Menu.Add(menuItem);
+					}
 				}
 			}
 		}

@@ -415,8 +415,11 @@ namespace Norlelia.UI.WebControls.Controls {
 				TabHeaders.Clear();
 				foreach (var uId in _itemsUIds) {
 					// The `as` cast yields null when the UId resolves to no control, or to one of
-					// another type, and the next line then throws.
+					// another type; such a UId is skipped.
 					var item = FindPageControlByUId(uId) as TabHeader;
+					if (item == null) {
+						continue;
+					}
 					item.ParentSchema = ParentSchema;
 					TabHeaders.Add(item);
 				}
@@ -425,6 +428,9 @@ namespace Norlelia.UI.WebControls.Controls {
 				Tools.Clear();
 				foreach (var uId in _toolsUIds) {
 					var item = FindPageControlByUId(uId) as LayoutControl;
+					if (item == null) {
+						continue;
+					}
 					item.ParentSchema = ParentSchema;
 					Tools.Add(item);
 				}
