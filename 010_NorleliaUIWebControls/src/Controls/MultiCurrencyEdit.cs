@@ -217,7 +217,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// A null source collection is left null here, and the AjaxEvents getter creates it
 			// later when it is first read.
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new MultiCurrencyEditAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new MultiCurrencyEditAjaxEvents(source._ajaxEvents);
 			}
 		}
         
