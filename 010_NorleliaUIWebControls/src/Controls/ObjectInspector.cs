@@ -239,7 +239,7 @@ namespace Norlelia.UI.WebControls.Controls
 				// Parses the JSON posted back by the client only on first read after new post
 				// data. Later reads return the cached dictionary until LoadPostData or
 				// SetObjectInfo replaces it.
-				JObject data = JObject.Parse(_objectInfoJson);
+				JObject data = JObject.Parse(_objectInfoJson ?? "{}");
 				foreach (var item in data.Properties()) {
 					// Each name and value loses one enclosing pair of double quotes if it has one.
 					// Duplicate names keep the last value.
@@ -290,7 +290,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public virtual bool IsDescriptionVisible {
 			get {
 				object value = ViewState["IsDescriptionVisible"];
-				return value != null && (bool)value;
+				return value == null || (bool)value;
 			}
 			set {
 				ViewState["IsDescriptionVisible"] = value;
@@ -376,12 +376,12 @@ namespace Norlelia.UI.WebControls.Controls
 			_baseLoadPostData = base.LoadPostData(postDataKey, postCollection);
 			// Both keys must match the hidden inputs written in Render. An empty or absent field
 			// keeps the previous JSON and cache, and the previous view name.
-			string infoValue = postCollection[UniqueID + "_ObjectInfo"];
+			string infoValue = postCollection[ClientID + "_ObjectInfo"];
 			if (!string.IsNullOrEmpty(infoValue)) {
 				_objectInfoJson = infoValue;
 				_isObjectInfoInitialized = false;
 			}
-			string viewName = postCollection[UniqueID + "_ViewName"];
+			string viewName = postCollection[ClientID + "_ViewName"];
 			if (!string.IsNullOrEmpty(viewName)) {
 				ViewName = viewName;
 			}
@@ -462,11 +462,11 @@ namespace Norlelia.UI.WebControls.Controls
 
 		public void SetObjectInfo(Dictionary<string, string> objectInfo) {
 			// Replaces the cached dictionary directly and marks it initialized, so ObjectInfo
-			// returns it without parsing posted JSON. The client receives it as a single-quoted
+			// returns it without parsing posted JSON. The client receives it as a quoted
 			// JSON string.
 			_objectInfo = objectInfo;
 			_isObjectInfoInitialized = true;
-			AddScript(ClientID + ".setObjectInfo('" + Json.Serialize(objectInfo, _jsonConverter) + "',false);");
+			AddScript(ClientID + ".setObjectInfo(" + Json.Serialize(Json.Serialize(objectInfo, _jsonConverter)) + ",false);");
 		}
 
 		public void SetPropertyIsVisible(string propertyName, bool isVisible) {
