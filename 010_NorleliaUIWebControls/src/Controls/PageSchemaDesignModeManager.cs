@@ -1854,8 +1854,8 @@ namespace Norlelia.UI.WebControls.Controls {
 						if (movePosition == "Below") {
 							litTargetControlIndex++;
 						} else if(movePosition == "Append") {
-							// Append in Items uses the Controls count, not the Items count.
-							litTargetControlIndex = parentControl.Controls.Count;
+							// Append in Items uses the Items count.
+							litTargetControlIndex = controlAsContainer.Items.Count;
 						}
 					} 
 					controlAsContainer.Items.Insert(litTargetControlIndex == -1 ? position : litTargetControlIndex, (Component) control);
