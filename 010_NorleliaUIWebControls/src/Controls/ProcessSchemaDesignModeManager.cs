@@ -1642,7 +1642,7 @@ namespace Norlelia.UI.WebControls.Controls
 			string yesMethodDescriptor = "ChangeSchemaUIdPropertyValueAfterConfirmation(\"" + elementUId
 				+ "\", \"" + value + "\")";
 			string noMethodDescriptor = string.Format("{0}.setColumnBothValues('SchemaUId', '{1}', '{2}');",
-				PropertyDataSource.ClientID, currentValue, caption);
+				PropertyDataSource.ClientID, currentValue, HttpUtility.JavaScriptStringEncode(caption));
 			ShowConfirmationMessage(GetMessageText(ProcessSchemaDesignerResourceManagerName,
 					"Messages.ChangeElementWhichCanBeUsedInRunnigProcess.Msg", elementName),
 				yesMethodDescriptor, noMethodDescriptor);
@@ -2444,7 +2444,8 @@ namespace Norlelia.UI.WebControls.Controls
 							if (parametrizedElement is ProcessSchemaSubProcess processSchemaSubProcess) {
 								if (processSchemaSubProcess.Schema != null) {
 									if (processSchemaSubProcess.Schema.Parameters != null && processSchemaSubProcess.Schema.Parameters.Count > 0) {
-										mappingMetaPath += ".[ProcessSchemaSubProcess:" + processSchemaSubProcess.UId + "]";
+										mappingMetaPath += (string.IsNullOrEmpty(mappingMetaPath) ? string.Empty : ".")
+											+ "[ProcessSchemaSubProcess:" + processSchemaSubProcess.UId + "]";
 										AddSchemaDataSourceGroupRow(processSchemaSubProcess.UId, mappingMetaPath);
 									}
 									AddSchemaParamerizedElements(processSchemaSubProcess.Schema, mappingMetaPath, processSchemaSubProcess.UId);
