@@ -312,8 +312,8 @@ namespace Norlelia.UI.WebControls.Controls {
 			} else {
 				// A deserialized value whose type neither equals nor derives from the property
 				// type is dropped without change event or client response.
-				Type type = value.GetType();
-				if (type != designModePropertyDescriptor.PropertyInfo.PropertyType && !type.IsSubclassOf(designModePropertyDescriptor.PropertyInfo.PropertyType)) {
+				Type type = value == null ? null : value.GetType();
+				if (type != null && type != designModePropertyDescriptor.PropertyInfo.PropertyType && !type.IsSubclassOf(designModePropertyDescriptor.PropertyInfo.PropertyType)) {
 					return;
 				}
 				ReflectionUtilities.SetPropertyValue(item, propertyName, value);
@@ -437,7 +437,8 @@ namespace Norlelia.UI.WebControls.Controls {
 			// The tree row is removed by UId even if the item matched none of the handled types.
 			SchemaDataSource.Remove(new Guid(itemId));
 			schemaChangedEventArgs.Cause = SchemaChangeCause.ItemsRemove;
-			// Items is never filled here, so no change event is raised for removals.
+			// The removed item is reported in the change event.
+			schemaChangedEventArgs.Items.Add(item);
 			if (schemaChangedEventArgs.Items.Count > 0) {
 				OnSchemaChanged(schemaChangedEventArgs);
 			}
@@ -491,10 +492,12 @@ namespace Norlelia.UI.WebControls.Controls {
 						}
 					}
 					int targetIndex = schemaMethod.Arguments.IndexOf((SchemaMethodArgument)targetItem);
+					if (schemaMethod.Arguments.IndexOf(schemaMethodArgument) < targetIndex) {
+						targetIndex--;
+					}
 					schemaMethod.Arguments.Remove(schemaMethodArgument);
-					// After removing the moved item the list is one shorter, so Below inserts
-					// after the target; for example target at 2 in a list of 4 (3 after removal)
-					// gives index 3.
+					// The target index is taken in the list without the moved item, so Below inserts
+					// just after the target.
 					if (itemMovePosition == ItemMovePosition.Below && targetIndex + 1 <= schemaMethod.Arguments.Count) {
 						targetIndex++;
 					}
@@ -538,6 +541,9 @@ namespace Norlelia.UI.WebControls.Controls {
 							}
 						}
 						int targetIndex = Schema.Parameters.IndexOf((ProcessSchemaParameter)targetItem);
+						if (Schema.Parameters.IndexOf(processSchemaParameter) < targetIndex) {
+							targetIndex--;
+						}
 						Schema.Parameters.Remove(processSchemaParameter);
 						if (itemMovePosition == ItemMovePosition.Below && targetIndex + 1 <= Schema.Parameters.Count) {
 							targetIndex++;
@@ -570,6 +576,9 @@ namespace Norlelia.UI.WebControls.Controls {
 							}
 						}
 						int targetIndex = Schema.Methods.IndexOf((SchemaMethod)targetItem);
+						if (Schema.Methods.IndexOf(schemaMethod) < targetIndex) {
+							targetIndex--;
+						}
 						Schema.Methods.Remove(schemaMethod);
 						if (itemMovePosition == ItemMovePosition.Below && targetIndex + 1 <= Schema.Methods.Count) {
 							targetIndex++;
@@ -602,6 +611,9 @@ namespace Norlelia.UI.WebControls.Controls {
 							}
 						}
 						int targetIndex = Schema.LocalizableStrings.IndexOf((SchemaLocalizableString)targetItem);
+						if (Schema.LocalizableStrings.IndexOf(schemaLocalizableString) < targetIndex) {
+							targetIndex--;
+						}
 						Schema.LocalizableStrings.Remove(schemaLocalizableString);
 						if (itemMovePosition == ItemMovePosition.Below && targetIndex + 1 <= Schema.LocalizableStrings.Count) {
 							targetIndex++;
@@ -634,6 +646,9 @@ namespace Norlelia.UI.WebControls.Controls {
 							}
 						}
 						int targetIndex = Schema.Usings.IndexOf((SchemaUsing)targetItem);
+						if (Schema.Usings.IndexOf(schemaUsing) < targetIndex) {
+							targetIndex--;
+						}
 						Schema.Usings.Remove(schemaUsing);
 						if (itemMovePosition == ItemMovePosition.Below && targetIndex + 1 <= Schema.Usings.Count) {
 							targetIndex++;
