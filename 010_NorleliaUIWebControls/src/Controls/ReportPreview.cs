@@ -611,7 +611,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		public ReportPreview(ReportPreview source) : base(source) {
 			if (source._ajaxEvents != null) {
-				_ajaxEvents = new ReportPreviewAjaxEvents(source._ajaxEvents);
+				AjaxEvents = new ReportPreviewAjaxEvents(source._ajaxEvents);
 			}
 			RegisterSilverlightScriptableEvents();
 			// Routes the client custom event to this control's onCustomEvent handler. ClientID is
