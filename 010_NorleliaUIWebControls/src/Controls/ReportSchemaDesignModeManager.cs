@@ -92,12 +92,12 @@ namespace Norlelia.UI.WebControls.Controls
 
 
 		/// <summary>
-		/// Adds a hidden Guid column ParentUId and makes it the structure's primary column name,
+		/// Adds a hidden Guid column ParentUId and makes it the structure's hierarchical column name,
 		/// which the hierarchy uses to link rows.
 		/// </summary>
 		protected override void InitializeSchemaDataSourceHierarchicalColumn() {
 			DataSourceStructure structure = SchemaDataSource.DefStructure;
-			structure.PrimaryColumnName = "ParentUId";
+			structure.HierarchicalColumnName = "ParentUId";
 			var manager = (DataValueTypeManager) UserConnection.AppManagerProvider.GetManager("DataValueTypeManager");
 			var parentUIdColumn = new DataSourceStructureColumn {
 				Name = "ParentUId",
