@@ -354,7 +354,10 @@ namespace Norlelia.UI.WebControls.Controls
 				response.StatusCode = 400;
 				response.Write("400 Bad Request");
 				response.Flush();
-                cb(null);
+				var completedSource = new TaskCompletionSource<bool>(extraData);
+				completedSource.SetResult(true);
+                cb(completedSource.Task);
+				return completedSource.Task;
 			}
             var culture = GeneralResourceStorage.DefCulture;
             var cookie = context.Request.Cookies[FormsAuthentication.FormsCookieName];
