@@ -80,6 +80,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public ScheduleEdit() {
 			// Registers the localized string list that the client control uses for dates.
 			StringLists.Add("Norlelia.UI.WebControls.DateTime");
+			RegisterSilverlightScriptableEvents();
 		}
 
 		/// <summary>
