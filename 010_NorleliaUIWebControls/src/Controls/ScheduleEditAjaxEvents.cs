@@ -52,6 +52,10 @@ namespace Norlelia.UI.WebControls.Controls
 				_taskDblClick = new PageComponentAjaxEvent(source.TaskDblClick);
 				_taskDblClick.ParentAjaxEvents = this;
 			}
+			if (source._createTask != null) {
+				_createTask = new PageComponentAjaxEvent(source.CreateTask);
+				_createTask.ParentAjaxEvents = this;
+			}
 		}
 		#endregion
 
