@@ -135,7 +135,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		private Entity GetPageSchemaItemInfo(IDesignItem item) {
 			string caption = LocalizableString.IsNullOrEmpty(item.Caption) ? item.Name : item.Caption.Value;
 			var pageContainer = item as PageContainer;
-			if (pageContainer != null) {
+			if (pageContainer != null && !pageContainer.PageSchemaUId.Equals(Guid.Empty)) {
 				var pageSchema = (PageSchema)SchemaManager.GetInstanceByUId(pageContainer.PageSchemaUId);
 				caption = string.Format("{0} [{1}]", caption, pageSchema.Caption.Value);
 			}
@@ -271,12 +271,13 @@ namespace Norlelia.UI.WebControls.Controls {
 						return parametrizedItem.Parameters.Count;
 					}
 				}
+				return 0;
 			}
 			var schemaPage = schema as PageSchema;
 			if (schemaPage != null) {
 				return schemaPage.TopLevelControl.Controls.Count;
 			} else {
-				// Any schema that is neither a process with such an element nor a page is cast to
+				// Any schema that is neither a process nor a page is cast to
 				// EntitySchema, which throws for other schema types.
 				return ((EntitySchema)schema).Columns.Count;
 			}
@@ -361,7 +362,7 @@ namespace Norlelia.UI.WebControls.Controls {
 					}
 				}
 				var pageContainer = item as PageContainer;
-				if (pageContainer != null) {
+				if (pageContainer != null && !pageContainer.PageSchemaUId.Equals(Guid.Empty)) {
 					var containerSchema = (PageSchema)SchemaManager.GetInstanceByUId(pageContainer.PageSchemaUId);
 					var row = GetSchemaInfo(containerSchema);
 					row.SetColumnValue("UId", "PageContainer." + containerSchema.UId.ToString());
@@ -412,7 +413,8 @@ namespace Norlelia.UI.WebControls.Controls {
 							ProcessSchemaParameterValueSource.None)) {
 							parametrizedItemProcessSchema =
 								GetProcessBasedSchemaByUId(new Guid(parameter.SourceValue.Value));
-							if (parametrizedItemProcessSchema.EventsProcessSchema != null &&
+							if (parametrizedItemProcessSchema != null &&
+								parametrizedItemProcessSchema.EventsProcessSchema != null &&
 								(parametrizedItemProcessSchema.EventsProcessSchema.Parameters.Count > 0 ||
 								CheckSchemaHasParameterizedElements(parametrizedItemProcessSchema.EventsProcessSchema))) {
 							var row = GetProcessSchemaItemInfo(parameter);
@@ -566,7 +568,8 @@ namespace Norlelia.UI.WebControls.Controls {
 					ProcessSchemaParameterValueSource.None)) {
 					parametrizedItemProcessSchema =
 						GetProcessBasedSchemaByUId(new Guid(parameter.SourceValue.Value));
-					if (parametrizedItemProcessSchema.EventsProcessSchema != null &&
+					if (parametrizedItemProcessSchema != null &&
+						parametrizedItemProcessSchema.EventsProcessSchema != null &&
 						(parametrizedItemProcessSchema.EventsProcessSchema.Parameters.Count > 0 ||
 						CheckSchemaHasParameterizedElements(parametrizedItemProcessSchema.EventsProcessSchema))) {
 						result = true;
