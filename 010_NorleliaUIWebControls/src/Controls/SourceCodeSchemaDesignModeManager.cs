@@ -71,7 +71,7 @@ namespace Norlelia.UI.WebControls.Controls
 					parentItem = itemsCollection[index];
 				}
 
-				selectedItemIndex = itemsCollection.IndexOf((T)parentItem);
+				selectedItemIndex = itemsCollection.IndexOf(selectedItem);
 			} else {
 				selectedItemIndex = (itemsCollection.IndexOf(selectedItem));
 			}
@@ -507,7 +507,10 @@ namespace Norlelia.UI.WebControls.Controls
 				positionKind = ItemMovePosition.Append;
 				ApplyIfObjectIsAppropriate(item, Schema.LocalizableStrings, (ls, col) => position = col.Count);
 			}
-			ApplyIfObjectIsAppropriate(item, Schema.LocalizableStrings, (ls, col) => col.Insert(position, ls));
+			ApplyIfObjectIsAppropriate(item, Schema.LocalizableStrings, (ls, col) => {
+				position = Math.Min(position, col.Count);
+				col.Insert(position, ls);
+			});
 			var row = SchemaDataSource.Rows.Find("UId", item.UId);
 			var clientItemId = row.GetColumnValue("ClientId").ToString();
 			var actualArgs = new SourceCodeSchemaItemEventArgs();
