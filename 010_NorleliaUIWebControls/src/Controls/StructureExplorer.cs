@@ -1192,10 +1192,10 @@ namespace Norlelia.UI.WebControls.Controls {
 			e.Request.ExpandedRowValues.TryGetValue("IsPartOfBackRelation", out isPartOfBackRelationValue);
 			Guid hierarchyColumnValue = e.Request.HierarchicalColumnValue;
 			var referenceSchemaValueUId = new Guid(referenceSchemaUIdValue.ToString());
-			// Looks the schema up by its real UId because tree rows store the referenced schema
+			// Looks the schema up by its UId because tree rows store the referenced schema
 			// UId.
-			var referenceSchemaItem = ((EntitySchemaManager)SchemaManager).FindItemByRealUId(referenceSchemaValueUId);
-			AddStructureTreeItems(referenceSchemaItem.Instance, StructureTreeDataSource, hierarchyColumnValue, null,
+			var referenceSchema = (Schema)SchemaManager.GetInstanceByUId(referenceSchemaValueUId);
+			AddStructureTreeItems(referenceSchema, StructureTreeDataSource, hierarchyColumnValue, null,
 				(bool)isPartOfBackRelationValue);
 			StructureTreeDataSource.LoadRows(e.Request);
 		}
@@ -1464,37 +1464,40 @@ namespace Norlelia.UI.WebControls.Controls {
 			// For back relations the item list starts with the virtual "count" and, unless
 			// disabled, "exists" rows; each is added only when its localized caption resolves to a
 			// non-empty string.
-			if (isOpposite) {
-				foreach (Guid uid in GetOppositeNotSuportedTypes()) {
-					// The opposite-reference numeric and date types are added to the include
-					// filter only for this call and removed again below; Add throws if a key is
-					// already present, so a type already in IncludedDataValueTypes before the call
-					// makes this fail.
-					IncludedDataValueTypes.Add(uid, Guid.Empty);
-				}
-				if (!disableExistsColumn) {
-					Entity existsRow = CreateExistsVirtualRow(entity, dataSource);
-					if (!string.IsNullOrEmpty(existsRow.PrimaryDisplayColumnValue)) {
-						dataSource.Add(existsRow);
+			var addedTypes = new List<Guid>();
+			try {
+				if (isOpposite) {
+					foreach (Guid uid in GetOppositeNotSuportedTypes()) {
+						// The opposite-reference numeric and date types are added to the include
+						// filter only for this call and removed again below; a type already in
+						// IncludedDataValueTypes before the call is left as it is.
+						if (!IncludedDataValueTypes.ContainsKey(uid)) {
+							IncludedDataValueTypes.Add(uid, Guid.Empty);
+							addedTypes.Add(uid);
+						}
+					}
+					if (!disableExistsColumn) {
+						Entity existsRow = CreateExistsVirtualRow(entity, dataSource);
+						if (!string.IsNullOrEmpty(existsRow.PrimaryDisplayColumnValue)) {
+							dataSource.Add(existsRow);
+						}
+					}
+					Entity countRow = CreateCountVirtualRow(entity, dataSource);
+					if (!string.IsNullOrEmpty(countRow.PrimaryDisplayColumnValue)) {
+						dataSource.Add(countRow);
 					}
 				}
-				Entity countRow = CreateCountVirtualRow(entity, dataSource);
-				if (!string.IsNullOrEmpty(countRow.PrimaryDisplayColumnValue)) {
-					dataSource.Add(countRow);
+				foreach (EntitySchemaColumn entitySchemaColumn in entitySchemaColumns) {
+					if (!IsValidStructureColumn(entitySchemaColumn))
+						continue;
+					Entity structureRow = GetItemInfo(entitySchemaColumn,
+						dataSource);
+					dataSource.Add(structureRow);
 				}
-			}
-			foreach (EntitySchemaColumn entitySchemaColumn in entitySchemaColumns) {
-				if (!IsValidStructureColumn(entitySchemaColumn))
-					continue;
-				Entity structureRow = GetItemInfo(entitySchemaColumn,
-					dataSource);
-				dataSource.Add(structureRow);
-			}
-			// Undoes the temporary additions made above so the include filter is left as it was
-			// before the call; if anything between the two loops throws, the extra keys stay
-			// behind.
-			if (isOpposite) {
-				foreach (Guid uid in GetOppositeNotSuportedTypes()) {
+			} finally {
+				// Undoes the temporary additions made above so the include filter is left as it
+				// was before the call.
+				foreach (Guid uid in addedTypes) {
 					IncludedDataValueTypes.Remove(uid);
 				}
 			}
