@@ -12,9 +12,9 @@ namespace Norlelia.Tests.Process
 	using Xunit;
 
 	/// <summary>
-	/// A case (DCM) schema read back from its metadata keeps its stages, a case of Contact runs for a contact
-	/// (ProcessEngine.RunDcmProcess) unless its schema is disabled, and a campaign schema's validation names its
-	/// invalid elements.
+	/// A case (DCM) schema read back from its metadata keeps its stages and their connections, a case of Contact
+	/// runs for a contact (ProcessEngine.RunDcmProcess) unless its schema is disabled, and a campaign schema's
+	/// validation names its invalid elements.
 	/// </summary>
 	[Collection(CoreSchemas.CoreSchemasApp.DatabaseCollection)]
 	public class DcmCampaignSchemaTests
@@ -25,8 +25,15 @@ namespace Norlelia.Tests.Process
 				UId = Guid.NewGuid(), Name = "UsrCaseSchema", ParentSchemaUId = Guid.NewGuid(),
 				StageColumnUId = Guid.NewGuid(), Enabled = false
 			};
-			foreach (string name in new[] { "New", "InWork", "Done" }) {
-				schema.Stages.Add(new DcmSchemaStage { UId = Guid.NewGuid(), Name = name });
+			var stages = new[] { "New", "InWork", "Done" }
+				.Select(name => new DcmSchemaStage { UId = Guid.NewGuid(), Name = name }).ToArray();
+			for (int i = 0; i < stages.Length; i++) {
+				schema.Stages.Add(stages[i]);
+				if (i > 0) {
+					schema.StageConnections.Connections.Add(new DcmSchemaStageConnection {
+						UId = Guid.NewGuid(), Name = "Connection" + i, Source = stages[i - 1].UId, Target = stages[i].UId
+					});
+				}
 			}
 			var writer = new StringWriter();
 			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
@@ -41,42 +48,12 @@ namespace Norlelia.Tests.Process
 				loaded.ReadMetaData(dataReader);
 			}
 			Assert.Equal(new[] { "New", "InWork", "Done" }, loaded.Stages.Select(stage => stage.Name));
+			Assert.Equal(schema.StageConnections.Connections.Select(c => c.Name + c.UId + c.Source + c.Target),
+				loaded.StageConnections.Connections.Select(c => c.Name + c.UId + c.Source + c.Target));
 			Assert.Equal(schema.StageColumnUId, loaded.StageColumnUId);
 			Assert.False(loaded.Enabled);
 			Assert.False(new DcmSchemaElementTransition().Validate());
 			Assert.True(new DcmSchemaElementTransition { ElementUId = Guid.NewGuid() }.Validate());
-		}
-
-		[Fact]
-		public void DcmSchemaReadFromItsMetadataKeepsItsStageConnections() {
-			var schema = new DcmSchema(CoreSchemas.CoreSchemasApp.UserConnection.DcmSchemaManager) {
-				UId = Guid.NewGuid(), Name = "UsrCaseSchema", StageColumnUId = Guid.NewGuid()
-			};
-			var stages = new[] { "New", "InWork", "Done" }
-				.Select(name => new DcmSchemaStage { UId = Guid.NewGuid(), Name = name }).ToArray();
-			foreach (DcmSchemaStage stage in stages) {
-				schema.Stages.Add(stage);
-			}
-			for (int i = 1; i < stages.Length; i++) {
-				schema.StageConnections.Connections.Add(new DcmSchemaStageConnection {
-					UId = Guid.NewGuid(), Name = "Connection" + i, Source = stages[i - 1].UId, Target = stages[i].UId
-				});
-			}
-			var writer = new StringWriter();
-			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
-				dataWriter.WriteStartObject("Schema");
-				schema.WriteMetaData(dataWriter);
-				dataWriter.WriteFinishObject();
-			}
-			var loaded = new DcmSchema(CoreSchemas.CoreSchemasApp.UserConnection.DcmSchemaManager);
-			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
-				dataReader.Read();
-				dataReader.ReadInto();
-				loaded.ReadMetaData(dataReader);
-			}
-			Assert.Equal(schema.StageConnections.Connections.Select(c => c.Name + c.UId + c.Source + c.Target),
-				loaded.StageConnections.Connections.Select(c => c.Name + c.UId + c.Source + c.Target));
-			Assert.Equal(schema.StageColumnUId, loaded.StageColumnUId);
 		}
 
 		/// <summary>

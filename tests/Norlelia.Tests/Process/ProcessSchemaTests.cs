@@ -77,6 +77,26 @@ namespace Norlelia.Tests.Process
 				.TargetRef.Name;
 		}
 
+		private static CompilerResults GenerateAndCompile(UserConnection userConnection, ProcessSchema schema) {
+			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
+			EntityCollection sources = manager.GetProcessSchemaGenerator(userConnection)
+				.GenerateSources(manager.GetSchemaCodeGeneratorResource(schema, schema.Id));
+			string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), schema.Name)).FullName;
+			var files = new Collection<string>();
+			foreach (SysSchemaSource source in sources) {
+				files.Add(Path.Combine(directory, source.Name));
+				File.WriteAllBytes(files.Last(), source.GetBytesValue("Source"));
+			}
+			var references = new CodeCompilerReferenceCollection(AppDomain.CurrentDomain.GetAssemblies()
+				.Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).GroupBy(a => a.GetName().Name)
+				.Select(g => new CodeCompilerReference(g.First().Location)));
+			CompilerResults results = new Norlelia.Core.CodeGeneration.CodeCompiler().CompileSourceFiles(
+				new AssemblyName(schema.Name) { Version = new Version(1, 0, 0, 0) }, files, references,
+				Path.Combine(directory, schema.Name + ".dll"), 1);
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+			return results;
+		}
+
 		[Fact]
 		public void GatewayTakesTheBranchThatTheParameterValueSelects() {
 			ProcessSchema schema = BuildSchema();
@@ -101,6 +121,7 @@ namespace Norlelia.Tests.Process
 		[Fact]
 		public void SchemaReadFromItsMetadataKeepsItsFlow() {
 			ProcessSchema schema = BuildSchema();
+			((ProcessSchemaStartEvent)schema.FlowElements.Single(e => e.Name == "Start1")).IsInterrupting = true;
 			var writer = new StringWriter();
 			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
 				dataWriter.WriteStartObject("Schema");
@@ -119,24 +140,6 @@ namespace Norlelia.Tests.Process
 				((ProcessSchemaFlowNode)gateway).GetOutgoingsConditionalFlows().Select(f => f.ConditionExpression)
 					.OrderBy(c => c));
 			Assert.Equal("BigEnd", ChooseBranch(loaded, 9));
-		}
-
-		[Fact]
-		public void InterruptingStartEventReadFromItsMetadataStaysInterrupting() {
-			ProcessSchema schema = BuildSchema();
-			((ProcessSchemaStartEvent)schema.FlowElements.Single(e => e.Name == "Start1")).IsInterrupting = true;
-			var writer = new StringWriter();
-			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
-				dataWriter.WriteStartObject("Schema");
-				schema.WriteMetaData(dataWriter);
-				dataWriter.WriteFinishObject();
-			}
-			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
-			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
-				dataReader.Read();
-				dataReader.ReadInto();
-				loaded.ReadMetaData(dataReader);
-			}
 			Assert.True(((ProcessSchemaStartEvent)loaded.FlowElements.Single(e => e.Name == "Start1")).IsInterrupting);
 		}
 
@@ -183,21 +186,7 @@ namespace Norlelia.Tests.Process
 			manager.ClearItems(null, EventArgs.Empty);
 			ProcessSchema loaded = manager.GetInstanceByUId(schema.UId);
 			Assert.Equal(schema.FlowElements.Count, loaded.FlowElements.Count);
-			EntityCollection sources = manager.GetProcessSchemaGenerator(userConnection)
-				.GenerateSources(manager.GetSchemaCodeGeneratorResource(loaded, loaded.Id));
-			string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), loaded.Name)).FullName;
-			var files = new Collection<string>();
-			foreach (SysSchemaSource source in sources) {
-				files.Add(Path.Combine(directory, source.Name));
-				File.WriteAllBytes(files.Last(), source.GetBytesValue("Source"));
-			}
-			var references = new CodeCompilerReferenceCollection(AppDomain.CurrentDomain.GetAssemblies()
-				.Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).GroupBy(a => a.GetName().Name)
-				.Select(g => new CodeCompilerReference(g.First().Location)));
-			CompilerResults results = new Norlelia.Core.CodeGeneration.CodeCompiler().CompileSourceFiles(
-				new AssemblyName(loaded.Name) { Version = new Version(1, 0, 0, 0) }, files, references,
-				Path.Combine(directory, loaded.Name + ".dll"), 1);
-			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+			CompilerResults results = GenerateAndCompile(userConnection, loaded);
 			Type processType = results.CompiledAssembly.GetTypes().Single(t => t.Name == loaded.Name);
 			string Run(int amount) {
 				var process = (Norlelia.Core.Process.Process)Activator.CreateInstance(processType, userConnection);
@@ -213,7 +202,6 @@ namespace Norlelia.Tests.Process
 		[Fact]
 		public void SchemaWithALaneSetInsideALaneIsGeneratedAndCompiled() {
 			UserConnection userConnection = CoreSchemas.CoreSchemasApp.UserConnection;
-			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
 			ProcessSchema schema = BuildSchema();
 			schema.Name = "UsrLanesProcess" + schema.UId.ToString("N").Substring(0, 8);
 			schema.Parameters.Add(new ProcessSchemaParameter(schema) {
@@ -235,21 +223,7 @@ namespace Norlelia.Tests.Process
 			foreach (ProcessSchemaFlowNode node in schema.FlowElements.OfType<ProcessSchemaFlowNode>()) {
 				node.ContainerUId = innerLane.UId;
 			}
-			EntityCollection sources = manager.GetProcessSchemaGenerator(userConnection)
-				.GenerateSources(manager.GetSchemaCodeGeneratorResource(schema, schema.Id));
-			string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), schema.Name)).FullName;
-			var files = new Collection<string>();
-			foreach (SysSchemaSource source in sources) {
-				files.Add(Path.Combine(directory, source.Name));
-				File.WriteAllBytes(files.Last(), source.GetBytesValue("Source"));
-			}
-			var references = new CodeCompilerReferenceCollection(AppDomain.CurrentDomain.GetAssemblies()
-				.Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).GroupBy(a => a.GetName().Name)
-				.Select(g => new CodeCompilerReference(g.First().Location)));
-			CompilerResults results = new Norlelia.Core.CodeGeneration.CodeCompiler().CompileSourceFiles(
-				new AssemblyName(schema.Name) { Version = new Version(1, 0, 0, 0) }, files, references,
-				Path.Combine(directory, schema.Name + ".dll"), 1);
-			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+			GenerateAndCompile(userConnection, schema);
 		}
 	}
 }
