@@ -33,7 +33,7 @@ namespace Norlelia.UI.WebControls.Controls
 		FormatType = DesignModePropertyScriptFormatType.ServerScriptCode, ClientScriptFormat = "{0}.setImage({1});")]
 	[DesignModeProperty(Name = "Edges", UsageType = DesignModeUsageType.Server,
 		Group = "Appearance", Position = 6)]
-	[DesignModeProperty(Name = "ShowMenuItemCaption", MetaPropertyName = "CE4",
+	[DesignModeProperty(Name = "ShowMenuItemCaption", MetaPropertyName = Tab.ShowMenuItemCaptionPropertyName,
 		FormatType = DesignModePropertyScriptFormatType.ServerScriptCode,
 		DefValue = false, UsageType = DesignModeUsageType.Client,
 		Group = "Appearance", Position = 7)]
