@@ -502,14 +502,16 @@ namespace Norlelia.UI.WebControls.Controls
 		protected override void CompleteApplyingMetaDataValues() {
 			base.CompleteApplyingMetaDataValues();
 			// A missing or empty UId list keeps the current tab headers. Otherwise the collection
-			// is rebuilt in saved order, and each Add raises AfterItemAdd. Every saved UId must
-			// resolve to a TabHeader, because the result is dereferenced directly.
+			// is rebuilt in saved order, and each Add raises AfterItemAdd. UIds that do not
+			// resolve to a TabHeader are skipped.
 			if (_tabHeadersUIds != null && _tabHeadersUIds.Count > 0) {
 				TabHeaders.Clear();
 				foreach (var tabHeaderUId in _tabHeadersUIds) {
 					var tabHeader = FindPageControlByUId(tabHeaderUId) as TabHeader;
-					tabHeader.ParentSchema = ParentSchema;
-					TabHeaders.Add(tabHeader);
+					if (tabHeader != null) {
+						tabHeader.ParentSchema = ParentSchema;
+						TabHeaders.Add(tabHeader);
+					}
 				}
 			}
 			// UIds that do not resolve to a BaseMenuItem are skipped, so the rebuilt menu can be
