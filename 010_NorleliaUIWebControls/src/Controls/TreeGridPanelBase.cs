@@ -29,7 +29,7 @@ namespace Norlelia.UI.WebControls.Controls
 	[DesignModeProperty(Name = "Height", DefValue = "200")]
 	[DesignModeProperty(Name = "Caption", UsageType = DesignModeUsageType.Server, ForeignPackageEditMode = ForeignPackageEditMode.OnlyValues)]
 	[DesignModeProperty(Name = "FooterVisible", Position = 3, Group = "Appearance", ClientScriptFormat = "{0}.showFooter({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]
-	[DesignModeProperty(Name = "QuickFilterVisible", MetaPropertyName = "AX1", Position = 7, Group = "Appearance", ClientScriptFormat = "{0}.showQuickFilter({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]
+	[DesignModeProperty(Name = "QuickFilterVisible", MetaPropertyName = "AX2", Position = 7, Group = "Appearance", ClientScriptFormat = "{0}.showQuickFilter({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]
 	[DesignModeProperty(Name = "ToolbarVisible", Position = 6, Group = "Appearance", ClientScriptFormat = "{0}.showToolbar({1});", DefValue = true, UsageType = DesignModeUsageType.Client, FormatType = DesignModePropertyScriptFormatType.Json)]
 	[DesignModeProperty(Name = "EnableDragDrop", Position = 7, Group = "Behaviour", DefValue = false, UsageType = DesignModeUsageType.Client)]
 	[DesignModeProperty(Name = "EnableInnerDragDrop", Position = 6, Group = "Behaviour", DefValue = false, UsageType = DesignModeUsageType.Client)]
