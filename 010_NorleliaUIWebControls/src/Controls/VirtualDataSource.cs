@@ -299,7 +299,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// leaves the nested object around the read.
 			case AjaxEventsPropertyName:
 				reader.ReadInto();
-				_ajaxEvents.ReadMetaData(reader);
+				AjaxEvents.ReadMetaData(reader);
 				reader.ReadOut();
 				break;
 			}
@@ -399,7 +399,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public override void WriteMetaData(DataWriter writer) {
 			base.WriteMetaData(writer);
 			writer.WriteStartObject(AjaxEventsPropertyName);
-			_ajaxEvents.WriteMetaData(writer);
+			AjaxEvents.WriteMetaData(writer);
 			writer.WriteFinishObject();
 		}
 
