@@ -276,8 +276,6 @@ namespace Norlelia.UI.WebControls.Controls
 		{
 			base.WriteInitialConfig(writer, owner);
 			if (!Select.IsDefault) {
-				// This adds to the event's stored argument list on every call, so writing the
-				// config more than once appends "el" again each time.
 				Select.ArgumentList.AddRange(new[] { "el" });
 				var converter = new Norlelia.UI.WebControls.Utilities.Json.Converters.AjaxEventJsonConverter {
 					EventName = "Select"

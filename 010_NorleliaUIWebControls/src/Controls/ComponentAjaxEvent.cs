@@ -204,6 +204,8 @@ namespace Norlelia.UI.WebControls.Controls
 					writer.WriteValue((object)argument);
 				}
 				writer.WriteFinishCollection();
+				// The owners add the names before each write, so once written they are dropped.
+				ArgumentList.Clear();
 			}
 			if (_extraParameters != null && _extraParameters.Count > 0) {
 				writer.WriteStartCollection("extraParams");

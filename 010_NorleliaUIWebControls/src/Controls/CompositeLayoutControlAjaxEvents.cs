@@ -220,8 +220,7 @@ namespace Norlelia.UI.WebControls.Controls
 		#region Methods: Public
 
 		/// <summary>
-		/// Only events that differ from their default reach the client config. AddRange appends, so
-		/// running this again on the same instance adds the argument names a second time.
+		/// Only events that differ from their default reach the client config.
 		/// </summary>
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null)
 		{		

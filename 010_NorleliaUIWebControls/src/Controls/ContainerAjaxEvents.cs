@@ -284,8 +284,6 @@ namespace Norlelia.UI.WebControls.Controls
 		{
 			base.WriteInitialConfig(writer, owner);
 			// The argument names must match the ListenerArgument declarations and their order.
-			// AddRange appends, so every call of this method adds the names again to the same
-			// list.
 			if (!Add.IsDefault) {
 				// "index" is the position of the component in the container's items collection.
 				Add.ArgumentList.AddRange(new[] { "el", "component", "index" });

@@ -56,7 +56,6 @@ namespace Norlelia.UI.WebControls.Controls
 			// Only a configured event is sent to the client, with its two listener arguments named
 			// to match the ListenerArgument attributes.
 			if (!InternalLoad.IsDefault) {
-				// Arguments are appended on each call, so calling this twice adds them twice.
 				InternalLoad.ArgumentList.AddRange(new[] { "dataSource", "request" });
 				var internalLoadConverter = new AjaxEventJsonConverter {
 					EventName = "InternalLoad"

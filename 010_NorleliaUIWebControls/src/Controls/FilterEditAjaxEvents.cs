@@ -102,8 +102,7 @@ namespace Norlelia.UI.WebControls.Controls
 		{
 			base.WriteInitialConfig(writer, owner);
 			if (!EditFilter.IsDefault) {
-				// The names and their order must match the ListenerArgument attributes; each call
-				// of this method appends them again.
+				// The names and their order must match the ListenerArgument attributes.
 				EditFilter.ArgumentList.AddRange(new[] { "parentGroupUId", "filterUId", "isAggregated" });
 				writer.WriteValue("editfilter",
 					new AjaxEventJsonConverter { EventName = "EditFilter" }, EditFilter,

@@ -148,8 +148,6 @@ namespace Norlelia.UI.WebControls.Controls
 			// Only configured events are written; the argument list must be filled before
 			// serialization and match the listener argument order declared above.
 			if (!MenuItemClick.IsDefault) {
-				// AddRange runs on every call, so writing the config twice repeats the argument
-				// names.
 				MenuItemClick.ArgumentList.AddRange(new[] { "menuItem", "e", "itemId", "itemIndex", "tag" });
 				var converter = new AjaxEventJsonConverter {
 					EventName = "MenuItemClick"

@@ -230,9 +230,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// that were set. Reading the property here also creates the event if it was still
 			// null.
 			if(!BeforeTabChange.IsDefault){
-				// The argument names are appended on every call, so writing the config twice for
-				// the same instance lists them twice. They match the ListenerArgument names
-				// declared on each property.
+				// The argument names match the ListenerArgument names declared on each property.
 				BeforeTabChange.ArgumentList.AddRange(new[] { "el", "newTab", "currentTab" });
 				var converter = new AjaxEventJsonConverter { EventName = "BeforeTabChange" };
 				writer.WriteValue("beforetabchange", converter, BeforeTabChange, null, ConfigOwner);

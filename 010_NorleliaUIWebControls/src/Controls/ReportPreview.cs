@@ -183,8 +183,6 @@ namespace Norlelia.UI.WebControls.Controls
 			IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
 			if (!PluginLoaded.IsDefault) {
-				// AddRange appends on every call, so writing the config twice for the same
-				// instance repeats the argument names in the list.
 				PluginLoaded.ArgumentList.AddRange(new[] {
 					"args"
 				});

@@ -156,8 +156,6 @@ namespace Norlelia.UI.WebControls.Controls
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
 			if (!TaskDblClick.IsDefault) {
-				// The argument name is added on every call that serializes a non-default event, so
-				// repeated calls may add it more than once.
 				TaskDblClick.ArgumentList.Add("taskId");
 				var converter = new AjaxEventJsonConverter {EventName = "TaskDblClick"};
 				writer.WriteValue("taskdblclick", converter, TaskDblClick, null, ConfigOwner);

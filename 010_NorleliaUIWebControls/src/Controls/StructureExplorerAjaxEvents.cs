@@ -107,9 +107,6 @@ namespace Norlelia.UI.WebControls.Controls {
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
 			if (!EditComplete.IsDefault) {
-				// The argument names are appended on every call without clearing the list first,
-				// so writing the configuration twice for the same instance leaves each name in the
-				// list twice.
 				EditComplete.ArgumentList.AddRange(new string[] {
 					"itemsInfo"
 				});		

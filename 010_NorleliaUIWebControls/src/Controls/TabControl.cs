@@ -128,8 +128,7 @@ namespace Norlelia.UI.WebControls.Controls
 			// state.
 			if (!MenuItemClick.IsDefault)
 			{
-				// The order must match the ListenerArgument positions 0 to 4. Each call appends to
-				// the list.
+				// The order must match the ListenerArgument positions 0 to 4.
 				MenuItemClick.ArgumentList.AddRange(new[] { "menuItem", "e", "itemId", "itemIndex", "tag" });
 				var converter =
 					new Utilities.Json.Converters.AjaxEventJsonConverter { EventName = "MenuItemClick" };

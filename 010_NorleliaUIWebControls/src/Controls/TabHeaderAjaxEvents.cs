@@ -235,8 +235,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			// Only events that have been configured are written to the client config. Accessing
 			// each property here creates the event object if it does not yet exist.
 			if (!MenuItemClick.IsDefault) {
-				// The argument names must follow the ListenerArgument order on the property. The
-				// list is extended on every call, so repeated calls append the names again.
+				// The argument names must follow the ListenerArgument order on the property.
 				MenuItemClick.ArgumentList.AddRange(new [] { "menuItem", "e", "itemId", "itemIndex", "tag" });
 				var menuItemClickConverter = new AjaxEventJsonConverter {EventName = "MenuItemClick"};
 				writer.WriteValue("menuitemclick", menuItemClickConverter, MenuItemClick, null, ConfigOwner);

@@ -122,6 +122,7 @@ namespace Norlelia.Tests.WebControls
 			string events = copy.AjaxEvents.GetClientConfig();
 			Assert.Contains("controlId: \"agreeCopy\"", events);
 			Assert.DoesNotContain("controlId: \"agree\"", events);
+			Assert.Equal(events, copy.AjaxEvents.GetClientConfig());
 		}
 
 		[Fact]
