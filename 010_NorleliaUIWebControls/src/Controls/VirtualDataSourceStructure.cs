@@ -128,22 +128,21 @@ namespace Norlelia.UI.WebControls.Controls
 		public override void WriteMetaData(DataWriter writer) {
 			base.WriteMetaData(writer);
 			if (!string.IsNullOrEmpty(HierarchicalColumnName)) {
-				// Writes the UId of the schema's own hierarchy column, not a lookup of the stored
-				// name, so a name differing from the schema column is not persisted.
-				writer.WriteValue(HierarchicalColumnUIdPropertyName, OwnerDataSource.Schema.HierarchyColumn.UId,
-					_defaultHierarchicalColumnUId);
+				// Writes the UId of the schema column looked up by the stored name.
+				writer.WriteValue(HierarchicalColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
+					.GetByName(HierarchicalColumnName)).UId, _defaultHierarchicalColumnUId);
 			}
 			if (!string.IsNullOrEmpty(PrimaryColumnName)) {
-				writer.WriteValue(PrimaryColumnUIdPropertyName, OwnerDataSource.Schema.PrimaryColumn.UId,
-					_defaultPrimaryColumnUId);
+				writer.WriteValue(PrimaryColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
+					.GetByName(PrimaryColumnName)).UId, _defaultPrimaryColumnUId);
 			}
 			if (!string.IsNullOrEmpty(PrimaryDisplayColumnName)) {
-				writer.WriteValue(PrimaryDisplayColumnUIdPropertyName,
-					OwnerDataSource.Schema.PrimaryDisplayColumn.UId, _defaultPrimaryDisplayColumnUId);
+				writer.WriteValue(PrimaryDisplayColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
+					.GetByName(PrimaryDisplayColumnName)).UId, _defaultPrimaryDisplayColumnUId);
 			}
 			if (!string.IsNullOrEmpty(PrimaryImageColumnName)) {
-				writer.WriteValue(PrimaryImageColumnUIdPropertyName,
-					OwnerDataSource.Schema.PrimaryImageColumn.UId, _defaultPrimaryImageColumnUId);
+				writer.WriteValue(PrimaryImageColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
+					.GetByName(PrimaryImageColumnName)).UId, _defaultPrimaryImageColumnUId);
 			}
 		}
 
