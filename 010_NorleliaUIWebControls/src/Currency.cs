@@ -72,7 +72,7 @@ namespace Norlelia.UI.WebControls {
 				return cache["CurrenciesList"].ToString();
 			}
 			// Correlated subquery: for each currency, the rate whose StartDate is the latest of
-			// that currency's rates, including future-dated ones.
+			// that currency's rates starting no later than today.
 			var rateSelect = new Select(userConnection)
 				.Column("Rate")
 				.From("CurrencyRate")
@@ -83,7 +83,9 @@ namespace Norlelia.UI.WebControls {
 						.Column(Func.Max("SubCurrencyRate", "StartDate"))
 						.From("CurrencyRate").As("SubCurrencyRate")
 						.Where("SubCurrencyRate", "CurrencyId")
-							.IsEqual("CurrencyRate", "CurrencyId") as Select);
+							.IsEqual("CurrencyRate", "CurrencyId")
+						.And("SubCurrencyRate", "StartDate")
+							.IsLessOrEqual(Column.Parameter(DateTime.Today)) as Select);
 			var select = new Select(userConnection)
 				.Column("Currency", "Id")
 				.Column("Currency", "ShortName")
@@ -201,9 +203,8 @@ namespace Norlelia.UI.WebControls {
 			get { return _currentCurrencyUId; }
 			set {
 				_currentCurrencyUId = value;
-				// Reads the field, not the property, so the session fallback is not used and the
-				// rate resets to 1 unless a connection was set explicitly.
-				Rate = GetRate(_currentCurrencyUId, _userConnection);
+				// Reads the property, so the session fallback is used when no connection was set.
+				Rate = GetRate(_currentCurrencyUId, UserConnection);
 			}
 		}
 
@@ -285,8 +286,8 @@ namespace Norlelia.UI.WebControls {
 					return DefaultRate;
 				}
 				var rate = rates[0].GetTypedColumnValue<decimal>("Rate");
-				// Rounded to 2 places: rate 3, division 100 gives 0.03, but 1 per 1000 gives 0.00.
-				var newRate = Math.Round(rate / division, 2);
+				// Not rounded: rate 3, division 100 gives 0.03, and 1 per 1000 gives 0.001.
+				var newRate = rate / division;
 				return newRate;
 			}
 			return DefaultRate;
