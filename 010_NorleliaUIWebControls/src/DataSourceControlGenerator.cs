@@ -147,7 +147,9 @@ namespace Norlelia.UI.WebControls {
 			if (propertiesChanged && innerPropertyRef.IsInherited) {
 				GenerateModifiedInSchemaUIdSetter(addItem, innerPropertyDescriptor, methodBody, controlPropertyName,
 						itemIndex);
-				methodBody.Add("}");
+				if (addItem) {
+					methodBody.Add("}");
+				}
 			}
 			// This closes the "if (column != null) {" block that AddDataSourceStructureColumn
 			// opens for a column added in this schema.
@@ -166,11 +168,11 @@ namespace Norlelia.UI.WebControls {
 		private void GenerateOwnMainPropertiesSetters(IDesignItem innerProperty,
 				DesignModePropertyDescriptor innerPropertyDescriptor, Collection<string> methodBody,
 				string controlPropertyName) {
-			methodBody.Add(string.Format("{0}.{1}.ID = \"c\" + {2}.{3}.UId.ToString(\"N\");",
-					controlPropertyName, innerPropertyDescriptor.Path, controlPropertyName, innerPropertyDescriptor.Path));
 			methodBody.Add(string.Format("{0}.{1}.UId = {2};",
 					controlPropertyName, innerPropertyDescriptor.Path,
 					GeneratorUtilities.GenerateValue(innerProperty.UId)));
+			methodBody.Add(string.Format("{0}.{1}.ID = \"c\" + {2}.{3}.UId.ToString(\"N\");",
+					controlPropertyName, innerPropertyDescriptor.Path, controlPropertyName, innerPropertyDescriptor.Path));
 			if (!String.IsNullOrEmpty(innerProperty.Name)) {
 				methodBody.Add(string.Format("{0}.{1}.Name = \"{2}\";",
 						controlPropertyName, innerPropertyDescriptor.Path, innerProperty.Name));
@@ -380,6 +382,17 @@ namespace Norlelia.UI.WebControls {
 			// The caption is emitted as a resource reference built from its manager and item
 			// names, and not as a literal string.
 			if (column.UseCustomCaption) {
+				if (column.IsInherited && !findColumnByMetahPathIsAdded) {
+					if (!ColumnVariableIsDeclared) {
+						methodBody.Add("DataSourceStructureColumn column = null;");
+						ColumnVariableIsDeclared = true;
+					}
+					methodBody.Add(string.Format("column = {0}.DefStructure.Columns.FindByMetaPath(\"{1}\");",
+							controlPropertyName, column.MetaPath));
+					findColumnByMetahPathIsAdded = true;
+					methodBody.Add("if (column != null) {");
+					propertiesChanged = true;
+				}
 				methodBody.Add(string.Format("column.Caption.SetResourceInfo(\"{0}\", \"{1}\");",
 						column.Caption.ResourceManagerName, column.Caption.ResourceItemName));
 			}
@@ -482,9 +495,11 @@ namespace Norlelia.UI.WebControls {
 									PageSchema parentSchemaParent = parentSchema.ParentSchema;
 									if (parentSchemaParent != null) {
 										PageControl controlInParentSchemaParent = parentSchemaParent.FindPageControlByUId(control.UId);
-										ComponentAjaxEvents parentComponentAjaxEvents = controlInParentSchemaParent.GetPropertyValue("AjaxEvents") as ComponentAjaxEvents;
-										ComponentAjaxEvent eventInParentSchemaParent = ReflectionUtilities.GetPropertyValue(parentComponentAjaxEvents, ajaxEvent.Name) as ComponentAjaxEvent;
-										isProcessEventHandlerInParentSchema = eventInParentSchemaParent.IsProcessEventHandler;
+										if (controlInParentSchemaParent != null) {
+											ComponentAjaxEvents parentComponentAjaxEvents = controlInParentSchemaParent.GetPropertyValue("AjaxEvents") as ComponentAjaxEvents;
+											ComponentAjaxEvent eventInParentSchemaParent = ReflectionUtilities.GetPropertyValue(parentComponentAjaxEvents, ajaxEvent.Name) as ComponentAjaxEvent;
+											isProcessEventHandlerInParentSchema = eventInParentSchemaParent.IsProcessEventHandler;
+										}
 									}    
 								}
 								
@@ -584,7 +599,8 @@ namespace Norlelia.UI.WebControls {
 			// A control that the container also holds as an inner property item is written only
 			// when writeInnerProperty is set. This keeps it from being emitted once as a control
 			// and again as an inner property.
-			IDesignItem innerControlProperty = controlContainer.FindInnerPropertyItem(control.ID);
+			IDesignItem innerControlProperty = controlContainer == null ? null
+					: controlContainer.FindInnerPropertyItem(control.ID);
 			if (innerControlProperty == null || writeInnerProperty) {
 				// PageSchema is reassigned on every write because GetInheritanceParentPageControl,
 				// the UId setters and the inner property generators all read it.
@@ -623,10 +639,13 @@ namespace Norlelia.UI.WebControls {
 					// For an inherited control the parent is looked up by UId in the parent
 					// schema, and both it and this control are read as EntityDataSource so that
 					// their SchemaUId values can be compared.
-					Guid parentControlSchemaUId = (parentControl as EntityDataSource).SchemaUId;
-					Guid currentControlSchemaUId = thisControlAsEntityDataSource.SchemaUId;
-					if (!currentControlSchemaUId.Equals(parentControlSchemaUId)) {
-						needCheckModifiedUId = true;
+					var parentControlAsEntityDataSource = parentControl as EntityDataSource;
+					if (parentControlAsEntityDataSource != null && thisControlAsEntityDataSource != null) {
+						Guid parentControlSchemaUId = parentControlAsEntityDataSource.SchemaUId;
+						Guid currentControlSchemaUId = thisControlAsEntityDataSource.SchemaUId;
+						if (!currentControlSchemaUId.Equals(parentControlSchemaUId)) {
+							needCheckModifiedUId = true;
+						}
 					}
 				}
 				foreach (DesignModePropertyDescriptor descriptor in controlType.Descriptor.Properties) {

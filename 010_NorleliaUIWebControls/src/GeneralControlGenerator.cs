@@ -370,7 +370,7 @@ namespace Norlelia.UI.WebControls
 		public override void WriteControl(PageSchemaGenerator generator, PageControl control, PageSchemaControlType controlType,
 				string innerPropertyName, PageControl controlContainer, PageSchema pageSchema,
 				bool writeInnerProperty, int innerPropertyItemIndex = -1) {
-			IDesignItem parent = controlContainer.FindInnerPropertyItem(control.ID);
+			IDesignItem parent = controlContainer == null ? null : controlContainer.FindInnerPropertyItem(control.ID);
 			PageSchemaControlGenerator controlTypeGenerator = controlType.PageSchemaControlGenerator;
 			// A control type with its own generator class writes the control itself. The inner
 			// property name and item index are dropped in that case.
