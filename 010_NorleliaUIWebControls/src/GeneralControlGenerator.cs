@@ -72,6 +72,7 @@ namespace Norlelia.UI.WebControls
 			string name = control.IsInherited ? control.Name : control.Name.ToLowerCamelCase();
 			string publicPrefix = control.IsInherited ? string.Empty : "_";
 			bool isModifiedInSchema = false;
+			int initializerEndIndex = -1;
 			IEnumerable nestedCollections = innerProperty as IEnumerable;
 			if (!innerProperty.IsInherited) {
 				if (addItem) {
@@ -84,6 +85,7 @@ namespace Norlelia.UI.WebControls
 					methodBody.Add(string.Format("\t\tCreatedInSchemaUId = {0},", GeneratorUtilities.GenerateValue(innerProperty.CreatedInSchemaUId)));
 					methodBody.Add(string.Format("\t\tModifiedInSchemaUId = {0}", GeneratorUtilities.GenerateValue(innerProperty.ModifiedInSchemaUId)));
 					methodBody.Add("\t});");
+					initializerEndIndex = methodBody.Count - 1;
 				} else
 					if (nestedCollections == null) {
 						methodBody.Add(publicPrefix + "{0}.{1}.UId = new Guid(\"{2}\");".FormatWith(name, innerPropertyDescriptor.Path, innerProperty.UId.ToString()));
@@ -146,12 +148,13 @@ namespace Norlelia.UI.WebControls
 							} else {
 								// Inserts before the last two lines of the item initializer added
 								// above, the ModifiedInSchemaUId line and the closing "});", so
-								// the property lands inside the object initializer. It relies on
-								// the initializer being the last thing in methodBody; anything
-								// added after it shifts the position.
-								methodBody.Insert(methodBody.Count - 2, "\t\t" + string.Format("{0} = {1},", property.Name, PageSchemaGenerator.GenerateValue(property,
+								// the property lands inside the object initializer. The position
+								// of the closing line is tracked, so lines appended after the
+								// initializer do not shift it.
+								methodBody.Insert(initializerEndIndex - 1, "\t\t" + string.Format("{0} = {1},", property.Name, PageSchemaGenerator.GenerateValue(property,
 									innerProperty.GetPropertyValue(property.Name), this.PageSchema,
 									control.Name, generator.UserConnection)));
+								initializerEndIndex++;
 							}
 						} else {
 							methodBody.Add(publicPrefix + string.Format("{0}.{1} = {2};", name, property.Path,
