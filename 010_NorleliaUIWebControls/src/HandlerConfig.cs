@@ -122,12 +122,14 @@ namespace Norlelia.UI.WebControls
 
 		/// <summary>
 		/// With no Args, the standard config is returned unchanged. Otherwise, the serialized Args
-		/// are added after it, and the whole is wrapped in one extra pair of braces.
+		/// are added after it, both without their own braces (and no comma after an empty config), and the
+		/// whole is wrapped in one pair of braces.
 		/// </summary>
 		public virtual string ToJsonString() {
 			string config = ControlUtilities.GetClientConfig((HandlerConfig)this);
 			if (Args.Count > 0) {
-				return string.Format("{{{0},{1}}}",config, StringUtilities.Chop(Json.Serialize(Args)));
+				return string.Format("{{{0}{1}}}", config == "{}" ? string.Empty : StringUtilities.Chop(config) + ",",
+					StringUtilities.Chop(Json.Serialize(Args)));
 			}
 			return config;
 		}
