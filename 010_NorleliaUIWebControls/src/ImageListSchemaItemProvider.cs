@@ -109,7 +109,8 @@ namespace Norlelia.UI.WebControls
 		public override Dictionary<string, string> GetFilters(UserConnection userConnection, object sourceObject, string propertyName, Type valueType,
 				string value) {
 			InitializeValuesManager(userConnection);
-			object imageListValue = null;
+			PageControl pageControl = sourceObject as PageControl;
+			object imageListValue = (pageControl == null) ? null : pageControl.GetPropertyValue("ImageList");
 			ImageListSchema imageListSchema = (imageListValue == null) ? null : ImageListSchemaManager.FindInstanceByName(imageListValue.ToString());
 			return new Dictionary<string, string> {{"SchemaId", (imageListSchema != null) ? imageListSchema.UId.ToString() : Guid.Empty.ToString()}};
 		}
