@@ -48,9 +48,8 @@ namespace Norlelia.UI.WebControls
 			var currencyValue = 0.0M;
 			var baseCurrencyValue = 0.0M;
 			var rateValue = 1.0M;
-			// Reads to the end of the input rather than the closing brace of this object, so
-			// nested objects or following tokens are consumed too.
-			while (reader.Read()) {
+			// Reads up to the closing brace of this object, leaving following tokens to the caller.
+			while (reader.Read() && reader.TokenType != JsonToken.EndObject) {
 				if (reader.TokenType != JsonToken.PropertyName) {
 					continue;
 				}
