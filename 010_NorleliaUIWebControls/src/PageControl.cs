@@ -133,7 +133,7 @@ namespace Norlelia.UI.WebControls
 		}
 		
 		[DefaultValue(true)]
-		public virtual bool UseProfile { get; set; }
+		public virtual bool UseProfile { get; set; } = true;
 
 		public bool IsDesignMode { get; set; }
 
