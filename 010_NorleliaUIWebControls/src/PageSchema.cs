@@ -607,7 +607,7 @@ namespace Norlelia.UI.WebControls
 
 		public Norlelia.UI.WebControls.PageControl FindPageControlByName(string name) {
 			return name.Equals(TopLevelControl.Name) ? TopLevelControl
-					: TopLevelControl.FindPageControl(name, false);
+					: TopLevelControl.FindPageControlByName(name, false);
 		}
 
 		public Norlelia.UI.WebControls.PageControl FindPageControlByUId(System.Guid uid) {
