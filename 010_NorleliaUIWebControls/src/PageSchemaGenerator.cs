@@ -233,6 +233,9 @@ namespace Norlelia.UI.WebControls
 					PageSchemaControlType controlType = pageSchema.PageSchemaControlTypeManager.GetInstanceByName(
 						control.GetType().Name);
 					PageSchemaControlGenerator codeGenerator = controlType.PageSchemaControlGenerator;
+					if (codeGenerator == null) {
+						continue;
+					}
 					codeGenerator.PageSchema = pageSchema;
 					codeGenerator.GeneratePageControlEventHandlers(control, controlType, addMethodCollection,
 						subscribeOnControlEvents, unsubscribeOnControlEvents);
@@ -424,6 +427,9 @@ namespace Norlelia.UI.WebControls
 				PageSchemaControlType controlType = pageSchema.PageSchemaControlTypeManager.GetInstanceByName(
 					control.GetType().Name);
 				PageSchemaControlGenerator codeGenerator = controlType.PageSchemaControlGenerator;
+				if (codeGenerator == null) {
+					continue;
+				}
 				codeGenerator.PageSchema = pageSchema;
 				codeGenerator.GeneratePageControlsAsProperties(control, controlType, propertyCollection,
 					pageSchema.Name, generateAsPageSchemaProperty);
@@ -748,7 +754,8 @@ namespace Norlelia.UI.WebControls
 			var defProcessSchema = ProcessSchemaManager.DefEmbeddedProcessSchema;
 			// A missing parent or the process manager's default schema both map to the default
 			// embedded process type.
-			if (parentSchema == null || parentSchema.UId.Equals(ProcessSchemaManager.DefSchema.UId)) {
+			if (parentSchema == null || parentSchema.UId.Equals(ProcessSchemaManager.DefSchema.UId) ||
+					parentSchema.UId.Equals(defProcessSchema.UId)) {
 				parentProcessSchemaName = defProcessSchema.Name;
 				parentProcessSchemaFullName = defProcessSchema.GetType().Namespace + "." + parentProcessSchemaName;
 			} else {
