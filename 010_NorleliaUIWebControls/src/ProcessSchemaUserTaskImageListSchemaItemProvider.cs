@@ -54,8 +54,11 @@ namespace Norlelia.UI.WebControls
 					? null
 					: (ImageListSchema)ImageListSchemaManager.FindInstanceByName(imageListUId);
 			if (imageListSchema != null) {
-				// An unknown item UId throws here instead of returning empty.
-				return imageListSchema.Items.FindByUId(new Guid(designValue)).UId.ToString();
+				// An unknown item UId gives an empty value.
+				var imageListSchemaItem = imageListSchema.Items.FindByUId(new Guid(designValue));
+				if (imageListSchemaItem != null) {
+					return imageListSchemaItem.UId.ToString();
+				}
 			}
 			return string.Empty;
 		}
@@ -63,8 +66,9 @@ namespace Norlelia.UI.WebControls
 		public override Dictionary<string, string> GetFilters(UserConnection userConnection, object sourceObject,
 				string propertyName, Type valueType, string value) {
 			InitializeValuesManager(userConnection);
-			// imageListUId is always null here, so the filter always sends Guid.Empty.
-			var imageListUId = (string)null;
+			// The image list is taken from the edited flow element; without one the filter sends Guid.Empty.
+			var flowElementSchema = sourceObject as ProcessSchemaFlowElement;
+			var imageListUId = flowElementSchema != null ? flowElementSchema.ImageList : null;
 			var imageListSchema = string.IsNullOrEmpty(imageListUId)
 					? null
 					: (ImageListSchema)ImageListSchemaManager.FindInstanceByName(imageListUId);
