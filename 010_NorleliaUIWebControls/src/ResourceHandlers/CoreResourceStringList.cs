@@ -53,11 +53,12 @@ namespace Norlelia.UI.WebControls.ResourceHandlers {
 			var pathComponents = key.Split('.');
 			// A key with no dot needs no parents, so the result is an empty string.
 			if (pathComponents.Length > 1) {
-				objectScript = @"Norlelia.Resources";
+				string parentPath = @"Norlelia.Resources";
 				for (int i = 0; i < pathComponents.Length - 1; i++) {
 					string pathComponent = pathComponents[i];
-					string objectPath = objectScript + '.' + pathComponent;
-					objectScript = objectPath + " = " + objectPath + @"|| {}; ";
+					string objectPath = parentPath + '.' + pathComponent;
+					objectScript += objectPath + " = " + objectPath + @"|| {}; ";
+					parentPath = objectPath;
 				}
 			}
 			return objectScript;

@@ -3,15 +3,18 @@ namespace Norlelia.Tests.WebResources
 	using System;
 	using System.IO;
 	using System.Linq;
+	using System.Resources;
 	using System.Runtime.CompilerServices;
+	using System.Text;
 	using System.Web;
 	using System.Xml.Linq;
+	using Norlelia.Common;
 	using Norlelia.UI.WebControls.ResourceHandlers;
 	using Xunit;
 
 	/// <summary>
 	/// The handler factory that WebApp/Web.config maps to norlelia.axd, created from that mapping as the host
-	/// creates it, asked for handlers of requests built in-process.
+	/// creates it, asked for handlers of requests built in-process; and the script that s=nui-resources serves.
 	/// </summary>
 	public class ResourceHandlerFactoryTests
 	{
@@ -39,6 +42,24 @@ namespace Norlelia.Tests.WebResources
 			Assert.IsType<AppLevelResourceHandler>(appLevel);
 			Assert.Same(appLevel, GetHandler(factory, string.Empty));
 			Assert.Same(appLevel, GetHandler(factory, "s=dbx&sm="));
+		}
+
+		[Fact]
+		public void ResourceStringListDefinesEachParentOfADeepGroup() {
+			string directory = Path.Combine(Path.GetTempPath(), "norlelia-res-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(directory);
+			using (var writer = new ResourceWriter(Path.Combine(directory, "TestStrings.en-US.resources"))) {
+				writer.AddResource("A.B.C.Title", "Deep");
+			}
+			string previousDirectory = GeneralResourceStorage.ResourceDirectory;
+			try {
+				GeneralResourceStorage.ResourceDirectory = directory;
+				byte[] script = new CoreResourceStringList("TestStrings", GeneralResourceStorage.DefCulture).Fetch();
+				Assert.Contains("Norlelia.Resources.A.B = Norlelia.Resources.A.B|| {};", Encoding.UTF8.GetString(script));
+			} finally {
+				GeneralResourceStorage.RemoveManager("TestStrings");
+				GeneralResourceStorage.ResourceDirectory = previousDirectory;
+			}
 		}
 	}
 }
