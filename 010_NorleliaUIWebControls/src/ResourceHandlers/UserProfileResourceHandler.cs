@@ -202,7 +202,7 @@ namespace Norlelia.UI.WebControls.ResourceHandlers {
 				// Rows are sorted by the culture rank and then by ContactId, and only the first
 				// row is read.
 				selectProfileDataQuery = (selectProfileDataQuery.CloseBlock()
-					.OrderBy(OrderDirectionStrict.Ascending, "CulturePosition")
+					.OrderBy(OrderDirectionStrict.Descending, "CulturePosition")
 					.OrderBy(OrderDirectionStrict.Ascending, "ContactId")) as Select;
 				byte[] profileData = null;
 				using (DBExecutor dbExecutor = UserConnection.EnsureDBConnection()) {
