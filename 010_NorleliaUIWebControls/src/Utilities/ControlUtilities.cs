@@ -62,7 +62,7 @@ namespace Norlelia.UI.WebControls.Utilities
 					}
 				}
 			}
-			if (traverse && (c == null)) {
+			if (traverse && (c == null) && (container != null)) {
 				// Climbs one naming level and passes the current container as branch so its
 				// subtree is not searched again.
 				c = FindControl(container.NamingContainer, id, traverse, container);

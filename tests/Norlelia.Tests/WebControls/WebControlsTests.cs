@@ -126,6 +126,11 @@ namespace Norlelia.Tests.WebControls
 		}
 
 		[Fact]
+		public void TreeGridOutsideAPageFindsNoDataSource() {
+			Assert.Null(new TreeGrid { ID = "grid", DataSourceId = "ds" }.DataSource);
+		}
+
+		[Fact]
 		public void NumberEditReadsItsTextUnderAnyCultureAndEmptyAsEmpty() {
 			CultureInfo culture = CultureInfo.CurrentCulture;
 			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
