@@ -95,10 +95,10 @@ namespace Norlelia.UI.WebControls.Utilities
 				}
 				_childGroups = new HierarchicalDataGroupCollection(_data);
 				// Only the first segment after this path and a backslash becomes a child, so
-				// deeper descendants are not listed here. The regex is unanchored, so the path may
-				// also match in the middle of a group name. The class [^\\$] excludes a literal
+				// deeper descendants are not listed here. The regex is anchored, so the path must
+				// stand at the start of a group name. The class [^\\$] excludes a literal
 				// dollar sign too, which cuts a caption at "$".
-				var regex = new Regex(Regex.Escape(Path) + @"\\(?<caption>[^\\$]+)");
+				var regex = new Regex("^" + Regex.Escape(Path) + @"\\(?<caption>[^\\$]+)");
 				foreach (object item in _data.Items) {
 					string groupName = _data.GetItemGroupName(item);
 					if (!string.IsNullOrEmpty(groupName)) {
