@@ -94,7 +94,7 @@ namespace Norlelia.UI.WebControls.Utilities.Json.Converters
 							GeneralResourceStorage.CurrentCulture.NumberFormat.NumberDecimalSeparator;  
 					}
 					string value = reader.Value.ToString();
-					var strValue = "\"" + value + "\"";
+					var strValue = JsonConvert.ToString(value);
 					object result = (!isNumericType)
 						? JsonConvert.DeserializeObject(strValue, dataType, paramConverters)
 						: DataTypeUtilities.ValueAsType(value.Replace(".", decimalSeparator), dataType);
