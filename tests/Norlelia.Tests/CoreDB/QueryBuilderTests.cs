@@ -118,7 +118,7 @@ namespace Norlelia.Tests.CoreDB
 
 		[Fact]
 		public void QueryOnMissingColumnFailsWithServerError() {
-			var select = new Select(Connection).Column("NoSuchColumn").From("Contact") as Select;
+			var select = new Select(Connection).Column("NoSuchColumn").From("Contact");
 
 			var exception = Assert.Throws<PostgresException>(() => select.ExecuteScalar<string>());
 
