@@ -21,14 +21,14 @@ namespace Norlelia.Core.Process
       // A parameter counts as overridden only when it is inherited, its value was last changed in
       // this schema, and it has a value source. An inherited parameter with no source is never
       // treated as overridden.
-      bool isOverridden = isInherited && object.Equals((object) parameter.SourceValue.ModifiedInSchemaUId, (object) parameter.ProcessSchema.UId) && parameter.SourceValue.Source != ProcessSchemaParameterValueSource.None;
+      bool isOverridden = isInherited && object.Equals(parameter.SourceValue.ModifiedInSchemaUId, parameter.ProcessSchema.UId) && parameter.SourceValue.Source != ProcessSchemaParameterValueSource.None;
       // An inherited parameter that this schema does not override gets no property here, so the
       // base class property is used unchanged.
       if (!isOverridden && isInherited)
         return;
       string fieldName = this.GetParameterFieldName(name);
       string format = "return {0};";
-      Collection<string> additionalBodyOfSetter = (Collection<string>) null;
+      Collection<string> additionalBodyOfSetter = null;
       Type valueType = parameter.DataValueType.ValueType;
       string alias = GeneratorUtilities.GenerateTypeAlias(valueType);
       // Only parameters declared in this schema get "virtual". Inherited ones rely on the
@@ -47,7 +47,7 @@ namespace Norlelia.Core.Process
           {
             publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
             {
-              string.Format("return {0} ?? ({0} = new LocalizableString(Storage, \"{1}\",\n\t\t\t\t\t\t \"{2}\"));", (object) fieldName, (object) (parameter.ProcessSchema.OwnerSchema == null ? parameter.ProcessSchema.GetResourceManagerName() : parameter.ProcessSchema.OwnerSchema.GetResourceManagerName()), (object) parameter.SourceValue.ResourceItemName)
+              string.Format("return {0} ?? ({0} = new LocalizableString(Storage, \"{1}\",\n\t\t\t\t\t\t \"{2}\"));", fieldName, parameter.ProcessSchema.OwnerSchema == null ? parameter.ProcessSchema.GetResourceManagerName() : parameter.ProcessSchema.OwnerSchema.GetResourceManagerName(), parameter.SourceValue.ResourceItemName)
             }, new Collection<string>() { fieldName + " = value;" }, new CodeGenerator.FieldToken(fieldName, alias)));
             return;
           }
@@ -57,10 +57,10 @@ namespace Norlelia.Core.Process
           {
             publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
             {
-              string.Format("return {0} ?? ({0} =", (object) fieldName),
+              string.Format("return {0} ?? ({0} =", fieldName),
               "\tnew Entity(UserConnection) {",
               "\t\tSchema = UserConnection.EntitySchemaManager.GetInstanceByUId(",
-              string.Format("\t\t\t{0}),", (object) GeneratorUtilities.GenerateValue((object) parameter.ReferenceSchemaUId)),
+              string.Format("\t\t\t{0}),", GeneratorUtilities.GenerateValue(parameter.ReferenceSchemaUId)),
               "\t\tUseLazyLoad = true,",
               "\t\tUseAdminRights = false",
               "\t});"
@@ -83,15 +83,15 @@ namespace Norlelia.Core.Process
               switch (columnMapping.Value.Source)
               {
                 case ProcessSchemaParameterValueSource.ConstValue:
-                  valueItems.Add(string.Format("\t\t{{ \"{0}\", {1}}},", (object) columnMapping.ColumnMetaPath, (object) GeneratorUtilities.GenerateValue((object) columnMapping.Value.Value, type: schemaColumnByMetaPath.ValueType, tabLevel: 4)));
+                  valueItems.Add(string.Format("\t\t{{ \"{0}\", {1}}},", columnMapping.ColumnMetaPath, GeneratorUtilities.GenerateValue(columnMapping.Value.Value, type: schemaColumnByMetaPath.ValueType, tabLevel: 4)));
                   break;
                 case ProcessSchemaParameterValueSource.Mapping:
                   // A Mapping item is emitted as a call to its per-column Func field, so the value
                   // is computed when the dictionary is built, not when the schema is generated.
-                  valueItems.Add(string.Format("\t\t{{ \"{0}\", {1}.Invoke() }},", (object) columnMapping.ColumnMetaPath, (object) fieldNameForMappingColumn));
+                  valueItems.Add(string.Format("\t\t{{ \"{0}\", {1}.Invoke() }},", columnMapping.ColumnMetaPath, fieldNameForMappingColumn));
                   break;
                 case ProcessSchemaParameterValueSource.EntityMapping:
-                  entityMappingItems.Add(string.Format("\t\t{{ \"{0}\", \"{1}\" }},", (object) columnMapping.ColumnMetaPath, (object) columnMapping.Value.Value));
+                  entityMappingItems.Add(string.Format("\t\t{{ \"{0}\", \"{1}\" }},", columnMapping.ColumnMetaPath, columnMapping.Value.Value));
                   break;
               }
             }
@@ -100,7 +100,7 @@ namespace Norlelia.Core.Process
             // closing. Reordering these lines produces source that does not compile.
             Collection<string> getterBody = new Collection<string>()
             {
-              string.Format("return {0} ?? ( {0} = new EntityColumnMappingValues (", (object)fieldName),
+              string.Format("return {0} ?? ( {0} = new EntityColumnMappingValues (", fieldName),
               "\tnew Dictionary<string, object> {"
             };
             CollectionUtilities.AddRange<string>(getterBody, valueItems);
@@ -117,7 +117,7 @@ namespace Norlelia.Core.Process
             // Any other class type is created with its parameterless constructor on first read.
             publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
             {
-              string.Format("return {0} ?? ({0} = new {1}());", (object) fieldName, (object) alias)
+              string.Format("return {0} ?? ({0} = new {1}());", fieldName, alias)
             }, new CodeGenerator.FieldToken(fieldName, alias)));
             return;
           }
@@ -128,12 +128,12 @@ namespace Norlelia.Core.Process
           // initializer, and the getter simply returns the field.
           additionalBodyOfSetter = new Collection<string>()
           {
-            string.Format("{0} = value;", (object) fieldName)
+            string.Format("{0} = value;", fieldName)
           };
-          CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, alias, visibility: GeneratorTokenVisibility.Private, value: GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: parameter.DataValueType.ValueType, tabLevel: 4));
+          CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, alias, visibility: GeneratorTokenVisibility.Private, value: GeneratorUtilities.GenerateValue(parameter.SourceValue.Value, type: parameter.DataValueType.ValueType, tabLevel: 4));
           publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
           {
-            string.Format(format, (object) fieldName)
+            string.Format(format, fieldName)
           }, additionalBodyOfSetter, fieldToken));
         }
       }
@@ -145,10 +145,10 @@ namespace Norlelia.Core.Process
         {
           CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
           {
-            string.Format(format, (object) fieldName)
+            string.Format(format, fieldName)
           }, new Collection<string>()
           {
-            string.Format("{0} = value;", (object) fieldName)
+            string.Format("{0} = value;", fieldName)
           }, new CodeGenerator.FieldToken(fieldName, alias));
           publicProperties.Add(propertyCollectionItem);
         }
@@ -178,11 +178,11 @@ namespace Norlelia.Core.Process
           // read returns exactly that value.
           additionalBodyOfSetter = new Collection<string>()
           {
-            string.Format("{0} = () => {{ return value; }};", (object)fieldName)
+            string.Format("{0} = () => {{ return value; }};", fieldName)
           };
           CodeGenerator.PropertyCollectionItem collectionItem = new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
           {
-            string.Format(format, (object) getterFieldName)
+            string.Format(format, getterFieldName)
           }, additionalBodyOfSetter, new CodeGenerator.FieldToken(fieldName, typeAlias, visibility))
           {
             FieldInitializerBody = fieldInitializerBody
@@ -197,8 +197,8 @@ namespace Norlelia.Core.Process
         string fieldType = alias;
         CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
         {
-          "var val = UserConnection.SystemValueManager.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: typeof (Guid)) + ");",
-          string.Format(format, (object) string.Format("({0})val", (object) alias))
+          "var val = UserConnection.SystemValueManager.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue(parameter.SourceValue.Value, type: typeof (Guid)) + ");",
+          string.Format(format, string.Format("({0})val", alias))
         }, new CodeGenerator.FieldToken(fieldName, fieldType, visibility: GeneratorTokenVisibility.Private));
         publicProperties.Add(propertyCollectionItem);
       }
@@ -209,8 +209,8 @@ namespace Norlelia.Core.Process
         string fieldType = alias;
         CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, isOverridden, new Collection<string>()
         {
-          "var val = Norlelia.Core.Configuration.SysSettings.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue((object) parameter.SourceValue.Value, type: typeof (string)) + ");",
-          string.Format(format, (object) string.Format("({0})val", (object) alias))
+          "var val = Norlelia.Core.Configuration.SysSettings.GetValue(UserConnection, " + GeneratorUtilities.GenerateValue(parameter.SourceValue.Value, type: typeof (string)) + ");",
+          string.Format(format, string.Format("({0})val", alias))
         }, new CodeGenerator.FieldToken(fieldName, fieldType, visibility: GeneratorTokenVisibility.Private));
         publicProperties.Add(propertyCollectionItem);
       }
@@ -224,10 +224,10 @@ namespace Norlelia.Core.Process
         {
           publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, new Collection<string>()
           {
-            string.Format("return {0} ?? ({0} = new {1}());", (object) fieldName, (object) alias)
+            string.Format("return {0} ?? ({0} = new {1}());", fieldName, alias)
           }, new Collection<string>()
           {
-            string.Format("{0} = value;", (object) fieldName)
+            string.Format("{0} = value;", fieldName)
           }, new CodeGenerator.FieldToken(fieldName, alias)));
           return;
         }
@@ -238,12 +238,12 @@ namespace Norlelia.Core.Process
           alias = "EntityColumnMappingValues";
           publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, new Collection<string>()
           {
-            string.Format("return {0} ?? ( {0} = new EntityColumnMappingValues (", (object) fieldName),
+            string.Format("return {0} ?? ( {0} = new EntityColumnMappingValues (", fieldName),
             "\tnew Dictionary<string, object>(),",
             "\tnew Dictionary<string, string>()));"
           }, new Collection<string>()
           {
-            string.Format("{0} = value;", (object) fieldName)
+            string.Format("{0} = value;", fieldName)
           }, new CodeGenerator.FieldToken(fieldName, alias)));
           return;
         }
@@ -251,10 +251,10 @@ namespace Norlelia.Core.Process
         {
           publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, prefixVirtual + alias, new Collection<string>()
           {
-            string.Format("return {0} ?? ({0} = new Entity(UserConnection));", (object) fieldName)
+            string.Format("return {0} ?? ({0} = new Entity(UserConnection));", fieldName)
           }, new Collection<string>()
           {
-            string.Format("{0} = value;", (object) fieldName)
+            string.Format("{0} = value;", fieldName)
           }, new CodeGenerator.FieldToken(fieldName, alias)));
           return;
         }
@@ -269,7 +269,7 @@ namespace Norlelia.Core.Process
       // becomes "_sendEmail".
       string fieldName = "_" + Norlelia.Common.StringUtilities.ToLowerCamelCase(name);
       string propertyType = this.WriteFlowElementPropertyType(context, baseEvent, eventSchemaName);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, (Collection<string>) null), new CodeGenerator.FieldToken(fieldName, propertyType));
+      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, null), new CodeGenerator.FieldToken(fieldName, propertyType));
       publicProperties.Add(propertyCollectionItem);
     }
 
@@ -283,7 +283,7 @@ namespace Norlelia.Core.Process
       // OnExecuted.
       Collection<string> getterBody = new Collection<string>()
       {
-        string.Format("return {0} ?? (({0}) = new {1}(UserConnection, this) {{ ExecutedEventHandler = OnExecuted }});", (object)fieldName, (object)propertyType)
+        string.Format("return {0} ?? (({0}) = new {1}(UserConnection, this) {{ ExecutedEventHandler = OnExecuted }});", fieldName, propertyType)
       };
       CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, propertyType);
       CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, getterBody, fieldToken);
@@ -310,7 +310,7 @@ namespace Norlelia.Core.Process
       // ThrowToBase is written only when it is true. ToLower turns "True" into the C# literal
       // "true".
       if (baseEvent.ThrowToBase)
-        initializerList.Add("\tThrowToBase = " + baseEvent.ThrowToBase.ToString((IFormatProvider) CultureInfo.InvariantCulture).ToLower());
+        initializerList.Add("\tThrowToBase = " + baseEvent.ThrowToBase.ToString(CultureInfo.InvariantCulture).ToLower());
       CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, initializerList), new CodeGenerator.FieldToken(fieldName, propertyType));
       publicProperties.Add(propertyCollectionItem);
     }
@@ -347,7 +347,7 @@ namespace Norlelia.Core.Process
       string propertyType = this.WriteParallelGatewayPropertyType(context, gateway, bodyOfInitializeGateway);
       Collection<string> getterBody = new Collection<string>()
       {
-        string.Format("return {0} ?? (({0}) = new {1}(UserConnection, this) {{ ExecutedEventHandler = OnExecuted }});", (object)fieldName, (object)propertyType)
+        string.Format("return {0} ?? (({0}) = new {1}(UserConnection, this) {{ ExecutedEventHandler = OnExecuted }});", fieldName, propertyType)
       };
       CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, propertyType);
       CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, getterBody, fieldToken);
@@ -385,15 +385,15 @@ namespace Norlelia.Core.Process
       initializerList.Add(questionBuilder.ToString());
       StringBuilder decisionRequiredBuilder = new StringBuilder("\tIsDecisionRequired = ");
       // Invariant culture plus ToLower gives the C# literals "true" or "false".
-      decisionRequiredBuilder.Append(gateway.IsDecisionRequired.ToString((IFormatProvider) CultureInfo.InvariantCulture).ToLower());
+      decisionRequiredBuilder.Append(gateway.IsDecisionRequired.ToString(CultureInfo.InvariantCulture).ToLower());
       initializerList.Add(decisionRequiredBuilder.ToString());
       StringBuilder branchingModeBuilder = new StringBuilder("\tBranchingMode = GatewayBranchingMode.");
       // Enum.GetName writes the member name, so the generated code refers to the same enum member
       // by name.
-      branchingModeBuilder.Append(Enum.GetName(gateway.BranchingMode.GetType(), (object) gateway.BranchingMode));
+      branchingModeBuilder.Append(Enum.GetName(gateway.BranchingMode.GetType(), gateway.BranchingMode));
       initializerList.Add(branchingModeBuilder.ToString());
       StringBuilder decisionModeBuilder = new StringBuilder("\tDecisionMode = GetewayDecisionSelectionMode.");
-      decisionModeBuilder.Append(Enum.GetName(gateway.DecisionMode.GetType(), (object) gateway.DecisionMode));
+      decisionModeBuilder.Append(Enum.GetName(gateway.DecisionMode.GetType(), gateway.DecisionMode));
       initializerList.Add(decisionModeBuilder.ToString());
       // The generated gateway gets a no-op dialog handler, so no dialog is shown unless the
       // handler is replaced elsewhere.
@@ -428,7 +428,7 @@ namespace Norlelia.Core.Process
         stringBuilder.Append("\n");
         stringBuilder.Append(levelTabs);
         stringBuilder.Append("\t\t\t\tUId = ");
-        stringBuilder.Append(GeneratorUtilities.GenerateValue((object) decision.UId));
+        stringBuilder.Append(GeneratorUtilities.GenerateValue(decision.UId));
         stringBuilder.Append(",\n");
         stringBuilder.Append(levelTabs);
         stringBuilder.Append("\t\t\t\tName = \"");
@@ -453,7 +453,7 @@ namespace Norlelia.Core.Process
           stringBuilder.Append(",\n");
           stringBuilder.Append(levelTabs);
           stringBuilder.Append("\t\t\t\tDefChecked = ");
-          stringBuilder.Append(decision.DefChecked.ToString((IFormatProvider) CultureInfo.InvariantCulture).ToLower());
+          stringBuilder.Append(decision.DefChecked.ToString(CultureInfo.InvariantCulture).ToLower());
         }
         stringBuilder.Append("\n");
         stringBuilder.Append(levelTabs);
@@ -471,7 +471,7 @@ namespace Norlelia.Core.Process
     {
       // The selected-result initializers are joined with a newline, two tabs and levelTabs, so
       // every line after the first lines up under the property.
-      return Norlelia.Common.CollectionUtilities.GetItemsString<string>((IEnumerable<string>) this.GenerateProcessActivitiesSelectedResultsInitializer(conditionalFlow), "\n\t\t" + levelTabs);
+      return Norlelia.Common.CollectionUtilities.GetItemsString<string>(this.GenerateProcessActivitiesSelectedResultsInitializer(conditionalFlow), "\n\t\t" + levelTabs);
     }
   }
 }
