@@ -219,7 +219,7 @@ namespace Norlelia.Core.DcmProcess
 			// Each value is written only when it differs from its default, so defaults read back
 			// through the constructor and the missing-key path.
 			writer.WriteValue(ParentStageUIdPropertyName, ParentStageUId, Guid.Empty);
-			writer.WriteValue(ColorPropertyName, Color, (string)null);
+			writer.WriteValue(ColorPropertyName, Color, null);
 			writer.WriteValue(StageRecordIdPropertyName, StageRecordId, Guid.Empty);
 			writer.WriteStartCollection(ElementsPropertyName);
 			Elements.WriteMetaData(writer);

@@ -157,7 +157,7 @@ namespace Norlelia.Core.Process
 			Guid schemaUId = new Guid((string)data[SchemaUIdPropertyName]);
 			BaseProcessSchema schema = userConnection.ProcessSchemaManager.FindInstanceByUId(schemaUId);
 			var processComponentSet = new ProcessComponentSet(userConnection, schema,
-				(IProcessParameterStore)Norlelia.Core.Process.ProcessServiceProvider.GetInstance().FlowEngineStateService);
+				Norlelia.Core.Process.ProcessServiceProvider.GetInstance().FlowEngineStateService);
 			using (var reader = new JsonDataReader(new System.IO.StringReader(serializedPropertiesData))) {
 				reader.Read();
 				reader.ReadInto();

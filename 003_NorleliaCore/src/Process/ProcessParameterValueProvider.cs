@@ -152,7 +152,7 @@ namespace Norlelia.Core.Process
 				sb.Replace(match.Value, variableName);
 			}
 			IEnumerable<ExpressionConverter> convertors = FlowSchemaGenerator != null
-				? (IEnumerable<ExpressionConverter>)FlowSchemaGenerator.ExpressionConvertors
+				? FlowSchemaGenerator.ExpressionConvertors
 				: FlowSchemaGeneratorUtilities.ExpressionConvertors;
 			foreach (ExpressionConverter convertor in convertors) {
 				convertor(_userConnection, sb);

@@ -257,7 +257,7 @@ namespace Norlelia.Core.Process
 					LocalizableParameterValuesList collection = LocalizableCollectionValue;
 					return (collection == null) ? MetaDataValue : collection.GetSerializedItems();
 				}
-				var result = ((LocalizableValue<string>)LocalizableValue).Value;
+				var result = LocalizableValue.Value;
 				// Metadata wins unless it is empty and the localizable value has text, e.g.
 				// metadata "" with localized "abc" returns "abc".
 				var isLocalizableValueType = MetaDataValue.IsNullOrEmpty() && result.IsNotNullOrEmpty();
@@ -271,7 +271,7 @@ namespace Norlelia.Core.Process
 					!GetIsLocalizableValueType(dataValueType)) {
 					MetaDataValue = value;
 				} else {
-					((LocalizableValue<string>)LocalizableValue).Value = value;
+					LocalizableValue.Value = value;
 					// Value is moved to instance fields of the LocalizableValue object and
 					// should not be stored in metadata MetadataValue field again
 					MetaDataValue = null;
@@ -319,10 +319,10 @@ namespace Norlelia.Core.Process
 		/// </summary>
 		public string DisplayValue {
 			get {
-				return ((LocalizableValue<string>)LocalizableDisplayValue).Value;
+				return LocalizableDisplayValue.Value;
 			}
 			set {
-				((LocalizableValue<string>)LocalizableDisplayValue).Value = value;
+				LocalizableDisplayValue.Value = value;
 			}
 		}
 
@@ -384,7 +384,7 @@ namespace Norlelia.Core.Process
 			if (MetaDataValue.IsNotNullOrEmpty()) {
 				return LocalizableParameterValuesList.DeserializeData(MetaDataValue);
 			}
-			var value = ((LocalizableValue<string>)LocalizableValue).Value;
+			var value = LocalizableValue.Value;
 			if (value.IsNullOrEmpty()) {
 				return null;
 			}

@@ -201,8 +201,8 @@ namespace Norlelia.Core.Process
 			const int enumValueBeforeEvent = 0;
 			base.WriteMetaData(writer);
 			writer.WriteValue(CronExpressionPropertyName, CronExpression, string.Empty);
-			writer.WriteValue(MisfireInstructionPropertyName, (int)(byte)MisfireInstruction, enumValueBeforeEvent);
-			writer.WriteValue(ExpressionTypePropertyName, (int)(byte)ExpressionType, enumValueSecoundsType);
+			writer.WriteValue(MisfireInstructionPropertyName, (byte)MisfireInstruction, enumValueBeforeEvent);
+			writer.WriteValue(ExpressionTypePropertyName, (byte)ExpressionType, enumValueSecoundsType);
 			writer.WriteValue(StartDateTimeName, StartDateTime, string.Empty);
 			writer.WriteValue(EndDateTimeName, EndDateTime, string.Empty);
 		}

@@ -58,7 +58,7 @@ namespace Norlelia.Core.Process
                 // Owners not yet loaded are loaded from metadata so their subprocess elements can
                 // be inspected.
                 if (managerItemSchema.SafeInstance == null) {
-                    ((IManagerItem<ProcessSchema>)managerItemSchema).Instance =
+                    managerItemSchema.Instance =
                         schemaManager.GetInstanceFromMetaData(managerItemSchema.UId);
                 }
                 if (managerItemSchema.Instance.FlowElements.OfType<ProcessSchemaSubProcess>().Any(
@@ -69,7 +69,7 @@ namespace Norlelia.Core.Process
             // Binds the changed schema to its manager item before owners regenerate, so their
             // generation can see it.
             if (actualizableOwners.Count > 0) {
-                ((IManagerItem<ProcessSchema>)managerItem).Instance = schema;
+                managerItem.Instance = schema;
             }
             foreach (ISchemaManagerItem schemaManagerItem in actualizableOwners) {
                 schemaManagerItem.Invalidate();

@@ -44,7 +44,7 @@ namespace Norlelia.Core.Process
 		#region Methods: Protected
 
 		protected override bool InternalExecute(ProcessExecutingContext context) {
-			var invoker = new SoapInvoker(new Uri(WSDLUrl), (ICredentials)null);
+			var invoker = new SoapInvoker(new Uri(WSDLUrl), null);
 			object result = string.IsNullOrWhiteSpace(WebMethodParameters)
 				? invoker.InvokeMethod<object>(WebService, WebMethod)
 				: invoker.InvokeMethod<object>(WebService, WebMethod, context.Process.Result as object[]);

@@ -442,7 +442,7 @@ namespace Norlelia.Core.Process
 		}
 		private void WriteSchemaCreateParametersMethods(GeneratorContext context, SchemaCodeGeneratorResource<ProcessUserTaskSchema> resource,
 			ProcessUserTaskSchema processTaskSchema, Collection<CodeGenerator.MethodCollectionItem> protectedMethods) {
-			var parentProcessTaskSchema = processTaskSchema.ParentSchema as ProcessUserTaskSchema;
+			var parentProcessTaskSchema = processTaskSchema.ParentSchema;
 			foreach (var resultParameter in processTaskSchema.Parameters) {
 				// Each inherited parameter is compared with the parameter of the same name in the
 				// parent schema.
@@ -452,8 +452,8 @@ namespace Norlelia.Core.Process
 				if (currentParameter == null) {
 					continue;
 				}
-				var resultParameterDataValueType = (DataValueType)resultParameter.DataValueType;
-				var currentParameterDataValueType = (DataValueType)currentParameter.DataValueType;
+				var resultParameterDataValueType = resultParameter.DataValueType;
+				var currentParameterDataValueType = currentParameter.DataValueType;
 				var resultDataValueTypeProperties = resultParameterDataValueType.GetType().GetProperties();
 				var dataTypeIsEqual = false;
 
