@@ -790,7 +790,7 @@ namespace Norlelia.Core.DcmProcess
 		/// These flow methods assume the wrapped element is a ProcessSchemaFlowNode; any other
 		/// element type makes the cast throw.
 		/// </summary>
-		// The base returns default flows, as the first-commit ProcessSchemaGenerator reads them; net48 has no covariant returns.
+		// The base returns default flows, as ProcessSchemaGenerator reads them; net48 has no covariant returns.
 		public override IEnumerable<ProcessSchemaDefaultFlow> GetOutgoingsDefaultFlows() {
 			return ((ProcessSchemaFlowNode)ProcessFlowElement).GetOutgoingsDefaultFlows();
 		}

@@ -76,7 +76,7 @@ namespace Norlelia.Core.Process
 		#region Methods: Private
 
 		private static Select GetContextElementSelect(UserConnection userConnection) {
-			// The cast: the first-commit QueryCondition.IsNull returns Query.
+			// The cast: QueryCondition.IsNull returns Query.
 			return _contextElementSelect ?? (_contextElementSelect = (Select)new Select(userConnection)
 				.Column("Id")
 				.Column("Name")
