@@ -269,8 +269,7 @@ namespace Norlelia.Core.Process
       // becomes "_sendEmail".
       string fieldName = "_" + Norlelia.Common.StringUtilities.ToLowerCamelCase(name);
       string propertyType = this.WriteFlowElementPropertyType(context, baseEvent, eventSchemaName);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, null), new CodeGenerator.FieldToken(fieldName, propertyType));
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, null), new CodeGenerator.FieldToken(fieldName, propertyType)));
     }
 
     private void WriteProcessIntermediateCatchTimerProperties(CodeGeneration.GeneratorContext context, Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaIntermediateCatchTimerEvent timer)
@@ -286,16 +285,14 @@ namespace Norlelia.Core.Process
         string.Format("return {0} ?? (({0}) = new {1}(UserConnection, this) {{ ExecutedEventHandler = OnExecuted }});", fieldName, propertyType)
       };
       CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, propertyType);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, getterBody, fieldToken);
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, propertyType, getterBody, fieldToken));
     }
 
     private void WriteProcessStartSignalEventProperties(Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaStartSignalEvent startSignalEvent, string eventSchemaName = "ProcessStartSignalEvent")
     {
       string name = startSignalEvent.Name;
       string fieldName = "_" + Norlelia.Common.StringUtilities.ToLowerCamelCase(name);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, eventSchemaName, this.GenerateProcessActivityObjectInitializer(startSignalEvent, fieldName, eventSchemaName), new CodeGenerator.FieldToken(fieldName, eventSchemaName));
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, eventSchemaName, this.GenerateProcessActivityObjectInitializer(startSignalEvent, fieldName, eventSchemaName), new CodeGenerator.FieldToken(fieldName, eventSchemaName)));
     }
 
     private void WriteProcessThrowEventProperties(CodeGeneration.GeneratorContext context, Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaThrowEvent baseEvent, string message, string eventSchemaName)
@@ -311,8 +308,7 @@ namespace Norlelia.Core.Process
       // "true".
       if (baseEvent.ThrowToBase)
         initializerList.Add("\tThrowToBase = " + baseEvent.ThrowToBase.ToString(CultureInfo.InvariantCulture).ToLower());
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, initializerList), new CodeGenerator.FieldToken(fieldName, propertyType));
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(baseEvent, fieldName, propertyType, initializerList), new CodeGenerator.FieldToken(fieldName, propertyType)));
     }
 
     private void WriteProcessIntermediateCatchMessageEventProperties(CodeGeneration.GeneratorContext context, Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaIntermediateCatchMessageEvent catchEvent)
@@ -325,8 +321,7 @@ namespace Norlelia.Core.Process
       {
         "\tMessage = \"" + catchEvent.Message + "\""
       };
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, eventSchemaName, this.GenerateFlowElementObjectInitializer(catchEvent, fieldName, eventSchemaName, initializerList), new CodeGenerator.FieldToken(fieldName, eventSchemaName));
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, eventSchemaName, this.GenerateFlowElementObjectInitializer(catchEvent, fieldName, eventSchemaName, initializerList), new CodeGenerator.FieldToken(fieldName, eventSchemaName)));
     }
 
     private void WriteProcessParallelGateway(CodeGeneration.GeneratorContext context, Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaParallelGateway gateway)
@@ -350,8 +345,7 @@ namespace Norlelia.Core.Process
         string.Format("return {0} ?? (({0}) = new {1}(UserConnection, this) {{ ExecutedEventHandler = OnExecuted }});", fieldName, propertyType)
       };
       CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, propertyType);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, propertyType, getterBody, fieldToken);
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, propertyType, getterBody, fieldToken));
     }
 
     private void WriteProcessExclusiveEventBasedGateway(Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaGateway gateway)
@@ -367,8 +361,7 @@ namespace Norlelia.Core.Process
       stringBuilder.Append(" }");
       initializerList.Add(stringBuilder.ToString());
       Collection<string> getterBody = this.GenerateFlowElementObjectInitializer(gateway, fieldName, "ProcessExclusiveEventBasedGateway", initializerList);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(name, "ProcessExclusiveEventBasedGateway", getterBody, new CodeGenerator.FieldToken(fieldName, "ProcessExclusiveEventBasedGateway"));
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, "ProcessExclusiveEventBasedGateway", getterBody, new CodeGenerator.FieldToken(fieldName, "ProcessExclusiveEventBasedGateway")));
     }
 
     private void WriteProcessDecisionalGateway(Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaDecisionalGateway gateway, string levelTabs)
@@ -404,8 +397,7 @@ namespace Norlelia.Core.Process
       string fieldName = "_" + Norlelia.Common.StringUtilities.ToLowerCamelCase(gateway.Name);
       Collection<string> collection = this.GenerateFlowElementObjectInitializer(gateway, fieldName, str, initializerList);
       CodeGenerator.FieldToken field = new CodeGenerator.FieldToken(fieldName, str);
-      CodeGenerator.PropertyCollectionItem propertyCollectionItem = new CodeGenerator.PropertyCollectionItem(gateway.Name, str, collection, field);
-      publicProperties.Add(propertyCollectionItem);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(gateway.Name, str, collection, field));
     }
 
     private string CreateBranchingDecisionPropertyInitializer(ICollection<BranchingDecision> decisions, string propertyName, string levelTabs)
