@@ -313,15 +313,15 @@ namespace Norlelia.Core.Process
 
     private void WriteProcessIntermediateCatchMessageEventProperties(CodeGeneration.GeneratorContext context, Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaIntermediateCatchMessageEvent catchEvent)
     {
-      string str = "ProcessIntermediateCatchMessageEvent";
+      string eventSchemaName = "ProcessIntermediateCatchMessageEvent";
       string name = catchEvent.Name;
       string fieldName = "_" + Norlelia.Common.StringUtilities.ToLowerCamelCase(name);
-      string eventSchemaName = this.WriteFlowElementPropertyType(context, catchEvent, str);
+      string propertyType = this.WriteFlowElementPropertyType(context, catchEvent, eventSchemaName);
       Collection<string> initializerList = new Collection<string>()
       {
         "\tMessage = \"" + catchEvent.Message + "\""
       };
-      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, eventSchemaName, this.GenerateFlowElementObjectInitializer(catchEvent, fieldName, eventSchemaName, initializerList), new CodeGenerator.FieldToken(fieldName, eventSchemaName)));
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(name, propertyType, this.GenerateFlowElementObjectInitializer(catchEvent, fieldName, propertyType, initializerList), new CodeGenerator.FieldToken(fieldName, propertyType)));
     }
 
     private void WriteProcessParallelGateway(CodeGeneration.GeneratorContext context, Collection<CodeGenerator.PropertyCollectionItem> publicProperties, ProcessSchemaParallelGateway gateway)
@@ -393,11 +393,11 @@ namespace Norlelia.Core.Process
       initializerList.Add("\tShowUserDecisionDialog = (processId, gatewayName) => {}");
       // The generated type name is the schema type's name with "Schema" removed. For example,
       // ProcessSchemaDecisionalGateway becomes ProcessDecisionalGateway.
-      string str = gateway.GetType().Name.Replace("Schema", string.Empty);
+      string typeName = gateway.GetType().Name.Replace("Schema", string.Empty);
       string fieldName = "_" + Norlelia.Common.StringUtilities.ToLowerCamelCase(gateway.Name);
-      Collection<string> collection = this.GenerateFlowElementObjectInitializer(gateway, fieldName, str, initializerList);
-      CodeGenerator.FieldToken field = new CodeGenerator.FieldToken(fieldName, str);
-      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(gateway.Name, str, collection, field));
+      Collection<string> getterBody = this.GenerateFlowElementObjectInitializer(gateway, fieldName, typeName, initializerList);
+      CodeGenerator.FieldToken fieldToken = new CodeGenerator.FieldToken(fieldName, typeName);
+      publicProperties.Add(new CodeGenerator.PropertyCollectionItem(gateway.Name, typeName, getterBody, fieldToken));
     }
 
     private string CreateBranchingDecisionPropertyInitializer(ICollection<BranchingDecision> decisions, string propertyName, string levelTabs)
