@@ -762,7 +762,7 @@ namespace Norlelia.Core.ServiceModelContract
 				// GeneralResourceStorage.CurrentCulture, so the sender must use that culture's
 				// date format. Text that does not parse throws FormatException during
 				// deserialization.
-				LastRecordDate = (value.IsNotNullOrEmpty()) ? DateTime.Parse(value, GeneralResourceStorage.CurrentCulture) : (DateTime?)null;
+				LastRecordDate = (value.IsNotNullOrEmpty()) ? DateTime.Parse(value, GeneralResourceStorage.CurrentCulture) : null;
 			}
 		}
 
@@ -842,10 +842,10 @@ namespace Norlelia.Core.ServiceModelContract
 			// A null or empty "startDate" leaves StartDate null, meaning the filter has no lower
 			// bound in this object. Malformed text throws FormatException and fails the whole
 			// deserialization.
-			StartDate = StartDateString.IsNotNullOrEmpty() ? DateTime.Parse(StartDateString, currentCulture) : (DateTime?)null;
+			StartDate = StartDateString.IsNotNullOrEmpty() ? DateTime.Parse(StartDateString, currentCulture) : null;
 			// This follows the same rule as the start date. The two dates are parsed
 			// independently, with no check that the end comes after the start.
-			EndDate = EndDateString.IsNotNullOrEmpty() ? DateTime.Parse(EndDateString, currentCulture) : (DateTime?)null;
+			EndDate = EndDateString.IsNotNullOrEmpty() ? DateTime.Parse(EndDateString, currentCulture) : null;
 		}
 	}
 
