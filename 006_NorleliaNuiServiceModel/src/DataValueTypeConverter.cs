@@ -28,7 +28,7 @@ namespace Norlelia.Nui.ServiceModel
                 // JSON text and then cast to DateTime, so a non-string value fails the JSON step.
                 return (value != null)
                     ? (value as DateTime?) ?? DataTypeUtilities.ValueAsType<DateTime>(Json.Deserialize(value as string))
-                    : (object) null;
+                    : null;
             case DataValueType.Blob:
                 // The caller owns the returned stream.
                 return value != null ? new MemoryStream(Convert.FromBase64String(value as string)) : null;

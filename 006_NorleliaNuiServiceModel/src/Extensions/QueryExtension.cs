@@ -132,7 +132,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		private static Dictionary<string, object> GetSerializedEntity(Entity coreEntity, Dictionary<string, string> serverToClientColumnNameMap,
 				IEntitySerializer serializer) {
 			var resultEntityValues = new Dictionary<string, object>();
-			((Dictionary<string, object>)serializer.Serialize(coreEntity, serverToClientColumnNameMap)).ForEach(column => {
+			serializer.Serialize(coreEntity, serverToClientColumnNameMap).ForEach(column => {
 				object columnValue = column.Value;
 				if (column.Value is LookupValue lookupColumnValue) {
 					columnValue = new LookupColumnValue {
@@ -238,7 +238,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 
 		internal static async Task<SelectQueryResponse> ExecuteSspSelectQueryAsync(this SspListSelectQuery source, UserConnection userConnection) {
 			if (QueryExtension.GetIsSchemaAvailableOnSsp(source.RootSchemaName, userConnection.DBSecurityEngine)) {
-				return await ((SelectQuery)source).ExecuteSelectQueryAsync(userConnection).ConfigureAwait(false);
+				return await source.ExecuteSelectQueryAsync(userConnection).ConfigureAwait(false);
 			}
 			return new SelectQueryResponse();
 		}
@@ -246,14 +246,14 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		internal static async Task<SelectQueryResponse> ExecuteSspSelectQueryAsync(this SspFilteredSelectQuery source,
 				UserConnection userConnection) {
 			if (GetIsFilterToAvailableSchemaExist(source, userConnection)) {
-				return await ((SelectQuery)source).ExecuteSelectQueryAsync(userConnection).ConfigureAwait(false);
+				return await source.ExecuteSelectQueryAsync(userConnection).ConfigureAwait(false);
 			}
 			return new SelectQueryResponse();
 		}
 
 		internal static async Task<SelectQueryResponse> ExecuteSspSelectQueryAsync(this SspLookupSelectQuery source, UserConnection userConnection) {
 			if (GetIsColumnsCountSatisfied(source)) {
-				return await ((SelectQuery)source).ExecuteSelectQueryAsync(userConnection).ConfigureAwait(false);
+				return await source.ExecuteSelectQueryAsync(userConnection).ConfigureAwait(false);
 			}
 			return new SelectQueryResponse();
 		}
@@ -359,7 +359,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		/// <param name="userConnection">Instance of <see cref="UserConnection" />.</param>
 		public static SelectQueryResponse ExecuteSspSelectQuery(this SspListSelectQuery source, UserConnection userConnection) {
 			if (QueryExtension.GetIsSchemaAvailableOnSsp(source.RootSchemaName, userConnection.DBSecurityEngine)) {
-				return ((SelectQuery)source).ExecuteSelectQuery(userConnection);
+				return source.ExecuteSelectQuery(userConnection);
 			}
 			return new SelectQueryResponse();
 		}
@@ -372,7 +372,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		/// <param name="userConnection">Instance of <see cref="UserConnection" />.</param>
 		public static SelectQueryResponse ExecuteSspSelectQuery(this SspFilteredSelectQuery source, UserConnection userConnection) {
 			if (GetIsFilterToAvailableSchemaExist(source, userConnection)) {
-				return ((SelectQuery)source).ExecuteSelectQuery(userConnection);
+				return source.ExecuteSelectQuery(userConnection);
 			}
 			return new SelectQueryResponse();
 		}
@@ -384,7 +384,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		/// <param name="userConnection">Instance of <see cref="UserConnection" />.</param>
 		public static SelectQueryResponse ExecuteSspSelectQuery(this SspLookupSelectQuery source, UserConnection userConnection) {
 			if (GetIsColumnsCountSatisfied(source)) {
-				return ((SelectQuery)source).ExecuteSelectQuery(userConnection);
+				return source.ExecuteSelectQuery(userConnection);
 			}
 			return new SelectQueryResponse();
 		}
@@ -408,7 +408,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 					EntitySchemaColumn primaryImageColumn = esqCol.ValueExpression.SchemaColumn.ReferenceSchema.PrimaryImageColumn;
 					columnValue = (primaryImageColumn == null)
 							? new { DataValueType = dataValueType, IsLookup = true, LookupSchema = esqCol.ValueExpression.SchemaColumn.ReferenceSchema.Name }
-							: (object)new { DataValueType = dataValueType, IsLookup = true, LookupSchema =
+							: new { DataValueType = dataValueType, IsLookup = true, LookupSchema =
 							esqCol.ValueExpression.SchemaColumn.ReferenceSchema.Name, LookupImageColumn = primaryImageColumn.Name };
 				} else {
 					if (esqCol.ValueExpression.GetResultDataValueType(esq.DataValueTypeManager) is FloatDataValueType floatType) {
@@ -446,7 +446,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 		}
 
 		public static IEntitySchemaQueryFilterItem BuildEsqFilter(this Filters source, Guid rootSchemaUId, UserConnection userConnection) {
-			return source.BuildEsqFilter(rootSchemaUId, userConnection, (string)null);
+			return source.BuildEsqFilter(rootSchemaUId, userConnection, null);
 		}
 
 		public static IEntitySchemaQueryFilterItem BuildEsqFilter(this Filters source, Guid rootSchemaUId, UserConnection userConnection,

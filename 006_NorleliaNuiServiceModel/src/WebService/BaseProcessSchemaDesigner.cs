@@ -218,7 +218,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 
 		protected void ApplyResources(ContractBaseProcessSchema<TSchema> contractSchema, TSchema schema) {
 			ProcessSchemaDesignerUtilities.ApplyResources(UserConnection.AppConnection.DesignModeClassResolver, contractSchema.Resources,
-				itemUId => itemUId.Equals(schema.UId) ? schema : (object)schema.BaseElements.FindByUId(itemUId));
+				itemUId => itemUId.Equals(schema.UId) ? schema : schema.BaseElements.FindByUId(itemUId));
 		}
 		#endregion
 		internal ProcessFormulaValidationInfo ValidateSchemaFormulaValue(IBaseValidateProcessFormula validationConfig, BaseProcessSchema schema) {

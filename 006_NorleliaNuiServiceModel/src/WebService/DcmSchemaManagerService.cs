@@ -24,7 +24,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 
 		protected virtual DcmSchemaManager DcmSchemaManager {
 			get {
-				return (DcmSchemaManager)UserConnection.DcmSchemaManager;
+				return UserConnection.DcmSchemaManager;
 			}
 		}
 

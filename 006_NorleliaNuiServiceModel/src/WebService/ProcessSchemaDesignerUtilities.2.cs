@@ -34,7 +34,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
 		}
 
 		internal static void ReleaseLocalizableValues(AppConnection appConnection, Schema schema) {
-			SysWorkspace workspace = (SysWorkspace) appConnection.Workspace;
+			SysWorkspace workspace = appConnection.Workspace;
 			string resourceManagerName = schema.GetResourceManagerName();
 			// The schema is bound to the workspace manager before the release, so it reads
 			// resources from that manager afterwards.
