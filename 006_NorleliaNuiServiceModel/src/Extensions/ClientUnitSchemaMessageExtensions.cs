@@ -31,7 +31,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 				case "broadcast":
 				return MessageMode.Broadcast;
 				case "ptp":
-				// The first-commit MessageMode has no PTP: its point-to-point mode is PointToPoint.
+				// MessageMode has no PTP: its point-to-point mode is PointToPoint.
 				return MessageMode.PointToPoint;
 				default:
 				throw new ArgumentOutOfRangeException("mode");

@@ -138,7 +138,7 @@ namespace Norlelia.Nui.ServiceModel.Extensions
 			return GetDataValueType(source.Name);
 		}
 
-		// An extension method: first-commit services call it on the type name.
+		// An extension method: services call it on the type name.
 		/// <summary>
 		/// Coarse mapping: e.g. "MediumText" gives Text and "Float2" gives Float. Text, entity and
 		/// object types missing here throw UnsupportedTypeException.
