@@ -372,7 +372,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
         public void UpdatePackageSchemaData(UpdatePackageSchemaDataRequest updatePackageSchemaDataRequest)
         {
             var packageUId = updatePackageSchemaDataRequest.PackageUId;
-            var packageUIdienter = PackageElementUtilities.GetPackageIdByUId(packageUId);
+            var packageId = PackageElementUtilities.GetPackageIdByUId(packageUId);
             string packageSchemaDataEntityName = updatePackageSchemaDataRequest.EntitySchemaName;
             var packageSchemaDataRecordIdList = updatePackageSchemaDataRequest.RecordList;
             var packageSchemaDataName = updatePackageSchemaDataRequest.PackageSchemaDataName;
@@ -399,7 +399,7 @@ namespace Norlelia.Nui.ServiceModel.WebService
                 packageSchemaDataEntitySchemaQuery.Filters.Add(packageSchemaDataEntitySchemaQuery.CreateFilterWithParameters(FilterComparisonType.Equal,
                     packageSchemaDataEntitySchemaQuery.RootSchema.PrimaryColumn.Name, packageSchemaDataRecordIdList.ToArray()));
             }
-            PackageElementUtilities.SavePackageSchemaData(packageSchemaDataName, packageUIdienter,
+            PackageElementUtilities.SavePackageSchemaData(packageSchemaDataName, packageId,
                 packageSchemaDataEntitySchemaQuery, serializedFilters, updatePackageSchemaDataRequest.ForceUpdateColumns);
         }
 
