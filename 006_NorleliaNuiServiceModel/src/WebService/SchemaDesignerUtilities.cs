@@ -348,20 +348,20 @@ namespace Norlelia.Nui.ServiceModel.WebService
         /// </summary>
         public List<DataValueTypeInfo> GetDataValueTypeInfo()
         {
-            var дataValueTypesLis = new List<DataValueTypeInfo>();
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Strings", "Text", new []{ "ShortText", "MediumText", "LongText", "MaxSizeText" }));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Numbers", "Float", new []{ "Float1", "Float2", "Float3", "Float4", "Float8" }));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Numbers", "Integer", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Numbers", "Money", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Others", "Boolean", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Others", "Image", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Others", "Color", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Others", "Binary", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Dictionaries", "Lookup", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Dates", "DateTime", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Dates", "Date", new string[0]));
-            дataValueTypesLis.Add(InitDataValueTypeGroupInfo("Dates", "Time", new string[0]));
-            return дataValueTypesLis;
+            var dataValueTypesList = new List<DataValueTypeInfo>();
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Strings", "Text", new []{ "ShortText", "MediumText", "LongText", "MaxSizeText" }));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Numbers", "Float", new []{ "Float1", "Float2", "Float3", "Float4", "Float8" }));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Numbers", "Integer", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Numbers", "Money", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Others", "Boolean", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Others", "Image", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Others", "Color", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Others", "Binary", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Dictionaries", "Lookup", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Dates", "DateTime", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Dates", "Date", new string[0]));
+            dataValueTypesList.Add(InitDataValueTypeGroupInfo("Dates", "Time", new string[0]));
+            return dataValueTypesList;
         }
 
         /// <summary>
