@@ -398,7 +398,7 @@ namespace Norlelia.Core
 
 		private static void WriteErrorOccurredWhileApplyingConditions(UserConnection userConnection, Entity entity,
 				string condition, Exception e) {
-			// The workspace holds the first-commit SchemaResourceStorage, an IResourceStorage; no first-commit file has a ManagerResourceStorage.
+			// The workspace holds a SchemaResourceStorage, an IResourceStorage; there is no ManagerResourceStorage.
 			IResourceStorage resourceStorage = userConnection.Workspace?.ResourceStorage;
 			var resources = new LocalizableString(resourceStorage, ResourceManagerName,
 				"ProcessEngine.Exception.MatchCondition.ByEntityModifications");
@@ -1629,7 +1629,7 @@ namespace Norlelia.Core
 				processListeners.RemoveAt(i);
 				ProcessDescriptor descriptor;
 				try {
-					// The first-commit ProcessEngineStrategy.CompleteExecuting is a Func taking object[], no params.
+					// ProcessEngineStrategy.CompleteExecuting is a Func taking object[], no params.
 					descriptor = _processEngineStrategy.CompleteExecuting(userConnection, listener.Id, new object[] { entity });
 					descriptors.Add(descriptor);
 				} catch (Exception e) {

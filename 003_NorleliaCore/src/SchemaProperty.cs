@@ -355,7 +355,7 @@ namespace Norlelia.Core
 					// kind.
 					if ((_referenceSchema == null) && (ParentMetaSchema != null) && (ParentMetaSchema.UId == _referenceSchemaUId)) {
 						var parentSchema = (EntitySchema)ParentMetaSchema;
-						// The first-commit EntitySchemaKind has no Default: its default kind is General.
+						// EntitySchemaKind has no Default: its default kind is General.
 						if (parentSchema.Kind == EntitySchemaKind.General) {
 							_referenceSchema = parentSchema;
 						}

@@ -38,7 +38,7 @@ namespace Norlelia.Core
 				return;
 			}
 			// Reads every IP range attached to any role the current user belongs to.
-			// "as Select": the first-commit QueryCondition.Exists returns Query.
+			// "as Select": QueryCondition.Exists returns Query.
 			Select select = new Select(userConnection)
 				.Column("UserIPRange", "BeginIP")
 				.Column("UserIPRange", "EndIP")

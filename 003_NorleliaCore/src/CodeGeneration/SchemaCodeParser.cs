@@ -210,7 +210,7 @@ namespace Norlelia.Core.CodeGeneration
 			managers.Add("PageSchemaManager");
 			SchemaManagerProvider provider = userConnection.Workspace.SchemaManagerProvider;
 			foreach (string name in managers) {
-				// ISchemaManager: the first-commit GetManager returns it (SchemaManager is generic here).
+				// ISchemaManager: GetManager returns it (SchemaManager is generic here).
 				ISchemaManager schemaManager = provider.GetManager(name);
 				ISchemaManagerItem schemaDesignItem = schemaManager.FindDesignItem(userConnection, uid);
 				if (schemaDesignItem != null) {
@@ -288,5 +288,5 @@ namespace Norlelia.Core.CodeGeneration
 		#endregion
 	}
 
-	// Enum IntelliSenseExtMode: the first-commit CodeGenerationEnums.cs declares it too, one copy compiles.
+	// Enum IntelliSenseExtMode: CodeGenerationEnums.cs declares it too, one copy compiles.
 }
