@@ -1052,9 +1052,9 @@ namespace Norlelia.Core.DB
         #endregion
 
         /// <summary>
-        ///	Returns the difference between the fecha de inicio and fin.
+        ///	Returns the difference between the start and end dates.
         /// </summary>
-        /// <param name="interval">Cálcular el intervalo.</param>
+        /// <param name="interval">The interval to calculate.</param>
         /// <param name="startDateExpression">Expression that specifies a start date. To get more info see <see cref="ExpressionProvider"/></param>
         /// <param name="endDateExpression">Expression that specifies an end date. To get more info see <see cref="ExpressionProvider"/></param>
         public static DateDiffQueryFunction DateDiff(DateDiffQueryFunctionInterval interval,
