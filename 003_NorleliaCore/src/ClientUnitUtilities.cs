@@ -526,7 +526,7 @@ namespace Norlelia.Core
 					needRefresh = false;
 				}
 				var uid = entity.GetTypedColumnValue<Guid>(SysSchemaUIdColumAlias);
-				var schema = (ClientUnitSchema)manager.GetInstanceByUId(uid);
+				var schema = manager.GetInstanceByUId(uid);
 				// The database Id is copied onto the schema instance before saving the combined
 				// source.
 				schema.Id = entity.GetTypedColumnValue<Guid>(SysSchemaIdColumAlias);

@@ -91,7 +91,7 @@ namespace Norlelia.Core
 				InnerJoin("SysCulture").On("SysCulture", "Id")
 				.IsEqual("SysClientUnitSchemaSource", "SysCultureId")
 				.InnerJoin("SysPackage").On("SysPackage", "Id").IsEqual("SysSchema", "SysPackageId")
-				.Where("SysPackage", "SysWorkspaceId").IsEqual(workspaceIdParameter) as Select;
+				.Where("SysPackage", "SysWorkspaceId").IsEqual(workspaceIdParameter);
 			// The select runs with no-lock hints, so it may see rows that another transaction has
 			// not yet committed.
 			HintsHelper.SpecifyNoLockHints(select, true);

@@ -618,7 +618,7 @@ namespace Norlelia.Core
 			// CreatedOn and ModifiedOn share one parameter, as do CreatedById and ModifiedById, so
 			// one value sets both columns.
 			var createdOn = new QueryParameter(CreatedOnParameterName, null);
-			var currentUserId = new QueryParameter(CurrentUserIdParameterName, (object)null, GuidDataValueType);
+			var currentUserId = new QueryParameter(CurrentUserIdParameterName, null, GuidDataValueType);
 			_sysProcessEntityInsert = new Insert(UserConnection)
 				.Into("SysProcessEntity")
 				.Set(CreatedOnParameterName, createdOn)
@@ -636,22 +636,22 @@ namespace Norlelia.Core
 		}
 
 		private void InitializeSysEntityCommonPrcElInsert() {
-			var modifiedByContactId = new QueryParameter(ModifiedByIdParameterName, (object)null, GuidDataValueType);
+			var modifiedByContactId = new QueryParameter(ModifiedByIdParameterName, null, GuidDataValueType);
 			_sysEntityCommonPrcElInsert =
 				new Insert(UserConnection)
 				.Into(SysEntityCommonPrcElSchemaName)
-				.Set("RecordId", new QueryParameter(EntityIdParameterName, (object)null, GuidDataValueType))
+				.Set("RecordId", new QueryParameter(EntityIdParameterName, null, GuidDataValueType))
 				.Set(ProcessElementIdParameterName,
-					new QueryParameter(ProcessElementIdParameterName, (object)null, GuidDataValueType))
+					new QueryParameter(ProcessElementIdParameterName, null, GuidDataValueType))
 				.Set(ConditionDataParameterName,
-					new QueryParameter(ConditionDataParameterName, (object)null, MaxSizeTextDataValueTypeName))
+					new QueryParameter(ConditionDataParameterName, null, MaxSizeTextDataValueTypeName))
 				.Set("ChangedColumns",
-					new QueryParameter(ChangeColumnsParameterName, (object)null, MaxSizeTextDataValueTypeName))
+					new QueryParameter(ChangeColumnsParameterName, null, MaxSizeTextDataValueTypeName))
 				.Set(RecordChangeTypeParameterName, new QueryParameter(RecordChangeTypeParameterName, null))
 				.Set("CreatedById", modifiedByContactId)
 				.Set(ModifiedByIdParameterName, modifiedByContactId)
 				.Set(EntitySchemaUIdParameterName,
-					new QueryParameter(EntitySchemaUIdParameterName, (object)null, GuidDataValueType));
+					new QueryParameter(EntitySchemaUIdParameterName, null, GuidDataValueType));
 			_sysEntityCommonPrcElInsert.InitializeParameters();
 		}
 
@@ -686,7 +686,7 @@ namespace Norlelia.Core
 				.From("SysProcessData")
 				.InnerJoin("SysSchema").On("SysSchema", IdParameterName).IsEqual("SysProcessData", "SysSchemaId")
 				.Where("SysProcessData", IdParameterName)
-				.IsEqual(new QueryParameter(IdParameterName, (object)null, dataValueType))
+				.IsEqual(new QueryParameter(IdParameterName, null, dataValueType))
 				.And().Exists(new Select(UserConnection)
 				.Column(IdParameterName)
 				.From("SysPackage")
@@ -699,7 +699,7 @@ namespace Norlelia.Core
 		private Update GetActivityUpdate(Guid entityId) {
 			return (Update)new Update(UserConnection, "Activity")
 				.Set(ProcessElementIdParameterName,
-					new QueryParameter(ProcessElementIdParameterName, (object)null, GuidDataValueType))
+					new QueryParameter(ProcessElementIdParameterName, null, GuidDataValueType))
 				.Where(IdParameterName)
 				.IsEqual(new QueryParameter(EntityIdParameterName, entityId, GuidDataValueType));
 		}

@@ -177,8 +177,8 @@ namespace Norlelia.Core
 		/// </summary>
 		/// <param name="culturesInfo">Культуры для загрузки.</param>
 		internal void LoadLocalizableValues(IEnumerable<CultureInfo> culturesInfo) {
-			((LocalizableValue)Value).LoadCultureValues(culturesInfo);
-			((LocalizableValue)Caption).LoadCultureValues(culturesInfo);
+			Value.LoadCultureValues(culturesInfo);
+			Caption.LoadCultureValues(culturesInfo);
 		}
 
 		#endregion

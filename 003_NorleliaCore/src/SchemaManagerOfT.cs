@@ -686,7 +686,7 @@ namespace Norlelia.Core
 					.Set("Description", Column.Parameter(description))
 					.Set("ManagerName", Column.Parameter(Name))
 					.Set("SysPackageId", Column.Parameter(packageId))
-					.Set("ParentId", Column.Parameter(parentId == Guid.Empty ? null : (object)parentId,
+					.Set("ParentId", Column.Parameter(parentId == Guid.Empty ? null : parentId,
 						"Guid"))
 					.Set("ExtendParent", Column.Parameter(designItem.ExtendParent))
 					.Set("IncludeDependenciesSource", Column.Parameter(designItem.IncludeDependenciesSource))
@@ -700,7 +700,7 @@ namespace Norlelia.Core
 					.Set("Name", Column.Parameter(designItem.Name))
 					.Set("Caption", Column.Parameter(caption))
 					.Set("Description", Column.Parameter(description))
-					.Set("ParentId", Column.Parameter(parentId == Guid.Empty ? null : (object)parentId,
+					.Set("ParentId", Column.Parameter(parentId == Guid.Empty ? null : parentId,
 						"Guid"))
 					.Set("ExtendParent", Column.Parameter(designItem.ExtendParent))
 					.Set("IncludeDependenciesSource", Column.Parameter(designItem.IncludeDependenciesSource))

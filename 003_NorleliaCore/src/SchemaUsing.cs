@@ -67,7 +67,7 @@ namespace Norlelia.Core
 			base.ApplyMetaDataValue(reader);
 			string propertyName = reader.CurrentName;
 			if (propertyName == AliasPropertyName) {
-				Alias = (string)reader.GetStringValue();
+				Alias = reader.GetStringValue();
 			}
 		}
 

@@ -538,17 +538,17 @@ namespace Norlelia.Core.CodeGeneration
 			// sources are generated, then restored afterwards. An exception thrown during
 			// generation leaves the swapped parent in place.
 			if (resource.Item.Manager.Name == "ProcessSchemaManager") {
-				parentSchema = ((TSchema)resource.Item).ParentSchema;
+				parentSchema = resource.Item.ParentSchema;
 				TSchema def = ((SchemaManager<TSchema>)resource.Item.Manager).DefSchema;
 				if (parentSchema != null && def != null && parentSchema.UId != def.UId) {
-					((TSchema)resource.Item).ParentSchema = def;
+					resource.Item.ParentSchema = def;
 				}
 			}
 			EntityCollection sourceCollection = CreateSourcesEntityCollection(UserConnection);
 			GenerateSchemaSource(resource, sourceCollection, resource.SourceName);
 			GenerateAdditionalSources(resource, sourceCollection);
 			if (parentSchema != null) {
-				((TSchema)resource.Item).ParentSchema = parentSchema;
+				resource.Item.ParentSchema = parentSchema;
 			}
 			return sourceCollection;
 		}

@@ -1832,7 +1832,7 @@ namespace Norlelia.Core.DB
 								.Column(Column.Parameter(RecordRightSource.Owner))
 								.Column(contactIdParameter)
 								.Column(contactIdParameter)
-								.From("SysOneRecord").As("RightsSelect"))) as IDBCommand;
+								.From("SysOneRecord").As("RightsSelect")));
 			}
 			// Owner cleared: the owner rows are deleted. Owner changed: the existing owner rows
 			// are repointed to the new owner's admin unit, keeping their Id and Position.

@@ -344,7 +344,7 @@ namespace Norlelia.Core.DB
 		}
 
 		public CustomQuery WithParameter(Stream value) {
-			Parameters.Add(new QueryParameter((object)value));
+			Parameters.Add(new QueryParameter(value));
 			return this;
 		}
 

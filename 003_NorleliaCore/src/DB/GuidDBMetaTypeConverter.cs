@@ -17,7 +17,7 @@ namespace Norlelia.Core.DB
 				return null;
 			}
 			Guid guid = value is Guid ? (Guid)value : new Guid(value.ToString());
-			return guid == Guid.Empty ? (object)null : guid;
+			return guid == Guid.Empty ? null : guid;
 		}
 
 		#endregion
