@@ -74,9 +74,9 @@ namespace Norlelia.Common
 		}
 
 		private bool ContainsItem(IEnumerable<JToken> array, JToken item) {
-			var itemText = ((object)item).ToString();
+			var itemText = item.ToString();
 			foreach (var arrayItem in array) {
-				var arrayItemText = ((object)arrayItem).ToString();
+				var arrayItemText = arrayItem.ToString();
 				if (string.Equals(arrayItemText, itemText)) {
 					return true;
 				}
@@ -95,7 +95,7 @@ namespace Norlelia.Common
 				var deserialized = Json.Json.Deserialize(DifferenceItem.Value);
 				var jArray = deserialized as JArray;
 				if (jArray != null) {
-					token.Value = (JToken)jArray;
+					token.Value = jArray;
 					return;
 				}
 				var value = deserialized as JObject;

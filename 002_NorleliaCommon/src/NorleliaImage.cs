@@ -593,7 +593,7 @@ namespace Norlelia.Common
 			string[] resourceLink = strValue.Split(',');
 			if (parameters != null) {
 				formatedResources = parameters.Cast<object>().ToArray();
-				var resourceStringValue = ((LocalizableString)new LocalizableString(resourceLink[0].TrimStart('@'), resourceLink[1]));
+				var resourceStringValue = new LocalizableString(resourceLink[0].TrimStart('@'), resourceLink[1]);
 				// With arguments, the result is the already formatted plain string for the current
 				// culture, not a LocalizableString, so the link is lost.
 				return string.Format((string)resourceStringValue, formatedResources);
