@@ -4,7 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Norlelia.Common;
-// No type of these parts lives in Norlelia.Common.TextLocalization or Norlelia.Common.Tools (first-commit usings).
+// No using of Norlelia.Common.TextLocalization or Norlelia.Common.Tools: no type of these parts lives in them.
 using Norlelia.Core;
 using System.Threading;
 using Norlelia.Core.ServiceModelContract;
@@ -60,7 +60,7 @@ namespace Norlelia.Tools.Common
 			get { return _cultureInfoes ?? (_cultureInfoes = new List<System.Globalization.CultureInfo>()); }
 		}
 
-		// ServerList, here and below: the first-commit class is Norlelia.Tools.Common's, not Norlelia.Common's.
+		// ServerList, here and below, is Norlelia.Tools.Common's class, not Norlelia.Common's.
 		private ServerList ServerSettingsList {
 			get { return _serverSettingsList ?? (_serverSettingsList = ServerList.FromConfig()); }
 		}

@@ -149,7 +149,7 @@ namespace Norlelia.Tools.Common
 			node.SetValue(TreeList.Columns["Name"].AbsoluteIndex, column.Name);
 			node.SetValue(TreeList.Columns["UIdTreeListColumn"].AbsoluteIndex, column.UId);
 			node.Tag = column;
-			// The first-commit contract DataValueType names these LookupDataValueType, GuidDataValueType, NumericDataValueType.
+			// The contract's DataValueType names these LookupDataValueType, GuidDataValueType, NumericDataValueType.
 			if (column.DataValueType == DataValueType.LookupDataValueType) {
 				node.ImageIndex = GetImageIndex("entityschemadesigner-lookupcolumn.png");
 			} else {

@@ -9,7 +9,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
     using System.Windows.Forms;
     using Authorization;
     using Common;
-    // The first-commit Waiting lives in QualeTorServiceReference.
+    // The Waiting used here lives in QualeTorServiceReference.
     using QualeTorServiceReference;
     using Norlelia.Common;
 

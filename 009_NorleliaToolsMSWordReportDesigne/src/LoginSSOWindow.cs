@@ -340,7 +340,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
             ((System.ComponentModel.ISupportInitialize)(this.WebView)).BeginInit();
             this.SuspendLayout();
             this.WebView.AllowExternalDrop = true;
-            // The WebView2 package names it CreationProperties (the first commit wrote SellezonProperties).
+            // The WebView2 package names it CreationProperties, not SellezonProperties.
             this.WebView.CreationProperties = null;
             this.WebView.DefaultBackgroundColor = System.Drawing.Color.White;
             this.WebView.Dock = System.Windows.Forms.DockStyle.Fill;

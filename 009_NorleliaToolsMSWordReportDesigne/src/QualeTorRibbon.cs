@@ -25,7 +25,7 @@ using Window = Microsoft.Office.Interop.Word.Window;
 
 namespace Norlelia.Tools.MSWordReportDesigner
 {
-	// The namespace Norlelia.File (first-commit 005 uses Norlelia.File.Abstractions) hides System.IO.File here.
+	// The namespace Norlelia.File (005 uses Norlelia.File.Abstractions) hides System.IO.File here.
 	using File = System.IO.File;
 	#region Class: QualeTorRibbon
 
