@@ -31,12 +31,12 @@ namespace Norlelia.Common
 			try {
 				return assembly.GetTypes();
 			}
-			catch (ReflectionTypeLoadException imlex) {
+			catch (ReflectionTypeLoadException ex) {
 				// Types that failed to load appear as null entries in the exception's array and
 				// are filtered out.
-				IEnumerable<Type> types = imlex.Types?.Where(item => item != null);
+				IEnumerable<Type> types = ex.Types?.Where(item => item != null);
 				// Each loader exception is logged separately, and none is rethrown.
-				imlex.LoaderExceptions?.ForEach(exception => _log.Error($"Error while loading assembly {assembly.FullName}: ", exception));
+				ex.LoaderExceptions?.ForEach(exception => _log.Error($"Error while loading assembly {assembly.FullName}: ", exception));
 				return types ?? new Type[0];
 			}
 		}
