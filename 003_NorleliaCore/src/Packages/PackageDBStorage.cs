@@ -223,7 +223,7 @@ namespace Norlelia.Core.Packages
 				package.AddSqlScript(sqlScript);
 				scriptsById[Value<Guid>(reader, "Id")] = sqlScript;
 			});
-			var dependencySelect = (Select)new Select(UserConnection)
+			var dependencySelect = new Select(UserConnection)
 				.Column("SysSqlScriptDependency", "SysSqlScriptId").As("SysSqlScriptId")
 				.Column("SysSqlScriptDependency", "DependOnSqlScriptId").As("DependOnSqlScriptId")
 				.From("SysSqlScriptDependency");
@@ -269,7 +269,7 @@ namespace Norlelia.Core.Packages
 				package.AddPackageSchemaData(schemaData);
 				dataById[Value<Guid>(reader, "Id")] = schemaData;
 			});
-			var columnsSelect = (Select)new Select(UserConnection)
+			var columnsSelect = new Select(UserConnection)
 				.Column("SysPackageSchemaDataId").Column("PackageSchemaColumnUId").Column("ColumnName").Column("IsKey")
 				.Column("IsForceUpdate")
 				.From("SysPackageSchemaDataColumn");

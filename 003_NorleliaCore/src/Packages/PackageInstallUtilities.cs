@@ -101,7 +101,7 @@ namespace Norlelia.Core.Packages
 		private bool GetIsRowExists(EntitySchema entitySchema, IEnumerable<EntitySchemaColumn> keyColumns, Entity entity) {
 			var select = new Select(_userConnection)
 				.Column(Func.Count(Column.Asterisk()))
-				.From(entitySchema.Name) as Select;
+				.From(entitySchema.Name);
 			AddKeyConditions(select, keyColumns, entity, true);
 			return select.ExecuteScalar<int>() > 0;
 		}

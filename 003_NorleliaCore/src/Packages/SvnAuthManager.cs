@@ -85,7 +85,7 @@ namespace Norlelia.Core.Packages
 
 		private List<SourceControlDescriptor> LoadSourceControlDescriptors() {
 			var result = new List<SourceControlDescriptor>();
-			var select = (Select)new Select(_userConnection)
+			var select = new Select(_userConnection)
 				.Column("Id").Column("Name").Column("Address").Column("IsActive")
 				.From("SysRepository");
 			Utilities.ReadRows(_userConnection, select, reader => {
