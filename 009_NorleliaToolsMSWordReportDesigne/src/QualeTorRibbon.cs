@@ -101,7 +101,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 		}
 
 		private bool OpenSysModuleReportTemplate(SysModuleReport sysModuleReport) {
-			ReportConnection сonnection = Globals.ThisAddIn.ReportConnection;
+			ReportConnection connection = Globals.ThisAddIn.ReportConnection;
 
 			// A unique name in the temp folder keeps two templates with the same caption from
 			// overwriting each other.
@@ -109,7 +109,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 
 			try {
 				// The default media stream: Mono's data service client takes no stream name ("File").
-				using (var response = сonnection.GetReadStream(sysModuleReport, new DataServiceRequestArgs())) {
+				using (var response = connection.GetReadStream(sysModuleReport, new DataServiceRequestArgs())) {
 					using (var stream = File.Create(tempPath.ToString())) {
 						response.Stream.CopyTo(stream);
 						stream.Close();
@@ -330,9 +330,9 @@ namespace Norlelia.Tools.MSWordReportDesigner
 			Template openDocument = openDocuments[documentName];
 			Guid templateId = openDocument.Id;
 
-			ReportConnection сonnection = Globals.ThisAddIn.ReportConnection;
+			ReportConnection connection = Globals.ThisAddIn.ReportConnection;
 			try {
-				var sysModuleModel = сonnection.SysModuleReportCollection.
+				var sysModuleModel = connection.SysModuleReportCollection.
 					FirstOrDefault(c => c.Id == templateId);
 				// When the stored Id matches no server template, the user picks one; cancelling
 				// aborts the upload before anything is saved.
@@ -343,7 +343,7 @@ namespace Norlelia.Tools.MSWordReportDesigner
 
 					if (form.ShowDialog() == DialogResult.OK) {
 						sysModuleModel =
-							сonnection.SysModuleReportCollection.
+							connection.SysModuleReportCollection.
 								FirstOrDefault(c => c.Id == form.TemplateId);
 					} else {
 						return;
@@ -359,10 +359,10 @@ namespace Norlelia.Tools.MSWordReportDesigner
 				// share mode would fail to open it while the document is loaded.
 				using (var documentStream = new FileStream(Globals.ThisAddIn.Application.ActiveDocument.FullName,
 						FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-					сonnection.SetSaveStream(sysModuleModel, documentStream, true, new DataServiceRequestArgs {
+					connection.SetSaveStream(sysModuleModel, documentStream, true, new DataServiceRequestArgs {
 						ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml"
 					});
-					сonnection.SaveChanges();
+					connection.SaveChanges();
 				}
 			}
 			catch (WebException exception) {
