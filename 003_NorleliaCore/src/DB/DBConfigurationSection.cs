@@ -251,7 +251,7 @@ namespace Norlelia.Core.DB
         }
         
         /// <summary>
-        /// Гets whether SQL-request has to use "ORDER BY NULL LAST/FIRST" statement.
+        /// Gets whether SQL-request has to use "ORDER BY NULL LAST/FIRST" statement.
         /// True - "ORDER BY NULL LAST", False - "ORDER BY NULL FIRST".
         /// </summary>
         /// <value>The value of "useOrderNullsPosition" element from web.config file.</value>
