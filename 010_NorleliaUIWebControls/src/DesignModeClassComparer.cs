@@ -74,8 +74,8 @@ namespace Norlelia.UI.WebControls
 				}
 				// As with localized properties, captions are compared only when both have a value
 				// in the current culture.
-				var caption1HasValue = (pageServerControl1.Caption as LocalizableValue).HasCultureValue(GeneralResourceStorage.CurrentCulture);
-				var caption2HasValue = (pageServerControl2.Caption as LocalizableValue).HasCultureValue(GeneralResourceStorage.CurrentCulture);
+				var caption1HasValue = pageServerControl1.Caption.HasCultureValue(GeneralResourceStorage.CurrentCulture);
+				var caption2HasValue = pageServerControl2.Caption.HasCultureValue(GeneralResourceStorage.CurrentCulture);
 				if (caption1HasValue && caption2HasValue) {
 					if (pageServerControl1.Caption != pageServerControl2.Caption) {
 						return false;
@@ -134,8 +134,8 @@ namespace Norlelia.UI.WebControls
 								case ControlImageSource.None:
 									continue;
 								case ControlImageSource.Image:
-									var prop1HasValue = (property1Img.Image as LocalizableValue).HasCultureValue(GeneralResourceStorage.CurrentCulture);
-									var prop2HasValue = (property2Img.Image as LocalizableValue).HasCultureValue(GeneralResourceStorage.CurrentCulture);
+									var prop1HasValue = property1Img.Image.HasCultureValue(GeneralResourceStorage.CurrentCulture);
+									var prop2HasValue = property2Img.Image.HasCultureValue(GeneralResourceStorage.CurrentCulture);
 									if (prop1HasValue && prop2HasValue) {
 										if (property1Img.Image != property2Img.Image) {
 											return false;

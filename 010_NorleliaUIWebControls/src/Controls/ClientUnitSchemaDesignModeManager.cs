@@ -142,7 +142,7 @@ namespace Norlelia.UI.WebControls.Controls
 				{
 					position = ItemMovePosition.Below;
 					index = itemsCollection.Count - 1;
-					parentItem = (MetaItem) itemsCollection[index];
+					parentItem = itemsCollection[index];
 				}
 				index = itemsCollection.IndexOf(selectedItem);
 			} else {
@@ -153,9 +153,9 @@ namespace Norlelia.UI.WebControls.Controls
 					if (index < 1) {
 						return null;
 					}
-					parentItem = (MetaItem)itemsCollection[index - 1];
+					parentItem = itemsCollection[index - 1];
 				} else if (position == ItemMovePosition.Below) {
-					parentItem = (MetaItem)itemsCollection[index + 1];
+					parentItem = itemsCollection[index + 1];
 				}
 			}
 			var parentItemIndex = itemsCollection.IndexOf((T) parentItem);

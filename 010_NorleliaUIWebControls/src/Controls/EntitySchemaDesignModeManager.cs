@@ -935,7 +935,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Guid parentUId;
 			object selectedItem = FindItemByUId(selectedItemUId, out parentUId);
 			DesignModeClassDescriptor classDescriptor;
-			string descriptorJson = Json.Serialize((string)null);
+			string descriptorJson = Json.Serialize(null);
 			string className;
 			var eventArgs = new EntitySchemaItemEventArgs();
 			try {

@@ -71,7 +71,7 @@ namespace Norlelia.UI.WebControls.Controls
 			Guid itemUId;
 			Guid.TryParse(itemIdStr, out itemUId);
 			bool isSchema = itemUId.Equals(Schema.UId);
-			object item = isSchema ? Schema : (object)Schema.FindItemByUId(itemUId);
+			object item = isSchema ? Schema : Schema.FindItemByUId(itemUId);
 			var classDescriptor = GetClassDescriptor(item.GetType(), item as IMetaItem);
 			var propertyDescriptor = classDescriptor.Properties.FindByName(propertyName);
 			object propertyValue = DesignModePropertyDescriptorJsonConverter.DeserializeValue(UserConnection, propertyDescriptor, item, propertyValueStr);

@@ -618,7 +618,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			Guid schemaUId;
 			Guid.TryParse(itemId, out schemaUId);
 			var isPageSchema = schemaUId.Equals(Schema.UId);
-			object targetObject = isPageSchema ? (object) Schema : Schema.TopLevelControl.FindDesignItemByUId(schemaUId);
+			object targetObject = isPageSchema ? Schema : Schema.TopLevelControl.FindDesignItemByUId(schemaUId);
 			if (targetObject == null) {
 				targetObject = Schema.Parameters.FindByUId(schemaUId);
 			}
@@ -809,7 +809,7 @@ namespace Norlelia.UI.WebControls.Controls {
 				}
 			}
 			string serializedDescriptor =
-				requireTypeDescriptor ? GetSerializedDescriptor(selectedItem, itemType, descriptor) : Json.Serialize((string) null);
+				requireTypeDescriptor ? GetSerializedDescriptor(selectedItem, itemType, descriptor) : Json.Serialize(null);
 			ScriptManager.AddScript("{0}.onSelectionChangedResponse('{1}', '{2}', '{3}', {4});", ClientID, selectedItemUId,
 				selectedItemId, descriptor.ClassType.Name, serializedDescriptor);
 			LoadPropertyValues(selectedItem, descriptor);
@@ -969,7 +969,7 @@ namespace Norlelia.UI.WebControls.Controls {
 					targetParentId = designItem.UId.ToString();
 				} else if (rowMovePosition == ItemMovePosition.Append) {
 					whiletargetControlHasOnesInnerProperty = CheckForOnesInnerProperty(targetControl);
-					var descriptor = GetClassDescriptor(targetControl.GetType(), targetControl as IMetaItem);
+					var descriptor = GetClassDescriptor(targetControl.GetType(), targetControl);
 					if (whiletargetControlHasOnesInnerProperty && descriptor != null && descriptor.InnerProperties.Count > 0) {
 						DesignModePropertyDescriptor innerPropertyDescriptor = descriptor.InnerProperties[0];
 						IDesignItem designItem = GetInnerPropertyRef(innerPropertyDescriptor, targetControl);
@@ -2076,7 +2076,7 @@ namespace Norlelia.UI.WebControls.Controls {
 							position = targetControlAsCollection.Count > 0 ? targetControlAsCollection.Count : 0;
 						}
 					} else {
-						targetControl = (IDesignItem) parent;
+						targetControl = parent;
 						targetControlAsCollection = targetControl as IList;
 						position = targetControlAsCollection.Count > 0 ? targetControlAsCollection.Count : 0;
 						targetParentItemId = targetItem.UId.ToString();
@@ -2084,7 +2084,7 @@ namespace Norlelia.UI.WebControls.Controls {
 					targetControlCount = targetControlAsCollection.Count + 1;
 					break;
 				case ItemMovePosition.Above:
-					targetControl = (IDesignItem) parent;
+					targetControl = parent;
 					targetControlAsCollection = targetControl as IList;
 					targetControlCount = targetControlAsCollection.Count;
 					targetControlIndex = targetControlAsCollection.IndexOf(targetItem);
@@ -2100,7 +2100,7 @@ namespace Norlelia.UI.WebControls.Controls {
 					}							
 					break;
 				case ItemMovePosition.Below:
-					targetControl = (IDesignItem) parent;
+					targetControl = parent;
 					targetControlAsCollection = targetControl as IList;
 					targetControlCount = targetControlAsCollection.Count;
 					position = targetControlIndex = targetControlAsCollection.IndexOf(targetItem);

@@ -1364,7 +1364,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private ProcessSchemaParameter CreateParameter(IParametrizedProcessSchemaElement containerElement) {
 			var result = new ProcessSchemaParameter(Schema) {
 				UId = Guid.NewGuid(),
-				ContainerUId = containerElement is ProcessSchema ? Guid.Empty : ((IMetaItem)containerElement).UId
+				ContainerUId = containerElement is ProcessSchema ? Guid.Empty : containerElement.UId
 			};
 			result.SourceValue.ModifiedInSchemaUId = Schema.UId;
 			return result;

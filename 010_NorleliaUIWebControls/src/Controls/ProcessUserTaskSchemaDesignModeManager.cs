@@ -718,7 +718,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			string identifier = itemId;
 			Type type;
 			object item;
-			string serializedDescriptor = Json.Serialize((string)null);
+			string serializedDescriptor = Json.Serialize(null);
 			int index = -1;
 			int count = 0;
 			var itemEventArgs = new ProcessUserTaskSchemaItemEventArgs();
@@ -807,7 +807,7 @@ namespace Norlelia.UI.WebControls.Controls {
 				HideExecuteBodyInPartial(designModeClassDescriptor);
 			}
 			bool requireTypeDescriptor = bool.Parse(e.ExtraParameters["requireTypeDescriptor"]);
-			serializedDescriptor = requireTypeDescriptor ? GetSerializedDescriptor(designModeClassDescriptor) : Json.Serialize((string)null);
+			serializedDescriptor = requireTypeDescriptor ? GetSerializedDescriptor(designModeClassDescriptor) : Json.Serialize(null);
 			ScriptManager.AddScript("{0}.onSelectionChangedResponse('{1}', '{2}', '{3}', {4});", new object[] {
 				ClientID,
 				HttpUtility.JavaScriptStringEncode(identifier),

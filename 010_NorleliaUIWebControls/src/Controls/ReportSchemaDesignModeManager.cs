@@ -41,7 +41,7 @@ namespace Norlelia.UI.WebControls.Controls
 			schemaRow.SetColumnValue("Caption", Schema.Caption);
 			// An explicit null parent marks this row as the root of the hierarchy built on the
 			// ParentUId column.
-			schemaRow.SetColumnValue("ParentUId", (Guid?) null);
+			schemaRow.SetColumnValue("ParentUId", null);
 			schemaRow.SetColumnValue("typeName", "ReportSchema");
 			SchemaDataSource.Add(schemaRow);
 			// LoadRows runs after Add so the freshly added row is part of what the data source

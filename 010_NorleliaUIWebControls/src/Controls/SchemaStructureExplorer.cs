@@ -421,7 +421,7 @@ namespace Norlelia.UI.WebControls.Controls {
 							row.SetColumnValue("HasChildElements", true);
 							row.SetColumnValue("SchemaUId", itemsSchemaUId);
 							row.SetColumnValue("IsEmbeddedEventsProcessSchema", isEmbeddedEventsProcessSchema);
-							row.SetColumnValue("ParentId", ((IMetaItem)parametrizedItem).UId);
+							row.SetColumnValue("ParentId", parametrizedItem.UId);
 							if (!isEmbeddedEventsProcessSchema) {
 								row.SetColumnValue("ManagerName", "ProcessSchemaManager");
 							}

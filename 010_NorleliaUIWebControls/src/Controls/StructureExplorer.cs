@@ -946,7 +946,7 @@ namespace Norlelia.UI.WebControls.Controls {
 		private EntitySchema GetSchemaBySchemaKind(EntitySchema schema, EntitySchemaKind schemaKind) {
 			switch (schemaKind) {
 				case EntitySchemaKind.RecordRights:
-					return UserConnection.DBSecurityEngine.GetRecordRightsSchema((EntitySchema)schema);
+					return UserConnection.DBSecurityEngine.GetRecordRightsSchema(schema);
 				// The first-commit EntitySchemaKind has no Audit: its change-tracking kind is TrackChangesInDB.
 				case EntitySchemaKind.TrackChangesInDB:
 					return schema.GetTrackChangesInDBSchema();

@@ -84,7 +84,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			if (LocalizableString.IsNullOrEmpty(localizableCaption)) {
 				return caption;
 			}
-			return ((LocalizableValue<string>)localizableCaption).Value;
+			return localizableCaption.Value;
 		}
 
 		/// <summary>
