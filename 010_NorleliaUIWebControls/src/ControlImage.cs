@@ -780,7 +780,7 @@ namespace Norlelia.UI.WebControls
 			// The hash is written first, and reading ImageHash here computes it if it is not yet
 			// known, so saving can load the picture.
 			writer.WriteValue(ImageHashPropertyName, ImageHash, _defaultImageHash);
-			writer.WriteValue(SourcePropertyName, (Enum)Source, (Enum)_defaultSource);
+			writer.WriteValue(SourcePropertyName, Source, _defaultSource);
 			writer.WriteValue(CurSchemaUIdPropertyName, CurSchemaUId, _defaultCurSchemaUId);
 			writer.WriteValue(SchemaUIdPropertyName, SchemaUId, _defaultSchemaUId);
 			writer.WriteValue(ItemUIdPropertyName, ItemUId, _defaultItemUId);

@@ -126,7 +126,7 @@ namespace Norlelia.UI.WebControls
 		/// whole is wrapped in one pair of braces.
 		/// </summary>
 		public virtual string ToJsonString() {
-			string config = ControlUtilities.GetClientConfig((HandlerConfig)this);
+			string config = ControlUtilities.GetClientConfig(this);
 			if (Args.Count > 0) {
 				return string.Format("{{{0}{1}}}", config == "{}" ? string.Empty : StringUtilities.Chop(config) + ",",
 					StringUtilities.Chop(Json.Serialize(Args)));

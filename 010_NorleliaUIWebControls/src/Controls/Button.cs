@@ -150,7 +150,7 @@ namespace Norlelia.UI.WebControls.Controls
 		
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter)writer).WriteValue("closeResult", CloseResult, _defaultCloseResult);
+			writer.WriteValue("closeResult", CloseResult, _defaultCloseResult);
 		}
 
 		public override object Clone() {

@@ -46,7 +46,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter)writer).WriteValue("inputBoxID", InputBoxID, string.Empty);
+			writer.WriteValue("inputBoxID", InputBoxID, string.Empty);
 		}
 		public override object Clone() {
 			return new Calculator(this);

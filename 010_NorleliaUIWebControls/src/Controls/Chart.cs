@@ -226,7 +226,7 @@ namespace Norlelia.UI.WebControls.Controls
 
         /// <SPEC name="ChartSeriesProperty(Controls)"/>
         [PersistenceMode(PersistenceMode.InnerDefaultProperty)]
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public virtual ChartSeriesCollection Series
         {
             get
@@ -246,7 +246,7 @@ namespace Norlelia.UI.WebControls.Controls
 
         /// <SPEC name="ChartAxisProperty(Controls)"/>
         [PersistenceMode(PersistenceMode.InnerDefaultProperty)]
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public virtual ChartAxisCollection Axis
         {
             get

@@ -275,7 +275,7 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			writer.WriteValue("margins", Margins, _defaultMargins);
 			if (_lazyItems.Count > 0) {
-				writer.WriteValue("items", new ItemCollectionJsonConverter(), (object)_lazyItems);
+				writer.WriteValue("items", new ItemCollectionJsonConverter(), _lazyItems);
 			}
 		}
 

@@ -201,7 +201,7 @@ namespace Norlelia.UI.WebControls.Controls
 			if (ArgumentList.Count > 0) {
 				writer.WriteStartCollection("argumentList");
 				foreach (string argument in ArgumentList) {
-					writer.WriteValue((object)argument);
+					writer.WriteValue(argument);
 				}
 				writer.WriteFinishCollection();
 				// The owners add the names before each write, so once written they are dropped.

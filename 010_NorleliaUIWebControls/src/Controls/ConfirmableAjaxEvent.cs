@@ -162,11 +162,11 @@ namespace Norlelia.UI.WebControls.Controls
 			// The client keys are camel-case names, distinct from the short metadata keys written
 			// by WriteMetaData.
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter) writer).WriteValue("isConfirmationEnabled", IsConfirmationEnabled,
+			writer.WriteValue("isConfirmationEnabled", IsConfirmationEnabled,
 				_defaultIsConfirmationEnabled);
-			((DataWriter) writer).WriteValue("confirmationTitle", ConfirmationTitle,
+			writer.WriteValue("confirmationTitle", ConfirmationTitle,
 				_defaultConfirmationTitle);
-			((DataWriter) writer).WriteValue("confirmationMessage", ConfirmationMessage,
+			writer.WriteValue("confirmationMessage", ConfirmationMessage,
 				_defaultConfirmationMessage);
 		}
 

@@ -392,7 +392,7 @@ namespace Norlelia.UI.WebControls.Controls
 			
 			// Value returns SelectedDate, so MinValue is sent when no date is selected.
 			writer.WriteValue("value", new CtorDateTimeJsonConverter(), Value);
-			((DataWriter)writer).WriteValue("hiddenName", HiddenName, string.Empty);
+			writer.WriteValue("hiddenName", HiddenName, string.Empty);
 			writer.WriteValue("dateFormat", new NetToPHPDateFormatStringJsonConverter(), DateFormat, string.Empty);
 			writer.WriteValue("disabledDates", new StringArrayJsonConverter(), DisabledDates);
 			writer.WriteValue("disabledDays", new IntArrayJsonConverter(), DisabledDays);

@@ -718,17 +718,17 @@ namespace Norlelia.UI.WebControls.Controls
 		// so unset properties are left out of the client config.
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter)writer).WriteValue("dateAltFormats", DateAltFormatsProxy, string.Empty);
-			((DataWriter)writer).WriteValue("timeAltFormats", TimeAltFormatsProxy, string.Empty);
+			writer.WriteValue("dateAltFormats", DateAltFormatsProxy, string.Empty);
+			writer.WriteValue("timeAltFormats", TimeAltFormatsProxy, string.Empty);
 			// Dates go out as client date constructors. A value equal to _defaultValue is omitted,
 			// so an empty selection sends no value.
 			writer.WriteValue("value", new CtorDateTimeJsonConverter(), Value, _defaultValue);
 			writer.WriteValue("dateFormat", new NetToPHPDateFormatStringJsonConverter(), DateFormat, string.Empty);
 			writer.WriteValue("timeFormat", new NetToPHPDateFormatStringJsonConverter(), TimeFormat, string.Empty);
 			writer.WriteValueToLower("kind", Kind, _defaultKind);
-			((DataWriter)writer).WriteValue("timeAltFormats", TimeAltFormatsProxy, string.Empty);
+			writer.WriteValue("timeAltFormats", TimeAltFormatsProxy, string.Empty);
 			writer.WriteValue("disabledDates", new StringArrayJsonConverter(), DisabledDates, null);
-			((DataWriter)writer).WriteValue("disabledDatesText", DisabledDatesText, string.Empty);
+			writer.WriteValue("disabledDatesText", DisabledDatesText, string.Empty);
 			writer.WriteValue("disabledDays", new IntArrayJsonConverter(), DisabledDays, null);
 			// An unbounded range, MaxValue and MinValue, sends neither limit.
 			writer.WriteValue("maxValue", new CtorDateTimeJsonConverter(), MaxDate, DateTime.MaxValue);
@@ -740,7 +740,7 @@ namespace Norlelia.UI.WebControls.Controls
 			writer.WriteValue("timeControlWidth", TimeControlWidth, 100);
 			writer.WriteValue("dateValidator", new RawStringJsonConverter(), DateValidator, string.Empty);
 			writer.WriteValue("timeValidator", new RawStringJsonConverter(), TimeValidator, string.Empty);
-			((DataWriter)writer).WriteValue("enableKeyEvents", EnableKeyEvents, false);
+			writer.WriteValue("enableKeyEvents", EnableKeyEvents, false);
 			// Tool buttons are serialized as their own item configs.
 			writer.WriteValue("toolsConfig", new ItemCollectionJsonConverter(), Tools, null);
 		}

@@ -309,7 +309,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null)
 		{
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter)writer).WriteValue("isMultiSelect", IsMultiSelect, _defaultIsMultiSelect);
+			writer.WriteValue("isMultiSelect", IsMultiSelect, _defaultIsMultiSelect);
 		}
 
 		/// <summary>

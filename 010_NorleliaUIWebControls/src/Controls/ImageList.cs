@@ -38,7 +38,7 @@ namespace Norlelia.UI.WebControls.Controls
 		private AppConnection _appConnection;
 		[DefaultValue("")]
 		private LocalizableString _caption;
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		private LocalizableImage _image;
 		private bool _isIsInheritedInitialized;
 		private bool _isInherited;
@@ -650,7 +650,7 @@ namespace Norlelia.UI.WebControls.Controls
 		}
 
 		[PersistenceMode(PersistenceMode.InnerDefaultProperty)]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		public virtual ImageListItemCollection Items {
 			get {
 				if (_items == null) {
@@ -734,7 +734,7 @@ namespace Norlelia.UI.WebControls.Controls
 			base.WriteInitialConfig(writer, owner);
 			// Items go to the client config as "imagesConfig", using the collection JSON
 			// converter.
-			writer.WriteValue("imagesConfig", new ImageListItemCollectionJsonConverter(), Items, (ICollection)null);
+			writer.WriteValue("imagesConfig", new ImageListItemCollectionJsonConverter(), Items, null);
 		}
 
 		public override void WriteMetaData(DataWriter writer) {

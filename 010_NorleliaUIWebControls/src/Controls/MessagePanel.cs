@@ -194,7 +194,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var ajaxEventConverter = new AjaxEventJsonConverter {
 					EventName = "BodyResize"
 				};
-				((ClientConfigWriter)writer).WriteValue("bodyresize", ajaxEventConverter, BodyResize, null, ConfigOwner);
+				writer.WriteValue("bodyresize", ajaxEventConverter, BodyResize, null, ConfigOwner);
 			}
 			if (!MessageChange.IsDefault) {
 				MessageChange.ArgumentList.AddRange(new[] {
@@ -204,7 +204,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var ajaxEventConverter = new AjaxEventJsonConverter {
 					EventName = "MessageChange"
 				};
-				((ClientConfigWriter)writer).WriteValue("messagechange", ajaxEventConverter, MessageChange, null, ConfigOwner);
+				writer.WriteValue("messagechange", ajaxEventConverter, MessageChange, null, ConfigOwner);
 			}
 			if (!TitleChange.IsDefault) {
 				TitleChange.ArgumentList.AddRange(new[] {
@@ -214,7 +214,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var ajaxEventConverter = new AjaxEventJsonConverter {
 					EventName = "TitleChange"
 				};
-				((ClientConfigWriter)writer).WriteValue("titlechange", ajaxEventConverter, TitleChange, null, ConfigOwner);
+				writer.WriteValue("titlechange", ajaxEventConverter, TitleChange, null, ConfigOwner);
 			}
 			if (!LinkClick.IsDefault) {
 				LinkClick.ArgumentList.AddRange(new[] {
@@ -224,7 +224,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var ajaxEventConverter = new AjaxEventJsonConverter {
 					EventName = "LinkClick"
 				};
-				((ClientConfigWriter)writer).WriteValue("linkclick", ajaxEventConverter, LinkClick, null, ConfigOwner);
+				writer.WriteValue("linkclick", ajaxEventConverter, LinkClick, null, ConfigOwner);
 			}
 		}
 
@@ -410,7 +410,7 @@ namespace Norlelia.UI.WebControls.Controls
 				return result;
 			}
 			set {
-				ViewState["BaseCls"] = (object)value;
+				ViewState["BaseCls"] = value;
 			}
 		}
 
@@ -427,7 +427,7 @@ namespace Norlelia.UI.WebControls.Controls
 				return result;
 			}
 			set {
-				ViewState["Html"] = (object)value;
+				ViewState["Html"] = value;
 			}
 		}
 
@@ -455,7 +455,7 @@ namespace Norlelia.UI.WebControls.Controls
 				return result ?? _defaultEdges;
 			}
 			set {
-				ViewState["Edges"] = (object)value;
+				ViewState["Edges"] = value;
 			}
 		}
 
@@ -537,12 +537,12 @@ namespace Norlelia.UI.WebControls.Controls
 		// comparison value is null.
 		public override void WriteInitialConfig(Utilities.Json.ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter)writer).WriteValue("baseCls", BaseCls, String.Empty);
-			((DataWriter)writer).WriteValue("html", Html, String.Empty);
+			writer.WriteValue("baseCls", BaseCls, String.Empty);
+			writer.WriteValue("html", Html, String.Empty);
 			writer.WriteValue("contentLeftOffset", ContentLeftOffset, _defaultContentLeftOffset);
-			((DataWriter)writer).WriteValue("edges", Edges, _defaultEdges);
-			writer.WriteValue("linksCfg", (Newtonsoft.Json.JsonConverter)new LinkConfigCollectionJsonConverter(), Links,
-				(System.Collections.ICollection)null);
+			writer.WriteValue("edges", Edges, _defaultEdges);
+			writer.WriteValue("linksCfg", new LinkConfigCollectionJsonConverter(), Links,
+				null);
 		}
 
 		public override object Clone() {

@@ -561,8 +561,8 @@ namespace Norlelia.UI.WebControls.Controls {
 			// Tools are written before the other values and tabs after them. activeTabId and
 			// multiLevelMode are left out when they equal the defaults.
 			writer.WriteValue("toolsConfig", new ItemCollectionJsonConverter(), Tools);
-			((DataWriter)writer).WriteValue("activeTabId", ActiveTabId, _defaultActiveTabId);
-			((DataWriter)writer).WriteValue("multiLevelMode", MultiLevelMode, _defaultMultiLevelMode);
+			writer.WriteValue("activeTabId", ActiveTabId, _defaultActiveTabId);
+			writer.WriteValue("multiLevelMode", MultiLevelMode, _defaultMultiLevelMode);
 			writer.WriteValue("tabsConfig", new ItemCollectionJsonConverter(), TabHeaders);
 		}
  

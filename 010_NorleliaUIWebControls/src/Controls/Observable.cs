@@ -99,7 +99,7 @@ namespace Norlelia.UI.WebControls.Controls
 			var rawConverter = new RawStringJsonConverter();
 			writer.WriteStartObject("listeners");
 			foreach (KeyValuePair<string, JFunction> listener in _listeners) {
-				writer.WriteValue(listener.Key, rawConverter, (object)listener.Value.ToString());
+				writer.WriteValue(listener.Key, rawConverter, listener.Value.ToString());
 			}
 			writer.WriteFinishObject();
 		}

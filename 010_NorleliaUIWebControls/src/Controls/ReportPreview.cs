@@ -745,7 +745,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public override void WriteInitialConfig(ClientConfigWriter writer,
 			IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			((DataWriter)writer).WriteValue("reportSchemaUId", ReportSchemaUId, string.Empty);
+			writer.WriteValue("reportSchemaUId", ReportSchemaUId, string.Empty);
 		}
 
 		public override object Clone() {

@@ -291,7 +291,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// <summary>
 		/// True to Collection of TabHeader.
 		/// </summary>
-		[System.ComponentModel.DefaultValue((string)null)]
+		[System.ComponentModel.DefaultValue(null)]
 		[System.Web.UI.PersistenceMode(System.Web.UI.PersistenceMode.InnerDefaultProperty)]
 		virtual public TabHeaderCollection TabHeaders {
 			get {
@@ -356,7 +356,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// <summary>
 		/// The collection of menu items.
 		/// </summary>
-		[System.ComponentModel.DefaultValue((string)null)]
+		[System.ComponentModel.DefaultValue(null)]
 		[System.Web.UI.PersistenceMode(System.Web.UI.PersistenceMode.InnerProperty)]
 		[System.ComponentModel.NotifyParentProperty(true)]
 		virtual public MenuBaseCollection Menu {

@@ -196,7 +196,7 @@ namespace Norlelia.UI.WebControls.Controls
 			if (_customConfig != null) {
 				var rawConverter = new RawStringJsonConverter();
 				foreach (ConfigItem item in _customConfig) {
-					writer.WriteValue(item.Name, rawConverter, (object)item.Value);
+					writer.WriteValue(item.Name, rawConverter, item.Value);
 				}
 			}
 		}
