@@ -45,14 +45,14 @@ namespace Norlelia.UI.WebControls
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
 				JsonSerializer serializer) {
 			if (reader.TokenType == JsonToken.Null) {
-				return objectType == typeof(Guid?) ? (object)null : Guid.Empty;
+				return objectType == typeof(Guid?) ? null : Guid.Empty;
 			}
 			if (reader.Value is Guid) {
 				return reader.Value;
 			}
 			string text = Convert.ToString(reader.Value);
 			if (string.IsNullOrEmpty(text)) {
-				return objectType == typeof(Guid?) ? (object)null : Guid.Empty;
+				return objectType == typeof(Guid?) ? null : Guid.Empty;
 			}
 			return new Guid(text);
 		}

@@ -58,7 +58,7 @@ namespace Norlelia.UI.WebControls.Controls
 			_defaultCaption = string.Empty;
 			// Only values that differ from the defaults are copied. Defaults leave no view state
 			// entry, and the getters fall back to the default fields.
-			if (source.Caption.HasValue && (string)source.Caption.Value != _defaultCaption)
+			if (source.Caption.HasValue && source.Caption.Value != _defaultCaption)
 			{
 				Caption = new LocalizableString(source.Caption);
 			}

@@ -48,7 +48,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// </summary>
 		protected IManualConfigSerialization ConfigOwner {
 			get {
-				return _configOwner ?? ParentControl as IManualConfigSerialization;
+				return _configOwner ?? ParentControl;
 			}
 		}
 

@@ -2125,8 +2125,8 @@ namespace Norlelia.UI.WebControls.Controls
 		/// <param name="owner">Владелец свойства.</param>
 		public override void WriteInitialConfig(ClientConfigWriter writer, IManualConfigSerialization owner = null) {
 			base.WriteInitialConfig(writer, owner);
-			writer.WriteValue("structureContextId", CurrentStructureContextId, (string)null);
-			writer.WriteValue("renderTo", ContainerId, (string)null);
+			writer.WriteValue("structureContextId", CurrentStructureContextId, null);
+			writer.WriteValue("renderTo", ContainerId, null);
 			writer.WriteValue("structureName", StructureName, _defaultStructureName);
 			writer.WriteValue("schemaKind", SchemaKind, EntitySchemaKind.General);
 			writer.WriteValue("enableServerActiveRow", EnableServerActiveRow, _defaultEnableServerActiveRow);
@@ -2363,7 +2363,7 @@ namespace Norlelia.UI.WebControls.Controls
 			}
 			string serializedRow = Json.Serialize(row, new EntityJsonConverter());
 			ScriptManager.AddScript("{0}.onInsertResponse({1}, {2}, {3}, {4});",
-				ClientID, serializedRow, Json.Serialize((string)null), JsonConvert.SerializeObject(targetRowPrimaryColumnValue),
+				ClientID, serializedRow, Json.Serialize(null), JsonConvert.SerializeObject(targetRowPrimaryColumnValue),
 				Json.Serialize(insertPosition.ToString()));
 			DoAfterInsert(row);
 		}
@@ -2476,7 +2476,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public void RemoveClientRow(Guid primaryColumnValue) {
 			ScriptManager.AddScript("{0}.onRemoveResponse({1}, {2});", ClientID,
 				Json.Serialize(primaryColumnValue, new GuidJsonConverter()),
-				Json.Serialize((string)null));
+				Json.Serialize(null));
 		}
 
 		/// <summary>

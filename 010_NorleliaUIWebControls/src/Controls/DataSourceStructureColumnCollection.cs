@@ -301,7 +301,7 @@ namespace Norlelia.UI.WebControls.Controls
 		/// <exclude/>
 		internal void LoadLocalizableValues() {
 			foreach (DataSourceStructureColumn column in this) {
-				((LocalizableValue) column.Caption).LoadCultureValues();
+				column.Caption.LoadCultureValues();
 			}
 		}
 

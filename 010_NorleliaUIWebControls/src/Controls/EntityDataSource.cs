@@ -640,7 +640,7 @@ namespace Norlelia.UI.WebControls.Controls
 				entity = GetEntity(request.PrimaryColumnValue);
 			}
 			if (entity == null) {
-				entity = (Entity)DoCreateRow();
+				entity = DoCreateRow();
 				entity.PrimaryColumnValue = request.PrimaryColumnValue;
 			}
 			foreach (var columnValue in modifiedColumns) {

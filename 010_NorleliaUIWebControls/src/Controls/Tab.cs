@@ -689,7 +689,7 @@ namespace Norlelia.UI.WebControls.Controls
 				}
 			}
 			else {
-				Controls.Add((Control)pageControl);
+				Controls.Add(pageControl);
 			}
 		}
 
@@ -702,7 +702,7 @@ namespace Norlelia.UI.WebControls.Controls
 					Items.Insert(index, (Component)pageControl);
 				}
 			}else {
-				Controls.AddAt(index, (Control)pageControl);
+				Controls.AddAt(index, pageControl);
 			}
 		}
 

@@ -90,20 +90,20 @@ namespace Norlelia.UI.WebControls.Controls
 				case HierarchicalColumnUIdPropertyName:
 					// Metadata stores column UIds; they are resolved to names through the owner
 					// schema, which must already be loaded and contain the column.
-					HierarchicalColumnName = ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-						.GetByUId(reader.GetGuidValue())).Name;
+					HierarchicalColumnName = OwnerDataSource.Schema.Columns
+						.GetByUId(reader.GetGuidValue()).Name;
 					break;
 				case PrimaryColumnUIdPropertyName:
-					PrimaryColumnName = ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-						.GetByUId(reader.GetGuidValue())).Name;
+					PrimaryColumnName = OwnerDataSource.Schema.Columns
+						.GetByUId(reader.GetGuidValue()).Name;
 					break;
 				case PrimaryDisplayColumnUIdPropertyName:
-					PrimaryDisplayColumnName = ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-						.GetByUId(reader.GetGuidValue())).Name;
+					PrimaryDisplayColumnName = OwnerDataSource.Schema.Columns
+						.GetByUId(reader.GetGuidValue()).Name;
 					break;
 				case PrimaryImageColumnUIdPropertyName:
-					PrimaryImageColumnName = ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-						.GetByUId(reader.GetGuidValue())).Name;
+					PrimaryImageColumnName = OwnerDataSource.Schema.Columns
+						.GetByUId(reader.GetGuidValue()).Name;
 					break;
 			}
 		}
@@ -129,20 +129,20 @@ namespace Norlelia.UI.WebControls.Controls
 			base.WriteMetaData(writer);
 			if (!string.IsNullOrEmpty(HierarchicalColumnName)) {
 				// Writes the UId of the schema column looked up by the stored name.
-				writer.WriteValue(HierarchicalColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-					.GetByName(HierarchicalColumnName)).UId, _defaultHierarchicalColumnUId);
+				writer.WriteValue(HierarchicalColumnUIdPropertyName, OwnerDataSource.Schema.Columns
+					.GetByName(HierarchicalColumnName).UId, _defaultHierarchicalColumnUId);
 			}
 			if (!string.IsNullOrEmpty(PrimaryColumnName)) {
-				writer.WriteValue(PrimaryColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-					.GetByName(PrimaryColumnName)).UId, _defaultPrimaryColumnUId);
+				writer.WriteValue(PrimaryColumnUIdPropertyName, OwnerDataSource.Schema.Columns
+					.GetByName(PrimaryColumnName).UId, _defaultPrimaryColumnUId);
 			}
 			if (!string.IsNullOrEmpty(PrimaryDisplayColumnName)) {
-				writer.WriteValue(PrimaryDisplayColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-					.GetByName(PrimaryDisplayColumnName)).UId, _defaultPrimaryDisplayColumnUId);
+				writer.WriteValue(PrimaryDisplayColumnUIdPropertyName, OwnerDataSource.Schema.Columns
+					.GetByName(PrimaryDisplayColumnName).UId, _defaultPrimaryDisplayColumnUId);
 			}
 			if (!string.IsNullOrEmpty(PrimaryImageColumnName)) {
-				writer.WriteValue(PrimaryImageColumnUIdPropertyName, ((EntitySchemaColumn)OwnerDataSource.Schema.Columns
-					.GetByName(PrimaryImageColumnName)).UId, _defaultPrimaryImageColumnUId);
+				writer.WriteValue(PrimaryImageColumnUIdPropertyName, OwnerDataSource.Schema.Columns
+					.GetByName(PrimaryImageColumnName).UId, _defaultPrimaryImageColumnUId);
 			}
 		}
 

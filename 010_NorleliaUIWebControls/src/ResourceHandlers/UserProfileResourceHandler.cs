@@ -59,7 +59,7 @@ namespace Norlelia.UI.WebControls.ResourceHandlers {
 			/// they were.
 			/// </summary>
 			private static void UpdateUserProfile(UserConnection userConnection, UserProfile profile, Guid profileId) {
-				var sysUserInfo = (SysUserInfo)userConnection.CurrentUser;
+				var sysUserInfo = userConnection.CurrentUser;
 				Guid contactId = sysUserInfo.ContactId;
 				DateTime currentDateTime = userConnection.CurrentUser.GetCurrentDateTime();
 				var update = new Update(userConnection, "SysProfileData")
@@ -83,7 +83,7 @@ namespace Norlelia.UI.WebControls.ResourceHandlers {
 					.Set("ModifiedOn", Column.Parameter(currentDateTime))
 					.Set("CreatedById", Column.Parameter(contactId))
 					.Set("ModifiedById", Column.Parameter(contactId))
-					.Set("ContactId", Column.Parameter(profile.IsDef ? null : (object)contactId, "Guid"))
+					.Set("ContactId", Column.Parameter(profile.IsDef ? null : contactId, "Guid"))
 					.Set("Key", Column.Parameter(profile.Key))
 					.Set("ObjectData", Column.Parameter(Encoding.UTF8.GetBytes(profile.Data)))
 					.Set("SysCultureId", Column.Parameter(sysCultureId));
@@ -150,7 +150,7 @@ namespace Norlelia.UI.WebControls.ResourceHandlers {
 			/// </summary>
 			/// <returns>Resource data.</returns>
 			public override byte[] Fetch() {
-				SysUserInfo currentUser = UserConnection.CurrentUser as SysUserInfo;
+				SysUserInfo currentUser = UserConnection.CurrentUser;
 				Guid currentUserCultureId = ((SysAdminUnit)currentUser).SysCultureId;
 				Guid defaultCultureId = GeneralResourceStorage.DefCultureId;
 				var parameterContactId = new QueryParameter("contactId", ((SysAdminUnit)currentUser).ContactId);

@@ -284,7 +284,7 @@ namespace Norlelia.UI.WebControls.Utilities.Json.Converters
 			if (typeof(DataSourceFilterCollection).IsAssignableFrom(objectType) && !isGroup) {
 				throw new JsonSerializationException("The JSON object is a filter, not a group of filters.");
 			}
-			return isGroup ? (object)ReadGroup(json) : ReadFilter(json);
+			return isGroup ? ReadGroup(json) : ReadFilter(json);
 		}
 
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {

@@ -42,14 +42,14 @@ namespace Norlelia.UI.WebControls.Utilities.Json.Converters
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
 				JsonSerializer serializer) {
 			if (reader.TokenType == JsonToken.Null) {
-				return objectType == typeof(DateTime?) ? (object)null : DateTime.MinValue;
+				return objectType == typeof(DateTime?) ? null : DateTime.MinValue;
 			}
 			if (reader.Value is DateTime) {
 				return reader.Value;
 			}
 			string text = Convert.ToString(reader.Value, CultureInfo.InvariantCulture);
 			if (string.IsNullOrEmpty(text)) {
-				return objectType == typeof(DateTime?) ? (object)null : DateTime.MinValue;
+				return objectType == typeof(DateTime?) ? null : DateTime.MinValue;
 			}
 			return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 		}
