@@ -295,7 +295,7 @@ namespace Norlelia.UI.WebControls
 			// Each entry maps a source name plus a suffix to a service method. For example,
 			// "SystemValue_sysValue=GetFilteredSystemValuesSources". The entries are joined with ";".
 			// Overriding the method-name properties changes what the client calls.
-			// The first-commit EntitySchemaColumnDefSource names these Settings, SystemValue and Const; aliases would add
+			// EntitySchemaColumnDefSource names these Settings, SystemValue and Const; aliases would add
 			// names to the captions above and change the names Mono prints.
 			var getDataSourceMethodNames = StringUtilities.ConcatIfNotEmpty(new[] {
 				EntitySchemaColumnDefSource.Settings.ToString() + "_sysSettings=" + GetSysSettingsMethod,

@@ -846,7 +846,7 @@ namespace Norlelia.UI.WebControls
 				var imageValue = value as ControlImage;
 				var result = new StringBuilder("new ControlImage {");
 				// An image whose Source is the default value is written as an empty initializer.
-				// ControlImage.Source is a ControlImageSource; the first commit named it ControlImageType here.
+				// ControlImage.Source is a ControlImageSource, not a ControlImageType.
 				if (imageValue.Source == default(ControlImageSource)) {
 					return result.Append("}").ToString();
 				}

@@ -237,7 +237,7 @@ namespace Norlelia.UI.WebControls.Controls
 
 		private void AddColumnNodeRow(string columnsUId, string inheritedColumnsUId, EntitySchemaColumn entitySchemaColumn) {
 			// Non-standard columns are skipped unless system columns are shown.
-			// The first-commit EntitySchemaColumnUsageType has no Standard: its standard usage is General.
+			// EntitySchemaColumnUsageType has no Standard: its standard usage is General.
 			if (!Settings.ShowSystemColumns && entitySchemaColumn.UsageType != EntitySchemaColumnUsageType.General) {
 				return;
 			}
@@ -520,7 +520,7 @@ namespace Norlelia.UI.WebControls.Controls
 				var columnSchema = (EntitySchema)column.ParentMetaSchema;
 				EntitySchema parentSchema = columnSchema.ParentSchema;
 				bool isParentVirtual = parentSchema != null && parentSchema.IsVirtual;
-				// The first-commit EntitySchemaDBInheritanceType has no Table: inheriting the parent's table is OneToOneParentAssociation.
+				// EntitySchemaDBInheritanceType has no Table: inheriting the parent's table is OneToOneParentAssociation.
 				bool isParentTableColumn = columnSchema.DBInheritanceType == EntitySchemaDBInheritanceType.OneToOneParentAssociation
 					&& parentSchema != null && parentSchema.Columns.FindByUId(column.UId) != null;
 				// Inherited columns reject properties not marked editable for inherited items,

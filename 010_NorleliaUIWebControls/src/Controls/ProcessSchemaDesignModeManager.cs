@@ -13,7 +13,7 @@ using Newtonsoft.Json.Linq;
 using Norlelia.Common;
 using Norlelia.Common.Json;
 using Norlelia.Core;
-// No type of these parts lives in Norlelia.Core.Collections or Norlelia.Core.Entities.Events (first-commit usings).
+// No type of these parts lives in Norlelia.Core.Collections or Norlelia.Core.Entities.Events, so their usings are left out.
 using Norlelia.Core.Configuration;
 using Norlelia.Core.Entities;
 using Norlelia.Core.Process;

@@ -947,7 +947,7 @@ namespace Norlelia.UI.WebControls.Controls {
 			switch (schemaKind) {
 				case EntitySchemaKind.RecordRights:
 					return UserConnection.DBSecurityEngine.GetRecordRightsSchema(schema);
-				// The first-commit EntitySchemaKind has no Audit: its change-tracking kind is TrackChangesInDB.
+				// EntitySchemaKind has no Audit: its change-tracking kind is TrackChangesInDB.
 				case EntitySchemaKind.TrackChangesInDB:
 					return schema.GetTrackChangesInDBSchema();
 				case EntitySchemaKind.Localization:

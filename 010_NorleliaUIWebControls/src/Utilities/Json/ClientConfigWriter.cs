@@ -35,7 +35,7 @@ namespace Norlelia.UI.WebControls.Utilities.Json
 
 		#region Methods: Private
 
-		// Public: first-commit controls outside this class call it.
+		// Public: controls outside this class call it.
 		public void WriteValue(string name, JsonConverter converter, object value) {
 			// The name "-" writes the value with no property name, so a converter can emit a bare
 			// value or its own property.
