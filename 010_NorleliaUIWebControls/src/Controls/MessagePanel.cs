@@ -406,8 +406,7 @@ namespace Norlelia.UI.WebControls.Controls
 		public virtual string BaseCls {
 			get {
 				// Returns an empty string when unset; WriteInitialConfig then omits baseCls.
-				var result = (string)(ViewState["BaseCls"] ?? String.Empty);
-				return result;
+				return (string)(ViewState["BaseCls"] ?? String.Empty);
 			}
 			set {
 				ViewState["BaseCls"] = value;
@@ -423,8 +422,7 @@ namespace Norlelia.UI.WebControls.Controls
 		[Description("An HTML fragment, or a DomHelper specification to use as the panel's body content (defaults to '').")]
 		public virtual string Html {
 			get {
-				var result = (string)(ViewState["Html"] ?? String.Empty);
-				return result;
+				return (string)(ViewState["Html"] ?? String.Empty);
 			}
 			set {
 				ViewState["Html"] = value;
