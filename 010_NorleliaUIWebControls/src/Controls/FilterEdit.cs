@@ -891,8 +891,8 @@ namespace Norlelia.UI.WebControls.Controls
 			// The right side of a custom filter holds two parameters: first the caption with the
 			// raw explorer path, then the path converted by the process schema generator. Opening
 			// the editor later reads the first parameter back.
-			string actables = e.ExtraParameters["column"];
-			var columnItemInfo = Json.Deserialize(actables) as JObject;
+			string columnJson = e.ExtraParameters["column"];
+			var columnItemInfo = Json.Deserialize(columnJson) as JObject;
 			string metaPath = columnItemInfo["metaPath"].Value<string>();
 			string caption = columnItemInfo["caption"].Value<string>();
 			DataSourceFilter filter =
