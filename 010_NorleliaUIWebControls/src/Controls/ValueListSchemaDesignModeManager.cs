@@ -263,13 +263,13 @@ namespace Norlelia.UI.WebControls.Controls {
 			try {
 				ReflectionUtilities.SetPropertyValue(item, propertyName, value);
 			} catch (Exception exception) {
-				var changedСanceledEventArgs = new SchemaChangedCanceledEventArgs {
+				var changedCanceledEventArgs = new SchemaChangedCanceledEventArgs {
 					ProperyName = propertyName,
 					ProperyValue = value,
 					MessageType = MessageType.Error,
 					Message = exception.Message
 				};
-				OnSchemaChangedCanceled(changedСanceledEventArgs);
+				OnSchemaChangedCanceled(changedCanceledEventArgs);
 				return false;
 			}
 			Entity row = null;
