@@ -38,6 +38,10 @@ namespace Norlelia.UI.WebControls.Controls
 		public MenuPanelAjaxEvents(MenuPanelAjaxEvents source) : base(source) {
 			// Only an event that the source had created is copied, so a copy of an untouched
 			// instance also writes no click metadata.
+			if (source._menuItemClick != null) {
+				_menuItemClick = new ComponentAjaxEvent(source.MenuItemClick);
+				_menuItemClick.ParentAjaxEvents = this;
+			}
 			if (source._click != null) {
 				_click = new PageComponentConfirmableAjaxEvent(source.Click);
 				// The copied event must point back to this new container, not to the source's.

@@ -114,6 +114,16 @@ namespace Norlelia.Tests.WebControls
 		}
 
 		[Fact]
+		public void CopiedMenuPanelKeepsItsMenuItemClickHandler() {
+			var menu = new MenuPanel { ID = "actions" };
+			menu.AjaxEvents.MenuItemClick.OnClientEvent = "onActionClick";
+			var copy = (MenuPanel)menu.Clone();
+			string events = copy.AjaxEvents.GetClientConfig();
+			Assert.Contains("menuitemclick", events);
+			Assert.Contains("onActionClick", events);
+		}
+
+		[Fact]
 		public void CopiedCheckBoxWritesItsOwnIdForItsProcessEvent() {
 			var checkBox = new CheckBox { ID = "agree" };
 			checkBox.AjaxEvents.Check.IsProcessEventHandler = true;
