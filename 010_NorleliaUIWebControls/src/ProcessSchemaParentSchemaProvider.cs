@@ -51,8 +51,8 @@ namespace Norlelia.UI.WebControls
 
 		public override object DeserializeValue(UserConnection userConnection, object sourceObject, Type valueType,
 				string designValue) {
-			// The design value is ignored; the result is the source schema itself.
-			var processSchema = GetProcessSchema(sourceObject);
+			// The design value is the parent schema UId that SerializeValue gives.
+			var processSchema = userConnection.ProcessSchemaManager.GetInstanceByUId(new Guid(designValue));
 			return processSchema;
 		}
 		public override Dictionary<string, string> GetFilters(UserConnection userConnection, object sourceObject, string propertyName,

@@ -7,6 +7,8 @@ namespace Norlelia.Tests.WebControls
 	using Norlelia.Core;
 	using Norlelia.Core.DB;
 	using Norlelia.Core.Entities;
+	using Norlelia.Core.Process;
+	using Norlelia.Tests.Nui;
 	using Norlelia.UI.WebControls;
 	using Norlelia.UI.WebControls.Controls;
 	using Norlelia.UI.WebControls.Utilities;
@@ -111,6 +113,34 @@ namespace Norlelia.Tests.WebControls
 			Assert.Equal("logo.png", read.Url);
 			Assert.Equal(curSchemaUId, read.CurSchemaUId);
 			Assert.Equal("1a2b3c", read.ImageHash);
+		}
+
+		[Fact]
+		public void ProcessSchemaParentProviderReadsBackTheChosenParent() {
+			ProcessSchemaManager manager = UserConnection.ProcessSchemaManager;
+			string name = "UsrParentProcess" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Guid packageUId = NuiApp.CreatePackage(name + "Package");
+			var parent = new ProcessSchema(manager) { UId = Guid.NewGuid(), Name = name };
+			var item = (ISchemaManagerItem<ProcessSchema>)manager.CreateSchema(name, null, UserConnection, parent.UId,
+				false);
+			item.Instance = parent;
+			parent.ManagerItem = item;
+			item.PackageUId = packageUId;
+			try {
+				Assert.True(manager.SaveSchema(item, UserConnection, false, false));
+				manager.ClearItems(null, EventArgs.Empty);
+				var child = new ProcessSchema(manager) { UId = Guid.NewGuid(), Name = name + "Child" };
+				var provider = new ProcessSchemaParentSchemaProvider();
+				provider.SerializeValue(UserConnection, child, typeof(ProcessSchema), parent, out object value,
+					out string displayValue);
+				var read = (ProcessSchema)provider.DeserializeValue(UserConnection, child, typeof(ProcessSchema),
+					value.ToString());
+				Assert.Equal(parent.UId, read.UId);
+				Assert.Equal(name, read.Name);
+			} finally {
+				NuiApp.RemoveSchema(parent.UId, packageUId);
+				manager.ClearItems(null, EventArgs.Empty);
+			}
 		}
 
 		[Fact]
