@@ -80,12 +80,6 @@ namespace Norlelia.Core.Process
 
 		private ProcessDescriptor ExecuteFlowProcess(ProcessSchema processSchema,
 				IReadOnlyDictionary<string, string> parameterValues, IProcessParameterValuesReceiver valuesReceiver = null) {
-			// The receiver reads parameter values before the engine runs, and the getter gives
-			// each parameter's default value, so a typed result from this path is always the
-			// default of its data type.
-			if (valuesReceiver != null) {
-				valuesReceiver.Receive(processSchema, (parameter) => parameter.DataValueType.DefValue);
-			}
 			var engine = CreateFlowEngine();
 			// A caller's Dictionary is passed on as is, so it is not copied; any other read-only
 			// dictionary is copied into a new Dictionary.
@@ -98,7 +92,17 @@ namespace Norlelia.Core.Process
 					parametersToPass[pair.Key] = pair.Value;
 				}
 			}
-			return engine.RunProcess(processSchema, parametersToPass);
+			ProcessDescriptor descriptor = engine.RunProcess(processSchema, parametersToPass);
+			// The receiver reads parameter values after the run, from the process the engine ran, so
+			// a typed result is the process output; a parameter left without a value gives its type's
+			// default value.
+			if (valuesReceiver != null) {
+				ProcessParameterValueProvider valueProvider = ProcessServiceProvider.GetInstance()
+					.FlowEngineStateService.GetProcessComponentSet(descriptor.UId).ParameterValueProvider;
+				valuesReceiver.Receive(processSchema, (parameter) => valueProvider.GetParameterValue(
+					new ProcessParameterMapInfo(parameter.UId.ToString()), false) ?? parameter.DataValueType.DefValue);
+			}
+			return descriptor;
 		}
 
 		private void ExecuteCompiledProcess(Process process, IReadOnlyDictionary<string, string> parameterValues,

@@ -93,6 +93,9 @@ namespace Norlelia.Tests.Process
 				UserConnection userConnection = TestApp.StartAnother().SystemUserConnection;
 				Assert.Equal("Big", RunBranch(userConnection, schema.Name, 7));
 				Assert.Equal("Small", RunBranch(userConnection, schema.Name, 5));
+				// On the flow engine the run with a result answers the value the process left in its parameter.
+				Assert.Equal(14, userConnection.ProcessEngine.ProcessExecutor.Execute<int>(schema.Name, "Amount",
+					new Dictionary<string, string> { ["Amount"] = "7" }));
 				// Forced to compile, the same process runs as the built class of the workspace assembly.
 				userConnection.ProcessSchemaManager.GetInstanceByName(schema.Name).UseForceCompile = true;
 				Assert.Equal(14, RunCompiled(userConnection, schema.Name, 7));
