@@ -310,10 +310,9 @@ namespace Norlelia.Core.Process
 			// True is the constructor default, so only a cleared flag gets written.
 			writer.WriteValue(WaitingRandomSignalMetaPropertyName, WaitingRandomSignal, true);
 			writer.WriteValue(WaitingEntitySignalMetaPropertyName, WaitingEntitySignal, false);
-			// The default written here is None while constructors start from Inserted, so Inserted
-			// is always written and None is omitted; on load a missing value leaves the
-			// constructor default.
-			writer.WriteValue(EntitySignalMetaPropertyName, EntitySignal, EntityChangeType.None);
+			// The default written here is Inserted, as constructors start from it, so only Inserted
+			// is omitted; on load a missing value leaves the constructor default.
+			writer.WriteValue(EntitySignalMetaPropertyName, EntitySignal, EntityChangeType.Inserted);
 			writer.WriteValue(HasEntityFiltersMetaPropertyName, HasEntityFilters, false);
 			writer.WriteValue(HasEntityColumnChangeMetaPropertyName, HasEntityColumnChange, false);
 			// Changed columns are always written under the newer key, so a saved schema is never

@@ -144,6 +144,29 @@ namespace Norlelia.Tests.Process
 		}
 
 		[Fact]
+		public void StartSignalThatWaitsForNoRecordChangeKeepsItWhenReadFromItsMetadata() {
+			ProcessSchema schema = BuildSchema();
+			Add(schema, new ProcessSchemaStartSignalEvent(schema) {
+				WaitingEntitySignal = true, EntitySignal = EntityChangeType.None
+			}, "StartSignal1");
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Schema");
+				schema.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				loaded.ReadMetaData(dataReader);
+			}
+			var signal = (ProcessSchemaStartSignalEvent)loaded.FlowElements.Single(e => e.Name == "StartSignal1");
+			Assert.True(signal.WaitingEntitySignal);
+			Assert.Equal(EntityChangeType.None, signal.EntitySignal);
+		}
+
+		[Fact]
 		public void InvalidFormulaIsReportedAndValidFormulaPasses() {
 			ScriptEngine.ReplaceCreateSessionDelegate = () => new ScriptSession();
 			var provider = new ProcessParameterValueProvider(null, Guid.NewGuid(), null, new ProcessParameterMemoryStore());
