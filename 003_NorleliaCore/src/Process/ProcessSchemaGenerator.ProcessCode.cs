@@ -110,12 +110,9 @@ namespace Norlelia.Core.Process {
 			processQueueBodyContent.Add("return result;");
 			AddSchemaMethods(schema, schema.ParentSchema, processPropertiesData, processDesignMethods);
 			processPropertiesData.Add(new MethodCollectionItem("PrepareStart", true, string.Empty, "ProcessExecutingContext context", true, "context", startBodyContent));
-			// Only embedded schemas override ProcessQueue; otherwise the body built above is
-			// discarded.
-			if (IsEmbeddedProcessSchemaGenerator) {
-				processPropertiesData.Add(new MethodCollectionItem("ProcessQueue", true, "bool", "ProcessExecutingContext context",
-					false, string.Empty, processQueueBodyContent));
-			}
+			// Every schema overrides ProcessQueue with the body built above, embedded or not.
+			processPropertiesData.Add(new MethodCollectionItem("ProcessQueue", true, "bool", "ProcessExecutingContext context",
+				false, string.Empty, processQueueBodyContent));
 			processPropertiesData.Add(new MethodCollectionItem("CompleteApplyingFlowElementsPropertiesData", true, string.Empty, string.Empty,
 				false, string.Empty, completeApplyingFlowElementsPropertiesData));
 			AddSchemaLocalizableStringsAsProperties(schema, properties);

@@ -101,12 +101,10 @@ namespace Norlelia.Core.Process
 			AddSchemaMethods(schema, schema.ParentSchema, protectedMethodCollection, methodCollection);
 			protectedMethodCollection.Add(new CodeGenerator.MethodCollectionItem("PrepareStart", true, string.Empty,
 				"ProcessExecutingContext context", true, "context", propertyInitializeBody));
-			// ProcessQueue is emitted only for embedded processes, which matches the ProcessQueue
-			// calls added to ThrowEvent and OnExecuted above.
-			if (IsEmbeddedProcessSchemaGenerator) {
-				protectedMethodCollection.Add(new CodeGenerator.MethodCollectionItem("ProcessQueue", true, "bool",
-					"ProcessExecutingContext context", false, string.Empty, executeMethodBody));
-			}
+			// ProcessQueue holds the element cases, so it is emitted for every process, embedded or
+			// not.
+			protectedMethodCollection.Add(new CodeGenerator.MethodCollectionItem("ProcessQueue", true, "bool",
+				"ProcessExecutingContext context", false, string.Empty, executeMethodBody));
 			AddCompleteApplyingFlowElementsPropertiesDataMethod(protectedMethodCollection);
 			AddSchemaLocalizableStringsAsProperties(schema, propertyCollection);
 			WritePropertyCollection(context, GeneratorTokenVisibility.Private, protectedPropertyCollection);

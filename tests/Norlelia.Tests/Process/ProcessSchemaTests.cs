@@ -211,6 +211,9 @@ namespace Norlelia.Tests.Process
 			Assert.Equal(schema.FlowElements.Count, loaded.FlowElements.Count);
 			CompilerResults results = GenerateAndCompile(userConnection, loaded);
 			Type processType = results.CompiledAssembly.GetTypes().Single(t => t.Name == loaded.Name);
+			// The class holds the queue of its elements, not only an embedded process's class does.
+			Assert.NotNull(processType.GetMethod("ProcessQueue", BindingFlags.Instance | BindingFlags.NonPublic
+				| BindingFlags.DeclaredOnly));
 			string Run(int amount) {
 				var process = (Norlelia.Core.Process.Process)Activator.CreateInstance(processType, userConnection);
 				processType.GetProperty("Amount").SetValue(process, amount);
