@@ -209,14 +209,17 @@ namespace Norlelia.UI.WebControls.Controls {
 							}
 						}
 
-						// The target index is taken before the removal, so it refers to positions
-						// that still include the moved item.
+						// The target index is taken before the removal, so for a target after the
+						// moved item it is lowered by one to match the shortened list.
 						int indexTarget = Schema.Items.IndexOf(valueListSchemaItem1);
 						Schema.Items.RemoveAt(index);
+						if (indexTarget > index) {
+							indexTarget--;
+						}
 						// Below inserts after the target, so the index moves by one but is capped
 						// at Count, which is still a valid insert position. Example: 5 items,
-						// target at 4, the moved item removed leaves 4, so 4 stays within Count
-						// and the item goes last.
+						// target last, the moved item removed leaves 4 with the target at 3, so 4
+						// stays within Count and the item goes last.
 						if (position1 == ItemMovePosition.Below) {
 							if (indexTarget + 1 <= Schema.Items.Count) {
 								indexTarget++;

@@ -3,6 +3,7 @@ namespace Norlelia.Tests.WebControls
 	using System;
 	using System.IO;
 	using System.Linq;
+	using System.Reflection;
 	using System.Web;
 	using System.Web.SessionState;
 	using Norlelia.Core;
@@ -62,6 +63,39 @@ namespace Norlelia.Tests.WebControls
 			Assert.Equal("IXContactName", rows[0].GetTypedColumnValue<string>("Caption"));
 			Assert.Equal(index.UId.ToString(), rows[1].GetTypedColumnValue<string>("ParentId"));
 			Assert.Equal(nameof(EntitySchemaIndexColumn), rows[1].GetTypedColumnValue<string>("NodeType"));
+		}
+
+		/// <summary>
+		/// The value list designer moves an item above or below a target that lies after it, as its tree's drop asks.
+		/// </summary>
+		[Fact]
+		public void ValueListSchemaDesignerMovesItemNextToLaterTarget() {
+			var schema = new ValueListSchema(TestApp.UserConnection.ValueListSchemaManager) {
+				UId = Guid.NewGuid(), Name = "UsrValues"
+			};
+			foreach (string name in new[] { "A", "B", "C", "D" }) {
+				schema.Items.Add(new ValueListSchemaItem { Name = name });
+			}
+			var dataSource = new VirtualDataSource { ID = "tree" };
+			var designer = new ValueListSchemaDesignModeManager { ID = "designer", Schema = schema,
+				SchemaDataSource = dataSource };
+			var page = new System.Web.UI.Page();
+			page.Controls.Add(new ScriptManager());
+			page.Controls.Add(dataSource);
+			page.Controls.Add(designer);
+			MethodInfo onItemMove = typeof(ValueListSchemaDesignModeManager).GetMethod("OnItemMove",
+				BindingFlags.NonPublic | BindingFlags.Instance);
+			void Move(string itemName, string targetName, string position) {
+				onItemMove.Invoke(designer, new object[] { designer, new AjaxEventArgs(new ParameterCollection {
+					new Parameter("itemId", schema.Items.First(item => item.Name == itemName).UId.ToString()),
+					new Parameter("targetId", schema.Items.First(item => item.Name == targetName).UId.ToString()),
+					new Parameter("data", "{\"position\":\"" + position + "\"}")
+				}) });
+			}
+			Move("A", "C", "Below");
+			Assert.Equal(new[] { "B", "C", "A", "D" }, schema.Items.Select(item => item.Name));
+			Move("B", "D", "Above");
+			Assert.Equal(new[] { "C", "A", "B", "D" }, schema.Items.Select(item => item.Name));
 		}
 	}
 }
