@@ -356,7 +356,13 @@ namespace Norlelia.Common
 				}
 				Read();
 				if (string.Equals(CurrentName, "Value")) {
-					result = Json.Json.DeserializeObject(CurrentValue.ToString(), Type.GetType(typeName, throwOnError: true));
+					// Only enums are written in this form (EnumSerializableValueJsonConverter), so no
+					// other type named by the data is created.
+					Type valueType = Type.GetType(typeName, throwOnError: true);
+					if (!valueType.IsEnum) {
+						throw new UnsupportedTypeException(typeName);
+					}
+					result = Json.Json.DeserializeObject(CurrentValue.ToString(), valueType);
 				}
 				ReadOut();
 			} else {

@@ -32,6 +32,22 @@ namespace Norlelia.Tests.Common
 		}
 
 		[Fact]
+		public void TypedObjectValueReadsEnumsOnly() {
+			var output = new System.IO.StringWriter();
+			using (var writer = new JsonDataWriter(new JsonDataWriterSettings { AutoStartObject = true }, output)) {
+				writer.WriteSerializableObjectValue("Day", DayOfWeek.Friday, null);
+			}
+			var reader = new JsonDataReader(new System.IO.StringReader(output.ToString()));
+			reader.Read();
+			Assert.Equal(DayOfWeek.Friday, reader.GetSerializableObjectValue());
+
+			reader = new JsonDataReader(new System.IO.StringReader(
+				"{\"Text\":{\"TypeFullName\":\"System.Text.StringBuilder\",\"Value\":\"{}\"}}"));
+			reader.Read();
+			Assert.Throws<UnsupportedTypeException>(() => reader.GetSerializableObjectValue());
+		}
+
+		[Fact]
 		public void UnsupportedValueTypeIsRejected() {
 			var source = new CompositeObject();
 			Assert.Throws<UnsupportedTypeException>(() => source.Add("Uri", new Uri("http://localhost/")));
