@@ -269,15 +269,6 @@ namespace Norlelia.Core.DB
 			// The source must have a connection set, or this getter throws before anything is
 			// copied.
 			UserConnection = source.UserConnection;
-			var conditionStack = source._conditionStack;
-			if (conditionStack != null) {
-				// Walks the source stack so that the copy has an open block to append And/Or
-				// conditions to.
-				// Not "condition": the method declares that name below (CS0136).
-				foreach (QueryCondition stackCondition in conditionStack) {
-					ConditionStack.Push(stackCondition);
-				}
-			}
 			RowCount = source.RowCount;
 			BuildParametersAsValue = source.BuildParametersAsValue;
 			var parameters = source._parameters;
@@ -299,6 +290,21 @@ namespace Norlelia.Core.DB
 			var havingCondition = source._havingCondition;
 			if (havingCondition != null) {
 				_havingCondition = new QueryCondition(havingCondition);
+			}
+			var conditionStack = source._conditionStack;
+			if (conditionStack != null) {
+				// Walks the source stack from its root up (a stack built from a stack holds it
+				// reversed) and pushes the copy's own block for each, so that the copy has the same
+				// blocks open to append And/Or conditions to. Each open block is a child of the one
+				// below it, so it is found in the copy at the same index.
+				// Not "condition": the method declares that name as well (CS0136).
+				QueryCondition sourceParent = null;
+				foreach (QueryCondition stackCondition in new Stack<QueryCondition>(conditionStack)) {
+					ConditionStack.Push(sourceParent == null
+						? GetCopiedRootCondition(source, stackCondition)
+						: ConditionStack.Peek()[sourceParent.IndexOf(stackCondition)]);
+					sourceParent = stackCondition;
+				}
 			}
 			var orderByItems = source._orderByItems;
 			if (orderByItems != null) {
@@ -394,6 +400,22 @@ namespace Norlelia.Core.DB
 		private QueryCondition AddHavingCondition(QueryColumnExpression leftExpression) {
 			SetCurrentRootCondition(HavingCondition);
 			return AddConditionToCurrent(leftExpression);
+		}
+
+		/// <summary>
+		/// Returns this copy's counterpart of a root of the source's condition stack: the WHERE or
+		/// HAVING root, or the ON condition of the join at the same index.
+		/// </summary>
+		private QueryCondition GetCopiedRootCondition(Query source, QueryCondition sourceRoot) {
+			if (sourceRoot == source._havingCondition) {
+				return _havingCondition;
+			}
+			for (int i = 0; source.HasJoins && i < source._joins.Count; i++) {
+				if (source._joins[i].Condition == sourceRoot) {
+					return _joins[i].Condition;
+				}
+			}
+			return _condition;
 		}
 
 		#endregion

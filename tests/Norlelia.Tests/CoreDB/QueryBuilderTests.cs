@@ -152,6 +152,31 @@ namespace Norlelia.Tests.CoreDB
 		}
 
 		[Fact]
+		public void CloneWithOpenBlockAddsOrConditionToItsOwnBlock() {
+			Guid accountId = Guid.NewGuid();
+			try {
+				InsertAccount(accountId, "Account " + accountId.ToString("N"));
+				InsertContact(accountId, "Anna");
+				InsertContact(accountId, "Boris");
+				InsertContact(accountId, "Clara");
+				var select = new Select(Connection).Column("Name").From("Contact")
+					.Where("AccountId").IsEqual(Column.Parameter(accountId))
+					.And().OpenBlock("Name").IsEqual(Column.Parameter("Anna")) as Select;
+
+				// The copy has the same block open, its own: the OR goes inside it, and the source is left as it was.
+				var clone = (Select)select.Clone();
+				clone.Or("Name").IsEqual(Column.Parameter("Clara"));
+				clone.CloseBlock().OrderByAsc("Name");
+				select.CloseBlock().OrderByAsc("Name");
+
+				Assert.Equal(new[] { "Anna", "Clara" }, ReadNames(clone, "Name"));
+				Assert.Equal(new[] { "Anna" }, ReadNames(select, "Name"));
+			} finally {
+				DeleteRows(accountId);
+			}
+		}
+
+		[Fact]
 		public void RollbackDiscardsChangesOfNestedTransaction() {
 			Guid accountId = Guid.NewGuid();
 			try {
