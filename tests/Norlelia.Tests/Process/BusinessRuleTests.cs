@@ -1,5 +1,6 @@
 namespace Norlelia.Tests.Process
 {
+	using System.Collections.Generic;
 	using System.IO;
 	using Norlelia.Common;
 	using Norlelia.Core.BusinessRules.Meta;
@@ -35,6 +36,47 @@ namespace Norlelia.Tests.Process
 			Assert.Equal("Account", Assert.IsType<ColumnBusinessRuleExpression>(restored.LeftExpression).ColumnMetaPath);
 			Assert.Equal("Owner.Account",
 				Assert.IsType<ColumnBusinessRuleExpression>(restored.RightExpression).ColumnMetaPath);
+		}
+
+		[Fact]
+		public void ConditionGroupReadsBackItsConditions() {
+			var group = new BusinessRuleConditionGroup {
+				LogicalOperation = BusinessRuleLogicalOperation.Or,
+				Items = new List<BaseBusinessRuleCondition> {
+					new ComparisonBusinessRuleCondition {
+						LeftExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Account" },
+						RightExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Owner.Account" }
+					},
+					new BusinessRuleConditionGroup {
+						Items = new List<BaseBusinessRuleCondition> {
+							new ComparisonBusinessRuleCondition {
+								LeftExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Type" },
+								RightExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Owner.Type" }
+							}
+						}
+					}
+				}
+			};
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Condition");
+				group.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var restored = new BusinessRuleConditionGroup();
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				restored.ReadMetaData(dataReader);
+			}
+			Assert.Equal(BusinessRuleLogicalOperation.Or, restored.LogicalOperation);
+			Assert.Equal(2, restored.Items.Count);
+			Assert.Equal("Owner.Account", Assert.IsType<ColumnBusinessRuleExpression>(
+				Assert.IsType<ComparisonBusinessRuleCondition>(restored.Items[0]).RightExpression).ColumnMetaPath);
+			var inner = Assert.IsType<BusinessRuleConditionGroup>(restored.Items[1]);
+			Assert.Equal(BusinessRuleLogicalOperation.And, inner.LogicalOperation);
+			Assert.Equal("Type", Assert.IsType<ColumnBusinessRuleExpression>(
+				Assert.IsType<ComparisonBusinessRuleCondition>(Assert.Single(inner.Items)).LeftExpression).ColumnMetaPath);
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace Norlelia.Core.BusinessRules.Meta.Concrete.Conditions
 		public BusinessRuleLogicalOperation LogicalOperation { get; set; }
 
 		/// <summary>
-		/// Items is neither read nor written by this class's own metadata methods.
+		/// Each item is written and read with its kind, as the other nested elements are.
 		/// </summary>
 		public List<BaseBusinessRuleCondition> Items { get; set; }
 
@@ -57,7 +57,16 @@ namespace Norlelia.Core.BusinessRules.Meta.Concrete.Conditions
 			base.ApplyMetaDataValue(reader);
 			if (reader.CurrentName == LogicalOperationPropertyName) {
 				LogicalOperation = reader.GetEnumValue<BusinessRuleLogicalOperation>();
-			} 
+			} else if (reader.CurrentName == ItemsPropertyName) {
+				Items = new List<BaseBusinessRuleCondition>();
+				reader.ReadInto();
+				while (reader.ReadNextCollectionItem()) {
+					reader.ReadInto();
+					Items.Add(ReadWrappedValue<BaseBusinessRuleCondition>(reader));
+					reader.ReadOut();
+				}
+				reader.ReadOut();
+			}
 		}
 
 		#endregion
@@ -75,6 +84,15 @@ namespace Norlelia.Core.BusinessRules.Meta.Concrete.Conditions
 			// And is the default, so an And group writes no LogicalOperation entry and reads back
 			// as And through the constructor.
 			writer.WriteValue(LogicalOperationPropertyName, LogicalOperation, BusinessRuleLogicalOperation.And);
+			if (Items != null) {
+				writer.WriteStartCollection(ItemsPropertyName);
+				foreach (BaseBusinessRuleCondition item in Items) {
+					writer.WriteStartObject();
+					WriteWrappedValue(writer, item);
+					writer.WriteFinishObject();
+				}
+				writer.WriteFinishCollection();
+			}
 		}
 
 		#endregion
