@@ -205,9 +205,10 @@ namespace Norlelia.Core.CodeGeneration
 				return;
 			}
 			foreach (var compilerReferenceItem in source) {
-				// Copies only name and value, so the new item's Path is its value, not the source
-				// item's path.
-				Add(compilerReferenceItem.Name, (string)compilerReferenceItem.Value);
+				// Copies name, path and value, so the new item keeps the source item's path.
+				Add(new CodeCompilerReference(compilerReferenceItem.Name, compilerReferenceItem.Path) {
+					Value = compilerReferenceItem.Value
+				});
 			}
 		}
 

@@ -173,6 +173,22 @@ namespace Norlelia.Tests.CoreSchemas
 		}
 
 		[Fact]
+		public void CopiedReferencesKeepTheirPathsAndValues() {
+			string corePath = typeof(Schema).Assembly.Location, commonPath = typeof(LocalizableString).Assembly.Location;
+			var references = new CodeCompilerReferenceCollection();
+			references.Add("Norlelia.Core", corePath);
+			references.Add("Norlelia.Common", commonPath);
+			references.SetValueByName("Norlelia.Core", "Core");
+			references.SetValueByName("Norlelia.Common", null);
+
+			var copy = new CodeCompilerReferenceCollection(references);
+
+			Assert.Equal(new[] { corePath, commonPath }, copy.Select(reference => reference.Path));
+			Assert.Equal("Core", copy.GetValueByName("Norlelia.Core"));
+			Assert.Null(copy.GetValueByName("Norlelia.Common"));
+		}
+
+		[Fact]
 		public void SavedSourceCodeSchemaWithSyntaxErrorComesBackAsCompilerErrors() {
 			WithSavedSourceCodeSchema("UsrBroken",
 				"namespace Norlelia.Configuration { public class UsrBroken { int Get() { return 1 } } }",
