@@ -118,11 +118,10 @@ namespace Norlelia.Core
 			var allCultures = GetAllCultures(systemUserConnection);
 			writer.WriteStartCollection("LocalizableValues");
 			foreach (SysLocalizableValue sysLocalizableValue in sysLocalizableValues) {
-				writer.WriteStartObject();
 				// Values whose culture is not in the application's culture list are skipped
-				// entirely, and the object is not finished either. The started object is therefore
-				// left open for those rows.
+				// entirely, with no object written for them.
 				if (allCultures.ContainsKey(sysLocalizableValue.SysCultureId)) {
+					writer.WriteStartObject();
 					string culture = allCultures[sysLocalizableValue.SysCultureId];
 					writer.WriteValue("Culture", culture, string.Empty);
 					writer.WriteValue("ResourceType", sysLocalizableValue.ResourceType.ToString(), string.Empty);
