@@ -243,9 +243,8 @@ namespace Norlelia.Core
 							break;
 						case "LocalizableValues":
 							reader.ReadInto();
-							// An item whose culture is unknown in the target workspace is not read
-							// or closed here. Its remaining fields are left to the outer reader
-							// position, so only items with known cultures are fully consumed.
+							// An item whose culture is unknown in the target workspace is skipped:
+							// it is closed without its fields being read.
 							while (reader.ReadNextCollectionItem()) {
 								reader.ReadInto();
 								string cultureName = reader.GetStringValue();
@@ -256,8 +255,8 @@ namespace Norlelia.Core
 									// following Culture in exactly that sequence.
 									var sysLocalizableValue = CreateSysLocalizableValueFromDataReader(reader, cultureId, userConnection);
 									schemaDataDescriptor.LocalizableValues.Add(sysLocalizableValue);
-									reader.ReadOut();
 								}
+								reader.ReadOut();
 							}
 							reader.ReadOut();
 							break;
