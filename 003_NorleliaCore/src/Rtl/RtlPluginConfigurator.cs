@@ -12,11 +12,11 @@ namespace Norlelia.Core.Rtl
 	public class RtlPluginConfigurator : IPluginConfigurator
 	{
 		#region Properties: Public
-		public string Name { get; private set; }
+		public string Name { get; private set; } = "Rtl";
 
-		public string Description { get; private set; }
+		public string Description { get; private set; } = "Applies the right-to-left transform to every stylesheet.";
 
-		public Type Configurates { get; private set; }
+		public Type Configurates { get; private set; } = typeof(RtlPlugin);
 		#endregion
 
 		#region Fields: Private
