@@ -4,6 +4,7 @@ namespace Norlelia.Tests.Process
 	using System.IO;
 	using Norlelia.Common;
 	using Norlelia.Core.BusinessRules.Meta;
+	using Norlelia.Core.BusinessRules.Meta.Concrete;
 	using Norlelia.Core.BusinessRules.Meta.Concrete.Conditions;
 	using Norlelia.Core.BusinessRules.Meta.Concrete.Expressions;
 	using Xunit;
@@ -20,18 +21,7 @@ namespace Norlelia.Tests.Process
 				LeftExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Account" },
 				RightExpression = new ColumnBusinessRuleExpression { ColumnMetaPath = "Owner.Account" }
 			};
-			var writer = new StringWriter();
-			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
-				dataWriter.WriteStartObject("Condition");
-				condition.WriteMetaData(dataWriter);
-				dataWriter.WriteFinishObject();
-			}
-			var restored = new ComparisonBusinessRuleCondition();
-			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
-				dataReader.Read();
-				dataReader.ReadInto();
-				restored.ReadMetaData(dataReader);
-			}
+			ComparisonBusinessRuleCondition restored = ReadBack(condition);
 			Assert.Equal(BusinessRuleComparisonType.Equal, restored.ComparisonType);
 			Assert.Equal("Account", Assert.IsType<ColumnBusinessRuleExpression>(restored.LeftExpression).ColumnMetaPath);
 			Assert.Equal("Owner.Account",
@@ -57,18 +47,7 @@ namespace Norlelia.Tests.Process
 					}
 				}
 			};
-			var writer = new StringWriter();
-			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
-				dataWriter.WriteStartObject("Condition");
-				group.WriteMetaData(dataWriter);
-				dataWriter.WriteFinishObject();
-			}
-			var restored = new BusinessRuleConditionGroup();
-			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
-				dataReader.Read();
-				dataReader.ReadInto();
-				restored.ReadMetaData(dataReader);
-			}
+			BusinessRuleConditionGroup restored = ReadBack(group);
 			Assert.Equal(BusinessRuleLogicalOperation.Or, restored.LogicalOperation);
 			Assert.Equal(2, restored.Items.Count);
 			Assert.Equal("Owner.Account", Assert.IsType<ColumnBusinessRuleExpression>(
@@ -77,6 +56,22 @@ namespace Norlelia.Tests.Process
 			Assert.Equal(BusinessRuleLogicalOperation.And, inner.LogicalOperation);
 			Assert.Equal("Type", Assert.IsType<ColumnBusinessRuleExpression>(
 				Assert.IsType<ComparisonBusinessRuleCondition>(Assert.Single(inner.Items)).LeftExpression).ColumnMetaPath);
+		}
+
+		private static T ReadBack<T>(T element) where T : BaseBusinessRuleElement, new() {
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Condition");
+				element.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var restored = new T();
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				restored.ReadMetaData(dataReader);
+			}
+			return restored;
 		}
 	}
 }

@@ -77,6 +77,22 @@ namespace Norlelia.Tests.Process
 				.TargetRef.Name;
 		}
 
+		private static ProcessSchema ReadBack(ProcessSchema schema) {
+			var writer = new StringWriter();
+			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
+				dataWriter.WriteStartObject("Schema");
+				schema.WriteMetaData(dataWriter);
+				dataWriter.WriteFinishObject();
+			}
+			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
+			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
+				dataReader.Read();
+				dataReader.ReadInto();
+				loaded.ReadMetaData(dataReader);
+			}
+			return loaded;
+		}
+
 		private static CompilerResults GenerateAndCompile(UserConnection userConnection, ProcessSchema schema) {
 			ProcessSchemaManager manager = userConnection.ProcessSchemaManager;
 			EntityCollection sources = manager.GetProcessSchemaGenerator(userConnection)
@@ -122,18 +138,7 @@ namespace Norlelia.Tests.Process
 		public void SchemaReadFromItsMetadataKeepsItsFlow() {
 			ProcessSchema schema = BuildSchema();
 			((ProcessSchemaStartEvent)schema.FlowElements.Single(e => e.Name == "Start1")).IsInterrupting = true;
-			var writer = new StringWriter();
-			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
-				dataWriter.WriteStartObject("Schema");
-				schema.WriteMetaData(dataWriter);
-				dataWriter.WriteFinishObject();
-			}
-			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
-			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
-				dataReader.Read();
-				dataReader.ReadInto();
-				loaded.ReadMetaData(dataReader);
-			}
+			ProcessSchema loaded = ReadBack(schema);
 			Assert.Equal(schema.FlowElements.Select(e => e.GetType()), loaded.FlowElements.Select(e => e.GetType()));
 			var gateway = loaded.FlowElements.Single(e => e.Name == "Gateway1");
 			Assert.Equal(new[] { AmountMacro + " <= 5", AmountMacro + " > 5" },
@@ -149,18 +154,7 @@ namespace Norlelia.Tests.Process
 			Add(schema, new ProcessSchemaStartSignalEvent(schema) {
 				WaitingEntitySignal = true, EntitySignal = EntityChangeType.None
 			}, "StartSignal1");
-			var writer = new StringWriter();
-			using (var dataWriter = new JsonDataWriter(new JsonDataWriterSettings(), writer)) {
-				dataWriter.WriteStartObject("Schema");
-				schema.WriteMetaData(dataWriter);
-				dataWriter.WriteFinishObject();
-			}
-			var loaded = new ProcessSchema(CoreSchemas.CoreSchemasApp.UserConnection.ProcessSchemaManager);
-			using (var dataReader = new JsonDataReader(new StringReader(writer.ToString()))) {
-				dataReader.Read();
-				dataReader.ReadInto();
-				loaded.ReadMetaData(dataReader);
-			}
+			ProcessSchema loaded = ReadBack(schema);
 			var signal = (ProcessSchemaStartSignalEvent)loaded.FlowElements.Single(e => e.Name == "StartSignal1");
 			Assert.True(signal.WaitingEntitySignal);
 			Assert.Equal(EntityChangeType.None, signal.EntitySignal);
