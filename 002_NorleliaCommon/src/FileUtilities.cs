@@ -267,12 +267,12 @@ namespace Norlelia.Common {
 					break;
 				}
 			}
-			// With no leading "..", the first segment is always skipped, on the assumption that it
-			// is "." as produced by MakeRelativePath. Example: ".\b\f.txt" on base "C:\a" gives
-			// "C:\a\b\f.txt".
+			// With no leading "..", a first "." segment, as produced by MakeRelativePath, is skipped.
+			// Example: ".\b\f.txt" and "b\f.txt" on base "C:\a" give "C:\a\b\f.txt".
 			if (startIndex == 0) {
-				return baseDirectoryPath + _dirSeparator + MakePath(relativeFilePathParts, 1,
-					relativeFilePathParts.Length - 1);
+				int firstIndex = relativeFilePathParts[0].Equals(".", StringComparison.Ordinal) ? 1 : 0;
+				return baseDirectoryPath + _dirSeparator + MakePath(relativeFilePathParts, firstIndex,
+					relativeFilePathParts.Length - firstIndex);
 			}
 			string relativeFilePartPath = MakePath(relativeFilePathParts, startIndex,
 				relativeFilePathParts.Length - startIndex);

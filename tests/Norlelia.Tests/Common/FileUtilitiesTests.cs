@@ -15,6 +15,13 @@ namespace Norlelia.Tests.Common
 		}
 
 		[Fact]
+		public void AbsolutePathKeepsTheFirstFolderOfARelativePath() {
+			string baseDirectory = Path.Combine(Path.GetTempPath(), "norlelia-base");
+			Assert.Equal(Path.Combine(baseDirectory, "Resources", "f.txt"), FileUtilities.MakeAbsolutePath(baseDirectory, "Resources/f.txt"));
+			Assert.Equal(Path.Combine(baseDirectory, "Resources", "f.txt"), FileUtilities.MakeAbsolutePath(baseDirectory, "./Resources/f.txt"));
+		}
+
+		[Fact]
 		public void UniqueFileNameSkipsTakenNames() {
 			string directory = Path.Combine(Path.GetTempPath(), "norlelia-files-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(directory);
