@@ -492,8 +492,6 @@ namespace Norlelia.Tools.MSWordReportDesigner
 				using (FileStream sysModuleReport = new FileStream(Globals.ThisAddIn.Application.ActiveDocument.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
 					var result = await Globals.ThisAddIn.CreatioConnection.SaveReportTemplate(reportSettings.ReportId, sysModuleReport);
-					// A result that is not successful falls through silently, with no message
-					// shown.
 					if (result.Success)
 					{
 						MessageBox.Show(new LocalizableString("Norlelia.Tools.MSWordReportDesigner", "SuccessSaved"),
@@ -501,6 +499,10 @@ namespace Norlelia.Tools.MSWordReportDesigner
 							MessageBoxButtons.OK, MessageBoxIcon.Information);
 						return;
 					}
+					Logger.ErrorLog(Localize("InvalidSaveTemplate"), result.ErrorMessage);
+					MessageBox.Show(Localize("InvalidSaveTemplate"),
+						new LocalizableString("Norlelia.Tools.MSWordReportDesigner", "ErrorMessage.Caption"),
+						MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				#endregion
 			}
